@@ -1,0 +1,14 @@
+namespace GameControlService
+{
+    public enum COLORIDX
+    {
+        OFF,
+        RED,
+        GREEN,
+        BLUE,
+        YELLOW,
+        CYAN,
+        MAGENTA,
+        WHITE
+    }
+}

@@ -1,0 +1,13 @@
+/*
+ * Holds an internal class with one parameterless method that returns nothing.
+ */
+namespace GameControlService.Features
+{
+    internal class FeaturePropertyHandler
+    {
+        public void CDALPSet()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace GameControlService.Features.Feature_TuningMenu
+{
+    public delegate void DelegateTuningMenuDataArrived();
+}

@@ -1,0 +1,7 @@
+namespace GameControlService.Features
+{
+    public interface IDeepCopy<T>
+    {
+        T DeepCopy();
+    }
+}

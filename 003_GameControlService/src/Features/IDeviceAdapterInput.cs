@@ -1,0 +1,7 @@
+namespace GameControlService.Features
+{
+    public interface IDeviceAdapterInput
+    {
+        int WheelRimAngleGet();
+    }
+}

@@ -1,0 +1,9 @@
+namespace GameControlService.Features
+{
+    public interface IVibrationWorker : IBehaviorWorker
+    {
+        void SetVibrationCommand(VibrationCommand DigitCommando);
+
+        void DeviceSet(IDeviceAdapterVibration Adapter);
+    }
+}

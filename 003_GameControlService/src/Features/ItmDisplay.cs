@@ -1,0 +1,11 @@
+namespace GameControlService.Features
+{
+    public enum ItmDisplay
+    {
+        Base,
+        Bme,
+        Bentley,
+        Gtswx,
+        FormV3
+    }
+}

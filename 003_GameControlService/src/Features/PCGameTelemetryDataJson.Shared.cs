@@ -1,0 +1,87 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace GameControlService.Features
+{
+    public partial class PCGameTelemetryDataJsonShared
+    {
+        public bool DataGet(string Name, ref Int32 Value)
+        {
+
+            try
+            {
+                if (m_DataDecoded.ValueKind == System.Text.Json.JsonValueKind.Object)
+                {
+                    System.Text.Json.JsonElement elem;
+                    if (m_DataDecoded.TryGetProperty(Name, out elem))
+                    {
+                        switch (elem.ValueKind)
+                        {
+                            case System.Text.Json.JsonValueKind.Number:
+                                var ValueInt32 = 0;
+                                if (elem.TryGetInt32(out ValueInt32))
+                                {
+                                    Value = ValueInt32;
+                                    return true;
+                                }
+                                double ValueDouble = 0;
+                                if (elem.TryGetDouble(out ValueDouble))
+                                {
+                                    Value = System.Convert.ToInt32(ValueDouble);
+                                    return true;
+                                }
+                                break;
+                        }
+                    }
+                }
+            }
+            catch { }
+            return false;
+        }
+
+        public bool DataGet(string Name, ref float Value)
+        {
+           
+            try
+            {
+                if (m_DataDecoded.ValueKind == System.Text.Json.JsonValueKind.Object)
+                {
+                    System.Text.Json.JsonElement elem;
+                    if (m_DataDecoded.TryGetProperty(Name, out elem))
+                    {
+                        switch (elem.ValueKind)
+                        {
+                            case System.Text.Json.JsonValueKind.Number:
+                                var ValueInt32 = 0.0f;
+                                if (elem.TryGetSingle(out ValueInt32))
+                                {
+                                    Value = ValueInt32;
+                                    return true;
+                                }
+                                break;
+                        }
+                    }
+                }
+            }
+            catch { }
+            return false;
+        }
+        public bool DataGet(string Name, ref double Value)
+        {
+            if (null == m_DataDecoded[Name])
+                return false;
+            Value = (double)m_DataDecoded[Name].GetSingle();
+            return true;
+        }
+        public ObservableCollection<TelemetryItem> DataKeyValuePairListGet()
+        {
+            ObservableCollection<TelemetryItem> ItemsList = new ObservableCollection<TelemetryItem>();
+            foreach (KeyValuePair<string, dynamic> kvp in DataDecoded)
+                ItemsList.Add(new TelemetryItem() { Name = kvp.Key.ToString(), Value = Convert.ToString(kvp.Value) });
+            return ItemsList;
+        }
+
+    }
+}

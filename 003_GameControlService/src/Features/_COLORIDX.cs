@@ -1,0 +1,18 @@
+namespace GameControlService.Features
+{
+    public enum _COLORIDX { 
+        OFF=0, 
+        RED,
+        GREEN,
+        BLUE,
+        YELLOW,
+        CYAN,
+        MAGENTA,
+        WHITE,
+        BLUEVIOLET,
+        VIOLET,
+        AZURE,
+        CHARTEUSE,
+        YELLOWORANGE,
+        ORANGE }
+}

@@ -1,0 +1,7 @@
+namespace DalviDex
+{
+    public static class GLOBAL
+    {
+        public static int CalibrationAngle = 0;
+    }
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace DalviDex.Model;
+
+public class SteeringButtonsModel
+{
+	public List<ButtonModel> Buttons { get; set; } = [];
+}

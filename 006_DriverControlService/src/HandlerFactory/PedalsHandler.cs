@@ -1,0 +1,29 @@
+using DalviDex;
+using DalviDex.Model;
+using MqttPublisher;
+
+namespace DriverControlService.HandlerFactory
+{
+    public class PedalsHandler : IMessageHandler
+    {
+        private PedalsTunningSettingsModel? _receviedPedalsModels;
+        private JalnerioMain? m_jalnerioMain;
+
+        public void Handle(string messageData, JalnerioMain jalnerioMain)
+        {
+            try
+            {
+                _receviedPedalsModels = JSONHelper.DeSerializeDtoToJSON<PedalsTunningSettingsModel>(messageData);
+                m_jalnerioMain = jalnerioMain;
+                if (_receviedPedalsModels is not null && _receviedPedalsModels is not null)
+                {
+                    m_jalnerioMain.UpdatePedals(_receviedPedalsModels);
+                }
+            }
+            catch (Exception e)
+            {
+                LogHelper.LogHelper.Instance.LogAsync("DriverControlService : PedalsHandler:Error Message: " + e.Message + e.InnerException?.ToString(), true);
+            }
+        }
+    }
+}
