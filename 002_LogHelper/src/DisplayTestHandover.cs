@@ -15,6 +15,7 @@ namespace LogHelper
     {
         private static readonly object s_Lock = new object();
         private static Func<IDisposable> s_Handler;
+        private static Func<IDisposable> s_KeepHandler;
 
         public static void HandlerSet(Func<IDisposable> handler)
         {
@@ -48,6 +49,42 @@ namespace LogHelper
             {
                 // A throwing handler must not stop the display test - fall back to a no-op scope.
                 LogHelper.Instance.LogAsync($"DisplayTestHandover: handler threw, running the test without the display: {ex.Message}", true);
+                return new NullScope();
+            }
+        }
+
+        /// <summary>
+        /// Like HandlerSet, for the handler that Keep calls.
+        /// </summary>
+        public static void KeepHandlerSet(Func<IDisposable> handler)
+        {
+            lock (s_Lock)
+            {
+                s_KeepHandler = handler;
+            }
+        }
+
+        /// <summary>
+        /// Like Borrow, through the keep handler: holds the displays (no page written to them)
+        /// until the result is disposed.
+        /// </summary>
+        public static IDisposable Keep()
+        {
+            Func<IDisposable> handler;
+            lock (s_Lock)
+            {
+                handler = s_KeepHandler;
+            }
+
+            if (handler == null) return new NullScope();
+
+            try
+            {
+                return handler() ?? new NullScope();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Instance.LogAsync($"DisplayTestHandover: keep handler threw, running without the hold: {ex.Message}", true);
                 return new NullScope();
             }
         }
