@@ -608,9 +608,9 @@ public class MainViewModel : INotifyPropertyChanged
                         // replaced and the command switches to the one built for the fixed product
                         // code, with a log file in the temp folder.
                         if (InstallerDecisions.IsOrphanedAppMsi(
-                                isBundleDetectedPresent: true,
-                                registeredDisplayNames: installs.Keys,
-                                jalnerioDisplayNames: new[] { JALNERIO_APP_DISPLAY_NAME, JALNERIO_APP_OLD_DISPLAY_NAME }))
+                                isAppMsiInstalled: true,
+                                installedDisplayNames: installs.Keys,
+                                appDisplayNames: new[] { JALNERIO_APP_DISPLAY_NAME, JALNERIO_APP_OLD_DISPLAY_NAME }))
                         {
                             UninstallationMessage = "A previous installation of the JALNERIO Application was not removed completely.\n\n";
                             uninstallerCmd = InstallerDecisions.OrphanedMsiUninstallCommand(
@@ -682,9 +682,9 @@ public class MainViewModel : INotifyPropertyChanged
                         }
 
                         if (InstallerDecisions.IsOrphanedAppMsi(
-                                isBundleDetectedPresent: true,
-                                registeredDisplayNames: installs.Keys,
-                                jalnerioDisplayNames: new[] { JALNERIO_APP_DISPLAY_NAME, JALNERIO_APP_OLD_DISPLAY_NAME }))
+                                isAppMsiInstalled: true,
+                                installedDisplayNames: installs.Keys,
+                                appDisplayNames: new[] { JALNERIO_APP_DISPLAY_NAME, JALNERIO_APP_OLD_DISPLAY_NAME }))
                         {
                             UninstallationMessage = "A previous installation of the JALNERIO Application was not removed completely.\n\n";
                             uninstallerCmd = InstallerDecisions.OrphanedMsiUninstallCommand(

@@ -11,6 +11,9 @@ using System.Diagnostics;
 using System.Threading;
 using WixSharp;
 
+// Tells the Burn host which class is the bootstrapper application.
+[assembly: BootstrapperApplicationAttribute(typeof(ManagedBA))]
+
 public class ManagedBA : BootstrapperApplication
 {
     protected override void Run()

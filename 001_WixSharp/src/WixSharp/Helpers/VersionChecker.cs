@@ -73,13 +73,14 @@ namespace WixSharp.Helpers
             {
                 // Version compares part by part as numbers: "1.10" is newer than "1.9", and
                 // "1.2.0" is newer than "1.2" because a missing part counts as lower; a part such
-                // as "2a" throws FormatException and gives false.
+                // as "2a", a single part such as "8" or a negative or too large part throws and
+                // gives false.
                 Version installed = new Version(installedVersion);
                 Version newVersionAvailable = new Version(newVersion);
 
                 return newVersionAvailable > installed; // Returns true if new version is greater
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is OverflowException)
             {
                 return false;
             }
