@@ -16,7 +16,7 @@ public class FSDevNotification
         var setupDi = new FSSetupApiDeviceInfoSet();
         // Only interfaces of devices that are currently present are listed, and the info set is
         // destroyed after enumeration whatever the result.
-        setupDi.Initialize(GuidSetupClass, DeviceInterfaces.DeviceInterfaces | DeviceInterfaces.Present);
+        setupDi.Initialize(GuidSetupClass, (int)(DeviceInterfaces.DeviceInterfaces | DeviceInterfaces.Present));
         var ret = setupDi.EnumInterfaces(ref devicePathName);
         setupDi.Destroy();
         return ret;

@@ -8,7 +8,7 @@
  * SetDeviceFamily methods, and load or save picture variants in Settings. Nearly every method
  * dereferences Sdk, so most calls need a live session.
  */
-using DalviDex.JalnerioSdkDll;
+using JalnerioSdkDll;
 using LogHelper;
 using System;
 using System.Collections.ObjectModel;

@@ -7,7 +7,6 @@
  */
 namespace DalviDex
 {
-    public delegate void DelegateDeviceSettingsChanged();
 
     /// <summary>
     /// PCThreadDeviceSettingsChangedEvent

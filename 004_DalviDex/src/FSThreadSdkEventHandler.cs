@@ -6,7 +6,6 @@
  */
 namespace DalviDex
 {
-    public delegate void DelegateSdkEventDataArrival();
 
     /// <summary>
     /// PCThreadSdkEventHandler

@@ -169,7 +169,7 @@ namespace DalviDex
 
             if (JalnerioSdkLibAdapter.FS_ERROR.SUCCESS != JalnerioSdkLibAdapter.FSTmIsSetupModeStandard(this.m_pCmdWheelTuningMenu, ref isSimplifiedMode))
             {
-                LogHelper.Instance.LogAsync("FSWheelTuningMenu::CurrentTuningMenuModeGet FSTmIsSimplifiedMode failed!", has_error: true);
+                LogHelper.Instance.LogAsync("FSWheelTuningMenu::CurrentTuningMenuModeGet FSTmIsSimplifiedMode failed!", isError: true);
                 return false;
             }
 
@@ -219,7 +219,7 @@ namespace DalviDex
             {
                 if (!this.PrivateCurrentTuningMenuModeGet())
                 {
-                    LogHelper.Instance.LogAsync("FSWheelTuningMenu::CurrentTuningMenuDataShow PrivateCurrentModeGet failed!", has_error: true);
+                    LogHelper.Instance.LogAsync("FSWheelTuningMenu::CurrentTuningMenuDataShow PrivateCurrentModeGet failed!", isError: true);
                     return false;
                 }
 
@@ -231,7 +231,7 @@ namespace DalviDex
 
                 if (!PrivateCurrentTuningMenuDataGet("PrivateTuningMenuDataArrivalHandler(): "))
                 {
-                    LogHelper.Instance.LogAsync("FSWheelTuningMenu::CurrentTuningMenuDataShow CurrentTuningMenuDataGet failed!", has_error: true);
+                    LogHelper.Instance.LogAsync("FSWheelTuningMenu::CurrentTuningMenuDataShow CurrentTuningMenuDataGet failed!", isError: true);
                     return false;
                 }
 
@@ -255,7 +255,7 @@ namespace DalviDex
             }
             catch (Exception ex)
             {
-                LogHelper.Instance.LogAsync(" FSWheelTuningMenu: PrivateTuningMenuDataArrivalHandler" + ex.Message.ToString(), has_error: true);
+                LogHelper.Instance.LogAsync(" FSWheelTuningMenu: PrivateTuningMenuDataArrivalHandler" + ex.Message.ToString(), isError: true);
                 return false;
             }
 

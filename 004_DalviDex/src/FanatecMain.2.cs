@@ -13,22 +13,18 @@ using LogHelper;
 using Newtonsoft.Json;
 using System;
 using DalviDex.Model;
-using DalviDex.UDPClient;
-using DalviDex.WebSocketClient;
-using FanatecSdkDll;
-using Settings;
-using static FanatecSdkDll.FanatecSdkLibAdapter;
+using JalnerioSdkDll;
+using static JalnerioSdkDll.JalnerioSdkLibAdapter;
 
 namespace DalviDex
 {
-    public partial class FanatecMain : IDisposable
+    public partial class JalnerioMain : IDisposable
     {
         /// <summary>
         /// Shared device model. BaseTypeID is read from its DeviceData when publishing, and
         /// BaseWheelData is both replaced with each published model and used as the source of
         /// calibration and the fallback result in PopulateWheelBaseData.
         /// </summary>
-        public static FantecDeviceModel fanatecDeviceModel;
         /// <summary>
         /// Wheel base device. When it, its Sdk or its tuning menu is null,
         /// PublishUpdatedTuningSettings returns without publishing anything.
@@ -263,7 +259,7 @@ namespace DalviDex
                 tMax.CurrentMaxTorque = m_deviceWheelBase.Sdk.CurrentMaxTorque;
                 tMax.IsHighTorqueMode = IsHighTorqueMode();
                 // The first max torque publish always passes false, so it happens even when the
-                // rest of the method later fails, for example when fanatecDeviceModel is null.
+                // rest of the method later fails, for example when jalnerioDeviceModel is null.
                 this.PublishMaxTorqueModel(tMax, false);
 
                 //CALIBRATIONS
@@ -275,11 +271,11 @@ namespace DalviDex
                 // Stored before CalibrationSettings is assigned on the next line.
                 currentTunningSettings = baseWheelModel;
                 baseWheelModel.CalibrationSettings = calMotorSensor;
-                fanatecDeviceModel.BaseWheelData = baseWheelModel;
-                // BaseTypeID requires fanatecDeviceModel and its DeviceData to be set. If either
+                jalnerioDeviceModel.BaseWheelData = baseWheelModel;
+                // BaseTypeID requires jalnerioDeviceModel and its DeviceData to be set. If either
                 // is missing, the exception lands in the catch below after the model was already
-                // stored in fanatecDeviceModel or failed there.
-                this.PublishTuningSettingModel(baseWheelModel, fanatecDeviceModel.DeviceData.BaseTypeID, publishToMobile);
+                // stored in jalnerioDeviceModel or failed there.
+                this.PublishTuningSettingModel(baseWheelModel, jalnerioDeviceModel.DeviceData.BaseTypeID, publishToMobile);
                 // Second max torque publish, this time following publishToMobile, so it goes out
                 // after the tuning settings.
                 this.PublishMaxTorqueModel(tMax, publishToMobile);
@@ -288,7 +284,7 @@ namespace DalviDex
             {
                 // The log entry holds the full exception text followed by the inner exception, and
                 // the error goes no further.
-                LogHelper.LogHelper.Instance.LogAsync("FanatecMain: PublishUpdatedTuningSettings :" + e.ToString() + e.InnerException, true);
+                LogHelper.LogHelper.Instance.LogAsync("JalnerioMain: PublishUpdatedTuningSettings :" + e.ToString() + e.InnerException, true);
             }
         }
 
@@ -331,13 +327,13 @@ namespace DalviDex
             {
                 // Failures in a listener or in building the model are logged here and not
                 // rethrown.
-                LogHelper.LogHelper.Instance.LogAsync("FanatecMain: PublishTuningSettingModel: " + e.ToString() + e.InnerException, true);
+                LogHelper.LogHelper.Instance.LogAsync("JalnerioMain: PublishTuningSettingModel: " + e.ToString() + e.InnerException, true);
             }
         }
 
         /// <summary>
         /// Builds the tuning model for callers that need it returned. Calibration is not read here
-        /// but copied from fanatecDeviceModel.BaseWheelData. On any exception it returns the last
+        /// but copied from jalnerioDeviceModel.BaseWheelData. On any exception it returns the last
         /// stored BaseWheelData instead of a partial model. m_deviceWheelBase and its Sdk must be
         /// set, since they are dereferenced before any check.
         /// </summary>
@@ -355,7 +351,7 @@ namespace DalviDex
                 }
 
                 // Runs before the tuning menu is read. The calibration assigned further down is
-                // taken from fanatecDeviceModel.BaseWheelData.
+                // taken from jalnerioDeviceModel.BaseWheelData.
                 this.PopulateDeviceCalibrations();
                 // Called before any tuning-menu field is read below, so it must stay ahead of the
                 // two initializers.
@@ -517,8 +513,8 @@ namespace DalviDex
                 }
 
                 // Calibration is reused from the stored device model, not read from the device
-                // here. A null fanatecDeviceModel at this point leads to the catch path.
-                baseWheel.CalibrationSettings = fanatecDeviceModel.BaseWheelData.CalibrationSettings;
+                // here. A null jalnerioDeviceModel at this point leads to the catch path.
+                baseWheel.CalibrationSettings = jalnerioDeviceModel.BaseWheelData.CalibrationSettings;
 
                 // The returned model also becomes the shared current settings, replacing whatever
                 // PublishUpdatedTuningSettings stored.
@@ -527,11 +523,11 @@ namespace DalviDex
             }
             catch (Exception e)
             {
-                LogHelper.LogHelper.Instance.LogAsync("FanatecMain: PopulateWheelBaseData :" + e.ToString() + e.InnerException, true);
+                LogHelper.LogHelper.Instance.LogAsync("JalnerioMain: PopulateWheelBaseData :" + e.ToString() + e.InnerException, true);
 
                 // Fallback is the last model stored by PublishUpdatedTuningSettings. That can be
                 // older than the device state, or different in mode.
-                return fanatecDeviceModel.BaseWheelData;
+                return jalnerioDeviceModel.BaseWheelData;
             }
         }
 

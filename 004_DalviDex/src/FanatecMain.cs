@@ -11,7 +11,7 @@
  */
 using DalviDex;
 using DalviDex.Model;
-using FanatecSdkDll;
+using JalnerioSdkDll;
 using LogHelper;
 using System;
 using System.Collections.Generic;
@@ -26,12 +26,11 @@ using System.Threading.Tasks;
 
 using static LogHelper.LogHelper;
 using static DalviDex.Win32;
-using static FanatecSdkDll.Models.ConstDataFromDDKHeaders;
-using static FanatecSdkDll.Models.FSDeviceConstant;
+using static JalnerioSdkDll.JalnerioSdkLibAdapter;
 
 namespace DalviDex
 {
-    public partial class FanatecMain : IDisposable
+    public partial class JalnerioMain : IDisposable
     {
         public static int? brakePressure;
 
@@ -69,13 +68,13 @@ namespace DalviDex
         public static bool IsShifterModeChanged = false;
 
         // Instance Variables: DMX-553: Ability to switch between USB & COM mode, without UI freeze
-        public static FantecDeviceModel fanatecDeviceModel;
+        public static TorroroDeviceModel jalnerioDeviceModel;
 
-        // DMX-553: Rather than switching device, simply persist it at FanatecMain instance level.
+        // DMX-553: Rather than switching device, simply persist it at JalnerioMain instance level.
         public static FSSidePanel m_sidepanel;
 
         // QAT-826: Pro 1 - WPF App Crash on switching back and forth between modes
-        private FanatecSdkLibAdapter.CallbackOnPPCalibrationMessage m_CallbackOnCalibrationMsg;
+        private JalnerioSdkLibAdapter.CallbackOnPPCalibrationMessage m_CallbackOnCalibrationMsg;
 
         /// <summary>
         /// All four adapters are created in the constructor. CheckForUpdates uses only the software
@@ -226,13 +225,13 @@ namespace DalviDex
         /// LoadAttachedDevices runs, and m_HidContainer is assigned directly through the ref
         /// argument. The handlers therefore start working as soon as the container is constructed.
         /// </summary>
-        public FanatecMain()
+        public JalnerioMain()
         {
             softwareUpdaterAdapter = new SoftwareUpdateAdapter();
             firmwareUpdaterAdapter = new FirmwareUpdateAdapter();
             firmwareVersionAdapter = new FirmwareVersionAdapter();
             changeLogAdapter = new ChangeLogAdapter();
-            // m_sidepanel is static, so every new FanatecMain replaces the side panel that all
+            // m_sidepanel is static, so every new JalnerioMain replaces the side panel that all
             // instances share.
             m_sidepanel = new FSSidePanel(this);
             FSDeviceSdk.HotKeyChanged += FSDeviceSdk_HotKeyChanged;
@@ -249,7 +248,7 @@ namespace DalviDex
                     // Nothing further happens unless the container accepts the path.
                     if (m_HidContainer.RegisterDevice(devicePath))
                     {
-                        FantecDeviceModel deviceDetected = this.ConstructFanatecDeviceInfo();
+                        TorroroDeviceModel deviceDetected = this.ConstructJalnerioDeviceInfo();
                         // Models that have no DeviceData, or whose Name is "Not Available", are
                         // neither added nor published.
                         if (deviceDetected.DeviceData != null && deviceDetected.DeviceData.Name != "Not Available")
@@ -261,7 +260,7 @@ namespace DalviDex
                             if (findMatch == null)
                             {
                                 // Both DeviceID and DeviceName are overwritten with the raw
-                                // notification path, whatever ConstructFanatecDeviceInfo put
+                                // notification path, whatever ConstructJalnerioDeviceInfo put
                                 // there.
                                 deviceDetected.DeviceData.DeviceID = devicePath;
                                 deviceDetected.DeviceData.DeviceName = devicePath;
@@ -284,20 +283,20 @@ namespace DalviDex
                                 //in the m_ConnectedDevices list, but it doesn't raise USB Pedals plug event. Reason for this is if there is a PortCOM adapter connected,
                                 //it is possible that the same INstanceNode would be related to the pedals connected via PortCOM adapter. Therefore, we need to explicitly
                                 //update pedals information and send it to WPF.
-                                if (m_deviceUsbPedals != null && fanatecDeviceModel != null && fanatecDeviceModel.PedalsData != null && fanatecDeviceModel.PedalsData.IsPedalsConnectedViaUsb == true)
+                                if (m_deviceUsbPedals != null && jalnerioDeviceModel != null && jalnerioDeviceModel.PedalsData != null && jalnerioDeviceModel.PedalsData.IsPedalsConnectedViaUsb == true)
                                 {
                                     // The USB flag is reassigned after the data is rebuilt: from
                                     // the SDK when a USB pedal device with an Sdk exists,
                                     // otherwise false. This way the published model shows the
                                     // current connection.
-                                    fanatecDeviceModel.PedalsData = PopulateUSBPedalsData();
-                                    fanatecDeviceModel.PedalsData.IsPedalsConnectedViaUsb = m_deviceUsbPedals != null && m_deviceUsbPedals.Sdk != null ? m_deviceUsbPedals.Sdk.IsPedalsConnectedViaUsb : false;
-                                    PublishPedalsChangeEvent(fanatecDeviceModel.PedalsData);
+                                    jalnerioDeviceModel.PedalsData = PopulateUSBPedalsData();
+                                    jalnerioDeviceModel.PedalsData.IsPedalsConnectedViaUsb = m_deviceUsbPedals != null && m_deviceUsbPedals.Sdk != null ? m_deviceUsbPedals.Sdk.IsPedalsConnectedViaUsb : false;
+                                    PublishPedalsChangeEvent(jalnerioDeviceModel.PedalsData);
 
                                     // The pedal type is compared by the enum member's name string.
                                     // Pedals of that type get the podium data published, followed
                                     // by a firmware retry when the firmware data is missing.
-                                    if (fanatecDeviceModel.PedalsData.PedalTypeName == FSPedalsType.FS_PEDALSTYPE_PDP.ToString())
+                                    if (jalnerioDeviceModel.PedalsData.PedalTypeName == FS_PEDALS_TYPE.FS_PEDALSTYPE_PDP.ToString())
                                     {
                                         var podiumData = PopulatePodiumPedalsData();
                                         PublishPodiumPedalsEvent(podiumData);
@@ -385,11 +384,11 @@ namespace DalviDex
                             removedDevice = m_ConnectedDevices.FirstOrDefault();
                             if (removedDevice != null)
                             {
-                                if (fanatecDeviceModel != null && fanatecDeviceModel.PedalsData != null)
+                                if (jalnerioDeviceModel != null && jalnerioDeviceModel.PedalsData != null)
                                 {
                                     // The entry now shares the cached PedalsData object; it is not
                                     // a copy.
-                                    removedDevice.PedalsData = fanatecDeviceModel.PedalsData;
+                                    removedDevice.PedalsData = jalnerioDeviceModel.PedalsData;
                                 }
                                 if (removedDevice.PedalsData != null)
                                 {
@@ -434,7 +433,7 @@ namespace DalviDex
                                     removedDevice.ShifterData = null;
                                 }
                             }
-                            // Reset Calibration Variable from Fanatec Main.
+                            // Reset Calibration Variable from JalnerioMain.
                             CurrentCalibrationValue = 2530;
 
                             // Reset the handbrake slider to zero
@@ -442,7 +441,7 @@ namespace DalviDex
                         }
                     }
                     // Runs for every removal, whether or not an entry matched the path.
-                    FanatecDeviceInstanceCreator.RemoveInstance();
+                    JalnerioDeviceInstanceCreator.RemoveInstance();
                     if (consolePrune)
                     {
                         PublishDeviceList();
@@ -494,7 +493,7 @@ namespace DalviDex
             // found raise no CollectionChanged, so the handler is called directly with null sender
             // and null arguments, and it must accept both.
             hidContainer.ListDevice.CollectionChanged += ListDevice_CollectionChanged;
-            m_ConnectedDevices = new List<FantecDeviceModel>();
+            m_ConnectedDevices = new List<TorroroDeviceModel>();
             if (hidContainer.ListDevice.Count > 0)
             {
                 // If the caller app, instanciated before the device has been added.
@@ -530,7 +529,7 @@ namespace DalviDex
         /// calibration, tuning, wheel, mouse, torque, pedals, shifter and force feedback data in
         /// sequence. Any exception ends the sequence and is only logged.
         /// </summary>
-        public void PublishDeviceDetectionEvent(FantecDeviceModel args)
+        public void PublishDeviceDetectionEvent(TorroroDeviceModel args)
         {
             try
             {
@@ -556,31 +555,31 @@ namespace DalviDex
                     PublishSteeringWheelBaseData(args.SteeringWheel.steeringWheelBaseData);
                     PublishSteeringMouseData(args.MouseEmulation);
 
-                    // The guard checks the cached fanatecDeviceModel, but the torque data sent
+                    // The guard checks the cached jalnerioDeviceModel, but the torque data sent
                     // comes from args. The shifter branch below works the same way.
-                    if (fanatecDeviceModel != null && fanatecDeviceModel.MaxTorqueData != null)
+                    if (jalnerioDeviceModel != null && jalnerioDeviceModel.MaxTorqueData != null)
                     {
                         PublishMaxTorqueModel(args.MaxTorqueData, false);
                     }
-                    if (fanatecDeviceModel != null && fanatecDeviceModel.PedalsData != null)
+                    if (jalnerioDeviceModel != null && jalnerioDeviceModel.PedalsData != null)
                     {
-                        PublishPedalsChangeEvent(fanatecDeviceModel.PedalsData);
+                        PublishPedalsChangeEvent(jalnerioDeviceModel.PedalsData);
 
                         // Pedals of the PDP type get podium data and a firmware retry; other
                         // pedals get their tuning settings, when present.
-                        if (fanatecDeviceModel.PedalsData.PedalTypeName == FSPedalsType.FS_PEDALSTYPE_PDP.ToString())
+                        if (jalnerioDeviceModel.PedalsData.PedalTypeName == FS_PEDALS_TYPE.FS_PEDALSTYPE_PDP.ToString())
                         {
                             var podiumData = PopulatePodiumPedalsData();
                             PublishPodiumPedalsEvent(podiumData);
                             PodiumPedalsFirmwareRetryIfMissing(podiumData);
                         }
-                        else if (fanatecDeviceModel.PedalsTuningSetting != null)
+                        else if (jalnerioDeviceModel.PedalsTuningSetting != null)
                         {
-                            PublishPedalsTuningSettingsChangeEvent(fanatecDeviceModel.PedalsTuningSetting);
+                            PublishPedalsTuningSettingsChangeEvent(jalnerioDeviceModel.PedalsTuningSetting);
                         }
                     }
 
-                    if (fanatecDeviceModel != null && fanatecDeviceModel.ShifterData != null)
+                    if (jalnerioDeviceModel != null && jalnerioDeviceModel.ShifterData != null)
                     {
                         PublishShifterChangeEvent(args.ShifterData);
                     }
@@ -655,7 +654,7 @@ namespace DalviDex
         /// </summary>
         public void PublishPedalsChangeEvent(object args)
         {
-            if (args != null && args is PedalsModel && fanatecDeviceModel != null && fanatecDeviceModel.DeviceData != null && fanatecDeviceModel.PedalsData != null && fanatecDeviceModel.PedalsData.IsPedalsConnectedViaUsb == false && fanatecDeviceModel.DeviceData.IsConnected == false)
+            if (args != null && args is PedalsModel && jalnerioDeviceModel != null && jalnerioDeviceModel.DeviceData != null && jalnerioDeviceModel.PedalsData != null && jalnerioDeviceModel.PedalsData.IsPedalsConnectedViaUsb == false && jalnerioDeviceModel.DeviceData.IsConnected == false)
             {
                 args = ResetPedalsValueOnDeviceRemove((PedalsModel)args);
             }
@@ -673,13 +672,13 @@ namespace DalviDex
 
         /// <summary>
         /// DMX-1407: Build the pedal/hand-brake pressure model from the already-cached
-        /// fanatecDeviceModel.PedalsData.
+        /// jalnerioDeviceModel.PedalsData.
         /// </summary>
         private PedalsPressureModel BuildPedalsPressureModel()
         {
             // Returns an empty model when no pedals data is cached. Otherwise it copies the six
             // current pressure values into a new model.
-            var p = fanatecDeviceModel?.PedalsData;
+            var p = jalnerioDeviceModel?.PedalsData;
             if (p == null)
             {
                 return new PedalsPressureModel();
@@ -750,7 +749,7 @@ namespace DalviDex
         {
             System.Threading.Interlocked.Exchange(ref _highFreqFlushArmed, 0);
             try { FlushPendingHighFrequencyEvents(); }
-            catch (Exception ex) { LogHelper.LogHelper.Instance.LogAsync($@"FanatecMain: HighFreqFlushTick: {ex.Message}", false); }
+            catch (Exception ex) { LogHelper.LogHelper.Instance.LogAsync($@"JalnerioMain: HighFreqFlushTick: {ex.Message}", false); }
             EnsureHighFreqFlushScheduled();
         }
 
@@ -837,7 +836,7 @@ namespace DalviDex
             {
                 lock (lockSteeringWheelChange)
                 {
-                    StateData sd = fanatecDeviceModel?.SteeringWheel?.stateData;
+                    StateData sd = jalnerioDeviceModel?.SteeringWheel?.stateData;
                     if (sd == null)
                     {
                         return;
@@ -863,7 +862,7 @@ namespace DalviDex
             }
             catch (Exception e)
             {
-                LogHelper.LogHelper.Instance.LogAsync($@"FanatecMain: RepublishSteeringStateToUI: {e.Message}", true);
+                LogHelper.LogHelper.Instance.LogAsync($@"JalnerioMain: RepublishSteeringStateToUI: {e.Message}", true);
             }
         }
 
@@ -878,7 +877,7 @@ namespace DalviDex
         {
             // An empty list is used when any link in the chain is null, so the model never carries
             // null buttons.
-            var buttons = fanatecDeviceModel?.SteeringWheel?.stateData?.Buttons ?? new List<ButtonModel>();
+            var buttons = jalnerioDeviceModel?.SteeringWheel?.stateData?.Buttons ?? new List<ButtonModel>();
             return new SteeringButtonsModel { Buttons = buttons };
         }
 
@@ -1012,7 +1011,7 @@ namespace DalviDex
             }
             catch (Exception ex)
             {
-                LogHelper.LogHelper.Instance.LogAsync($@"FanatecMain: BaseDataFlushTick: {ex.Message}", false);
+                LogHelper.LogHelper.Instance.LogAsync($@"JalnerioMain: BaseDataFlushTick: {ex.Message}", false);
             }
             // Runs after the try block, so a republish that is still pending is rescheduled even
             // if an exception was logged.
@@ -1044,7 +1043,7 @@ namespace DalviDex
         public event EventHandler<object> MobileTuningsSettingsChangedEvent;
 
         /// <summary>
-        /// A static event, so its subscribers are shared by every FanatecMain instance.
+        /// A static event, so its subscribers are shared by every JalnerioMain instance.
         /// </summary>
         public static event EventHandler<object> TuningSettingUpdatedEvent;
 

@@ -18,8 +18,8 @@ namespace DalviDex
     public class FirmwareUpdateAdapter
     {
         private bool IsDownloaded = false;
-        private string ReleaseBucketUrl = "https://fw-release.example/";
-        private string PreReleaseBucketUrl = "https://fw-prerelease.example/";
+        private string ReleaseBucketUrl = System.Configuration.ConfigurationManager.AppSettings["FirmwareReleaseUrl"] ?? "https://fw-release.example/";
+        private string PreReleaseBucketUrl = System.Configuration.ConfigurationManager.AppSettings["FirmwarePreReleaseUrl"] ?? "https://fw-prerelease.example/";
         public static event EventHandler<object>? FirmwareUpdateEvent;
         private string folderFilePath = Environment.GetEnvironmentVariable("PUBLIC") + @"\Jalnerio\Firmware";
         private string FirwareTrackerJsonPath = Environment.GetEnvironmentVariable("PUBLIC") + @"\Jalnerio\Firmware\fw_download_FirwareTracker.json";
@@ -464,7 +464,7 @@ namespace DalviDex
             {
                 FileName = helperPath,
                 UseShellExecute = true,
-                Verb = "runas",
+                Verb = OperatingSystem.IsWindows() ? "runas" : string.Empty, // elevation is Windows-only; elsewhere it throws
                 WindowStyle = ProcessWindowStyle.Normal
             };
 
@@ -548,7 +548,7 @@ namespace DalviDex
                     await DeleteFileWithRetryAsync(file);
                 }
 
-                string ProgramDataTempFolder = Environment.GetEnvironmentVariable("PUBLIC") + @"\Jalnerio\Firmware\Temp\";
+                string ProgramDataTempFolder = Path.Combine(folderFilePath, "Temp");
                 if (Directory.Exists(ProgramDataTempFolder))
                 {
                     Directory.Delete(ProgramDataTempFolder, true);

@@ -11,7 +11,7 @@
  */
 using System.Text.Json;
 using LogHelper;
-using JalnerioSdkDll.JalnerioSdkLibAdapter;
+using static JalnerioSdkDll.JalnerioSdkLibAdapter;
 using DalviDex.Model;
 
 namespace DalviDex

@@ -9,7 +9,6 @@
  * handbrake, shifter and pedal updates finish by unregistering the device's HID path from
  * m_HidContainer.
  */
-using HidApi;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;

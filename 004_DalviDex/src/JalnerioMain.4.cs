@@ -9,7 +9,6 @@
  * a create/release pair that keeps m_ConnectedDevices and the UIDeviceData subscription in step.
  */
 using DalviDex;
-using DalviDex.Commands;
 using DalviDex.Model;
 using JalnerioSdkDll;
 using LogHelper;
@@ -156,7 +155,7 @@ namespace DalviDex
                 Thread.Sleep(100);
                 currentTunningSettings = null;
                 jalnerioDeviceModel.BaseWheelData = PopulateWheelBaseData();
-                Model.Settings.IsDeviceStateChanged = false;
+                Settings.IsDeviceStateChanged = false;
                 // CurrentMaxTorque is read after the write and the pause, so the published value
                 // reflects the new FOR, FFB and FFS. MaxTorqueData is created on first use.
                 if (MaxTorqueChange && m_deviceWheelBase != null && m_deviceWheelBase.Sdk != null)
@@ -174,7 +173,7 @@ namespace DalviDex
                 {
                     // A changed SEN value also pushes the steering wheel calibration, flagged as
                     // coming from a tuning write.
-                    PushSteeringWheelCalibration(onWriteTunningSettings: true);
+                    PushSteeringWheelCalibration(alwaysExecute: true);
                 }
 
                 if (TuningSettingUpdatedEvent != null)
@@ -261,7 +260,7 @@ namespace DalviDex
                     {
                         m_sidepanel.CopyUsbHandbrakeFirmwareInformation();
                     }
-                    FantecDeviceModel controllerInfo = null;
+                    TorroroDeviceModel controllerInfo = null;
                     // The controllers list entry for the wheel base is found by comparing device
                     // paths without regard to case. It stays null when there is no wheel base or
                     // no entry matches.
@@ -294,7 +293,7 @@ namespace DalviDex
                         else
                         {
                             m_ConnectedDevices.Clear();
-                            controllerInfo = new FantecDeviceModel() { DeviceData = new DeviceModel { Mode = "PlayStation" } };
+                            controllerInfo = new TorroroDeviceModel() { DeviceData = new DeviceModel { Mode = "PlayStation" } };
                             m_ConnectedDevices.Add(controllerInfo);
                         }
                         if (flags.IsDeviceWheelModePlayStation)
@@ -336,7 +335,7 @@ namespace DalviDex
                         else
                         {
                             m_ConnectedDevices.Clear();
-                            controllerInfo = new FantecDeviceModel() { DeviceData = new DeviceModel { Mode = "XBox" } };
+                            controllerInfo = new TorroroDeviceModel() { DeviceData = new DeviceModel { Mode = "XBox" } };
                             m_ConnectedDevices.Add(controllerInfo);
                         }
                         if (flags.IsDeviceWheelModeXbox)
@@ -401,8 +400,8 @@ namespace DalviDex
                 {
                     // The shifter data is taken from a freshly built device model, and the rest of
                     // that model is discarded.
-                    FantecDeviceModel fantecDevice = PopulateUSBShifterData();
-                    jalnerioDeviceModel.ShifterData = fantecDevice.ShifterData;
+                    TorroroDeviceModel deviceModel = PopulateUSBShifterData();
+                    jalnerioDeviceModel.ShifterData = deviceModel.ShifterData;
                     PublishShifterChangeEvent(jalnerioDeviceModel.ShifterData);
                 }
             }
@@ -449,7 +448,7 @@ namespace DalviDex
         /// <summary>
         /// Remove Console-mode devices with empty paths and reset lagging Console-mode devices back to PC.
         /// </summary>
-        internal static bool ClearConsoleModeOnRemove(List<FantecDeviceModel> devices, string removedDevicePath)
+        internal static bool ClearConsoleModeOnRemove(List<TorroroDeviceModel> devices, string removedDevicePath)
         {
             if (devices == null || string.IsNullOrEmpty(removedDevicePath))
                 return false;
@@ -461,7 +460,7 @@ namespace DalviDex
             bool hasChanges = devices.RemoveAll(x => (x.DeviceData.Mode == "PlayStation" || x.DeviceData.Mode == "XBox") && string.IsNullOrEmpty(x.DevicePath)) > 0;
             // After RemoveAll, every console-mode entry left has a path; each is reset to "PC".
             // Only the mode is changed, so the list is not modified while it is enumerated.
-            foreach (FantecDeviceModel device in devices.Where(x => x.DeviceData.Mode == "PlayStation" || x.DeviceData.Mode == "XBox"))
+            foreach (TorroroDeviceModel device in devices.Where(x => x.DeviceData.Mode == "PlayStation" || x.DeviceData.Mode == "XBox"))
             {
                 device.DeviceData.Mode = "PC";
                 hasChanges = true;
@@ -474,12 +473,12 @@ namespace DalviDex
             // published, so subscribers still receive a detection event.
             if (m_ConnectedDevices == null || !m_ConnectedDevices.Any())
             {
-                PublishDeviceDetectionEvent(new FantecDeviceModel { DeviceData = new DeviceModel() { IsConnected = false, Mode = "PC" } });
+                PublishDeviceDetectionEvent(new TorroroDeviceModel { DeviceData = new DeviceModel() { IsConnected = false, Mode = "PC" } });
             }
             else
             {
                 // to access a copy of m_ConnectedDevices due to collection may not modified if i publish non struct data even in foreach 
-                foreach (FantecDeviceModel info in m_ConnectedDevices.ToList())
+                foreach (TorroroDeviceModel info in m_ConnectedDevices.ToList())
                 {
                     // event for Device detection
                     PublishDeviceDetectionEvent(info);
@@ -507,7 +506,7 @@ namespace DalviDex
                 info.FirmwareVersionUsbPedals = m_sidepanel.FirmwareVersionUsbPedals;
                 info.FirmwareVersionUsbShifter = m_sidepanel.FirmwareVersionUsbShifter;
                 info.FirmwareVersionUsbHandbrake = m_sidepanel.FirmwareVersionUsbHandbrake;
-                info.AppVersion = DalviDex.Model.Settings.AppVersion;
+                info.AppVersion = DalviDex.Settings.AppVersion;
             }
             PublishDriverVersionDisplayEvent(info);
         }
@@ -568,7 +567,7 @@ namespace DalviDex
             {
                 // The page is captured before the restart so it can be put back after the devices
                 // reload.
-                var LastPageInfo = Model.Settings.CurrentPage;
+                var LastPageInfo = Settings.CurrentPage;
 
                 using (ServiceController controller = new ServiceController(serviceName))
                 {
@@ -591,7 +590,7 @@ namespace DalviDex
                     PublishDeviceList();
 
                     // To endure last screen after restart of service
-                    Model.Settings.CurrentPage = string.IsNullOrWhiteSpace(LastPageInfo) ? CurrentPage.WheelBase.ToString() : LastPageInfo;
+                    Settings.CurrentPage = string.IsNullOrWhiteSpace(LastPageInfo) ? CurrentPage.WheelBase.ToString() : LastPageInfo;
                 }
             }
             catch (Exception) { }
@@ -733,9 +732,9 @@ namespace DalviDex
             {
                 // An entry with the same symbolic link is replaced rather than duplicated. The new
                 // entry is added and published even when no old one existed.
-                FantecDeviceModel existingInfo = m_ConnectedDevices.FirstOrDefault(x => x.DevicePath == m_deviceUsbHandbrake.Hid.SymbolicLinkName);
+                TorroroDeviceModel existingInfo = m_ConnectedDevices.FirstOrDefault(x => x.DevicePath == m_deviceUsbHandbrake.Hid.SymbolicLinkName);
 
-                FantecDeviceModel controllerInfo = ConstructJalnerioDeviceInfo();
+                TorroroDeviceModel controllerInfo = ConstructJalnerioDeviceInfo();
                 if (existingInfo != null)
                 {
                     m_ConnectedDevices.Remove(existingInfo);
@@ -785,9 +784,9 @@ namespace DalviDex
 
             if (m_ConnectedDevices != null && m_deviceUsbShifter != null)
             {
-                FantecDeviceModel existingInfo = m_ConnectedDevices.FirstOrDefault(x => x.DevicePath == m_deviceUsbShifter.Hid.SymbolicLinkName);
+                TorroroDeviceModel existingInfo = m_ConnectedDevices.FirstOrDefault(x => x.DevicePath == m_deviceUsbShifter.Hid.SymbolicLinkName);
 
-                FantecDeviceModel controllerInfo = ConstructJalnerioDeviceInfo();
+                TorroroDeviceModel controllerInfo = ConstructJalnerioDeviceInfo();
                 if (existingInfo != null)
                 {
                     m_ConnectedDevices.Remove(existingInfo);

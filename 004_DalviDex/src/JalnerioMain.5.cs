@@ -9,15 +9,11 @@
  * its Create in reverse order and nulls the field, so the slot reads as empty again.
  */
 using System.Text.Json;
-using DirectInputDotNet;
 using DalviDex.Model;
 using JalnerioSdkDll;
 using LogHelper;
-using FSCSLib;
-using SharpGen.Runtime.Win32;
 using AutoMapper;
 using static JalnerioSdkDll.FSWheelSettings;
-using DalviDex.Mapper;
 
 namespace DalviDex
 {

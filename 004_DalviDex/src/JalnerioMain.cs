@@ -14,9 +14,7 @@ using System.Runtime.InteropServices;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
-using DalviDex.FSSDK;
 using DalviDex.Model;
-using FSLib;
 using LogHelper;
 namespace DalviDex
 {
@@ -290,7 +288,7 @@ namespace DalviDex
 		/// device already marked disconnected and without pedals via the wheel base. A failure,
 		/// such as null DeviceData, is logged with the error flag set.
 		/// </summary>
-		public void PublishDeviceUnPluggedEvent(FantecDeviceModel args)
+		public void PublishDeviceUnPluggedEvent(TorroroDeviceModel args)
 		{
 			try
 			{

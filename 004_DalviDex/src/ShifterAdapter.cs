@@ -7,12 +7,9 @@
  * shared by every caller and device. UpdateShifterSettings acts only on message type 1, which
  * switches the USB adapter into bootloader mode.
  */
-using EasyPedalConfigurator;
 using DalviDex.Model;
-using DalviDex.Utility;
 using JalnerioSdkDll;
 using LogHelper;
-using static DalviDex.LoadCalibrationFile.ConfigFile;
 
 namespace DalviDex
 {
@@ -78,12 +75,12 @@ namespace DalviDex
             return -1;
         }
 
-        public static void GetUSBGearPositionChange(FSDevice m_deviceUsbShifter, ref bool isGearPositionChanged)
+        public static int GetUSBGearPositionChange(FSDevice m_deviceUsbShifter, ref bool isGearPositionChanged)
         {
             if (m_deviceUsbShifter == null)
             {
                 isGearPositionChanged = false;
-                return;
+                return sldGearPosition;
             }
             int value = GetUSBGearPosition(m_deviceUsbShifter);
             // Example: stored -1, button 3 pressed, so the field becomes 3 and the flag is set to
@@ -93,16 +90,17 @@ namespace DalviDex
                 sldGearPosition = value;
                 isGearPositionChanged = true;
             }
+            return sldGearPosition;
         }
 
-        public static void GetUSBConnectionChange(FSDevice m_deviceUsbShifter, ref bool isUSBConnectionChanged)
+        public static bool GetUSBConnectionChange(FSDevice m_deviceUsbShifter, ref bool isUSBConnectionChanged)
         {
             // A missing device or SDK leaves the stored connection state untouched and reports no
             // change.
             if (m_deviceUsbShifter == null || m_deviceUsbShifter.Sdk == null)
             {
                 isUSBConnectionChanged = false;
-                return;
+                return sldIsShifterViaUSBConnected;
             }
             bool value = m_deviceUsbShifter.Sdk.IsShifterConnectedViaUsb;
             if (sldIsShifterViaUSBConnected != value)
@@ -110,14 +108,15 @@ namespace DalviDex
                 sldIsShifterViaUSBConnected = value;
                 isUSBConnectionChanged = true;
             }
+            return sldIsShifterViaUSBConnected;
         }
 
-        public static void GetShifterModeHConnectedViaUSB(FSDevice m_deviceUsbShifter, ref bool isShifterModeHConnectedViaUSBChanged)
+        public static bool GetShifterModeHConnectedViaUSB(FSDevice m_deviceUsbShifter, ref bool isShifterModeHConnectedViaUSBChanged)
         {
             if (m_deviceUsbShifter == null)
             {
                 isShifterModeHConnectedViaUSBChanged = false;
-                return;
+                return sldIsShifterModeH;
             }
             bool value = m_deviceUsbShifter.Sdk.IsShifterModeHConnectedViaUSB;
             if (sldIsShifterModeH != value)
@@ -125,14 +124,15 @@ namespace DalviDex
                 sldIsShifterModeH = value;
                 isShifterModeHConnectedViaUSBChanged = true;
             }
+            return sldIsShifterModeH;
         }
 
-        public static void GetShifterViaUSBCalibrationRequired(FSDevice m_deviceUsbShifter, ref bool isShifterViaUSBCalibrationRequiredChanged)
+        public static bool GetShifterViaUSBCalibrationRequired(FSDevice m_deviceUsbShifter, ref bool isShifterViaUSBCalibrationRequiredChanged)
         {
             if (m_deviceUsbShifter == null)
             {
                 isShifterViaUSBCalibrationRequiredChanged = false;
-                return;
+                return sldIsShifterViaUSBCalibrationRequired;
             }
             bool value = m_deviceUsbShifter.Sdk.IsShifterViaUSBCalibrationRequired;
             if (sldIsShifterViaUSBCalibrationRequired != value)
@@ -140,6 +140,7 @@ namespace DalviDex
                 sldIsShifterViaUSBCalibrationRequired = value;
                 isShifterViaUSBCalibrationRequiredChanged = true;
             }
+            return sldIsShifterViaUSBCalibrationRequired;
         }
 
         public static void UpdateShifterSettings(ShifterSettingsModel receivedMessage, FSDevice m_deviceUsbShifter)

@@ -8,7 +8,7 @@
  * the tracker to pick the next step. Failure paths clean up files and loop back into
  * CheckUpdateStatus, and a lock file keeps a second process out of the download step.
  */
-using DalviDex.Helper;
+using WixSharp.Helpers;
 using DalviDex.Model;
 using LogHelper;
 using Newtonsoft.Json;
@@ -59,13 +59,13 @@ namespace DalviDex
         /// <summary>
         /// Used by CheckUpdateAvaialable unless IsPreprodFilePresent finds the marker file.
         /// </summary>
-        string ReleaseVersionUrl = "https://updates.example/release.json";//production
+        string ReleaseVersionUrl = System.Configuration.ConfigurationManager.AppSettings["SoftwareReleaseUrl"] ?? "https://updates.example/release.json";//production
 
         /// <summary>
         /// Used instead of the release manifest only while preprod.json exists in the installer
         /// folder.
         /// </summary>
-        string PreReleaseVersionUrl = "https://preview-updates.example/release.json";//Preproduction
+        string PreReleaseVersionUrl = System.Configuration.ConfigurationManager.AppSettings["SoftwarePreReleaseUrl"] ?? "https://preview-updates.example/release.json";//Preproduction
 
         /// <summary>
         /// Built from the PUBLIC environment variable; it holds the tracker, the lock file, the

@@ -10,7 +10,7 @@
  */
 using System;
 using System.Xml;
-using JalnerioSdkDll.JalnerioSdkLibAdapter;
+using static JalnerioSdkDll.JalnerioSdkLibAdapter;
 
 namespace DalviDex
 {

@@ -13,7 +13,6 @@ using System.IO.Compression;
 using System.Runtime.InteropServices;
 using System.Globalization;
 using LogHelper;
-using DalviDex.Devices.DeviceComm;
 
 namespace DalviDex
 {

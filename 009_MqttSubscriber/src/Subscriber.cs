@@ -1,6 +1,6 @@
 using System.Text;
 using LogHelper;
-using MQTTnet.Client;
+using MQTTnet;
 using MqttPublisher;
 
 namespace MqttSubscriber

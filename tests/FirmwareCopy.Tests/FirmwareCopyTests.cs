@@ -4,11 +4,11 @@ using System.IO;
 
 namespace FirmwareCopyTests
 {
-    // FirmwareCopy works on fixed C:\ paths; on Linux each is one directory literally named so,
-    // under the working folder it is started in.
+    // FirmwareCopy works on fixed C:\ paths and on the Temp folder of %PUBLIC%\Jalnerio\Firmware; on
+    // Linux each is one directory literally named so, under the working folder it is started in.
     public class FirmwareCopyTests : IDisposable
     {
-        private const string TempDir = @"C:\Users\Public\Jalnerio\Firmware\Temp";
+        private static readonly string TempDir = Path.Combine(@"C:\Users\Public\Jalnerio\Firmware", "Temp");
         private const string FwDir = @"C:\Program Files\Jalnerio\Jalnerio Wheel\fw";
         private const string PrevDir = @"C:\Program Files\Jalnerio\Jalnerio Wheel\fw\PreviousFirmwares\4";
 
@@ -33,6 +33,7 @@ namespace FirmwareCopyTests
         {
             var dll = Path.Combine(AppContext.BaseDirectory, "FirmwareCopy.dll");
             var psi = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { WorkingDirectory = m_Work };
+            psi.Environment["PUBLIC"] = @"C:\Users\Public";
             using var p = Process.Start(psi);
             Assert.True(p.WaitForExit(60000));
             return p.ExitCode;

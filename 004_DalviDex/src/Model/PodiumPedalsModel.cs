@@ -4,7 +4,7 @@
  * per pedal. PodiumPedalsOutputModel uses local types with six slots per pedal, each slot holding
  * a point list. On both sides, mechanical limits default to the range 0 through 100.
  */
-using JalnerioSdkDll.JalnerioSdkLibAdapter;
+using static JalnerioSdkDll.JalnerioSdkLibAdapter;
 
 namespace DalviDex.Model
 {

@@ -1,0 +1,260 @@
+// Stand-in for dll\GameTelemetryExtractor.dll (game launch/stop detection and telemetry frames),
+// only the exports 003 calls. No game memory is read here.
+//
+// Detection: every GteDllGameLaunchDetectStart call arms one watcher (a repeat call with the same
+// callback re-arms that watcher with the new list). A detector thread looks at the running
+// processes every 250 ms (/proc/<pid>/cmdline argv[0] and /proc/<pid>/exe, base name compared
+// without case, as Windows does) and calls a launch watcher once, with the listed exe name, when
+// such a process runs; GteDllGameStopDetectStart arms a watcher that is called once when no process
+// of that name runs any more. GteDllGameDetectorExit drops all watchers. A game is started by hand,
+// e.g. `cp /bin/sleep /tmp/acs.exe && /tmp/acs.exe 600` or `bash -c 'exec -a acs.exe sleep 600'`.
+//
+// Frames: GteDllExtractStart succeeds when the file named by GTE_TELEMETRY_FILE can be opened (as
+// the real one succeeds once the game has created its shared memory) and then feeds that file's
+// lines, one JSON object per line in the form PCGameTelemetryDataJsonShared decodes, e.g.
+//   {"Major":1,"Minor":0,"IsInGame":true,"iSpeed":123,"iGear":3,"RPM":6500,"MaxRPM":8000,"Throttle":0.8}
+// to the callback, one line each GTE_FRAME_INTERVAL_MS (default 20) ms. Lines appended later are fed
+// as they come (like tail -f); a file cut shorter is fed again from its start. An empty line is an
+// empty packet. GteDllExtractStop ends the feed.
+#include <cstdio>
+#include <cstdlib>
+#include <cstring>
+#include <cctype>
+#include <string>
+#include <vector>
+#include <mutex>
+#include <thread>
+#include <atomic>
+#include <chrono>
+#include <dirent.h>
+#include <unistd.h>
+#include <sys/stat.h>
+
+typedef void (*CbName)(const char16_t* name);
+typedef void (*CbFrame)(const char16_t* json, int interval);
+
+static std::mutex g_lock;
+
+static std::string u8(const char16_t* s)
+{
+    std::string r;
+    if (!s) return r;
+    for (; *s; ++s)
+    {
+        unsigned c = *s;
+        if (c >= 0xD800 && c < 0xDC00 && s[1] >= 0xDC00 && s[1] < 0xE000) { c = 0x10000 + ((c - 0xD800) << 10) + (s[1] - 0xDC00); ++s; }
+        if (c < 0x80) r += (char)c;
+        else if (c < 0x800) { r += (char)(0xC0 | (c >> 6)); r += (char)(0x80 | (c & 0x3F)); }
+        else if (c < 0x10000) { r += (char)(0xE0 | (c >> 12)); r += (char)(0x80 | ((c >> 6) & 0x3F)); r += (char)(0x80 | (c & 0x3F)); }
+        else { r += (char)(0xF0 | (c >> 18)); r += (char)(0x80 | ((c >> 12) & 0x3F)); r += (char)(0x80 | ((c >> 6) & 0x3F)); r += (char)(0x80 | (c & 0x3F)); }
+    }
+    return r;
+}
+
+static std::u16string u16(const std::string& s)
+{
+    std::u16string r;
+    for (size_t i = 0; i < s.size();)
+    {
+        unsigned char c = s[i];
+        unsigned cp; int n;
+        if (c < 0x80) { cp = c; n = 1; }
+        else if ((c & 0xE0) == 0xC0) { cp = c & 0x1F; n = 2; }
+        else if ((c & 0xF0) == 0xE0) { cp = c & 0x0F; n = 3; }
+        else { cp = c & 0x07; n = 4; }
+        for (int k = 1; k < n && i + k < s.size(); ++k) cp = (cp << 6) | (s[i + k] & 0x3F);
+        i += n;
+        if (cp >= 0x10000) { cp -= 0x10000; r += (char16_t)(0xD800 + (cp >> 10)); r += (char16_t)(0xDC00 + (cp & 0x3FF)); }
+        else r += (char16_t)cp;
+    }
+    return r;
+}
+
+static std::string lower(std::string s) { for (auto& c : s) c = (char)tolower((unsigned char)c); return s; }
+static std::string base_name(const std::string& p)
+{
+    size_t k = p.find_last_of("/\\");
+    return k == std::string::npos ? p : p.substr(k + 1);
+}
+
+// base names (lower case) of the running processes
+static std::vector<std::string> running()
+{
+    std::vector<std::string> r;
+    DIR* d = opendir("/proc");
+    if (!d) return r;
+    while (dirent* e = readdir(d))
+    {
+        if (!isdigit((unsigned char)e->d_name[0])) continue;
+        std::string dir = std::string("/proc/") + e->d_name;
+        char buf[4096];
+        FILE* f = fopen((dir + "/cmdline").c_str(), "r");
+        if (f)
+        {
+            size_t n = fread(buf, 1, sizeof buf - 1, f);
+            fclose(f);
+            buf[n] = 0;
+            if (n) r.push_back(lower(base_name(buf)));
+        }
+        ssize_t n = readlink((dir + "/exe").c_str(), buf, sizeof buf - 1);
+        if (n > 0) { buf[n] = 0; r.push_back(lower(base_name(buf))); }
+    }
+    closedir(d);
+    return r;
+}
+
+struct LaunchWatcher { std::vector<std::string> names; CbName cb; };
+struct StopWatcher { std::string name; CbName cb; };
+static std::vector<LaunchWatcher> g_launch;
+static std::vector<StopWatcher> g_stop;
+static std::thread& g_detector = *new std::thread();   // never destroyed: no terminate at process exit
+static std::atomic<bool> g_detectorExit(false);
+
+static void detector_run()
+{
+    while (!g_detectorExit)
+    {
+        std::vector<std::string> now = running();
+        auto runs = [&](const std::string& name) { std::string l = lower(name); for (auto& p : now) if (p == l) return true; return false; };
+        std::vector<std::pair<CbName, std::string>> calls;
+        {
+            std::lock_guard<std::mutex> g(g_lock);
+            for (size_t i = 0; i < g_launch.size();)
+            {
+                std::string hit;
+                for (auto& n : g_launch[i].names) if (runs(n)) { hit = n; break; }
+                if (hit.empty()) { ++i; continue; }
+                calls.push_back(std::make_pair(g_launch[i].cb, hit));
+                g_launch.erase(g_launch.begin() + i);
+            }
+            for (size_t i = 0; i < g_stop.size();)
+            {
+                if (runs(g_stop[i].name)) { ++i; continue; }
+                calls.push_back(std::make_pair(g_stop[i].cb, g_stop[i].name));
+                g_stop.erase(g_stop.begin() + i);
+            }
+        }
+        for (auto& c : calls)
+        {
+            std::u16string s = u16(c.second);
+            if (c.first) c.first(s.c_str());
+        }
+        for (int t = 0; t < 5 && !g_detectorExit; ++t) std::this_thread::sleep_for(std::chrono::milliseconds(50));
+    }
+}
+
+static void detector_ensure()
+{
+    std::lock_guard<std::mutex> g(g_lock);
+    if (g_detector.joinable()) return;
+    g_detectorExit = false;
+    g_detector = std::thread(detector_run);
+}
+
+// ---- frame feed -------------------------------------------------------------------------------
+static std::thread& g_feeder = *new std::thread();
+static std::atomic<bool> g_feederExit(false);
+
+static void feeder_run(std::string path, CbFrame cb, int interval)
+{
+    long pos = 0;
+    std::string partial;
+    while (!g_feederExit)
+    {
+        struct stat st;
+        if (stat(path.c_str(), &st) == 0 && st.st_size < pos) { pos = 0; partial.clear(); }
+        FILE* f = fopen(path.c_str(), "r");
+        bool fed = false;
+        if (f && fseek(f, pos, SEEK_SET) == 0)
+        {
+            int ch;
+            while (!g_feederExit && (ch = fgetc(f)) != EOF)
+            {
+                ++pos;
+                if (ch == '\r') continue;
+                if (ch != '\n') { partial += (char)ch; continue; }
+                std::u16string s = u16(partial);
+                partial.clear();
+                cb(s.c_str(), interval);
+                fed = true;
+                std::this_thread::sleep_for(std::chrono::milliseconds(interval));
+            }
+        }
+        if (f) fclose(f);
+        if (!fed) std::this_thread::sleep_for(std::chrono::milliseconds(100));
+    }
+}
+
+static void feeder_stop()
+{
+    g_feederExit = true;
+    if (g_feeder.joinable())
+    {
+        if (g_feeder.get_id() == std::this_thread::get_id()) g_feeder.detach();
+        else g_feeder.join();
+    }
+}
+
+extern "C" {
+
+void GteDllInitialize() { detector_ensure(); }
+
+void GteDllUninitialize()
+{
+    feeder_stop();
+    g_detectorExit = true;
+    if (g_detector.joinable() && g_detector.get_id() != std::this_thread::get_id()) g_detector.join();
+    else if (g_detector.joinable()) g_detector.detach();
+}
+
+void GteDllGameLaunchDetectStart(const char16_t** list, int size, CbName cb)
+{
+    LaunchWatcher w;
+    for (int i = 0; i < size; ++i) if (list[i]) w.names.push_back(u8(list[i]));
+    w.cb = cb;
+    {
+        std::lock_guard<std::mutex> g(g_lock);
+        bool replaced = false;
+        for (auto& x : g_launch) if (x.cb == cb) { x = w; replaced = true; }
+        if (!replaced) g_launch.push_back(w);
+    }
+    detector_ensure();
+}
+
+void GteDllGameStopDetectStart(const char16_t* name, CbName cb)
+{
+    StopWatcher w { u8(name), cb };
+    {
+        std::lock_guard<std::mutex> g(g_lock);
+        bool replaced = false;
+        for (auto& x : g_stop) if (x.cb == cb) { x = w; replaced = true; }
+        if (!replaced) g_stop.push_back(w);
+    }
+    detector_ensure();
+}
+
+void GteDllGameDetectorExit()
+{
+    std::lock_guard<std::mutex> g(g_lock);
+    g_launch.clear();
+    g_stop.clear();
+}
+
+int GteDllExtractStart(int major, int minor, CbFrame cb)
+{
+    feeder_stop();
+    const char* path = getenv("GTE_TELEMETRY_FILE");
+    if (!path || !*path || !cb) return 0;
+    FILE* f = fopen(path, "r");
+    if (!f) return 0;
+    fclose(f);
+    const char* iv = getenv("GTE_FRAME_INTERVAL_MS");
+    int interval = iv && atoi(iv) > 0 ? atoi(iv) : 20;
+    g_feederExit = false;
+    g_feeder = std::thread(feeder_run, std::string(path), cb, interval);
+    return 1;
+}
+
+void GteDllExtractStop() { feeder_stop(); }
+
+}
