@@ -199,6 +199,7 @@ namespace DalviDex
             }
 
             // Download versions.xml
+            EnsureFolderExists(); // the files below are written into it before the tracker save creates it
             string localVersionPath = Path.Combine(folderFilePath, "versions.xml");
             if (IsPreprodFilePresent())
             {
@@ -372,6 +373,7 @@ namespace DalviDex
                     foreach (var fileEntry in filesToDownload)
                     {
                         string localFilePath = GetPathInFirmwareFolder(fileEntry.name);
+                        Directory.CreateDirectory(Path.GetDirectoryName(localFilePath)); // names may hold a folder, e.g. Temp/
                         using var response = await httpClient.GetAsync(fileEntry.path, HttpCompletionOption.ResponseHeadersRead, cts.Token);
                         response.EnsureSuccessStatusCode();
                         await using var stream = await response.Content.ReadAsStreamAsync(cts.Token);

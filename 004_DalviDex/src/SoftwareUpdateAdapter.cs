@@ -908,6 +908,8 @@ namespace DalviDex
                 // Delete .lock files
                 foreach (var file in directoryInfo.GetFiles("*.lock"))
                 {
+                    // Windows cannot delete a lock file a running download holds open; Linux can, so a held one is skipped here.
+                    try { using (new FileStream(file.FullName, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { } } catch (IOException) { continue; }
                     await DeleteFileWithRetryAsync(file);
                 }
 

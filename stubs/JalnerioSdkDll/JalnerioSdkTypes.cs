@@ -459,13 +459,29 @@ namespace JalnerioSdkDll
             public float y { get; set; }
         }
 
-        /// <summary>A pedal force curve; a class with properties so the UI's JSON maps onto it.</summary>
+        /// <summary>
+        /// A pedal force curve; a class with properties so the UI's JSON maps onto it. The point
+        /// array has the fixed native length: a shorter one (nNumPoints tells how many count) is
+        /// padded, as the fixed-size native array would be.
+        /// </summary>
         [StructLayout(LayoutKind.Sequential)]
         public class FS_PEDAL_CUSTOM_CURVE
         {
             public int nNumPoints { get; set; }
-            [field: MarshalAs(UnmanagedType.ByValArray, SizeConst = FS_PP_MAX_CURVE_POINTS)]
-            public FS_PEDAL_CURVE_POINT[] Points { get; set; }
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = FS_PP_MAX_CURVE_POINTS)]
+            private FS_PEDAL_CURVE_POINT[] _points;
+            public FS_PEDAL_CURVE_POINT[] Points
+            {
+                get => _points;
+                set
+                {
+                    if (value != null && value.Length < FS_PP_MAX_CURVE_POINTS)
+                    {
+                        Array.Resize(ref value, FS_PP_MAX_CURVE_POINTS);
+                    }
+                    _points = value;
+                }
+            }
         }
 
         [StructLayout(LayoutKind.Sequential)]

@@ -405,11 +405,13 @@ int ItmPageSet(void* p, int deviceId, int page)
     CbItmPageChanged cb;
     {
         std::lock_guard<std::recursive_mutex> l(g_lock);
+        auto it = g_itmPage.find(deviceId);
+        if (it != g_itmPage.end() && it->second == page) return 1;   // same page: the subscription stays
         g_itmPage[deviceId] = page;
         cb = g_cbItmParams;
     }
     record(fmt("ItmPage dev=%d page=%d", deviceId, page));
-    // the display answers with its new subscription, as the device does, from its own thread
+    // the display answers a new page with its new subscription, as the device does, from its own thread
     if (cb) std::thread([cb, deviceId] { std::this_thread::sleep_for(std::chrono::milliseconds(20)); cb((unsigned short)deviceId); }).detach();
     return 1;
 }
@@ -435,7 +437,7 @@ int ItmSubscribedParamsGet(void* p, ItmParamInfo* data, unsigned short count)
 
 int ItmParamsChangedEventSubscribe(void* p, CbItmPageChanged cb) { if (p != &g_ifItm) return 0; std::lock_guard<std::recursive_mutex> l(g_lock); g_cbItmParams = cb; return 1; }
 int ItmAnalysisPageChangedEventSubscribe(void* p, CbVoid cb) { if (p != &g_ifItm) return 0; std::lock_guard<std::recursive_mutex> l(g_lock); g_cbItmAnalysis = cb; return 1; }
-int ItmPageAnalysisSet(void* p, int page) { if (p != &g_ifItm) return 0; g_itmAnalysisPage = page; record(fmt("ItmAnalysisPage %d", page)); return 1; }
+int ItmPageAnalysisSet(void* p, int page) { if (p != &g_ifItm) return 0; if (g_itmAnalysisPage != page) record(fmt("ItmAnalysisPage %d", page)); g_itmAnalysisPage = page; return 1; }
 int ItmPageAnalysisGet(void* p) { return p == &g_ifItm ? g_itmAnalysisPage : 0; }
 
 int ItmUnitSet(void* p, int paramId, int unit, int total, int submit)
