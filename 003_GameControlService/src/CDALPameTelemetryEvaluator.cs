@@ -67,7 +67,7 @@ namespace GameControlService
         /// Only stores the reference; all filtering is deferred to the query methods, so a snapshot
         /// is cheap to accept.
         /// </summary>
-        public override void EventDataArrived(GameControlService.Features.GTDataInfo Data)
+        public override void EventDataArrived(global::GameControlService.Features.GTDataInfo Data)
         {
             _CurrentData = Data;
         }

@@ -1292,10 +1292,19 @@ namespace GameControlService
             public static short CSLSWGT3 = 25;
             public static short WHEELHUB = 26;
             public static short ARCEE = 27;
+            public static short BALLISTA = 28;
             public static short CSLUHUBV2 = 777;
             public static short PBME = 901;
             public static short PBMR = 902;
             public static short MAX = 27;
+        }
+
+        public struct TelemetryMode
+        {
+            public static short SharedMemory = 0;
+            public static short SharedMemoryV2 = 1;
+            public static short Unsupported = 2;
+            public static short Unknown = 3;
         }
 
         public struct SHIFTER_STATE
@@ -1666,6 +1675,7 @@ namespace GameControlService
         public enum FS_ITM_PARAM_ID
         {
             EMPTY = 0,
+            NONE = EMPTY,
             SPEED,
             RPM,
             RPM_MAX,
@@ -1794,6 +1804,7 @@ namespace GameControlService
             RAM_LOAD,
             FPS,
             NOT_VALID = 1008,
+            RESERVED_1008 = NOT_VALID,
             UNSUBSCRIBE = 0xFFFF,
         }
 
@@ -1834,6 +1845,8 @@ namespace GameControlService
             OTHERS_PERCENT,
             OTHERS_FPS,
             MAX,
+            SPEED_MILES = SPEED_MPH,
+            VOLUME_GAL = VOLUME_GALLON,
         }
 
         public enum FS_PEDALSTYPENAME

@@ -99,7 +99,7 @@ namespace GameControlService
                     // nothing is published.
                     if (deviceHasDisplayLEDs)
                     {
-                        DisplayLedProfile source = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet().DisplayLedCopyGet;
+                        DisplayLedProfile source = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().DisplayLedCopyGet;
                         // Each Prio is an enum value cast to its underlying integer. SetDisplayLED
                         // casts these integers back to LED_PRIORITY_LEVEL, so both directions rely
                         // on the enum's numeric values staying the same.
@@ -186,7 +186,7 @@ namespace GameControlService
                     {
                         // The button-LED section is fetched fresh from the static profile handler
                         // on every call.
-                        Feature_ButtonLed.FPButtonLedProfile buttonLedProfile = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet().ButtonLedProfileCopyGet;
+                        Feature_ButtonLed.FPButtonLedProfile buttonLedProfile = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().ButtonLedProfileCopyGet;
                         btnLedModel.MinRawRevLed = buttonLedProfile.MinRawRevLed;
                         btnLedModel.MaxRawRevLed = buttonLedProfile.MaxRawRevLed;
                         btnLedModel.RawModeEnabled = buttonLedProfile.RawModeEnabled;
@@ -330,7 +330,7 @@ namespace GameControlService
                     {
                         // The base section comes from RevLedBaseCopyGet, while the wheel section
                         // comes from RevLedWheelCopyGet.
-                        RevLedProfile source = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet().RevLedBaseCopyGet;
+                        RevLedProfile source = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().RevLedBaseCopyGet;
                         revLedModel.Brightness = source.Brightness;
                         revLedModel.IsPitLaneEnabled = source.IsPitLaneEnabled;
                         revLedModel.IsPitLimiterEnabled = source.IsPitLimiterEnabled;
@@ -428,7 +428,7 @@ namespace GameControlService
 
                     if (deviceHasRevLEDs)
                     {
-                        RevLedProfile revLedProfileModelChanged = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet().RevLedWheelCopyGet;
+                        RevLedProfile revLedProfileModelChanged = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().RevLedWheelCopyGet;
                         revLedModel.Brightness = revLedProfileModelChanged.Brightness;
                         revLedModel.IsPitLaneEnabled = revLedProfileModelChanged.IsPitLaneEnabled;
                         revLedModel.IsPitLimiterEnabled = revLedProfileModelChanged.IsPitLimiterEnabled;
@@ -511,7 +511,7 @@ namespace GameControlService
                 {
                     // The section is read once from the static profile handler, edited in place,
                     // and then assigned back through DynamicFFBCopySet.
-                    var profileCopy = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                    var profileCopy = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
                     FeaturePropertyDynamicFFB copyFFBData = profileCopy.DynamicFFBCopyGet;
                     copyFFBData.SpeedDamping.SpeedDampingEnabled = dynamicFFBModel.SpeedDampingEnabled;
                     copyFFBData.SpeedDamping.SpeedThreshholdMax = dynamicFFBModel.SpeedThreshholdMax;
@@ -531,7 +531,7 @@ namespace GameControlService
                     // The profile is re-read after the view model call instead of reusing the
                     // earlier reference, so CreateSettingPath receives the profile as it stands
                     // once SetPropertys has run.
-                    profileCopy = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                    profileCopy = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
                     CreateSettingPath(profileCopy);
                 }
             }
@@ -565,7 +565,7 @@ namespace GameControlService
                     // Only the flag-LED flag is used here.
                     if (deviceHasFlagLEDs)
                     {
-                        Feature_FlagLed.FlagLedsProfile flagLedsProfile = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet().FlagLedCopyGet;
+                        Feature_FlagLed.FlagLedsProfile flagLedsProfile = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().FlagLedCopyGet;
                         flagLedModel.IsEnabled = flagLedsProfile.IsEnabled;
                         flagLedModel.TelemetryDataListIsExpanded = flagLedsProfile.TelemetryDataListIsExpanded;
                         flagLedModel.IsColorSettable = flagLedsProfile.IsColorSettable;
@@ -651,7 +651,7 @@ namespace GameControlService
             {
                 if(ledModel != null)
                 {
-                    var profileCopy = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                    var profileCopy = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
                     DisplayLedProfile displayLedProperties = profileCopy.DisplayLedCopyGet;
                     // Each integer is cast to LED_PRIORITY_LEVEL. A C# enum cast does not check
                     // that the value is a defined member, so any integer is stored as given.
@@ -682,7 +682,7 @@ namespace GameControlService
                     PCThreadDeviceWheelMain.Instance._ViewModelDisplayLed.SetPropertyDisplayLedController(displayLedProperties);
                     // Re-read after the view model call, as in SetFFBValues, so CreateSettingPath
                     // receives the profile as it stands after SetPropertyDisplayLedController.
-                    profileCopy = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                    profileCopy = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
                     CreateSettingPath(profileCopy);
                     // Reached only after the save step; an exception anywhere above skips the
                     // publish.

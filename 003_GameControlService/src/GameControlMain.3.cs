@@ -17,7 +17,10 @@ using GameControlService.Features;
 using GameControlService.Features.Feature_ButtonLed;
 using GameControlService.Features.Feature_FlagLed;
 using GameControlService.Features.Feature_RevLed;
-using GameControlService.Scripting;
+using FPButtonLedColor = GameControlService.Features.Feature_ButtonLed.FPButtonLedColor;
+using FPButtonTelemetry = GameControlService.Features.Feature_ButtonLed.FPButtonTelemetry;
+using FPBButtonTelemetryItem = GameControlService.Features.Feature_ButtonLed.FPBButtonTelemetryItem;
+using FPButtonLedRPM = GameControlService.Features.Feature_ButtonLed.FPButtonLedRPM;
 using GameControlService.Model;
 using Newtonsoft.Json;
 using LogHelper;
@@ -458,7 +461,7 @@ namespace GameControlService
         /// Telemetry (with its three priorities and their colours) and RPM (with its colour) must
         /// be non-null. Brightness maps to the feature field Brigthness.
         /// </summary>
-        private List<Features.Feature_ButtonLed.FPButtonLed> DeepCopyButtonLeds(List<GameControlService.Model.FPButtonLed> source)
+        private List<Features.Feature_ButtonLed.FPButtonLed> DeepCopyButtonLeds(List<global::GameControlService.Model.FPButtonLed> source)
         {
             // A null source gives an empty list, so the profile never receives null here.
             if (source == null)

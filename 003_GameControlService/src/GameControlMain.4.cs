@@ -7,15 +7,10 @@
  * settings collection, turning raw binding values into display strings with units, display types
  * and sort orders.
  */
-using CommonClasses;
 using DalviDex;
-using DalviDex.CONST;
-using GameControlService.Base.Commands;
+using static DalviDex.CONST;
 using GameControlService.Features;
 using GameControlService.Features.GameTelemetry;
-using GameControlService.Features.OsControl.Commands;
-using GameControlService.Features.PlatformControl.Commands;
-using GameControlService.Features.PlatformManagement;
 using GameControlService.Model;
 using Newtonsoft.Json;
 using System;
@@ -23,9 +18,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using static GameControlService.Features.GameTelemetry.PCUiUserControlTabLedDashSave;
-using DalviDex.Interface;
-using DalviDexTelemetry;
 using System.Net.Mail;
 
 namespace GameControlService
@@ -147,9 +139,9 @@ namespace GameControlService
                 summary.GameTelemetrySettings = new GameTelemetrySettings
                 {
                     GameTelemetryStatus = preview.GameTelemetryStatus,
-                    HardwareSupportStatus = preview.FanaLabGameSupportStatus,
-                    UDPPort = preview.FanaLabTelemetryUdpPort,
-                    UDPPortForward = preview.FanaLabTelemetryUdpPortForward
+                    HardwareSupportStatus = preview.VelvaLioGameSupportStatus,
+                    UDPPort = preview.VelvaLioTelemetryUdpPort,
+                    UDPPortForward = preview.VelvaLioTelemetryUdpPortForward
                 };
 
                 // Dynamic force feedback

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using GameControlService.Features;
 using GameControlService.Features.GameTelemetry;
-using GameControlService.Features.PCFlyBack;
 using GameControlService.Model;
 using LogHelper;
 using Newtonsoft.Json;
@@ -92,46 +91,81 @@ namespace GameControlService
 
         }
 
+        /// <summary>
+        /// Any Action other than exactly "Add", including null or a different case, takes the
+        /// removal branch. A game name missing from GameList makes the id lookup below dereference
+        /// null; the exception is logged and nothing is changed.
+        /// </summary>
         public void AddRemoveCar(GameProfileCarModel gameProfileCarModel)
         {
-
             try
             {
-                UpdatedSelectedGame(new SelectedGameModel() { GameName = gameProfileCarModel.GameName });
+                UpdatedSelectedGame(new SelectedGameModel { GameName = gameProfileCarModel.GameName });
+                // The game's ids are written to the tab before any XML call, since both branches
+                // pass them as the key of the binding.
+                PCUiUserControlTabSaveLoad.Instance.GameMajorId = PCUiUserControlTabSaveLoad.Instance.GameList.FirstOrDefault(x=>x.GameListItemTitle == gameProfileCarModel.GameName).GameListItemMajorId;
+                PCUiUserControlTabSaveLoad.Instance.GameMinorId = PCUiUserControlTabSaveLoad.Instance.GameList.FirstOrDefault(x => x.GameListItemTitle == gameProfileCarModel.GameName).GameListItemMinorId;
+                PCUiUserControlTabSaveLoad.Instance.GameListSelectedItem = PCUiUserControlTabSaveLoad.Instance.GameList.FirstOrDefault(x => x.GameListItemTitle == gameProfileCarModel.GameName);
+                PCUiUserControlTabSaveLoad.Instance.SettingsListSelectedItem = PCUiUserControlTabSaveLoad.Instance.SettingsList.FirstOrDefault(x => x.SettingListItemFileName == gameProfileCarModel.ProfileName);
 
-                PCUiUserControlTabSaveLoad.Instance.GameMajorId =
-                                                PCUiUserControlTabSaveLoad.Instance.GameList.FirstOrDefault(
-                                                    x => x.GameListItemTitle == gameProfileCarModel.GameName).GameListItemMajorId;
-                PCUiUserControlTabSaveLoad.Instance.GameMinorId =
-                                                PCUiUserControlTabSaveLoad.Instance.GameList.FirstOrDefault(
-                                                    x => x.GameListItemTitle == gameProfileCarModel.GameName).GameListItemMinorId;
-
-                //Get Profile SettingListItemIndex
-                PCUiUserControlTabSaveLoad.Instance.GameListSelectedItem =
-                    PCUiUserControlTabSaveLoad.Instance.GameList.FirstOrDefault(
-                        x => x.GameListItemTitle == gameProfileCarModel.GameName);
-
-                PCUiUserControlTabSaveLoad.Instance.SettingsListSelectedItem =
-                    PCUiUserControlTabSaveLoad.Instance.SettingsList.FirstOrDefault(x =>
-                        x.SettingListItemFileName == gameProfileCarModel.ProfileName);
-
-                PCUiUserControlTabSaveLoad.Instance.CarListBuild();
-
-                PCUiUserControlTabSaveLoad.Instance.CarListSelectedItem = m_ThreadDeviceWheelMain.m_DeviceWheelSaveLoad.m_UiSaveLoad.CarListSelectedItem = PCUiUserControlTabSaveLoad.Instance.CarList.FirstOrDefault(x => x.CarListItemId == gameProfileCarModel.CarID);
-
-                if (gameProfileCarModel.Action == "Add")
+                if (gameProfileCarModel.Action != "Add")
                 {
-                    PCUiUserControlTabSaveLoad.Instance.PrivateAddCarToProfile(gameProfileCarModel.ProfileName);
+                    bool removed;
+                    // Removal runs under ProfileCarListLock so it cannot interleave with other
+                    // holders of that lock.
+                    lock (PCUiUserControlTabSaveLoad.Instance.ProfileCarListLock)
+                    {
+                        removed = PCXmlFileWheelSettings.ProfileCarsListEntryRemove(
+                            gameProfileCarModel.CarID,
+                            gameProfileCarModel.ProfileName,
+                            PCUiUserControlTabSaveLoad.Instance.GameMajorId,
+                            PCUiUserControlTabSaveLoad.Instance.GameMinorId);
+                    }
+                    // A missing binding is only logged; the lists are still rebuilt below.
+                    if (!removed)
+                        LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR,
+                            $"AddRemoveCar: no binding of car \"{gameProfileCarModel.CarID}\" to profile \"{gameProfileCarModel.ProfileName}\" in {gameProfileCarModel.GameName}");
+
+                    // Rebuild order is car list, then profile list selecting the named profile,
+                    // then the profile-to-car mapping.
+                    PCUiUserControlTabSaveLoad.Instance.CarListBuild();
+                    PCUiUserControlTabSaveLoad.Instance.ProfileListBuild(gameProfileCarModel.ProfileName);
+                    PCUiUserControlTabSaveLoad.Instance.ProfileToCarListBuild();
                 }
                 else
                 {
-                    PCUiUserControlTabSaveLoad.Instance.PrivateRemoveCarToProfile(gameProfileCarModel.ProfileName);
-                }
+                    // The car list is rebuilt before the lookup so CarID is matched against the
+                    // newly selected game's cars.
+                    PCUiUserControlTabSaveLoad.Instance.CarListBuild();
 
+                    // The chained assignment gives the tab singleton and the device wheel's UI
+                    // copy the same car item, or null for both when the id is unknown.
+                    PCUiUserControlTabSaveLoad.Instance.CarListSelectedItem = m_ThreadDeviceWheelMain.m_DeviceWheelSaveLoad.m_UiSaveLoad.CarListSelectedItem =
+                        PCUiUserControlTabSaveLoad.Instance.CarList.FirstOrDefault(x => x.CarListItemId == gameProfileCarModel.CarID);
+
+                    if (PCUiUserControlTabSaveLoad.Instance.CarListSelectedItem == null)
+                    {
+                        LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR,
+                            $"AddRemoveCar: car \"{gameProfileCarModel.CarID}\" not in car list of {gameProfileCarModel.GameName}");
+                        return;
+                    }
+
+                    // An existing car-profile binding ends the call without adding a duplicate or
+                    // rebuilding lists.
+                    if (PCXmlFileWheelSettings.ProfileCarsListEntryExists(
+                        gameProfileCarModel.CarID,
+                        gameProfileCarModel.ProfileName,
+                        PCUiUserControlTabSaveLoad.Instance.GameMajorId,
+                        PCUiUserControlTabSaveLoad.Instance.GameMinorId))
+                        return;
+
+                    // Reached only when the car was found and no binding exists for this profile.
+                    PCUiUserControlTabSaveLoad.Instance.PrivateAddCarToProfile(gameProfileCarModel.ProfileName);
+                }
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                LOGGER.Trace(LOG_LEVEL.ERROR, "AddRemoveCar Error " + e.Message.ToString());
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "AddRemoveCar Error " + ex.Message.ToString());
             }
         }
 

@@ -260,7 +260,7 @@ namespace GameControlService
         /// folder. This happens only when Override is set; otherwise nothing runs beyond the game
         /// update.
         /// </summary>
-        public void ImportFanalabProfiles(ImportFanalabProfileModel importFanalabProfileModel)
+        public void ImportFanalabProfiles(ImportAllProfilesModel importFanalabProfileModel)
         {
             try
             {

@@ -10,10 +10,7 @@
 using Autofac;
 using DalviDex;
 using GameControlService.Model;
-using GameControlService.Observer;
-using GameControlService.Services;
 using LogHelper;
-using MQTTPublisher;
 using Newtonsoft.Json;
 using System;
 using System.Configuration;
@@ -23,8 +20,7 @@ using System.Security.Policy;
 using System.Security.Principal;
 using System.Text.Json.Serialization;
 using System.Xml.Linq;
-using Topshelf;
-using Topshelf.Runtime;
+using ITMProfile = GameControlService.Features.ITMProfile;
 using GameControlService.Features;
 using static System.Collections.Specialized.BitVector32;
 using System.Management;
@@ -48,21 +44,6 @@ namespace GameControlService
         /// </summary>
         public static volatile bool IsDeviceConnected = false;
 
-        /// <summary>
-        /// Each member is a separate bit, so groups can be combined: ITM | Vibration is 1 + 4 = 5,
-        /// and Vibration | LED is 12. All is 15 because it is the OR of all four bits, and it must
-        /// be updated if another group is added.
-        /// </summary>
-        [Flags]
-        internal enum ProfileValueGroups
-        {
-            None = 0,
-            ITM = 1,
-            FFB = 2,
-            Vibration = 4,
-            LED = 8,
-            All = 15
-        }
 
 
         /// <summary>
@@ -81,7 +62,7 @@ namespace GameControlService
 
                 // Profile objects are read from this aggregation, which comes through the
                 // vibration view model's profile handler. SetVibrationValues writes through
-                // PCThreadDeviceWheelMain._FanalabProfileHandler instead.
+                // PCThreadDeviceWheelMain._VelvalioProfileHandler instead.
                 var copyVibrationData = FeaturePropertyAggregation.VibrationCopyGet;
 
                 #region Vibration Steering Wheel Settings
@@ -165,7 +146,7 @@ namespace GameControlService
             {
                 // Any failure while reading the profile lands here, and the method returns without
                 // raising the vibration event.
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "ERROR, PopulateVibrationValues Failed! " + ex.Message.ToString());
             }
         }
@@ -184,7 +165,7 @@ namespace GameControlService
                     // The settings are read from the shared profile handler, then only the section
                     // for the current page is overwritten. Fields for the page the user is not on
                     // keep their stored values.
-                    var FeaturePropertyAggregation = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                    var FeaturePropertyAggregation = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
                     VibrationProfile vibrationProfile = FeaturePropertyAggregation.VibrationCopyGet;
 
                     #region Vibration Steering Wheel Settings
@@ -266,13 +247,13 @@ namespace GameControlService
                     // The aggregation is fetched again after the write, so CreateSettingPath
                     // receives it as the handler holds it now, not the reference taken at the
                     // start.
-                    FeaturePropertyAggregation = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                    FeaturePropertyAggregation = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
                     CreateSettingPath(FeaturePropertyAggregation);
                 }
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "SetVibrationValues Failed! " + ex.Message.ToString());
             }
         }
@@ -296,7 +277,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "CurrentConfigSaveVibrationProfile Failed! " + ex.Message.ToString());
             }
         }
@@ -311,7 +292,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "CurrentConfigSaveFlagLeds Failed! " + ex.Message.ToString());
             }
         }
@@ -331,7 +312,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "CurrentConfigSaveRevLedsBase Failed! " + ex.Message.ToString());
             }
         }
@@ -351,7 +332,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "CurrentConfigSaveRevLedsWheel Failed! " + ex.Message.ToString());
             }
         }
@@ -378,7 +359,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "CurrentConfigSaveDsiplayLedProfile Failed! " + ex.Message.ToString());
             }
         }
@@ -408,7 +389,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "CurrentConfigLoadVibrationProfile Failed! " + ex.Message.ToString());
             }
         }
@@ -431,7 +412,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "CurrentConfigLoadTuningProfile Failed! " + ex.Message.ToString());
             }
         }
@@ -457,7 +438,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "ERROR ITMProfileToJson Failed! " + ex.Message.ToString());
             }
         }
@@ -560,7 +541,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "ERROR ITMProfileFromJSON Failed! " + ex.Message.ToString());
             }
         }
@@ -584,7 +565,7 @@ namespace GameControlService
                 if(PCThreadDeviceWheelMain.Instance != null && PCThreadDeviceWheelMain.Instance._ViewModelITM!=null)
                 {
                     // Get ITM Settings from Feature Property Aggregation
-                    var FeaturePropertyAggregation = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                    var FeaturePropertyAggregation = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
 
                     // Profile choice: when no profile is passed, the aggregation's ITM copy is
                     // used, falling back to the view model's _ITMProfile if the aggregation or its
@@ -614,7 +595,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "ERROR PopulateITMValues Failed! " + ex.Message.ToString());
             }
         }
@@ -629,7 +610,7 @@ namespace GameControlService
             {
                 try
                 {
-                    var FeaturePropertyAggregation = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                    var FeaturePropertyAggregation = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
 
 
                     // The view model's adapter turns the user model into a profile, which then
@@ -639,12 +620,12 @@ namespace GameControlService
 
                     // The aggregation is fetched again after the write, as in SetVibrationValues,
                     // so CreateSettingPath sees the updated state.
-                    FeaturePropertyAggregation = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                    FeaturePropertyAggregation = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
                     CreateSettingPath(FeaturePropertyAggregation);
                 }
                 catch (Exception ex)
                 {
-                    LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                    uint Error = LOG_LEVEL.ERROR;
                     LOGGER.Trace(Error, "ERROR SetITMValues Failed! " + ex.Message.ToString());
                 }
             }
@@ -665,7 +646,7 @@ namespace GameControlService
             {
                 // An exception thrown by a subscriber is caught and logged here, not returned to
                 // the caller.
-                LogHelper.LOG_LEVEL Error = LOG_LEVEL.ERROR;
+                uint Error = LOG_LEVEL.ERROR;
                 LOGGER.Trace(Error, "ERROR PublishITMEvent Failed! " + ex.Message.ToString());
             }
         }

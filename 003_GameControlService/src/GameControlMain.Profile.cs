@@ -11,6 +11,7 @@ using GameControlService.Features;
 using GameControlService.Features.GameTelemetry;
 using GameControlService.Model;
 using System.Collections.ObjectModel;
+using System.IO;
 
 namespace GameControlService
 {

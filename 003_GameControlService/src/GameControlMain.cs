@@ -10,15 +10,12 @@
  * properties back to it, then republish to listeners.
  */
 using DalviDex;
-using DalviDex.Helper;
 using GameControlService.Features;
 using GameControlService.Features.GameTelemetry;
-using GameControlService.Features.Telemetry;
 using GameControlService.Model;
 using LogHelper;
-using Microsoft.Extensions.Options;
 using MqttPublisher;
-using MQTTPublisher;
+using PCUtilRegistry = GameControlService.Features.PCUtilRegistry;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -470,7 +467,7 @@ namespace GameControlService
         /// </summary>
         private void PrivateProfileChanged(int MajorId, int MinorId)
         {
-            PopulateITMValues(item: null, fetchFromDevice: true);
+            PopulateITMValues(null, true);
             PopulateFFBValues();
             PopulateVibrationValues();
             PopulateAllLEDValues();
@@ -478,7 +475,7 @@ namespace GameControlService
             // save current setting as defalt
             try
             {
-                FeaturePropertyAggregation data = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                FeaturePropertyAggregation data = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
                 CreateSettingPath(data);
             }
             catch (Exception e)
@@ -500,15 +497,16 @@ namespace GameControlService
         }
 
         /// <summary>
-        /// Reads both LED flags from the registry, starting from false, stores them in this
-        /// object's properties and then raises LEDStateEvent with the same two values.
+        /// Reads both LED flags from the registry, starting from their current values (kept when
+        /// the registry cannot be read), stores them in this object's properties and then raises
+        /// LEDStateEvent with the same two values.
         /// </summary>
         public void PublishLEDStateEvent()
         {
-            bool temp = false;
+            bool temp = IsDisplayOutputEnabled;
             PCUtilRegistry.GetLocalSystemKey("SOFTWARE\\Welmenia\\JalnerioService\\Led", "IsDisplayOutputEnabled", ref temp);
 
-            bool temp2 = false;
+            bool temp2 = PrioLedOutput;
             PCUtilRegistry.GetLocalSystemKey("SOFTWARE\\Welmenia\\JalnerioService\\Led", "PrioLedOutput", ref temp2);
             IsDisplayOutputEnabled = temp;
             PrioLedOutput = temp2;
@@ -532,7 +530,7 @@ namespace GameControlService
         /// </summary>
         public void SaveCurrentSettingsOnAppClose()
         {
-            FeaturePropertyAggregation data = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+            FeaturePropertyAggregation data = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
             CreateSettingPath(data);
         }
         #endregion PublicHelperFunctions
@@ -548,7 +546,7 @@ namespace GameControlService
             // save curr setting as default
             try
             {
-                FeaturePropertyAggregation data = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                FeaturePropertyAggregation data = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
                 CreateSettingPath(data);
             }
             catch (Exception e1)
@@ -783,11 +781,11 @@ namespace GameControlService
             // including malformed XML, is logged, and nothing after the failing step is applied.
             try
             {
-                if (PCThreadDeviceWheelMain._FanalabProfileHandler == null)
+                if (PCThreadDeviceWheelMain._VelvalioProfileHandler == null)
                 {
                     return;
                 }
-                FeaturePropertyAggregation data = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                FeaturePropertyAggregation data = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
                 if (!File.Exists(path))
                 {
                     CreateSettingPath(data);
@@ -831,7 +829,7 @@ namespace GameControlService
 
                     // A single write after all sections are read, so the handler receives one
                     // complete aggregation.
-                    PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertySet(filledData);
+                    PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertySet(filledData);
 
                     // Button LEDs are pushed to the wheel after the properties have been set.
                     ApplyButtonLedsToWheel();
@@ -920,7 +918,7 @@ namespace GameControlService
             var requestedValues = ResolveProfileValueGroups(sender);
 
             if (requestedValues.HasFlag(ProfileValueGroups.ITM))
-                PopulateITMValues(item: null, fetchFromDevice: true);
+                PopulateITMValues(null, true);
 
             if (requestedValues.HasFlag(ProfileValueGroups.FFB))
                 PopulateFFBValues();

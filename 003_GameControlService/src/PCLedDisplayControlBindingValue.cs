@@ -217,7 +217,7 @@ namespace GameControlService
         /// </summary>
         private void PrivateIconSet(int level)
         {
-            if (level == (int)LED_PRIORITY_LEVEL.PRIO_NONE || level == (int)LED_PRIORITY_LEVEL.PRIO_MANUAL )
+            if (level == (int)LED_PRIORITY_LEVEL.PRIO_OFF || level == (int)LED_PRIORITY_LEVEL.PRIO_0 )
             {
                 // On each change either OFF or MANUAL, the other current list items must be modified accordingly
                 foreach (ControlBindingValue cbv in Features.Feature_RevLed.PCUiUserControlTabLed.ItemSettingsDisplayLed.Values)
@@ -229,7 +229,7 @@ namespace GameControlService
                         // level.
                         if (this.Key == value.Key)
                         {
-                            value.IntValue = (level == (int)LED_PRIORITY_LEVEL.PRIO_NONE) ? (int)LED_PRIORITY_LEVEL.PRIO_NONE : (int)LED_PRIORITY_LEVEL.PRIO_MANUAL;
+                            value.IntValue = (level == (int)LED_PRIORITY_LEVEL.PRIO_OFF) ? (int)LED_PRIORITY_LEVEL.PRIO_OFF : (int)LED_PRIORITY_LEVEL.PRIO_0;
                         }
                         else
                         {

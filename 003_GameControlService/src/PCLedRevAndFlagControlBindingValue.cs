@@ -197,6 +197,19 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
     this.IsDisabled = gotValue ? value : IsDisabledByDefault;
   }
   /// <summary>
+  /// A rev-LED strip binding (RPM, flash, pit lane, pit limiter) without registry or telemetry
+  /// requirements: the colour command is installed and the interval stored as given.
+  /// </summary>
+  public PCLedRevAndFlagControlBindingValue (string key, string label, string xmlParentNode, string hint, bool isTelemetryAvailable = true, bool hasRevLedInterval = false, int interval = 0) : base(-1, typeof(long), key, xmlParentNode, label, global::GameControlService.Features.CBVDisplayType.LED_REVANDFLAG, "", key, (PCUiCommandRelay) null, 0) {
+    this.Key = key;
+    this.Label = label;
+    this.Hint = hint;
+    this.IsTelemetryAvailable = isTelemetryAvailable;
+    this.HasRevLedInterval = hasRevLedInterval;
+    this.Interval = interval;
+    this.Command = new PCUiCommandRelay(param => this.PrivateGenericLedColorSet(Convert.ToInt32(param)));
+  }
+  /// <summary>
   /// Rebuilds the colour command with the same 1-based toggle handler the constructors install, for
   /// an object made without it, such as one from the parameterless or copy constructor.
   /// </summary>

@@ -8,7 +8,7 @@
  * producers, unhooks the events and disposes everything.
  */
 using System.Configuration;
-using MQTTnet.Client;
+using MQTTnet;
 using Autofac;
 using DriverControlService.HandlerFactory;
 using DalviDex;

@@ -1,8 +1,8 @@
 // Stand-in for dll\GameTelemetryExtractor.dll (game launch/stop detection and telemetry frames),
 // only the exports 003 calls. No game memory is read here.
 //
-// Detection: every GteDllGameLaunchDetectStart call arms one watcher (a repeat call with the same
-// callback re-arms that watcher with the new list). A detector thread looks at the running
+// Detection: every GteDllGameLaunchDetectStart call arms one watcher on its own thread (a repeat call
+// with the same callback re-arms that watcher with the new list). A watcher looks at the running
 // processes every 250 ms (/proc/<pid>/cmdline argv[0] and /proc/<pid>/exe, base name compared
 // without case, as Windows does) and calls a launch watcher once, with the listed exe name, when
 // such a process runs; GteDllGameStopDetectStart arms a watcher that is called once when no process
@@ -25,6 +25,7 @@
 #include <mutex>
 #include <thread>
 #include <atomic>
+#include <memory>
 #include <chrono>
 #include <dirent.h>
 #include <unistd.h>
@@ -103,52 +104,57 @@ static std::vector<std::string> running()
     return r;
 }
 
-struct LaunchWatcher { std::vector<std::string> names; CbName cb; };
-struct StopWatcher { std::string name; CbName cb; };
-static std::vector<LaunchWatcher> g_launch;
-static std::vector<StopWatcher> g_stop;
-static std::thread& g_detector = *new std::thread();   // never destroyed: no terminate at process exit
-static std::atomic<bool> g_detectorExit(false);
+// One watcher per detect-start call, each on its own thread (as the real detector starts one per
+// call), so a callback that takes long holds up no other watcher.
+struct Watcher { std::vector<std::string> names; CbName cb; bool forStop; std::atomic<bool> cancelled { false }; };
+static std::vector<std::shared_ptr<Watcher>> g_watchers;
 
-static void detector_run()
+static void watcher_run(std::shared_ptr<Watcher> w)
 {
-    while (!g_detectorExit)
+    while (!w->cancelled)
     {
         std::vector<std::string> now = running();
-        auto runs = [&](const std::string& name) { std::string l = lower(name); for (auto& p : now) if (p == l) return true; return false; };
-        std::vector<std::pair<CbName, std::string>> calls;
+        std::string hit;
+        for (auto& n : w->names)
         {
-            std::lock_guard<std::mutex> g(g_lock);
-            for (size_t i = 0; i < g_launch.size();)
-            {
-                std::string hit;
-                for (auto& n : g_launch[i].names) if (runs(n)) { hit = n; break; }
-                if (hit.empty()) { ++i; continue; }
-                calls.push_back(std::make_pair(g_launch[i].cb, hit));
-                g_launch.erase(g_launch.begin() + i);
-            }
-            for (size_t i = 0; i < g_stop.size();)
-            {
-                if (runs(g_stop[i].name)) { ++i; continue; }
-                calls.push_back(std::make_pair(g_stop[i].cb, g_stop[i].name));
-                g_stop.erase(g_stop.begin() + i);
-            }
+            bool runs = false;
+            for (auto& p : now) if (p == lower(n)) { runs = true; break; }
+            if (runs != w->forStop) { hit = n; break; }
         }
-        for (auto& c : calls)
+        if (!hit.empty())
         {
-            std::u16string s = u16(c.second);
-            if (c.first) c.first(s.c_str());
+            {
+                std::lock_guard<std::mutex> g(g_lock);
+                if (w->cancelled) return;
+                w->cancelled = true;
+                for (size_t i = 0; i < g_watchers.size(); ++i) if (g_watchers[i] == w) { g_watchers.erase(g_watchers.begin() + i); break; }
+            }
+            std::u16string s = u16(hit);
+            if (w->cb) w->cb(s.c_str());
+            return;
         }
-        for (int t = 0; t < 5 && !g_detectorExit; ++t) std::this_thread::sleep_for(std::chrono::milliseconds(50));
+        for (int t = 0; t < 5 && !w->cancelled; ++t) std::this_thread::sleep_for(std::chrono::milliseconds(50));
     }
 }
 
-static void detector_ensure()
+static void watcher_start(std::vector<std::string> names, CbName cb, bool forStop)
+{
+    auto w = std::make_shared<Watcher>();
+    w->names = names; w->cb = cb; w->forStop = forStop;
+    std::lock_guard<std::mutex> g(g_lock);
+    // a repeat call with the same callback re-arms that watcher
+    for (size_t i = 0; i < g_watchers.size();)
+        if (g_watchers[i]->cb == cb && g_watchers[i]->forStop == forStop) { g_watchers[i]->cancelled = true; g_watchers.erase(g_watchers.begin() + i); }
+        else ++i;
+    g_watchers.push_back(w);
+    std::thread(watcher_run, w).detach();
+}
+
+static void watchers_cancel()
 {
     std::lock_guard<std::mutex> g(g_lock);
-    if (g_detector.joinable()) return;
-    g_detectorExit = false;
-    g_detector = std::thread(detector_run);
+    for (auto& w : g_watchers) w->cancelled = true;
+    g_watchers.clear();
 }
 
 // ---- frame feed -------------------------------------------------------------------------------
@@ -197,48 +203,27 @@ static void feeder_stop()
 
 extern "C" {
 
-void GteDllInitialize() { detector_ensure(); }
+void GteDllInitialize() { }
 
 void GteDllUninitialize()
 {
     feeder_stop();
-    g_detectorExit = true;
-    if (g_detector.joinable() && g_detector.get_id() != std::this_thread::get_id()) g_detector.join();
-    else if (g_detector.joinable()) g_detector.detach();
+    watchers_cancel();
 }
 
 void GteDllGameLaunchDetectStart(const char16_t** list, int size, CbName cb)
 {
-    LaunchWatcher w;
-    for (int i = 0; i < size; ++i) if (list[i]) w.names.push_back(u8(list[i]));
-    w.cb = cb;
-    {
-        std::lock_guard<std::mutex> g(g_lock);
-        bool replaced = false;
-        for (auto& x : g_launch) if (x.cb == cb) { x = w; replaced = true; }
-        if (!replaced) g_launch.push_back(w);
-    }
-    detector_ensure();
+    std::vector<std::string> names;
+    for (int i = 0; i < size; ++i) if (list[i]) names.push_back(u8(list[i]));
+    watcher_start(names, cb, false);
 }
 
 void GteDllGameStopDetectStart(const char16_t* name, CbName cb)
 {
-    StopWatcher w { u8(name), cb };
-    {
-        std::lock_guard<std::mutex> g(g_lock);
-        bool replaced = false;
-        for (auto& x : g_stop) if (x.cb == cb) { x = w; replaced = true; }
-        if (!replaced) g_stop.push_back(w);
-    }
-    detector_ensure();
+    watcher_start(std::vector<std::string> { u8(name) }, cb, true);
 }
 
-void GteDllGameDetectorExit()
-{
-    std::lock_guard<std::mutex> g(g_lock);
-    g_launch.clear();
-    g_stop.clear();
-}
+void GteDllGameDetectorExit() { watchers_cancel(); }
 
 int GteDllExtractStart(int major, int minor, CbFrame cb)
 {

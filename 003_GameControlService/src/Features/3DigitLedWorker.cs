@@ -7,10 +7,7 @@
  * falls back to the constant, or turns the display off. A second lock keeps device access in Work
  * and Stop from overlapping.
  */
-using GCNCommon;
 using System;
-using static GameControlService.Features.FeatureController;
-using static GameControlService.GameControlGlobals;
 using static GameControlService.GameControlMain;
 
 namespace GameControlService.Features

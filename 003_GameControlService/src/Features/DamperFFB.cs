@@ -8,7 +8,7 @@
 using System;
 using System.Runtime.InteropServices;
 using GameControlService.Features;
-using static GameControlDll;
+using static GameControlService.GameControlDll;
 
 namespace GameControlService.Features
 {

@@ -49,7 +49,7 @@ namespace GameControlService.Features
             // it handled the call; otherwise the legacy call runs on _hInterface.
             bool HandledByInterface = LogHelper.WheelOutputInterfaces.WithDisplay(handle =>
             {
-                Result = FanatecSdkDll.FanatecSdkLibAdapter.FS_ERROR.SUCCESS == CoreCall(handle);
+                Result = JalnerioSdkDll.JalnerioSdkLibAdapter.FS_ERROR.SUCCESS == CoreCall(handle);
                 return true;
             });
 
@@ -88,10 +88,10 @@ namespace GameControlService.Features
             // The non-short-circuit & makes the submit run even when setting the characters
             // failed; the result is true only if both calls succeed.
             return ((PrivateDisplayCall(
-                handle => FanatecSdkDll.FanatecSdkLibAdapter.FSLedSetChar1(handle, LedCommando),
+                handle => JalnerioSdkDll.JalnerioSdkLibAdapter.FSLedSetChar1(handle, LedCommando),
                 h => GameControlDll.Led7SegmentSetChar1(h, LedCommando)))
                 & PrivateDisplayCall(
-                        handle => FanatecSdkDll.FanatecSdkLibAdapter.FSItemSubmitToDevice(handle),
+                        handle => JalnerioSdkDll.JalnerioSdkLibAdapter.FSItemSubmitToDevice(handle),
                         h => GameControlDll.RevLedSubmitToDevice(h)));
         }
 
@@ -106,8 +106,8 @@ namespace GameControlService.Features
             {
                 // An SDK error is mapped to a count of 0, which below makes the method return
                 // false.
-                if (FanatecSdkDll.FanatecSdkLibAdapter.FS_ERROR.SUCCESS !=
-                    FanatecSdkDll.FanatecSdkLibAdapter.FSLedDigitCountGet(handle, ref CoreCount))
+                if (JalnerioSdkDll.JalnerioSdkLibAdapter.FS_ERROR.SUCCESS !=
+                    JalnerioSdkDll.JalnerioSdkLibAdapter.FSLedDigitCountGet(handle, ref CoreCount))
                 {
                     CoreCount = 0;
                 }
@@ -154,7 +154,7 @@ namespace GameControlService.Features
                     return false;
                 }
                 bool Re = PrivateDisplayCall(
-                    handle => FanatecSdkDll.FanatecSdkLibAdapter.FSLedDigitSetOff(handle, ItemIndex),
+                    handle => JalnerioSdkDll.JalnerioSdkLibAdapter.FSLedDigitSetOff(handle, ItemIndex),
                     h => GameControlDll.Led7SegmentDigitSetOff(h, ItemIndex));
                 if (!Re)
                 {
@@ -183,7 +183,7 @@ namespace GameControlService.Features
                 return false;
             }
             bool Re = PrivateDisplayCall(
-                handle => FanatecSdkDll.FanatecSdkLibAdapter.FSItemSubmitToDevice(handle),
+                handle => JalnerioSdkDll.JalnerioSdkLibAdapter.FSItemSubmitToDevice(handle),
                 h => GameControlDll.RevLedSubmitToDevice(h));
             if (!Re)
             {

@@ -8,7 +8,7 @@
  */
 namespace GameControlService.Features
 {
-    public class FanalabService : IFanalabProfileHandler
+    public class VelvalioService : IVelvalioProfileHandler
     {
         // Composition Root ( All Sub-Units the Fanalab is built of )
         private FeatureControllerAggregation _ControllerCollection;
@@ -55,7 +55,7 @@ namespace GameControlService.Features
 
         #region APIHandling
 
-        public void StartFanalabService()
+        public void StartVelvalioService()
         {
             _ThreadFanalabService.Start();
         }
@@ -67,7 +67,7 @@ namespace GameControlService.Features
         /// Uninitialize sets the exit flag, stops the tick timer and signals THREAD_EXIT, which
         /// makes Run leave its loop and stop the workers; the Wait call then waits on the thread.
         /// </summary>
-        public void StopFanalabServiceSync()
+        public void StopVelvalioServiceSync()
         {
             _ThreadFanalabService.Uninitialize();
             _ThreadFanalabService.Wait(-1);
@@ -81,7 +81,7 @@ namespace GameControlService.Features
 
         #endregion
         #region Profiles
-        public IFanalabProfileHandler GetProfileHandler()
+        public IVelvalioProfileHandler GetProfileHandler()
         {
             return this;
         }

@@ -7,6 +7,7 @@
  * after which the workers are stopped.
  */
 using LogHelper;
+using System.Threading;
 
 namespace GameControlService.Features
 {
@@ -67,45 +68,45 @@ namespace GameControlService.Features
         /// </summary>
         private void Timer_Tick(object sender, System.Timers.ElapsedEventArgs e)
         {
-            _EventsAll[(int)FANALAB_TICK_EVENTS.TICK10MS].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.TICK10MS].Set();
         }
 
         public void GameDetected()
         {
-            _EventsAll[(int)FANALAB_TICK_EVENTS.GAME_DETECTED].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.GAME_DETECTED].Set();
         }
 
         public void GameRemoved()
         {
-            _EventsAll[(int)FANALAB_TICK_EVENTS.GAME_REMOVED].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.GAME_REMOVED].Set();
         }
         public void GameTelemetryDataReady(GTDataInfo pCGameTelemetry)
         {
             // The telemetry is stored before the event is set, so the woken thread reads the new
             // value.
             _PCGameTelemetry = pCGameTelemetry;
-            _EventsAll[(int)FANALAB_TICK_EVENTS.TELEMETRY_DATA_READY].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.TELEMETRY_DATA_READY].Set();
         }
         public void GameTelemetryDataStopped()
         {
-            _EventsAll[(int)FANALAB_TICK_EVENTS.TELEMETRY_DATA_STOPPED].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.TELEMETRY_DATA_STOPPED].Set();
         }
 
         public void EventWheelArrived(DeviceAdapterAggregation deviceAdapterAggregation)
         {
-            _EventsAll[(int)FANALAB_TICK_EVENTS.WHEEL_ARRIVED].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.WHEEL_ARRIVED].Set();
         }
         public void EventWheelRemoved()
         {
-            _EventsAll[(int)FANALAB_TICK_EVENTS.WHEEL_REMOVED].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.WHEEL_REMOVED].Set();
         }
         public void EventPedalArrived(DeviceAdapterAggregation deviceAdapterAggregation)
         {
-            _EventsAll[(int)FANALAB_TICK_EVENTS.PEDAL_ARRIVED].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.PEDAL_ARRIVED].Set();
         }
         public void EventPedalRemoved()
         {
-            _EventsAll[(int)FANALAB_TICK_EVENTS.PEDAL_REMOVED].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.PEDAL_REMOVED].Set();
         }
         /// <summary>
         /// A property change does no work here; it only requests a controller tick on the service
@@ -117,7 +118,7 @@ namespace GameControlService.Features
         }
         private void RaiseEventTick()
         {
-            _EventsAll[(int)FANALAB_TICK_EVENTS.FEATURES_TICK_10MS].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.FEATURES_TICK_10MS].Set();
         }
 
         public void Initialize()
@@ -133,7 +134,7 @@ namespace GameControlService.Features
             LOGGER.Trace(LOG_LEVEL.THREAD_BEHAVIOR, $"[FanalabServiceThread]: Uninitialize");
             m_IsExitRequested = true;
             _WorkerTimer.Stop();
-            _EventsAll[(int)FANALAB_TICK_EVENTS.THREAD_EXIT].Set();
+            _EventsAll[(int)VELVALIO_TICK_EVENTS.THREAD_EXIT].Set();
         }
 
         protected override void Run()
@@ -151,25 +152,25 @@ namespace GameControlService.Features
 
                 // Exit is checked before any other event, and break skips the worker run for this
                 // pass.
-                if (eventIndex == (int)FANALAB_TICK_EVENTS.THREAD_EXIT)
+                if (eventIndex == (int)VELVALIO_TICK_EVENTS.THREAD_EXIT)
                 {
                     LOGGER.Trace(LOG_LEVEL.THREAD_BEHAVIOR, $"[FanalabServiceThread]: Exit");
                     break;
                 }
 
-                if (eventIndex == (int)FANALAB_TICK_EVENTS.GAME_DETECTED)
+                if (eventIndex == (int)VELVALIO_TICK_EVENTS.GAME_DETECTED)
                 {
                     LOGGER.Trace(LOG_LEVEL.THREAD_BEHAVIOR, $"[FanalabServiceThread]: GameDetected");
                     _BCControllerCollection.EventGameDetected();
                     RaiseEventTick();
                 }
-                else if (eventIndex == (int)FANALAB_TICK_EVENTS.GAME_REMOVED)
+                else if (eventIndex == (int)VELVALIO_TICK_EVENTS.GAME_REMOVED)
                 {
                     LOGGER.Trace(LOG_LEVEL.THREAD_BEHAVIOR, $"[FanalabServiceThread]: Game Removed");
                     _BCControllerCollection.EventGameRemoved();
                     RaiseEventTick();
                 }
-                else if (eventIndex == (int)FANALAB_TICK_EVENTS.TELEMETRY_DATA_READY)
+                else if (eventIndex == (int)VELVALIO_TICK_EVENTS.TELEMETRY_DATA_READY)
                 {
                     using (var _scope = LogHelper.PerfProbe.Measure("Fanalab.TelemetryDataReady"))
                     {
@@ -177,38 +178,38 @@ namespace GameControlService.Features
                         RaiseEventTick();
                     }
                 }
-                else if (eventIndex == (int)FANALAB_TICK_EVENTS.TELEMETRY_DATA_STOPPED)
+                else if (eventIndex == (int)VELVALIO_TICK_EVENTS.TELEMETRY_DATA_STOPPED)
                 {
                     LOGGER.Trace(LOG_LEVEL.THREAD_BEHAVIOR, $"[FanalabServiceThread]: TelemetryData Stopped");
                     _BCControllerCollection.EventTelemetryDataStopped();
                     RaiseEventTick();
                 }
-                else if (eventIndex == (int)FANALAB_TICK_EVENTS.WHEEL_ARRIVED)
+                else if (eventIndex == (int)VELVALIO_TICK_EVENTS.WHEEL_ARRIVED)
                 {
                     LOGGER.Trace(LOG_LEVEL.THREAD_BEHAVIOR, $"[FanalabServiceThread]: Wheel Arrived");
                     _BCControllerCollection.EventWheelArrived();
                     RaiseEventTick();
                 }
-                else if (eventIndex == (int)FANALAB_TICK_EVENTS.WHEEL_REMOVED)
+                else if (eventIndex == (int)VELVALIO_TICK_EVENTS.WHEEL_REMOVED)
                 {
                     LOGGER.Trace(LOG_LEVEL.THREAD_BEHAVIOR, $"[FanalabServiceThread]: Wheel Removed");
                     _BCControllerCollection.EventWheelRemoved();
                     RaiseEventTick();
                 }
-                else if (eventIndex == (int)FANALAB_TICK_EVENTS.PEDAL_ARRIVED)
+                else if (eventIndex == (int)VELVALIO_TICK_EVENTS.PEDAL_ARRIVED)
                 {
                     LOGGER.Trace(LOG_LEVEL.THREAD_BEHAVIOR, $"[FanalabServiceThread]: Wheel Arrived");
                     _BCControllerCollection.EventPedalArrived();
                     RaiseEventTick();
                 }
-                else if (eventIndex == (int)FANALAB_TICK_EVENTS.PEDAL_REMOVED)
+                else if (eventIndex == (int)VELVALIO_TICK_EVENTS.PEDAL_REMOVED)
                 {
                     LOGGER.Trace(LOG_LEVEL.THREAD_BEHAVIOR, $"[FanalabServiceThread]: Wheel Removed");
                     _BCControllerCollection.EventPedalRemoved();
                     RaiseEventTick();
                 }
 
-                else if (eventIndex == (int)FANALAB_TICK_EVENTS.FEATURES_TICK_10MS)
+                else if (eventIndex == (int)VELVALIO_TICK_EVENTS.FEATURES_TICK_10MS)
                 {
                     using (var _scope = LogHelper.PerfProbe.Measure("Fanalab.Tick"))
                     {

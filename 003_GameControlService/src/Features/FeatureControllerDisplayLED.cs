@@ -7,11 +7,8 @@
  * handles timing and device output. The profile is swapped and read as deep copies under
  * _SyncMutex, and handlers registered through SyncRevLedProperty are told about each new profile.
  */
-using GCNCommon;
 using System;
 using System.Linq;
-using static GameControlService.Features.FeatureController;
-using static GameControlService.GameControlGlobals;
 using static GameControlService.GameControlMain;
 
 namespace GameControlService.Features
@@ -105,13 +102,13 @@ namespace GameControlService.Features
         }
 
         // Event handlers
-        public void UpdateUnits(GCNCommon.SPEED_UNIT UnitSpeed, GCNCommon.VOLUME_UNIT UnitVolume, GCNCommon.TEMPERATURE_UNIT UnitTemperature)
+        public void UpdateUnits(SPEED_UNIT UnitSpeed, VOLUME_UNIT UnitVolume, TEMPERATURE_UNIT UnitTemperature)
         {
             // Anything other than miles_h means kph, anything other than liter means gallon, and
             // anything other than celsius means Fahrenheit.
-            _UnitSpeed = (GCNCommon.SPEED_UNIT.miles_h == UnitSpeed) ? GameControlDll.FS_ITM_PARAM_UNIT.SPEED_MPH : GameControlDll.FS_ITM_PARAM_UNIT.SPEED_KPH;
-            _UnitVolume = (GCNCommon.VOLUME_UNIT.liter == UnitVolume) ? GameControlDll.FS_ITM_PARAM_UNIT.VOLUME_LITER : GameControlDll.FS_ITM_PARAM_UNIT.VOLUME_GALLON;
-            _UnitTemperature = (GCNCommon.TEMPERATURE_UNIT.celsius == UnitTemperature) ? GameControlDll.FS_ITM_PARAM_UNIT.TEMP_C : GameControlDll.FS_ITM_PARAM_UNIT.TEMP_F;
+            _UnitSpeed = (SPEED_UNIT.miles_h == UnitSpeed) ? GameControlDll.FS_ITM_PARAM_UNIT.SPEED_MPH : GameControlDll.FS_ITM_PARAM_UNIT.SPEED_KPH;
+            _UnitVolume = (VOLUME_UNIT.LITER == UnitVolume) ? GameControlDll.FS_ITM_PARAM_UNIT.VOLUME_LITER : GameControlDll.FS_ITM_PARAM_UNIT.VOLUME_GALLON;
+            _UnitTemperature = (TEMPERATURE_UNIT.Celcius == UnitTemperature) ? GameControlDll.FS_ITM_PARAM_UNIT.TEMP_C : GameControlDll.FS_ITM_PARAM_UNIT.TEMP_F;
         }
 
         /// <summary>
@@ -268,7 +265,7 @@ namespace GameControlService.Features
         /// </summary>
         public ThreeDigitCommando GetFuelCmd(DisplayLedProfile Profile, GTDataInfo Telemetry)
         {
-            VOLUME_UNIT Unit = (_UnitVolume == GameControlDll.FS_ITM_PARAM_UNIT.VOLUME_LITER) ? VOLUME_UNIT.liter : VOLUME_UNIT.Gallon;
+            VOLUME_UNIT Unit = (_UnitVolume == GameControlDll.FS_ITM_PARAM_UNIT.VOLUME_LITER) ? VOLUME_UNIT.LITER : VOLUME_UNIT.GALLONS;
 
             bool IsAlwaysShow = Profile.Fuel_I.Prio == LED_PRIORITY_LEVEL.PRIO_0;
             bool IsShow = false;
@@ -485,7 +482,7 @@ namespace GameControlService.Features
 
         public ThreeDigitCommando GetSpeedCmd(DisplayLedProfile Profile, GTDataInfo Telemetry)
         {
-            GCNCommon.SPEED_UNIT Unit = (_UnitSpeed == GameControlDll.FS_ITM_PARAM_UNIT.SPEED_KPH) ? GCNCommon.SPEED_UNIT.kph : GCNCommon.SPEED_UNIT.miles_h;
+            SPEED_UNIT Unit = (_UnitSpeed == GameControlDll.FS_ITM_PARAM_UNIT.SPEED_KPH) ? SPEED_UNIT.km_h : SPEED_UNIT.miles_h;
 
             // Speed is taken in km/h, truncated to an int, converted to the chosen unit and
             // truncated again; a converted 123.7 shows as 123 and 5 as 005.

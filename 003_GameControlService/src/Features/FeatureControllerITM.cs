@@ -7,9 +7,7 @@
  * subscribers are told after each swap. Game, telemetry and wheel events re-check whether the
  * screen must be blanked or the pages restored.
  */
-using GameControlDll;
-using GameControlService.Helper;
-using GameControlService.Interfaces;
+using static GameControlService.GameControlDll;
 
 using LogHelper;
 
@@ -631,7 +629,7 @@ namespace GameControlService.Features
         public void UpdateUnits(SPEED_UNIT SpeedUnit, VOLUME_UNIT VolumeUnit, TEMPERATURE_UNIT TemperatureUnit)
         {
             _UnitSpeed = (SpeedUnit == SPEED_UNIT.miles_h) ? FS_ITM_PARAM_UNIT.SPEED_MILES : FS_ITM_PARAM_UNIT.SPEED_KPH;
-            _UnitVolume = (VolumeUnit == VOLUME_UNIT.Liter) ? FS_ITM_PARAM_UNIT.VOLUME_LITER : FS_ITM_PARAM_UNIT.VOLUME_GAL;
+            _UnitVolume = (VolumeUnit == VOLUME_UNIT.LITER) ? FS_ITM_PARAM_UNIT.VOLUME_LITER : FS_ITM_PARAM_UNIT.VOLUME_GAL;
             _UnitTemperature = (TemperatureUnit == TEMPERATURE_UNIT.Celcius) ? FS_ITM_PARAM_UNIT.TEMP_C : FS_ITM_PARAM_UNIT.TEMP_F;
         }
 
@@ -645,8 +643,8 @@ namespace GameControlService.Features
         {
             // The stored device units are turned back into converter units on every call, so an
             // UpdateUnits call takes effect from the next item built.
-            SPEED_UNIT UnitSpeed = (_UnitSpeed == FS_ITM_PARAM_UNIT.SPEED_KPH) ? SPEED_UNIT.kmph : SPEED_UNIT.miles_h;
-            VOLUME_UNIT UnitVolume = (_UnitVolume == FS_ITM_PARAM_UNIT.VOLUME_LITER) ? VOLUME_UNIT.Liter : VOLUME_UNIT.Gallon;
+            SPEED_UNIT UnitSpeed = (_UnitSpeed == FS_ITM_PARAM_UNIT.SPEED_KPH) ? SPEED_UNIT.km_h : SPEED_UNIT.miles_h;
+            VOLUME_UNIT UnitVolume = (_UnitVolume == FS_ITM_PARAM_UNIT.VOLUME_LITER) ? VOLUME_UNIT.LITER : VOLUME_UNIT.GALLONS;
             TEMPERATURE_UNIT UnitTemperature = (_UnitTemperature == FS_ITM_PARAM_UNIT.TEMP_C) ? TEMPERATURE_UNIT.Celcius : TEMPERATURE_UNIT.Fahrenheit;
 
             FS_ITM_PARAM_UNIT Unit = FS_ITM_PARAM_UNIT.DEFAULT;

@@ -3,7 +3,7 @@
  * one display parameter. Each record carries an id, a unit, a unit total value and its unit, and
  * either a float or an int value.
  */
-using static GameControlService.Features.Feature_ITMMobile;
+using GameControlService.Features.Feature_ITMMobile;
 using GameControlService.Features;
 using static GameControlService.Features.ITMMobileWorker;
 

@@ -10,7 +10,7 @@
 using System;
 using Newtonsoft.Json;
 using static GameControlService.Features.ITMMobileWorker;
-using static GameControlService.Features.Feature_ITMMobile;
+using GameControlService.Features.Feature_ITMMobile;
 
 namespace GameControlService.Features
 {

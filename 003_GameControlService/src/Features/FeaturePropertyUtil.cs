@@ -11,7 +11,6 @@
 using GameControlService.Features.Feature_ButtonLed;
 using GameControlService.Features.Feature_FlagLed;
 using GameControlService.Model;
-using GameControlService.Protocol.Packet;
 using LogHelper;
 using Newtonsoft.Json;
 using System;
@@ -64,7 +63,7 @@ namespace GameControlService.Features
         {
         }
     }
-    public class BCUtility
+    public static class BCUtility
     {
         /// <summary>
         /// Forwards to the item's own DeepCopy, so a null argument throws NullReferenceException.
@@ -77,7 +76,7 @@ namespace GameControlService.Features
         /// Builds a list of the same length holding each element's DeepCopy in order. For example,
         /// three profiles in give a new three-element list. A null list or a null element throws.
         /// </summary>
-        public static List<T> DeepCopy<T>(List<T> Other, ClassTag<T> dummy = null!) where T : class, IDeepCopy<T>
+        public static List<T> DeepCopy<T>(this List<T> Other, ClassTag<T> dummy = null!) where T : class, IDeepCopy<T>
         {
             List<T> Copy = new List<T>(Other.Count);
             for (int index = 0; index < Other.Count; ++index)

@@ -37,6 +37,7 @@ namespace GameControlService.Features
             _VibrationWorkerPedal = new VibrationWorker();
             _FFBWorker = new FFBWorker();
             _ButtonLedWorker = new Features.Feature_ButtonLed.FeatureWorkerButtonLed();
+            _ITMMobileWorker = new ITMMobileWorker();
 
             // The two page-change events reach the ITM worker through the dispatcher's delegates
             // rather than through Work, so the ITM worker gets them between ticks as well as
@@ -344,62 +345,62 @@ namespace GameControlService.Features
     /// </summary>
     public class GTData
     {
-        public GTBoolValue IsInGame = GTBoolValue.Undefined;
-        public GTBoolValue IsGamePaused = GTBoolValue.Undefined;
+        public GTBoolValue IsInGame = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsGamePaused = GTBoolValue.NOT_AVAIABLE;
 
-        public GTBoolValue GarageStall = GTBoolValue.Undefined;
+        public GTBoolValue GarageStall = GTBoolValue.NOT_AVAIABLE;
 
-        public GTBoolValue ManualBoost = GTBoolValue.Undefined;
-        public GTBoolValue ManualNoBoost = GTBoolValue.Undefined;
+        public GTBoolValue ManualBoost = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue ManualNoBoost = GTBoolValue.NOT_AVAIABLE;
 
-        public GTBoolValue PushToPass = GTBoolValue.Undefined;
-        public GTBoolValue PushToPassStatus = GTBoolValue.Undefined;
-        public GTBoolValue IsP2PActive = GTBoolValue.Undefined;
-        public GTBoolValue IsP2PAvailable = GTBoolValue.Undefined;
-        public GTBoolValue IsTcActive = GTBoolValue.Undefined;
-        public GTBoolValue IsTcCutActive = GTBoolValue.Undefined;
-        public GTBoolValue IsAbsActive = GTBoolValue.Undefined;
+        public GTBoolValue PushToPass = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue PushToPassStatus = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsP2PActive = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsP2PAvailable = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsTcActive = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsTcCutActive = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsAbsActive = GTBoolValue.NOT_AVAIABLE;
 
 
-        public GTBoolValue HasAbs = GTBoolValue.Undefined;
-        public GTBoolValue HasTc = GTBoolValue.Undefined;
+        public GTBoolValue HasAbs = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue HasTc = GTBoolValue.NOT_AVAIABLE;
 
-        public GTBoolValue IsDrsAllowed = GTBoolValue.Undefined;
-        public GTBoolValue IsDrsActive = GTBoolValue.Undefined;
-        public GTBoolValue IsInPit = GTBoolValue.Undefined;
-        public GTBoolValue IsInPitLane = GTBoolValue.Undefined;
-        public GTBoolValue IsPitLimiterOn = GTBoolValue.Undefined;
-        public GTBoolValue IsInPitLedDisplay = GTBoolValue.Undefined;
+        public GTBoolValue IsDrsAllowed = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsDrsActive = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsInPit = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsInPitLane = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsPitLimiterOn = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsInPitLedDisplay = GTBoolValue.NOT_AVAIABLE;
         /// <summary>
         /// IsNew is a plain bool defaulting to false, the only flag here with no Undefined state,
         /// so "never set" and "false" look the same for it.
         /// </summary>
         public bool IsNew = false;
-        public GTBoolValue IsFlagRed = GTBoolValue.Undefined;
-        public GTBoolValue IsFlagYellow = GTBoolValue.Undefined;
-        public GTBoolValue IsFlagBlue = GTBoolValue.Undefined;
-        public GTBoolValue IsFlagBlack = GTBoolValue.Undefined;
-        public GTBoolValue IsFlagGreen = GTBoolValue.Undefined;
-        public GTBoolValue IsFlagWhite = GTBoolValue.Undefined;
-        public GTBoolValue IsFlagCheckered = GTBoolValue.Undefined;
-        public GTBoolValue IsFlagOrange = GTBoolValue.Undefined;
+        public GTBoolValue IsFlagRed = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsFlagYellow = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsFlagBlue = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsFlagBlack = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsFlagGreen = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsFlagWhite = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsFlagCheckered = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsFlagOrange = GTBoolValue.NOT_AVAIABLE;
 
-        public GTBoolValue IsGlobalFlagRed = GTBoolValue.Undefined;
-        public GTBoolValue IsGlobalFlagYellow = GTBoolValue.Undefined;
-        public GTBoolValue IsGlobalFlagYellow1 = GTBoolValue.Undefined;
-        public GTBoolValue IsGlobalFlagYellow2 = GTBoolValue.Undefined;
-        public GTBoolValue IsGlobalFlagYellow3 = GTBoolValue.Undefined;
-        public GTBoolValue IsGlobalFlagBlue = GTBoolValue.Undefined;
-        public GTBoolValue IsGlobalFlagGreen = GTBoolValue.Undefined;
-        public GTBoolValue IsGlobalFlagWhite = GTBoolValue.Undefined;
-        public GTBoolValue IsGlobalFlagChequered = GTBoolValue.Undefined;
-        public GTBoolValue IsGlobalFlagOrange = GTBoolValue.Undefined;
+        public GTBoolValue IsGlobalFlagRed = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsGlobalFlagYellow = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsGlobalFlagYellow1 = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsGlobalFlagYellow2 = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsGlobalFlagYellow3 = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsGlobalFlagBlue = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsGlobalFlagGreen = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsGlobalFlagWhite = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsGlobalFlagChequered = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsGlobalFlagOrange = GTBoolValue.NOT_AVAIABLE;
 
-        public GTBoolValue IsRainLights = GTBoolValue.Undefined;
-        public GTBoolValue IsFlashinglights = GTBoolValue.Undefined;
-        public GTBoolValue IsLightsOn = GTBoolValue.Undefined;
-        public GTBoolValue IsDirectionLightsLeft = GTBoolValue.Undefined;
-        public GTBoolValue IsDirectionLightsRight = GTBoolValue.Undefined;
+        public GTBoolValue IsRainLights = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsFlashinglights = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsLightsOn = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsDirectionLightsLeft = GTBoolValue.NOT_AVAIABLE;
+        public GTBoolValue IsDirectionLightsRight = GTBoolValue.NOT_AVAIABLE;
 
         /// <summary>
         /// int.MinValue marks an unset integer. Comparisons such as RPM &gt; 0 or LapNumber &gt;= 1

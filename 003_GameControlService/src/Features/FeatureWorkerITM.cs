@@ -9,7 +9,7 @@
  */
 using System;
 using System.Threading;
-using GameControlDll;
+using static GameControlService.GameControlDll;
 
 namespace GameControlService.Features
 {

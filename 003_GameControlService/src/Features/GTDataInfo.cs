@@ -420,7 +420,7 @@ public class GTDataInfo
     }
     public bool HasValue(GTBoolValue gTBoolValue)
     {
-        return gTBoolValue != GTBoolValue.Unkown;
+        return gTBoolValue != GTBoolValue.NOT_AVAIABLE;
     }
     public bool HasValue(int Value)
     {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GameControlDll;
+using static GameControlService.GameControlDll;
 
 namespace GameControlService.Features
 {

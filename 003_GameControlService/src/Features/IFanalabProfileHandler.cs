@@ -2,7 +2,7 @@ using System;
 
 namespace GameControlService.Features
 {
-    public interface IFanalabProfileHandler
+    public interface IVelvalioProfileHandler
     {
         void FeaturePropertySet(FeaturePropertyAggregation Property);
         FeaturePropertyAggregation FeaturePropertyGet();

@@ -1,5 +1,5 @@
 using System;
-using GameControlDll;
+using static GameControlService.GameControlDll;
 
 namespace GameControlService.Features
 {
@@ -30,5 +30,11 @@ namespace GameControlService.Features
         public Boolean EventItmAnalysisPageChangedCallback();
 
         void DeviceSet(IDeviceITMAdapter adapter);
+
+        event Action SubscriptionAcquired;
+
+        void PageChosenByApp(int Device);
+
+        IDisposable DisplayKeepHold();
     }
 }

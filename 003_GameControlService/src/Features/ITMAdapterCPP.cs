@@ -361,7 +361,7 @@ namespace GameControlService.Features
             // The blank struct is copied in first so the buffer starts from defined content; the
             // 16 passed next is the same bound the page loops iterate to.
             Marshal.StructureToPtr(itmSubscribedData, intPtr, true);
-            if (!GameControlDll.ItmSubscribedParamsGet(_hInterface, intPtr, 16U))
+            if (!GameControlDll.ItmSubscribedParamsGet(_hInterface, intPtr, 16))
             {
                 Marshal.FreeHGlobal(intPtr);
                 LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ITM, "<< ITMAdapterCPP::AquireITMSubscribedData(): ItmSubscribedParamsGet failed!");

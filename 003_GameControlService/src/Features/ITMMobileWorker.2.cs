@@ -8,7 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
-using static GameControlService.Features.Feature_ITMMobile;
+using GameControlService.Features.Feature_ITMMobile;
 
 namespace GameControlService.Features
 {

@@ -13,6 +13,8 @@ namespace GameControlService.Features
         /// A negative size is clamped to 0, giving an empty strip instead of an exception from the
         /// list capacity.
         /// </summary>
+        public LedColorStrip() : this(0) { } // the JSON reader builds a strip without arguments
+
         public LedColorStrip(int size = 0)
         {
             if (size < 0)
@@ -26,7 +28,7 @@ namespace GameControlService.Features
             }
         }
 
-        public static LedColorStrip Create(int[] colorIndices)
+        public static LedColorStrip Create(params int[] colorIndices)
         {
             LedColorStrip Strip = new LedColorStrip(colorIndices.Length);
             for (int i = 0; i < colorIndices.Length; i++)

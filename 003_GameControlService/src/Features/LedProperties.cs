@@ -62,8 +62,8 @@ namespace GameControlService.Features
 
             if (ColorIndex == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "ColorIndex"));
                 return null;
             }
@@ -123,7 +123,7 @@ namespace GameControlService.Features
         {
             if (Index >= Count)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "Wrong Index in LedColorStrip::ColorSet\n");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Wrong Index in LedColorStrip::ColorSet\n");
                 return;
             }
 
@@ -138,7 +138,7 @@ namespace GameControlService.Features
         {
             if (Index >= Count)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "Wrong Index in LedColorStrip::ColorGet\n");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Wrong Index in LedColorStrip::ColorGet\n");
                 return null;
             }
 
@@ -181,8 +181,8 @@ namespace GameControlService.Features
 
             if (Colors == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "RevLedColors"));
                 return null;
             }
@@ -307,8 +307,8 @@ namespace GameControlService.Features
 
             if (ColorRaw == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "ColorStripRaw"));
                 return null;
             }
@@ -319,8 +319,8 @@ namespace GameControlService.Features
 
             if (ColorPercentage == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "ColorStripPercentage"));
                 return null;
             }
@@ -333,8 +333,8 @@ namespace GameControlService.Features
 
             if (RPMRaw == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "RPMRaw"));
                 return null;
             }
@@ -345,8 +345,8 @@ namespace GameControlService.Features
 
             if (RPMPercentage == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "RPMPercentage"));
                 return null;
             }
@@ -357,8 +357,8 @@ namespace GameControlService.Features
 
             if (RevFlashRaw == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "RevFlashRaw"));
                 return null;
             }
@@ -369,8 +369,8 @@ namespace GameControlService.Features
 
             if (RevFlashPercentage == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "RevFlashPercentage"));
                 return null;
             }
@@ -383,8 +383,8 @@ namespace GameControlService.Features
 
             if (FlashPeriodRaw == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "FlashPeriodRaw"));
                 return null;
             }
@@ -395,8 +395,8 @@ namespace GameControlService.Features
 
             if (FlashPeriodPercentage == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "FlashPeriodPercentage"));
                 return null;
             }

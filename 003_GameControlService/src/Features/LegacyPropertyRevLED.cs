@@ -253,7 +253,7 @@ namespace GameControlService.Features
                 (LegacyPropertyXMLHelper.GetNode(dict, "ForwardGears"));
             if (NewForwardGears == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "ForwardGears"));
                 return null;
             }
@@ -263,7 +263,7 @@ namespace GameControlService.Features
                 LegacyPropertyXMLHelper.GetNode(dict, "BackwardGears"));
             if (NewBackwardGears == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "BackwardGears"));
                 return null;
             }
@@ -272,8 +272,8 @@ namespace GameControlService.Features
             = LegacyPropertyRevLEDGear.FromXMLElement(LegacyPropertyXMLHelper.GetNode(dict, "DefaultGear"));
             if (NewDefaultGear == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "DefaultGear"));
                 return null;
             }
@@ -282,8 +282,8 @@ namespace GameControlService.Features
             = LegacyPropertyRevLEDColorStrip.FromXMLElement(LegacyPropertyXMLHelper.GetNode(dict, "PitLaneColorStripe"));
             if (NewPitColorStripe == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "PitLaneColorStripe"));
                 return null;
             }
@@ -292,8 +292,8 @@ namespace GameControlService.Features
             = LegacyPropertyRevLEDColorStrip.FromXMLElement(LegacyPropertyXMLHelper.GetNode(dict, "PitLimterColorStripe"));
             if (NewPitLimiterColorStripe == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "PitLimterColorStripe"));
                 return null;
             }
@@ -302,8 +302,8 @@ namespace GameControlService.Features
             = LegacyPropertyRevLEDColorStrip.FromXMLElement(LegacyPropertyXMLHelper.GetNode(dict, "FlashColorStripe"));
             if (NewFlashColorStripe == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(
-                    LogHelper.LogHelper.LOG_LEVEL.ERROR,
+                LogHelper.LOGGER.Trace(
+                    LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "FlashColorStripe"));
             }
 
@@ -312,14 +312,14 @@ namespace GameControlService.Features
             uint? NewRawMin = LegacyPropertyXMLHelper.StructTypeFromXMLElement<uint>(LegacyPropertyXMLHelper.GetNode(dict, "RawMin"));
             if (!NewRawMin.HasValue)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "RawMin"));
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "RawMin"));
                 NewRawMin = 1000;
             }
 
             uint? NewRawMax = LegacyPropertyXMLHelper.StructTypeFromXMLElement<uint>(LegacyPropertyXMLHelper.GetNode(dict, "RawMax"));
             if (!NewRawMax.HasValue)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "RawMax"));
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "RawMax"));
                 NewRawMax = 20000;
             }
 
@@ -329,41 +329,41 @@ namespace GameControlService.Features
             if (!NewIsPitLaneEnabled.HasValue)
             {
                 NewIsPitLaneEnabled = true;
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsPitLimterEnabled"));
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsPitLimterEnabled"));
             }
 
             bool? NewIsPitLimiterEnabled = LegacyPropertyXMLHelper.StructTypeFromXMLElement<bool>(LegacyPropertyXMLHelper.GetNode(dict, "IsPitLimiterEnabled"));
             if (!NewIsPitLimiterEnabled.HasValue)
             {
                 NewIsPitLimiterEnabled = true;
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsPitLimterEnabled"));
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsPitLimterEnabled"));
             }
 
             bool? NewIsRevLedFlashEnabled = LegacyPropertyXMLHelper.StructTypeFromXMLElement<bool>(LegacyPropertyXMLHelper.GetNode(dict, "IsRevLedFlashEnabled"));
             if (!NewIsRevLedFlashEnabled.HasValue)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsRevLedFlashEnabled"));
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsRevLedFlashEnabled"));
                 return null;
             }
 
             bool? NewIsRevLedEnabled = LegacyPropertyXMLHelper.StructTypeFromXMLElement<bool>(LegacyPropertyXMLHelper.GetNode(dict, "IsRevLedEnabled"));
             if (!NewIsRevLedEnabled.HasValue)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsRevLedEnabled"));
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsRevLedEnabled"));
                 return null;
             }
 
             bool? NewIsRevLedPerGearEnabled = LegacyPropertyXMLHelper.StructTypeFromXMLElement<bool>(LegacyPropertyXMLHelper.GetNode(dict, "IsRevLedPerGearEnabled"));
             if (!NewIsRevLedPerGearEnabled.HasValue)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsRevLedPerGearEnabled"));
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsRevLedPerGearEnabled"));
                 return null;
             }
 
             bool? NewIsInRawMode = LegacyPropertyXMLHelper.StructTypeFromXMLElement<bool>(LegacyPropertyXMLHelper.GetNode(dict, "IsInRawMode"));
             if (!NewIsInRawMode.HasValue)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsInRawMode"));
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, LegacyPropertyXMLHelper.ErrorMessage(Node, "IsInRawMode"));
                 return null;
             }
 
@@ -607,7 +607,7 @@ namespace GameControlService.Features
             }
 
             //Should not be here
-            LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::RevLedSinglePropertyGet\n");
+            LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::RevLedSinglePropertyGet\n");
             return null;
 
         }
@@ -673,7 +673,7 @@ namespace GameControlService.Features
             }
 
             //Should not be here
-            LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::RevLedSinglePropertySet\n");
+            LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::RevLedSinglePropertySet\n");
             return false;
 
         }
@@ -686,7 +686,7 @@ namespace GameControlService.Features
         {
             if (m_RevLedPropGearForward.Count == 0)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::GearDelete(\n");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::GearDelete(\n");
                 return false;
             }
             m_RevLedPropGearForward.RemoveAt(m_RevLedPropGearForward.Count - 1);
@@ -700,7 +700,7 @@ namespace GameControlService.Features
         {
             if (m_RevLedPropGearBackward.Count == 0)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::GearDelete(\n");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::GearDelete(\n");
                 return false;
             }
             m_RevLedPropGearBackward.RemoveAt(m_RevLedPropGearBackward.Count - 1);
@@ -718,7 +718,7 @@ namespace GameControlService.Features
             {
                 if (m_RevLedPropGearForward.Count <= Gear)
                 {
-                    LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::GearDelete(" + Gear.ToString() + "\n");
+                    LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::GearDelete(" + Gear.ToString() + "\n");
                     return false;
                 }
                 m_RevLedPropGearForward.RemoveAt(Gear);
@@ -728,7 +728,7 @@ namespace GameControlService.Features
                 int lBackwardGear = -Gear - 1;
                 if (m_RevLedPropGearBackward.Count <= lBackwardGear)
                 {
-                    LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::GearDelete(" + Gear.ToString() + "\n");
+                    LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Wrong Gear in PCBehaviorPropRevLed::GearDelete(" + Gear.ToString() + "\n");
                     return false;
                 }
                 m_RevLedPropGearBackward.RemoveAt(lBackwardGear);

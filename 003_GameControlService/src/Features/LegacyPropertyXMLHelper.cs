@@ -120,7 +120,7 @@ namespace GameControlService.Features
             Dictionary<string, XElement> dict = element.Elements().ToDictionary(x => x.Name.LocalName, x => x);
             if (dict == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "Failed to get Dict from " + element.Name.LocalName);
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Failed to get Dict from " + element.Name.LocalName);
             }
             return dict;
         }

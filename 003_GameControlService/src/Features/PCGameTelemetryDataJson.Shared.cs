@@ -78,8 +78,8 @@ namespace GameControlService.Features
         public ObservableCollection<TelemetryItem> DataKeyValuePairListGet()
         {
             ObservableCollection<TelemetryItem> ItemsList = new ObservableCollection<TelemetryItem>();
-            foreach (KeyValuePair<string, dynamic> kvp in DataDecoded)
-                ItemsList.Add(new TelemetryItem() { Name = kvp.Key.ToString(), Value = Convert.ToString(kvp.Value) });
+            foreach (System.Text.Json.JsonProperty kvp in ((System.Text.Json.JsonElement)DataDecoded).EnumerateObject())
+                ItemsList.Add(new TelemetryItem() { Name = kvp.Name, Value = Convert.ToString(kvp.Value) });
             return ItemsList;
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Text.Json;
 
 using LogHelper;
-using MQTTSubscriber;
 using Newtonsoft.Json;
 
 #nullable enable

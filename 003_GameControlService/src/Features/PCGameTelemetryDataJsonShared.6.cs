@@ -10,7 +10,7 @@ using System.Text.Json;
 
 namespace GameControlService.Features
 {
-    public class  PCGameTelemetryDataJsonShared
+    public partial class  PCGameTelemetryDataJsonShared
     {
         private object m_Lock = new object();
 

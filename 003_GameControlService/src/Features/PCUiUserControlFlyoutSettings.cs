@@ -12,7 +12,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows.Input;
 using System.Windows;
-using GameControlService.PluginManager;
 using GameControlService;
 
 namespace GameControlService.Features

@@ -4,11 +4,9 @@
  * screen are read back into a new profile and sent to the handler. The _IsUpdatingView flag breaks
  * the loop between these two paths. Wheel and game events only change what the screen shows.
  */
-using AMS2Lib.Telemetry;
-using ZALMEVAN;
 using GameControlService;
 using GameControlService.Features;
-using static LogHelper;
+using LogHelper;
 
 namespace GameControlService.Features
 {

@@ -5,7 +5,6 @@
  * and FFBProfileFromContainer builds a fresh profile from the same eight entries, so a round trip
  * keeps those eight fields.
  */
-using GameControlService.plugin.ServiceExtensions.DynamicFFBStreaming;
 
 namespace GameControlService.Features
 {

@@ -11,7 +11,7 @@
  * works, because it sets the family flags that every router reads.
  */
 using DalviDex;
-using GameControlDll;
+using static GameControlService.GameControlDll;
 using GameControlService.Features;
 using GameControlService.Model;
 using LogHelper;
@@ -120,14 +120,14 @@ namespace GameControlService.Features
         /// <summary>
         /// The profile store this class reads the profile from and writes back through SetProperty.
         /// </summary>
-        public IFanalabProfileHandler _FanalabProfileHandler;
+        public IVelvalioProfileHandler _FanalabProfileHandler;
         /// <summary>
         /// The constructor must run in this order. It takes ItmState from the controller, registers
         /// for profile changes, loads and restores the profile, renders once, and only then
         /// attaches the dispatcher and container handlers. Because SetupBinding comes last, the
         /// first render reaches no OnPropertyChangedViewModel subscriber from this instance.
         /// </summary>
-        public PCViewModelITM(IFanalabProfileHandler fanalabProfileHandler, DeviceEventDispatcherThread threadSdkEventHandler, FeatureControllerITM ItmController)
+        public PCViewModelITM(IVelvalioProfileHandler fanalabProfileHandler, DeviceEventDispatcherThread threadSdkEventHandler, FeatureControllerITM ItmController)
         {
             _ITMController = ItmController;
             _ItmState = _ITMController.State;
@@ -1335,12 +1335,12 @@ namespace GameControlService.Features
             PrivateSpeedLabelUpdate();
             PrivateTemperatureLabelUpdate();
             PrivateVolumeLabelUpdate();
-            SPEED_UNIT speedUnit = _PCUiUserControlFlyoutSettings.UnitSpeed == 1 ? SPEED_UNIT.MPH : SPEED_UNIT.KMH;
-            TEMPERATURE_UNIT tempUnit = _PCUiUserControlFlyoutSettings.UnitTemperature == 1 ? TEMPERATURE_UNIT.FAHRENHEIT : TEMPERATURE_UNIT.CELSIUS;
-            VOLUME_UNIT volumeUnit = _PCUiUserControlFlyoutSettings.UnitVolume == 1 ? VOLUME_UNIT.GALLON : VOLUME_UNIT.LITER;
+            SPEED_UNIT speedUnit = _PCUiUserControlFlyoutSettings.UnitSpeed == 1 ? SPEED_UNIT.miles_h : SPEED_UNIT.km_h;
+            TEMPERATURE_UNIT tempUnit = _PCUiUserControlFlyoutSettings.UnitTemperature == 1 ? TEMPERATURE_UNIT.Fahrenheit : TEMPERATURE_UNIT.Celcius;
+            VOLUME_UNIT volumeUnit = _PCUiUserControlFlyoutSettings.UnitVolume == 1 ? VOLUME_UNIT.GALLONS : VOLUME_UNIT.LITER;
             // Called on every device report and every unit change, so the service receives the
             // units repeatedly even when nothing changed.
-            PCThreadDeviceWheelMain.FanalabService.SettingsUnitSet(speedUnit, volumeUnit, tempUnit);
+            PCThreadDeviceWheelMain.VelvalioService.SettingsUnitSet(speedUnit, volumeUnit, tempUnit);
         }
 
         public void UpdateViewFromSettings(ITMProfile ITMProfiles)

@@ -8,7 +8,7 @@
  * updates entries already present instead of replacing them, so the same containers can be filled
  * repeatedly.
  */
-using GameControlDll;
+using static GameControlService.GameControlDll;
 using GameControlService;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,7 @@
  * the active profile and lists and raises ProfileChanged, so Initialize and ProfileChanged must
  * both be set before events arrive.
  */
-using GameControlDll;
+using static GameControlService.GameControlDll;
 using GameControlService.Features;
 using GameControlService.Features.Feature_ButtonLed;
 using GameControlService.Features.Feature_FlagLed;

@@ -15,7 +15,7 @@ namespace GameControlService.Features
 {
     public class PCViewModelVibration
     {
-        public Features.IFanalabProfileHandler _ProfileHandler; 
+        public Features.IVelvalioProfileHandler _ProfileHandler; 
         /// <summary>
         /// Captured once at construction; all device and game events write to this shared tab
         /// instance, while UI subscriptions go through the static ItemSettings of the same class.
@@ -68,7 +68,7 @@ namespace GameControlService.Features
         /// afterwards hooks the tab's controls; because the UI handlers are not yet attached, that
         /// first view update cannot come back as a profile write.
         /// </summary>
-        public PCViewModelVibration(IFanalabProfileHandler profileHandler)
+        public PCViewModelVibration(IVelvalioProfileHandler profileHandler)
         {
             _ProfileHandler = profileHandler;
             _ProfileHandler.RegisterPropertyChanged(PropertyChangedHandler);
@@ -96,7 +96,7 @@ namespace GameControlService.Features
             }
         }
 
-        public void SetPropertys(Fanalab.Configuration.VibrationProfile Vibration)
+        public void SetPropertys(VibrationProfile Vibration)
         {
             // All seven constructor arguments are null and only the vibration copy is filled in,
             // so the handler receives a set whose only supplied part is vibration.
@@ -129,12 +129,12 @@ namespace GameControlService.Features
             {
                 // The whole profile is read from every control rather than patched with the
                 // changed one, so each edit sends a complete VibrationProfile.
-                Fanalab.Configuration.VibrationProfile VibSet = PCViewModelVibrationConverter.VibrationProfileFromContainer(PCUiUserControlTabVibration.ItemSettings);
+                VibrationProfile VibSet = PCViewModelVibrationConverter.VibrationProfileFromContainer(PCUiUserControlTabVibration.ItemSettings);
                 SetPropertys(VibSet);
             }
         }
 
-        private void UpdateViewFromSettings(Fanalab.Configuration.VibrationProfile Profile)
+        private void UpdateViewFromSettings(VibrationProfile Profile)
         {
             _IsUpdatingView = true;
             _IsUpdatingView = false;
@@ -145,30 +145,30 @@ namespace GameControlService.Features
             // Returns without change when no vibration profile exists; otherwise only the steering
             // wheel part is replaced by a freshly constructed default, and the brake and throttle
             // parts are sent back as they were.
-            Fanalab.Configuration.VibrationProfile VibSet = _ProfileHandler.FeaturePropertyGet().VibrationCopyGet;
+            VibrationProfile VibSet = _ProfileHandler.FeaturePropertyGet().VibrationCopyGet;
             if (VibSet == null)
                 return;
-            VibSet.SWProfile = new Fanalab.Configuration.VibrationSWProfile();
+            VibSet.SWProfile = new VibrationSWProfile();
             SetPropertys(VibSet);
         }
 
         public void ResetBrakeSettings()
         {
             // Same pattern as ResetWheelSettings, replacing only the brake part.
-            Fanalab.Configuration.VibrationProfile VibSet = _ProfileHandler.FeaturePropertyGet().VibrationCopyGet;
+            VibrationProfile VibSet = _ProfileHandler.FeaturePropertyGet().VibrationCopyGet;
             if (VibSet == null)
                 return;
-            VibSet.BrakeProfile = new Fanalab.Configuration.VibrationBrakeProfile();
+            VibSet.BrakeProfile = new VibrationBrakeProfile();
             SetPropertys(VibSet);
         }
 
         public void ResetThrottleSettings()
         {
             // Same pattern, replacing only the throttle part.
-            Fanalab.Configuration.VibrationProfile VibSet = _ProfileHandler.FeaturePropertyGet().VibrationCopyGet;
+            VibrationProfile VibSet = _ProfileHandler.FeaturePropertyGet().VibrationCopyGet;
             if (VibSet == null)
                 return;
-            VibSet.ThrottleProfile = new Fanalab.Configuration.VibrationThrottleProfile();
+            VibSet.ThrottleProfile = new VibrationThrottleProfile();
             SetPropertys(VibSet);
         }
      

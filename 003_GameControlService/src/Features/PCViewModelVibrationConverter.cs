@@ -9,7 +9,6 @@
  */
 using System.ComponentModel;
 
-using Fanalab.Configuration;
 
 namespace GameControlService.Features
 {

@@ -1,6 +1,6 @@
 /*
- * Deserializes a device-list message into a DeviceModel and stores it, together with the
- * GameControlMain reference, in instance fields. No GameControlMain method is called, and parse
+ * Deserializes a device-list message into a DeviceModel and hands it to
+ * GameControlMain.DeviceListChanged, as a device change from the wheel thread does. Parse
  * exceptions are logged instead of thrown.
  */
 using GameControlService.Model;
@@ -22,6 +22,7 @@ namespace GameControlService.HandlerFactory
             {
                 _deviceList = JSONHelper.DeSerializeDtoToJSON<DeviceModel>(messageData);
                 _gameControlMain = gameControlMain;
+                _gameControlMain.DeviceListChanged(_deviceList);
             }
             catch (Exception ex)
             {

@@ -56,6 +56,7 @@ namespace GameControlService.HandlerFactory
             // Registering another type under a name already in use keeps both registrations, and
             // the resolver then runs only the first one it gets back.
             builder.RegisterType<JalnerioAppStatusHandler>().Named<IMessageHandler>("JalnerioAppStatus");
+            builder.RegisterType<TelemetryDemoHandler>().Named<IMessageHandler>("TelemetryDemo");
 
             return builder;
         }

@@ -12,13 +12,13 @@ namespace GameControlService.HandlerFactory
 {
     internal class ImportFanalabProfilesHandler : IMessageHandler
     {
-        private ImportFanalabProfileModel importFanalabProfileModel;
+        private ImportAllProfilesModel importFanalabProfileModel;
         private GameControlMain _gameControlMain;
         public void Handle(string messageData, GameControlMain gameControlMain)
         {
             try
             {
-                importFanalabProfileModel = JSONHelper.DeSerializeDtoToJSON<ImportFanalabProfileModel>(messageData);
+                importFanalabProfileModel = JSONHelper.DeSerializeDtoToJSON<ImportAllProfilesModel>(messageData);
                 _gameControlMain = gameControlMain;
                 if (importFanalabProfileModel != null && importFanalabProfileModel != null)
                 {

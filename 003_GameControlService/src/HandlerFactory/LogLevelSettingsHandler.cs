@@ -7,6 +7,7 @@
  */
 using MqttPublisher;
 using System;
+using System.Threading;
 using LogHelper;
 
 namespace GameControlService.HandlerFactory

@@ -26,6 +26,8 @@ namespace DriverControlService.HandlerFactory
             containerBuilder.RegisterType<JalnerioAppStatusHandler>().Named<IMessageHandler>("JalnerioAppStatus");
             containerBuilder.RegisterType<ChangeLogHandler>().Named<IMessageHandler>("Changelog");
             containerBuilder.RegisterType<BaseWheelTuningMenuRefreshHandler>().Named<IMessageHandler>("TuningMenuRefresh");
+            containerBuilder.RegisterType<WheelBaseModeHandler>().Named<IMessageHandler>("WheelBaseMode");
+            containerBuilder.RegisterType<HudLayoutsHandler>().Named<IMessageHandler>("HudLayouts");
             return containerBuilder;
         }
     }

@@ -7,5 +7,5 @@ namespace DriverControlService.HandlerFactory;
 
 public interface IMessageHandler
 {
-    void Handle(string messageData, FanatecMain fanatecMain);
+    void Handle(string messageData, JalnerioMain jalnerioMain);
 }

@@ -13,13 +13,13 @@ namespace DriverControlService.HandlerFactory
             try
             {
                 var wheelBaseModecMessage = JSONHelper.DeSerializeDtoToJSON<WheelBaseModeModel>(messageData);
-                LogHelper.LogHelper.Instance.LogAsync("DriverControlService : WheelBaseModeHandler mode " + wheelBaseModecMessage?.Mode, _level: false);
+                LogHelper.LogHelper.Instance.LogAsync("DriverControlService : WheelBaseModeHandler mode " + wheelBaseModecMessage?.Mode, isError: false);
                 jalnerioMain.WheelBaseModeSet(wheelBaseModecMessage);
 
             }
             catch (Exception e)
             {
-                LogHelper.LogHelper.Instance.LogAsync("DriverControlService : WheelBaseModeHandler:Error Message: " + e.Message + e.InnerException?.ToString(), _level: true);
+                LogHelper.LogHelper.Instance.LogAsync("DriverControlService : WheelBaseModeHandler:Error Message: " + e.Message + e.InnerException?.ToString(), isError: true);
             }
         }
 

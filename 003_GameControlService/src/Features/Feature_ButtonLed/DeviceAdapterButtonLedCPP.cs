@@ -7,12 +7,12 @@
  * SubmitToDevice call, and SaveValues also submits after saving. Public calls return false at the
  * first failure, and most failures are logged.
  */
-using FanatecSdkDll;
+using JalnerioSdkDll;
 using GameControlService.Features.Feature_RevLed;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using static FanatecSdkDll.FanatecSdkLibAdapter;
+using static JalnerioSdkDll.JalnerioSdkLibAdapter;
  
 namespace GameControlService.Features.Feature_ButtonLed
 {
@@ -85,7 +85,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                 =>
                 {
                     // Any non-zero value from the SDK counts as enabled.
-                    Enabled = 0 != FanatecSdkLibAdapter.FSLedButtonsIsRevLedModeEnabled(handle);
+                    Enabled = 0 != JalnerioSdkLibAdapter.FSLedButtonsIsRevLedModeEnabled(handle);
                     return true;
                 }))
             {
@@ -110,7 +110,7 @@ namespace GameControlService.Features.Feature_ButtonLed
             if ( true == LogHelper.WheelOutputInterfaces.WithButtonLed((IntPtr handle)
                 =>
                 {
-                    FanatecSdkLibAdapter.FSItemCountGet(handle, ref CoreCount);
+                    JalnerioSdkLibAdapter.FSItemCountGet(handle, ref CoreCount);
                     return true;
                 }))
             {
@@ -142,7 +142,7 @@ namespace GameControlService.Features.Feature_ButtonLed
             // whole call return false.
             if (PrivateLedCall((IntPtr handle)
                 => {
-                    return FanatecSdkLibAdapter.FSLedColorsSave(handle);
+                    return JalnerioSdkLibAdapter.FSLedColorsSave(handle);
                  },
                 (IntPtr h) => {
                     // With && the colour save is skipped when the brightness save fails, and both
@@ -186,7 +186,7 @@ namespace GameControlService.Features.Feature_ButtonLed
         public bool SetRevLedMode(bool Enable)
         {
             if (PrivateLedCall((IntPtr handle)
-                => {  return FanatecSdkLibAdapter.FSLedButtonsRevLedModeEnable( handle, Enable); },
+                => {  return JalnerioSdkLibAdapter.FSLedButtonsRevLedModeEnable( handle, Enable); },
                 ( IntPtr h) => { return GameControlDll.LedButtonRevLedModeEnable(h, Enable); } ))
             {
                 return true;
@@ -231,7 +231,7 @@ namespace GameControlService.Features.Feature_ButtonLed
             // brightness 50 gives 50, and red 33 gives 16. The fallback passes unscaled channels
             // and sets brightness separately, and it skips brightness if the colour write fails.
             if (PrivateLedCall((IntPtr handle)
-                => { return FanatecSdkLibAdapter.FSLedItemColorSet1(handle, LedIndex, Red * Brigthness / 100, Green * Brigthness / 100, Blue * Brigthness / 100); },
+                => { return JalnerioSdkLibAdapter.FSLedItemColorSet1(handle, LedIndex, Red * Brigthness / 100, Green * Brigthness / 100, Blue * Brigthness / 100); },
                 (IntPtr h) => { return GameControlDll.LedButtonSetColor1(h, LedIndex, Red, Green, Blue)
                              && GameControlDll.LedButtonSetBrightness(h, LedIndex, Brigthness); }))
             {
@@ -299,7 +299,7 @@ namespace GameControlService.Features.Feature_ButtonLed
             // The core path uses FSItemSubmitToDevice; the fallback uses the RevLed submit
             // function on the button handle. The variable is true on success.
             var SubmitError = PrivateLedCall((IntPtr handle)
-                => { return FanatecSdkLibAdapter.FSItemSubmitToDevice(handle); },
+                => { return JalnerioSdkLibAdapter.FSItemSubmitToDevice(handle); },
                 (IntPtr h) => { return GameControlDll.RevLedSubmitToDevice(h); });
 
             if (false == SubmitError)
@@ -335,7 +335,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                 // Together with the check below, this stops at the first LED that fails, and the
                 // earlier LEDs stay off; no submit is made here.
                 Result &= PrivateLedCall((IntPtr handle)
-                    => { return FanatecSdkLibAdapter.FSItemSetOff(handle, Index); },
+                    => { return JalnerioSdkLibAdapter.FSItemSetOff(handle, Index); },
                     (IntPtr h) => { return GameControlDll.LedButtonSetOff(h, Index); });
 
                 if (false == Result)

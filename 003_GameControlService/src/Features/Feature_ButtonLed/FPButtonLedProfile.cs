@@ -3,10 +3,7 @@
  * priorities and an RPM rule. Each DeepCopy also copies the nested objects, so a copy shares no
  * mutable state with its source.
  */
-using FanatecSdkDll;
 using System.Text.Json.Serialization;
-using static FanatecSdkDll.FanatecSdkLibAdapter;
-using static GameControlService.LogHelper;
 
 namespace GameControlService.Features.Feature_ButtonLed
 {

@@ -6,13 +6,9 @@
  * wins. Game, telemetry and wheel state come from base class fields checked at the top of Tick.
  * When telemetry stops or the game is removed, the constant colours are sent instead.
  */
-using GameReaderCommon;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static FanatecSdkDll.FanatecSdkLibAdapter;
-using static GameControlService.LogHelper;
-using static GameControlService.LogHelper.FanatecGameControl;
 
 namespace GameControlService.Features.Feature_ButtonLed
 {

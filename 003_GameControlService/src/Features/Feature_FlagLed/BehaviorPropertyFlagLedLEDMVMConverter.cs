@@ -9,7 +9,6 @@
  * these fields.
  */
 using LogHelper;
-using GameControlService.Features.Common;
 using GameControlService.Features.GameTelemetry;
 
 namespace GameControlService.Features.Feature_FlagLed
@@ -46,7 +45,7 @@ namespace GameControlService.Features.Feature_FlagLed
                 int gameIndex = _PCLedRevControlBindingValueProvider.GameIndexGet(MajorId, MinorId);
                 if (gameIndex < 0)
                 {
-                    LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "PCBehaviorDisplayLEDUtility::GetControlBindingValue failed! GameIndex < 0");
+                    LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "PCBehaviorDisplayLEDUtility::GetControlBindingValue failed! GameIndex < 0");
                     return null;
                 }
                 // A missing requirement does not stop the build; the control is still returned,
@@ -312,7 +311,7 @@ namespace GameControlService.Features.Feature_FlagLed
             PCLedRevAndFlagControlBindingValue Led = Container[Key] as PCLedRevAndFlagControlBindingValue;
             if (Led == null)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "In PrivateGetFlagLedItem Try to Read " + Key + "in Container " + Container.XmlParentNode.Name);
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "In PrivateGetFlagLedItem Try to Read " + Key + "in Container " + Container.XmlParentNode.Name);
                 return new FlagLed(6);
             }
             return new FlagLed(6)

@@ -40,9 +40,9 @@ namespace GameControlService.Features.Feature_FlagLed
         {
             LedCount = 0;
             int CoreCount = 0;
-            if (LogHelper.LogHelper.WheelOutputInterfaces.WithFlagLed(handle =>
+            if (LogHelper.WheelOutputInterfaces.WithFlagLed(handle =>
             {
-                FanatecSdkDll.FanatecSdkLibAdapter.FSItemCountGet(handle, ref CoreCount);
+                JalnerioSdkDll.JalnerioSdkLibAdapter.FSItemCountGet(handle, ref CoreCount);
                 return true;
             }))
             {
@@ -78,9 +78,9 @@ namespace GameControlService.Features.Feature_FlagLed
         private bool PrivateLedCall(Func<IntPtr, int> CoreCall, Func<IntPtr, bool> FallbackCall)
         {
             bool Result = false;
-            if (!LogHelper.LogHelper.WheelOutputInterfaces.WithFlagLed(handle =>
+            if (!LogHelper.WheelOutputInterfaces.WithFlagLed(handle =>
             {
-                Result = FanatecSdkDll.FanatecSdkLibAdapter.FS_ERROR.SUCCESS == CoreCall(handle);
+                Result = JalnerioSdkDll.JalnerioSdkLibAdapter.FS_ERROR.SUCCESS == CoreCall(handle);
                 return true;
             }))
             {
@@ -106,7 +106,7 @@ namespace GameControlService.Features.Feature_FlagLed
         {
             if (ledColorStrip.Colors.Count() != _LedCount)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "Tried to set LedColor Strip of Wrong Dimension!");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Tried to set LedColor Strip of Wrong Dimension!");
                 return false;
             }
             int[] Colors = LedColorAdapter.ColorStrip2RGBArray(ledColorStrip);
@@ -146,10 +146,10 @@ namespace GameControlService.Features.Feature_FlagLed
         {
             if (_hInterface == IntPtr.Zero)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemSetOn tried to work with unrefrenced interface");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemSetOn tried to work with unrefrenced interface");
                 return false;
             }
-            if (!PrivateLedCall(handle => FanatecSdkDll.FanatecSdkLibAdapter.FSItemSetOn(handle, ItemIndex), h => GameControlDll.RevLedSetOn(h, ItemIndex)))
+            if (!PrivateLedCall(handle => JalnerioSdkDll.JalnerioSdkLibAdapter.FSItemSetOn(handle, ItemIndex), h => GameControlDll.RevLedSetOn(h, ItemIndex)))
             {
                 return false;
             }
@@ -166,10 +166,10 @@ namespace GameControlService.Features.Feature_FlagLed
             {
                 if (_hInterface == IntPtr.Zero)
                 {
-                    LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemSetOff tried to work with unrefrenced interface");
+                    LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemSetOff tried to work with unrefrenced interface");
                     return false;
                 }
-                if (!PrivateLedCall(handle => FanatecSdkDll.FanatecSdkLibAdapter.FSItemSetOff(handle, ItemIndex), h => GameControlDll.RevLedSetOff(h, ItemIndex)))
+                if (!PrivateLedCall(handle => JalnerioSdkDll.JalnerioSdkLibAdapter.FSItemSetOff(handle, ItemIndex), h => GameControlDll.RevLedSetOff(h, ItemIndex)))
                 {
                     return false;
                 }
@@ -177,11 +177,11 @@ namespace GameControlService.Features.Feature_FlagLed
             }
             catch (AccessViolationException)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemSetOff tried to work with unrefrenced interface");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemSetOff tried to work with unrefrenced interface");
             }
             catch (Exception)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemSetOff tried to work with unrefrenced interface");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemSetOff tried to work with unrefrenced interface");
             }
 
             return false;
@@ -191,13 +191,13 @@ namespace GameControlService.Features.Feature_FlagLed
         {
             if (_hInterface == IntPtr.Zero)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on SubmitToDevice tried to work with unrefrenced interface");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on SubmitToDevice tried to work with unrefrenced interface");
                 return false;
             }
-            bool Result = PrivateLedCall(handle => FanatecSdkDll.FanatecSdkLibAdapter.FSItemSubmitToDevice(handle), h => GameControlDll.RevLedSubmitToDevice(h));
+            bool Result = PrivateLedCall(handle => JalnerioSdkDll.JalnerioSdkLibAdapter.FSItemSubmitToDevice(handle), h => GameControlDll.RevLedSubmitToDevice(h));
             if (!Result)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error " + Result.ToString() + " on SubmitToDevice");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error " + Result.ToString() + " on SubmitToDevice");
                 return false;
             }
             return true;
@@ -211,17 +211,17 @@ namespace GameControlService.Features.Feature_FlagLed
         {
             if (_hInterface == IntPtr.Zero)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemColorSet tried to work with unrefrenced interface");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemColorSet tried to work with unrefrenced interface");
                 return false;
             }
             int RedPercentage = RedColor * 100 / 255;
             int GreenPercentage = GreenColor * 100 / 255;
             int BluePercentage = BlueColor * 100 / 255;
 
-            bool Result = PrivateLedCall(handle => FanatecSdkDll.FanatecSdkLibAdapter.FSLedItemColorSet1(handle, LedIndex, RedPercentage, GreenPercentage, BluePercentage), h => GameControlDll.FlagLedSetColor1(h, LedIndex, RedPercentage, GreenPercentage, BluePercentage));
+            bool Result = PrivateLedCall(handle => JalnerioSdkDll.JalnerioSdkLibAdapter.FSLedItemColorSet1(handle, LedIndex, RedPercentage, GreenPercentage, BluePercentage), h => GameControlDll.FlagLedSetColor1(h, LedIndex, RedPercentage, GreenPercentage, BluePercentage));
             if (!Result)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error " + Result.ToString() + " on ItemSetColor");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error " + Result.ToString() + " on ItemSetColor");
                 return false;
             }
 
@@ -232,14 +232,14 @@ namespace GameControlService.Features.Feature_FlagLed
         {
             if (_hInterface == IntPtr.Zero)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemColorSet tried to work with unrefrenced interface");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error on ItemColorSet tried to work with unrefrenced interface");
                 return false;
             }
 
-            bool Result = PrivateLedCall(handle => FanatecSdkDll.FanatecSdkLibAdapter.FSLedItemColorSet2(handle, LedIndex, LedColor, BrightnessPercentage), h => GameControlDll.FlagLedSetColor2(h, LedIndex, LedColor, BrightnessPercentage));
+            bool Result = PrivateLedCall(handle => JalnerioSdkDll.JalnerioSdkLibAdapter.FSLedItemColorSet2(handle, LedIndex, LedColor, BrightnessPercentage), h => GameControlDll.FlagLedSetColor2(h, LedIndex, LedColor, BrightnessPercentage));
             if (!Result)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error " + Result.ToString() + " on ItemColorSet");
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "[FlagLed Interface]: Error " + Result.ToString() + " on ItemColorSet");
                 return false;
             }
             return true;

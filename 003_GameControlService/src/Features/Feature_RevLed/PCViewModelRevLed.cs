@@ -38,7 +38,7 @@ namespace GameControlService.Features.Feature_RevLed
         /// Set once by the constructor. It supplies profiles through `FeaturePropertyGet` and the
         /// registered callback, and it receives every change through `FeaturePropertySet`.
         /// </summary>
-        private IFanalabProfileHandler  _FanalabProfileHandler;
+        private IVelvalioProfileHandler  _FanalabProfileHandler;
         /// <summary>
         /// Replaced on each successful `UpdateViewFromSettings`, and null until the first one. Only
         /// `EventGameDetected` and `EventGameRemoved` check for null; the other members dereference
@@ -1633,7 +1633,7 @@ namespace GameControlService.Features.Feature_RevLed
         /// because `UpdateViewFromSettings` indexes those rows. Only the base instance loads
         /// immediately; the wheel instance waits for the first callback.
         /// </summary>
-        public PCViewModelRevLed(IFanalabProfileHandler profileHandler, bool _IsBase)
+        public PCViewModelRevLed(IVelvalioProfileHandler profileHandler, bool _IsBase)
         {
             IsBase = _IsBase;
             _FanalabProfileHandler = profileHandler;

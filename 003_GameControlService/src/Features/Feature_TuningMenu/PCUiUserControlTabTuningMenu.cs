@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using static PluginCommandModule.PluginCommandModule;
 
 namespace GameControlService.Features.Feature_TuningMenu
 {

@@ -7,7 +7,6 @@
  * model's constructor adds.
  */
 using System;
-using static PluginCommandModule.PluginCommandModule;
 
 namespace GameControlService.Features.Feature_TuningMenu
 {

@@ -17,7 +17,6 @@ using System.Xml.Linq;
 using Microsoft.Win32;
 using GameControlService.Model;
 using GameControlService;
-using GameControlService.Features.DeviceWheel;
 using Newtonsoft.Json;
 using System.IO;
 using System.Collections.ObjectModel;

@@ -14,7 +14,6 @@ using System.Text;
 using System.Text.Json;
 using System.Threading;
 using GameControlService.Model;
-using GameControlService.ViewModel.SaveLoad;
 using GameControlService.Features.Feature_ITMMobile;
 
 namespace GameControlService.Features.GameTelemetry

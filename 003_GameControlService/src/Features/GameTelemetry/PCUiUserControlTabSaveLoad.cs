@@ -477,7 +477,7 @@ namespace GameControlService.Features.GameTelemetry
             }
             catch (Exception e)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LOG_LEVEL.ERROR, "PCUiUserControlTabSaveLoad ProfileListBuild Filed..." + e.ToString());
+                LogHelper.LOGGER.Trace(LOG_LEVEL.ERROR, "PCUiUserControlTabSaveLoad ProfileListBuild Filed..." + e.ToString());
             }
         }
 
@@ -570,7 +570,7 @@ namespace GameControlService.Features.GameTelemetry
             }
             catch (Exception e)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LOG_LEVEL.ERROR, "PCUiUserControlTabSaveLoad ProfileListBuild Filed..." + e.ToString());
+                LogHelper.LOGGER.Trace(LOG_LEVEL.ERROR, "PCUiUserControlTabSaveLoad ProfileListBuild Filed..." + e.ToString());
             }
         }
 
@@ -658,7 +658,7 @@ namespace GameControlService.Features.GameTelemetry
             index++;
 
             // Do a profile search
-            string SearchDir = LogHelper.LogHelper.DIR.APPDATASETTINGSFOLDER;
+            string SearchDir = LogHelper.DIR.APPDATASETTINGSFOLDER;
             // The same path GameSettingsDir would compute, but built from the row's own ids. For
             // "11" and "1" it is APPDATASETTINGSFOLDER\11_1.
             string ResultDir = SearchDir + "\\" + majorValue + "_" + minorValue;
@@ -1010,7 +1010,7 @@ namespace GameControlService.Features.GameTelemetry
             }
             catch (Exception e)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LOG_LEVEL.ERROR, "CarListBuild Failed! " + e.Message.ToString());
+                LogHelper.LOGGER.Trace(LOG_LEVEL.ERROR, "CarListBuild Failed! " + e.Message.ToString());
             }
         }
 
@@ -1187,7 +1187,7 @@ namespace GameControlService.Features.GameTelemetry
             }
             catch (Exception e)
             {
-                LogHelper.LogHelper.LOGGER.Trace(LOG_LEVEL.ERROR, "ProfileCarList Build Error " + e.Message);
+                LogHelper.LOGGER.Trace(LOG_LEVEL.ERROR, "ProfileCarList Build Error " + e.Message);
             }
         }
 
@@ -1843,7 +1843,7 @@ namespace GameControlService.Features.GameTelemetry
         {
             get
             {
-                return LogHelper.LogHelper.DIR.APPDATASETTINGSFOLDER + "\\" + GameMajorId + "_" + GameMinorId;
+                return LogHelper.DIR.APPDATASETTINGSFOLDER + "\\" + GameMajorId + "_" + GameMinorId;
             }
         }
 

@@ -632,7 +632,7 @@ namespace GameControlService.Features.GameTelemetry
             {
                 // Source for every section except the tuning menu; each block below serialises a
                 // value read from one of this aggregation's getters.
-                FeaturePropertyAggregation Props = PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertyGet();
+                FeaturePropertyAggregation Props = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
 
 
                 // Version 5.0 matches the target version that Load passes to
@@ -1447,7 +1447,7 @@ namespace GameControlService.Features.GameTelemetry
             ///////////////////////////////
             //   apply to all
             ///////////////////////////////
-            PCThreadDeviceWheelMain._FanalabProfileHandler.FeaturePropertySet(PropsCopy);
+            PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertySet(PropsCopy);
 
             // After the aggregation is applied, a profile with button-LED data re-runs the
             // backlight enable command and the button colour command. Both run only when the
