@@ -150,7 +150,6 @@ namespace Topshelf
                     return 1;
                 }
                 stopRequested.Wait();
-Console.Error.WriteLine("DBG stop requested");
                 try
                 {
                     Stop();
@@ -160,7 +159,6 @@ Console.Error.WriteLine("DBG stop requested");
                     Report(ex);
                     return 1;
                 }
-Console.Error.WriteLine("DBG stopped");
                 return 0;
             }
             finally

@@ -150,8 +150,9 @@ struct State {
 static long ThreadId() { return (long)syscall(SYS_gettid); }
 
 EXPORT State* HidSimState() {
-    static State state;
-    return &state;
+    // Never destroyed: threads may still wait on it while the process exits.
+    static State* state = new State;
+    return state;
 }
 
 static std::string LibraryDir() {
