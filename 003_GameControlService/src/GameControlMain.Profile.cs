@@ -53,7 +53,7 @@ namespace GameControlService
                 PCUtilDirectoriesAndFiles.GetFiles(path, @"*.pws", ref outList);
                 // Takes the first file whose base name equals either the old or the new name; null
                 // when neither exists, which skips the whole move below.
-                var fileExists = outList.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x) == renameProfileModel.NewProfileName || Path.GetFileNameWithoutExtension(x) == renameProfileModel.ProfileName);
+                var fileExists = outList.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x.Split('\\').Last()) == renameProfileModel.NewProfileName || Path.GetFileNameWithoutExtension(x.Split('\\').Last()) == renameProfileModel.ProfileName);
 
                 var gameConfig = new PCXmlFileGameConfig();
                 var profileName = gameConfig.PrivateStringRegValueGet(Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMajorId), Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMinorId), "DefaultProfile");
@@ -82,11 +82,11 @@ namespace GameControlService
                         // The file passes through a fresh GUID name, so the original is deleted
                         // before the target name is taken. File.Move throws if the target already
                         // exists, leaving the temporary copy behind.
-                        var profileCarListPath = Path.Combine(path, Guid.NewGuid().ToString() + ".pws");
+                        var profileCarListPath = $"{path}\\{Guid.NewGuid()}.pws";
                         fileInfo.CopyTo(profileCarListPath, true);
                         fileInfo.Delete();
 
-                        var newFileName = Path.Combine(path, $"{renameProfileModel.NewProfileName}.pws");
+                        var newFileName = $"{path}\\{renameProfileModel.NewProfileName}.pws";
                         File.Move(profileCarListPath, newFileName);
 
                         var profileCarListFile = PCXmlFileWheelSettings.GetPathtoProfileCarsList(PCUiUserControlTabSaveLoad.Instance.GameMajorId, PCUiUserControlTabSaveLoad.Instance.GameMinorId);

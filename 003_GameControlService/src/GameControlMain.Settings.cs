@@ -257,8 +257,9 @@ namespace GameControlService
         }
 
         /// <summary>
-        /// Turns the named game's own LED output on or off for the active profile; the answer goes
-        /// out through PCViewModelSaveLoad.GameSupportSettingsEvent.
+        /// Turns the app's LED and display output for the named game on or off, and the game's own
+        /// LED output the other way, for the active profile; the answer goes out through
+        /// PCViewModelSaveLoad.GameSupportSettingsEvent.
         /// </summary>
         public void HardwareSupportFunction(EnableHardwareSupportModel model)
         {
@@ -274,13 +275,16 @@ namespace GameControlService
 
                 string controllerFileName = saveLoad.SettingsListSelectedItem?.SettingListItemFileName ?? string.Empty;
                 ActiveGameHardWareSupportEnabled = model.IsEnabled;
+                // The game's launch takes the flag from these cached values.
+                PCUiUserControlListboxGames.Instance.GameHardwareSupportList[model.GameName] = model.IsEnabled;
+                PCUiUserControlListboxGames.Instance.AvailableGameList.Where(x => x.Name == model.GameName).ToList().ForEach(x => x.EnableTelemetry = model.IsEnabled);
                 if (model.IsEnabled)
                 {
-                    m_ThreadDeviceWheelMain.m_DeviceWheelSaveLoad.PrivateNativeLedFeatureEnable(game.GameListItemMajorId, game.GameListItemMinorId, controllerFileName);
+                    m_ThreadDeviceWheelMain.m_DeviceWheelSaveLoad.PrivateGameNativeLedFeatureDisable(game.GameListItemMajorId, game.GameListItemMinorId, controllerFileName);
                 }
                 else
                 {
-                    m_ThreadDeviceWheelMain.m_DeviceWheelSaveLoad.PrivateGameNativeLedFeatureDisable(game.GameListItemMajorId, game.GameListItemMinorId, controllerFileName);
+                    m_ThreadDeviceWheelMain.m_DeviceWheelSaveLoad.PrivateNativeLedFeatureEnable(game.GameListItemMajorId, game.GameListItemMinorId, controllerFileName);
                 }
             }
             catch (Exception ex)

@@ -2,7 +2,7 @@
  * One bindable setting value as the view models, the converters and the profile preview use it:
  * a value of one declared Type (bool, int, double, long or string) kept in the matching typed
  * property, its default, a label and display order, the XML parent/key it is saved under, an
- * optional registry location and command, and a change notification for every set.
+ * optional registry location and command, and a change notification for every value set.
  */
 using System;
 using System.Collections.ObjectModel;
@@ -47,7 +47,9 @@ namespace GameControlService.Features
         public ICommand ColorChanged { get; set; }
         public ObservableCollection<PCGameTelemetryDataJsonShared.TelemetryItem> TelemetryItems { get; set; }
 
-        public string Label { get => m_Label; set { m_Label = value; OnPropertyChanged("Label"); } }
+        // A label is display text, not part of a profile: the view models store the whole profile
+        // on every change notification, so setting a label raises none.
+        public string Label { get => m_Label; set { m_Label = value; } }
         public bool BoolValue { get => m_BoolValue; set { m_BoolValue = value; OnPropertyChanged("BoolValue"); } }
         public int IntValue { get => m_IntValue; set { m_IntValue = value; OnPropertyChanged("IntValue"); } }
         public double DoubleValue { get => m_DoubleValue; set { m_DoubleValue = value; OnPropertyChanged("DoubleValue"); } }

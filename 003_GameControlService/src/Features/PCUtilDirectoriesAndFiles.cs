@@ -12,6 +12,7 @@ using LogHelper;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml;
@@ -190,7 +191,7 @@ namespace GameControlService.Features
                     return false;
                 }
 
-                Files = Directory.GetFiles(Path, TargetFile);
+                Files = Directory.GetFiles(Path, TargetFile).Concat(FilesBeside(Path, TargetFile)).ToArray();
             }
             catch (Exception)
             {
@@ -213,7 +214,7 @@ namespace GameControlService.Features
                     return false;
                 }
 
-                Files = Directory.GetFiles(Path, TargetFile, searchOption);
+                Files = Directory.GetFiles(Path, TargetFile, searchOption).Concat(FilesBeside(Path, TargetFile)).ToArray();
             }
             catch (Exception)
             {
@@ -221,6 +222,17 @@ namespace GameControlService.Features
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// On Linux '\' separates no folders, so a file written as Dir + "\" + name lies beside
+        /// Dir under that whole name: these are listed with Dir's own files (none on Windows).
+        /// </summary>
+        private static string[] FilesBeside(string Dir, string TargetFile)
+        {
+            string Parent = System.IO.Path.GetDirectoryName(Dir);
+            return System.IO.Path.DirectorySeparatorChar == '\\' || string.IsNullOrEmpty(Parent) ? new string[0]
+                : Directory.GetFiles(Parent, TargetFile).Where(f => f.StartsWith(Dir + "\\", StringComparison.Ordinal)).ToArray();
         }
 
         /// <summary>
@@ -236,7 +248,7 @@ namespace GameControlService.Features
                     return false;
                 }
 
-                Name = Path.GetFileName(FilePath);
+                Name = Path.GetFileName(FilePath).Split('\\').Last();
             }
             catch (Exception)
             {

@@ -2486,7 +2486,7 @@ namespace GameControlService.Features
             foreach (var SettingsListSelectedItem in new List<SettingListItem>(PCUiUserControlTabSaveLoad.Instance.SettingsListSelectedItems))
             {
                 var AppDataProfilePath = AppDataProfileDir + SettingsListSelectedItem.SettingListItemFileNameWithExtension;
-                var ExportProfilePath = ExportFolder + @"\" + SettingsListSelectedItem.SettingListItemFileNameWithExtension;
+                var ExportProfilePath = Path.Combine(ExportFolder, SettingsListSelectedItem.SettingListItemFileNameWithExtension);
                 var existsProfile = PCUtilDirectoriesAndFiles.FileExists(ExportProfilePath);
 
                 if (existsProfile == false)

@@ -1,0 +1,145 @@
+// Issue-8 parts of 003 as the service path uses them: a profile saved by PCViewModelSaveLoad and
+// read back by PCXmlFileWheelSettings, the game list from the shipped game configuration, a
+// control-binding container through XML, and the flag-LED profile through its container.
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using GameControlService.Features;
+using GameControlService.Features.Feature_FlagLed;
+using GameControlService.Features.GameTelemetry;
+
+namespace GameControlService.Tests
+{
+    [Collection("gcs")]
+    public class FeaturesUiLayerTests
+    {
+        private readonly GcsFixture F;
+        public FeaturesUiLayerTests(GcsFixture f) { F = f; }
+
+        private static FeaturePropertyAggregation Props => PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
+
+        private static void Set(Action<FeaturePropertyAggregation> fill)
+        {
+            var send = new FeaturePropertyAggregation(null, null, null, null, null, null, null);
+            fill(send);
+            PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertySet(send);
+        }
+
+        [Fact]
+        public void ProfileSavedBySaveLoad_ReadBackByWheelSettings_KeepsEverySection()
+        {
+            var ui = PCUiUserControlTabSaveLoad.Instance;
+            ui.GameMajorId = "5";
+            ui.GameMinorId = "0";
+            ui.TextboxFileName = "IssueEight";
+            ui.CheckboxIsDynamicFfbSaveChecked = ui.CheckboxIsVibrationSaveChecked = ui.CheckboxIsLedSaveChecked = ui.CheckboxIsItmSaveChecked = true;
+            ui.CheckboxIsVibrationSaveEnabled = true;
+
+            var ffb = Props.DynamicFFBCopyGet; ffb.SpeedDamping.DamperStrength = 61;
+            var vib = Props.VibrationCopyGet; vib.SWProfile.ABSStrength = 62; vib.BrakeProfile.SuspensionTravelThreshhold = 0.25;
+            var rev = Props.RevLedWheelCopyGet; rev.Brightness = 63;
+            var flag = Props.FlagLedCopyGet; flag.Brightness = 64; flag.IsFlagBlue.Interval = 640;
+            var disp = Props.DisplayLedCopyGet; disp.IsEnabled = false;
+            Set(p => { p.DynamicFFBCopySet = ffb; p.VibrationCopySet = vib; p.RevLedWheelCopySet = rev; p.FlagLedCopySet = flag; p.DisplayLedCopySet = disp; });
+
+            string file = ui.GameSettingsDir + "\\IssueEight.pws";
+            PCThreadDeviceWheelMain.Instance.m_DeviceWheelSaveLoad.PrivateTrySave();
+            Assert.True(File.Exists(file));
+
+            // Change every section, then load the file back.
+            ffb.SpeedDamping.DamperStrength = 1; vib.SWProfile.ABSStrength = 1; vib.BrakeProfile.SuspensionTravelThreshhold = 1;
+            rev.Brightness = 1; flag.Brightness = 1; flag.IsFlagBlue.Interval = 1; disp.IsEnabled = true;
+            Set(p => { p.DynamicFFBCopySet = ffb; p.VibrationCopySet = vib; p.RevLedWheelCopySet = rev; p.FlagLedCopySet = flag; p.DisplayLedCopySet = disp; });
+            Assert.Equal(1, Props.RevLedWheelCopyGet.Brightness);
+            Assert.True(PCXmlFileWheelSettings.Load(file, false, true, true, true, true, false, 0));
+
+            var back = Props;
+            Assert.Equal(61, back.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
+            Assert.Equal(62, back.VibrationCopyGet.SWProfile.ABSStrength);
+            Assert.Equal(0.25, back.VibrationCopyGet.BrakeProfile.SuspensionTravelThreshhold);
+            Assert.Equal(63, back.RevLedWheelCopyGet.Brightness);
+            Assert.Equal(64, back.FlagLedCopyGet.Brightness);
+            Assert.Equal(640, back.FlagLedCopyGet.IsFlagBlue.Interval);
+            Assert.False(back.DisplayLedCopyGet.IsEnabled);
+        }
+
+        [Fact]
+        public void GameList_IsBuiltFromShippedConfiguration()
+        {
+            PCUiUserControlListboxGames.Instance.GameListBuild(false, true);
+            var titles = PCUiUserControlListboxGames.Instance.AvailableGameList.Select(g => g.Name).ToList();
+            Assert.Contains("iRacing", titles);
+            Assert.Contains("Assetto Corsa", titles);
+
+            var cfg = new PCXmlFileGameConfig();
+            Assert.True(cfg.Initialize());
+            int iracing = cfg.GameIndexGet(5, 0);
+            Assert.Equal("iRacing", cfg.TitleList[iracing]);
+            Assert.Equal(iracing, cfg.GameIndexGet("exe", "iRacingSim64DX11.exe"));
+            Assert.Equal(-1, cfg.GameIndexGet(99, 99));
+        }
+
+        [Fact]
+        public void GameConfig_UserChoicesSurviveANewRead_ForThatGameOnly()
+        {
+            var cfg = new PCXmlFileGameConfig();
+            cfg.Initialize();
+            Assert.True(cfg.GameProfileSaveChanges(11, 1, "Wet.pws"));
+            Assert.True(cfg.IsHiddenSaveChanges(11, 1, true));
+
+            var again = new PCXmlFileGameConfig();
+            again.Initialize();
+            int rf2 = again.GameIndexGet(11, 1);
+            Assert.Equal("Wet.pws", again.GameProfileList[rf2]);
+            Assert.Equal("Wet.pws", again.PrivateStringRegValueGet(11, 1, "DefaultProfile"));
+            Assert.True(again.IsHiddenList[rf2]);
+            Assert.False(again.IsHiddenList[again.GameIndexGet(0, 1)]);
+            again.IsHiddenSaveChanges(11, 1, false);
+            again.GameProfileSaveChanges(11, 1, "");
+        }
+
+        [Fact]
+        public void BindingContainer_WrittenToXml_ReadsBackTypedValues()
+        {
+            var written = (PCControlBindingValueContainer)PCUiUserControlTabVibration.ItemSettings.Clone();
+            written.XmlParentNode = new XElement("Vibration");
+            written["SW_ABS_ENABLED"].BoolValue = true;
+            written["SW_ABS_STRENGTH"].IntValue = 77;
+            written["BRAKE_ST_THRESHOLD"].DoubleValue = 0.125;
+            Assert.True(written.XmlBuildFromSettings());
+            written.XmlParentNode.Element("SW_TC_STRENGTH").Remove();
+            var doc = new XDocument(new XElement("Settings", new XAttribute("Version", "5.0"), written.XmlParentNode));
+
+            var read = (PCControlBindingValueContainer)PCUiUserControlTabVibration.ItemSettings.Clone();
+            read["SW_TC_STRENGTH"].IntValue = 5;
+            Assert.True(read.XmlTransformToSettings(XDocument.Parse(doc.ToString()), "Vibration"));
+
+            Assert.True(read["SW_ABS_ENABLED"].BoolValue);
+            Assert.Equal(77, read["SW_ABS_STRENGTH"].IntValue);
+            Assert.Equal(0.125, read["BRAKE_ST_THRESHOLD"].DoubleValue);
+            // An element missing from the file gives the value's default, not what it held.
+            Assert.Equal(read["SW_TC_STRENGTH"].DefaultValue, read["SW_TC_STRENGTH"].IntValue);
+        }
+
+        [Fact]
+        public void FlagLedProfile_ToContainerAndBack_KeepsEveryFlag()
+        {
+            var profile = new FlagLedsProfile { Brightness = 55, IsEnabled = false };
+            profile.IsFlagBlue.IsActive = false;
+            profile.IsFlagBlue.Interval = 400;
+            profile.IsInPit.ColorStrip = LedColorStrip.Create(1, 2, 3, 4, 5, 6);
+
+            var container = new PCLedControlBindingValueContainer("LedFlags");
+            BehaviorPropertyFlagLedLEDMVMConverter.GetControlBindingContainer(container, profile);
+            FlagLedsProfile back = BehaviorPropertyFlagLedLEDMVMConverter.GetFlagLeds(container);
+
+            Assert.Equal(55, back.Brightness);
+            Assert.False(back.IsEnabled);
+            Assert.False(back.IsFlagBlue.IsActive);
+            Assert.Equal(400, back.IsFlagBlue.Interval);
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, back.IsInPit.ColorStrip.Colors.Select(c => c.ColorIndex));
+            Assert.True(back.IsFlagRed.ColorStrip.Equals(profile.IsFlagRed.ColorStrip));
+        }
+    }
+}

@@ -1,0 +1,433 @@
+// Jobs of the 003 core driven as the apps drive them: a {"Action","Message"} message through
+// MessageHandlerResolver into a GameControlMain that GameControlService.Initialize built on the
+// stand-ins (simulated device, native stand-ins); the answer is the model its event carries.
+using System.Reflection;
+using System.Threading;
+using System.Xml.Linq;
+using Autofac;
+using GameControlService;
+using GameControlService.Features;
+using GameControlService.Features.Feature_ITMMobile;
+using GameControlService.Features.GameTelemetry;
+using GameControlService.HandlerFactory;
+using GameControlService.Model;
+using MqttPublisher;
+
+namespace GameControlService.Tests
+{
+    public sealed class GcsFixture
+    {
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "gcs-tests-" + Environment.ProcessId) + "/";
+
+        public readonly global::GameControlService.GameControlService Service = new global::GameControlService.GameControlService();
+
+        public GcsFixture()
+        {
+            // DIR reads PUBLIC once, on first use.
+            Directory.CreateDirectory(Root);
+            Environment.SetEnvironmentVariable("PUBLIC", Root);
+            Service.Initialize();
+            // The wheel thread finds the simulated devices after start and sets up their
+            // profiles; the jobs are tried once that has settled.
+            for (int i = 0; i < 100 && !GameControlMain.IsDeviceConnected; i++) Thread.Sleep(100);
+            Thread.Sleep(1500);
+        }
+
+        public GameControlMain Main => Service.gameControlMain;
+
+        public string SettingsFile => LogHelper.DIR.APPDATAXMLFOLDER + "\\" + GameControlMain.CURRENTSETTINGS;
+
+        public void Send(string action, object message)
+        {
+            string text = message as string ?? JSONHelper.SerializeDtoToJSON(message);
+            MessageHandlerResolver.ResolveAndHandleMessage(Service.container.BeginLifetimeScope(),
+                new DalviDex.Model.BaseMessageModel { Action = action, Message = text }, Main);
+        }
+
+        /// <summary>
+        /// Runs act and returns the last model the event raised while act ran, or else the first
+        /// one raised within 5 s after it (default if none).
+        /// </summary>
+        public static T Capture<T>(Action<EventHandler<T>> add, Action<EventHandler<T>> remove, Action act)
+        {
+            T got = default;
+            using var seen = new ManualResetEventSlim();
+            EventHandler<T> h = (s, e) => { got = e; seen.Set(); };
+            add(h);
+            try
+            {
+                act();
+                seen.Wait(5000);
+                T result = got;
+                return result;
+            }
+            finally
+            {
+                remove(h);
+            }
+        }
+
+        public string FirstGameName() => PCUiUserControlTabSaveLoad.Instance.GameList.First(g => !g.IsSeparator && !string.IsNullOrEmpty(g.GameListItemTitle)).GameListItemTitle;
+    }
+
+    [CollectionDefinition("gcs")]
+    public class GcsCollection : ICollectionFixture<GcsFixture> { }
+
+    [Collection("gcs")]
+    public class GameControlJobTests
+    {
+        private readonly GcsFixture F;
+        public GameControlJobTests(GcsFixture f) { F = f; }
+
+        private FeaturePropertyAggregation Props => PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
+
+        [Fact]
+        public void Refresh_LoadGame_PublishesAvailableGames()
+        {
+            GameModel games = GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
+                () => F.Send("Refresh", "LoadGame"));
+            Assert.NotNull(games);
+            Assert.NotEmpty(games.GameDashboard);
+        }
+
+        [Fact]
+        public void DynamicFFB_SetsDeviceAndSavesThenRefreshReturnsIt()
+        {
+            F.Send("DynamicFFB", new DynamicFFBModel { DamperStrength = 37, SpeedThreshhold = 120, SpeedThreshholdMax = 280, WheelAngleRange = 45, FadeIntesity = 3, ReverseDamperStrength = 22 });
+
+            Assert.Equal(37, Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
+            Assert.Contains("FFBProfile", File.ReadAllText(F.SettingsFile));
+            DynamicFFBModel back = GcsFixture.Capture<DynamicFFBModel>(h => F.Main.DynamicFFBEvent += h, h => F.Main.DynamicFFBEvent -= h,
+                () => F.Send("Refresh", "DynamicFFB"));
+            Assert.Equal(22, back.ReverseDamperStrength);
+        }
+
+        [Fact]
+        public void Vibration_SetThenRefreshGivesTheValueBack()
+        {
+            VibrationModel current = (VibrationModel)GcsFixture.Capture<object>(h => F.Main.VibrationEvent += h, h => F.Main.VibrationEvent -= h,
+                () => F.Send("Refresh", "Vibration"));
+            current.SWAbsStrength = current.SWAbsStrength == 60 ? 61 : 60;
+            F.Send("Vibration", current);
+
+            VibrationModel back = (VibrationModel)GcsFixture.Capture<object>(h => F.Main.VibrationEvent += h, h => F.Main.VibrationEvent -= h,
+                () => F.Send("Refresh", "Vibration"));
+            Assert.Equal(current.SWAbsStrength, back.SWAbsStrength);
+            Assert.Contains("VibrationProfile", File.ReadAllText(F.SettingsFile));
+        }
+
+        [Fact]
+        public void ITM_SetEnabledFlagIsStored()
+        {
+            ITMModel current = (ITMModel)GcsFixture.Capture<object>(h => F.Main.ITMEvent += h, h => F.Main.ITMEvent -= h,
+                () => F.Send("Refresh", "ITM"));
+            Assert.NotNull(current);
+            current.BaseProfile.DisplayDurationInMs = 7000;
+            F.Send("ITM", current);
+            Assert.Equal(7000, Props.ITMProfileCopyGet.BaseProfile.DisplayDurationInMs);
+        }
+
+        [Fact]
+        public void Reset_DynamicFFB_PutsDefaultsBack()
+        {
+            F.Send("DynamicFFB", new DynamicFFBModel { DamperStrength = 12, SpeedThreshhold = 120, SpeedThreshholdMax = 280, WheelAngleRange = 45 });
+            F.Send("Reset", new ResetModel { ResetType = "DynamicFFB" });
+            Assert.Equal(new FeaturePropertyDynamicFFB().SpeedDamping.DamperStrength, Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
+        }
+
+        [Fact]
+        public void Reset_UnknownTypeChangesNothing()
+        {
+            F.Send("DynamicFFB", new DynamicFFBModel { DamperStrength = 13, SpeedThreshhold = 120, SpeedThreshholdMax = 280, WheelAngleRange = 45 });
+            F.Send("Reset", new ResetModel { ResetType = "Nothing" });
+            Assert.Equal(13, Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
+        }
+
+        [Fact]
+        public void DisplayAllLED_PublishesTheLedModels()
+        {
+            LEDModel led = GcsFixture.Capture<LEDModel>(h => F.Main.DisplayLEDChangeEvent += h, h => F.Main.DisplayLEDChangeEvent -= h,
+                () => F.Send("Refresh", "DisplayAllLED"));
+            Assert.NotNull(led);
+            Assert.NotNull(led.ShiftBrackets);
+        }
+
+        [Fact]
+        public void DisplayLED_SetPriorityIsStoredAndPublished()
+        {
+            LEDModel led = GcsFixture.Capture<LEDModel>(h => F.Main.DisplayLEDChangeEvent += h, h => F.Main.DisplayLEDChangeEvent -= h,
+                () => F.Send("Refresh", "DisplayAllLED"));
+            led.Speed = led.Speed == 1 ? 2 : 1;
+            LEDModel back = GcsFixture.Capture<LEDModel>(h => F.Main.DisplayLEDChangeEvent += h, h => F.Main.DisplayLEDChangeEvent -= h,
+                () => F.Send("DisplayLED", led));
+            Assert.Equal(led.Speed, back.Speed);
+            Assert.Equal(led.Speed, (int)Props.DisplayLedCopyGet.Speed.Prio);
+        }
+
+        [Fact]
+        public void RevLEDWheel_BrightnessIsStored()
+        {
+            RevLedProfileModel rev = GcsFixture.Capture<RevLedProfileModel>(h => F.Main.RevLEDChangeEvent += h, h => F.Main.RevLEDChangeEvent -= h,
+                () => F.Send("Refresh", "DisplayAllLED"));
+            rev.Brightness = rev.Brightness == 40 ? 41 : 40;
+            F.Send("RevLEDWheel", rev);
+            Assert.Equal(rev.Brightness, Props.RevLedWheelCopyGet.Brightness);
+            Assert.Contains("RevLedWheel", File.ReadAllText(F.SettingsFile));
+        }
+
+        [Fact]
+        public void FlagLED_BrightnessIsStored()
+        {
+            FlagLedModel flag = GcsFixture.Capture<FlagLedModel>(h => F.Main.FlagLedChangeEvent += h, h => F.Main.FlagLedChangeEvent -= h,
+                () => F.Send("Refresh", "DisplayAllLED"));
+            flag.Brightness = flag.Brightness == 30 ? 31 : 30;
+            F.Send("FlagLED", flag);
+            Assert.Equal(flag.Brightness, Props.FlagLedCopyGet.Brightness);
+        }
+
+        [Fact]
+        public void ButtonLED_RawLimitsAreStored()
+        {
+            ButtonLedModel btn = GcsFixture.Capture<ButtonLedModel>(h => F.Main.ButtonLedChangeEvent += h, h => F.Main.ButtonLedChangeEvent -= h,
+                () => F.Send("Refresh", "DisplayAllLED"));
+            btn.MaxRawRevLed = btn.MaxRawRevLed == 15000u ? 15001u : 15000u;
+            F.Send("ButtonLED", btn);
+            Assert.Equal(btn.MaxRawRevLed, Props.ButtonLedProfileCopyGet.MaxRawRevLed);
+            Assert.Contains("ButtonLedProfile", File.ReadAllText(F.SettingsFile));
+        }
+
+        [Fact]
+        public void SaveLoadProfile_SaveThenLoadGivesTheValuesBack()
+        {
+            string game = F.FirstGameName();
+            F.Send("DynamicFFB", new DynamicFFBModel { DamperStrength = 71, SpeedThreshhold = 120, SpeedThreshholdMax = 280, WheelAngleRange = 45 });
+            GameProfileListModel list = GcsFixture.Capture<GameProfileListModel>(h => F.Main.GameProfilesListEvent += h, h => F.Main.GameProfilesListEvent -= h,
+                () => F.Send("SaveLoadProfile", new SaveLoadProfileModel { Action = "save", GameName = game, ProfileName = "RoundTrip", DynamicFFB = true, ITM = true, LED = true, Vibration = true }));
+            Assert.Contains(list.GameProfileList.SelectMany(g => g.ProfileList), p => p.Name == "RoundTrip");
+
+            F.Send("DynamicFFB", new DynamicFFBModel { DamperStrength = 5, SpeedThreshhold = 120, SpeedThreshholdMax = 280, WheelAngleRange = 45 });
+            F.Send("SaveLoadProfile", new SaveLoadProfileModel { Action = "LOAD", GameName = game, ProfileName = "RoundTrip", DynamicFFB = true });
+            Assert.Equal(71, Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
+        }
+
+        [Fact]
+        public void NewRenameDeleteProfile_MoveTheProfileFile()
+        {
+            string game = F.FirstGameName();
+            F.Send("NewProfile", new NewProfileModel { GameName = game, ProfileName = "Fresh", DynamicFFB = true });
+            // The game's own folder: publishing the profile list leaves GameSettingsDir on the last game.
+            var item = PCUiUserControlTabSaveLoad.Instance.GameList.First(g => g.GameListItemTitle == game);
+            string dir = LogHelper.DIR.APPDATASETTINGSFOLDER + "\\" + item.GameListItemMajorId + "_" + item.GameListItemMinorId;
+            Assert.True(File.Exists(dir + "\\Fresh.pws"));
+
+            F.Send("RenameProfile", new RenameProfileModel { GameName = game, ProfileName = "Fresh", NewProfileName = "Renamed" });
+            Assert.False(File.Exists(dir + "\\Fresh.pws"));
+            Assert.True(File.Exists(dir + "\\Renamed.pws"));
+
+            F.Send("DeleteProfile", new DeleteProfileModel { GameName = game, ProfileName = "Renamed" });
+            Assert.False(File.Exists(dir + "\\Renamed.pws"));
+        }
+
+        [Fact]
+        public void LoadProfileSummary_PublishesTheSummary()
+        {
+            string game = F.FirstGameName();
+            F.Send("SaveLoadProfile", new SaveLoadProfileModel { Action = "SAVE", GameName = game, ProfileName = "Summary", DynamicFFB = true });
+            ProfileSummaryModel summary = GcsFixture.Capture<ProfileSummaryModel>(h => F.Main.ProfileSummaryEvent += h, h => F.Main.ProfileSummaryEvent -= h,
+                () => F.Send("LoadProfileSummary", new DeleteProfileModel { GameName = game, ProfileName = "Summary" }));
+            Assert.NotNull(summary);
+            Assert.NotEmpty(summary.DynamicFFBPreviewSettings);
+        }
+
+        [Fact]
+        public void CustomGames_AddThenDelete()
+        {
+            Func<string, GameModel> send = json => GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
+                () => F.Send("CustomGames", json));
+            string exe = Path.Combine(GcsFixture.Root, "mytest.exe");
+            File.WriteAllText(exe, "");
+            GameModel added = send(JSONHelper.SerializeDtoToJSON(new CustomGameModel { ActionType = "Add", GameName = "My Test Game", ExeDetection = exe, ExePathDetectVia = exe }));
+            GameDashboardModel game = added.GameDashboard.Single(g => g.Name == "My Test Game");
+            Assert.True(game.IsCustomGame);
+
+            GameModel deleted = send(JSONHelper.SerializeDtoToJSON(new CustomGameModel { ActionType = "Delete", GameID = game.GameID.ToString(), GameName = "My Test Game" }));
+            Assert.DoesNotContain(deleted.GameDashboard, g => g.Name == "My Test Game");
+        }
+
+        [Fact]
+        public void FavouriteChanged_MarksTheGame()
+        {
+            string game = F.FirstGameName();
+            F.Send("FavouriteChanged", new GameFavouriteModel { GameName = game, IsFavourite = true });
+            GameModel games = GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
+                () => F.Send("Refresh", "LoadGame"));
+            Assert.True(games.GameDashboard.Single(g => g.Name == game).IsFavourite);
+        }
+
+        [Fact]
+        public void UnitsChanged_ReachesTheSettings()
+        {
+            Assert.True(System.Threading.Tasks.Task.Run(() => F.Send("UnitsChanged", new SettingUnitModel { UnitSpeed = 1, UnitTemperature = 1, UnitVolume = 1 })).Wait(10000),
+                "UnitsChanged did not return");
+            Assert.Equal(1, PCUiUserControlFlyoutSettings.Instance.UnitSpeed);
+        }
+
+        [Fact]
+        public void SteamEnvPath_IsKeptForTheSearchers()
+        {
+            F.Send("SteamEnvPath", new SteamEnvPathModel { SteamPath = "/opt/steam", EnvPath = "/home/u/Documents" });
+            Assert.Equal("/opt/steam", PCUiUserControlListboxGames.SteamEnvParameter.SteamPath);
+        }
+
+        [Fact]
+        public void JalnerioAppStatus_AppExitSavesTheCurrentSettings()
+        {
+            File.Delete(F.SettingsFile);
+            F.Send("JalnerioAppStatus", "AppExit");
+            Assert.True(XDocument.Load(F.SettingsFile).Root.Elements().Any());
+        }
+
+        [Fact]
+        public void DeviceList_ConnectPublishesProfilesAgain()
+        {
+            GameProfileListModel list = GcsFixture.Capture<GameProfileListModel>(h => F.Main.GameProfilesListEvent += h, h => F.Main.GameProfilesListEvent -= h,
+                () => F.Send("DeviceList", new DalviDex.Model.DeviceModel { DeviceName = "Base", IsConnected = true }));
+            Assert.NotNull(list);
+        }
+
+        [Fact]
+        public void ImportAllProfiles_WithNoSourceFolderPublishesNothing()
+        {
+            GameProfileListModel list = GcsFixture.Capture<GameProfileListModel>(h => F.Main.GameProfilesListEvent += h, h => F.Main.GameProfilesListEvent -= h,
+                () => F.Send("ImportAllProfiles", new ImportAllProfilesModel { GameName = F.FirstGameName(), Override = true }));
+            Assert.Null(list);
+        }
+
+        [Fact]
+        public void TelemetryDemo_PlayStartsFramesAndStopEndsThem()
+        {
+            var player = Features.TelemetryDemo.TelemetryDemoPlayer.Instance;
+            string status = GcsFixture.Capture<string>(h => player.StatusChanged += h, h => player.StatusChanged -= h,
+                () => F.Send("TelemetryDemo", "{\"Command\":\"Play\"}"));
+            Assert.True(player.Active);
+            Assert.Contains("Play", status, StringComparison.OrdinalIgnoreCase);
+            F.Send("TelemetryDemo", "{\"Command\":\"Stop\"}");
+            Assert.False(player.Active);
+        }
+
+        [Fact]
+        public void SelectedGame_SelectsTheGame()
+        {
+            string game = F.FirstGameName();
+            F.Send("SelectedGame", new SelectedGameModel { GameName = game });
+            Assert.Equal(game, PCUiUserControlTabSaveLoad.Instance.GameListSelectedItem.GameListItemTitle);
+        }
+
+        [Fact]
+        public void Profile_PublishesTheActiveProfile()
+        {
+            ActiveProfileModel active = GcsFixture.Capture<ActiveProfileModel>(h => F.Main.ActiveProfileEvent += h, h => F.Main.ActiveProfileEvent -= h,
+                () => F.Send("Profile", new ProfileModel { GameName = F.FirstGameName() }));
+            Assert.NotNull(active);
+        }
+
+        [Fact]
+        public void GameFunctionCommands_PublishGamesAndUnknownCommand()
+        {
+            Func<string, GameModel> send = cmd => GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
+                () => F.Send("GameFunctionCommands", new CommandModel { Command = cmd }));
+            Assert.NotNull(send("PublishGames"));
+            Assert.Null(send("NoSuchCommand"));
+        }
+
+        [Fact]
+        public void HardwareSupport_UnknownGameSendsNoAnswer()
+        {
+            object answer = GcsFixture.Capture<object>(h => PCViewModelSaveLoad.GameSupportSettingsEvent += h, h => PCViewModelSaveLoad.GameSupportSettingsEvent -= h,
+                () => F.Send("HardwareSupport", new EnableHardwareSupportModel { GameName = "No Such Game", IsEnabled = true }));
+            Assert.Null(answer);
+        }
+
+        [Fact]
+        public void LogLevelSettings_ReplacesTheLogMask()
+        {
+            F.Send("LogLevelSettings", "{\"XML\":true}");
+            Assert.Equal((uint)LogHelper.EnumLogCategory.XML | LogHelper.LOG_LEVEL.ERROR, LogHelper.LOGGER.LevelGet());
+        }
+
+        [Fact]
+        public void RevLEDBase_BrightnessIsStored()
+        {
+            // The simulated rim has no base rev LEDs to publish, so the wheel's settings are sent to the base.
+            RevLedProfileModel rev = GcsFixture.Capture<RevLedProfileModel>(h => F.Main.RevLEDChangeEvent += h, h => F.Main.RevLEDChangeEvent -= h,
+                () => F.Send("Refresh", "DisplayAllLED"));
+            rev = JSONHelper.SerializeDtoToJSON(rev).DeSerializeDtoToJSON<RevLedProfileModel>();
+            rev.Brightness = rev.Brightness == 50 ? 51 : 50;
+            F.Send("RevLEDBase", rev);
+            Assert.Equal(rev.Brightness, Props.RevLedBaseCopyGet.Brightness);
+        }
+
+        [Fact]
+        public void DisplayLEDSyncWithRevLED_PublishesTheDisplayLeds()
+        {
+            LEDModel led = GcsFixture.Capture<LEDModel>(h => F.Main.DisplayLEDChangeEvent += h, h => F.Main.DisplayLEDChangeEvent -= h,
+                () => F.Send("DisplayLEDSyncWithRevLED", "true"));
+            Assert.NotNull(led);
+        }
+
+        [Fact]
+        public void ExportThenImportProfile()
+        {
+            string game = F.FirstGameName();
+            F.Send("NewProfile", new NewProfileModel { GameName = game, ProfileName = "Shared" });
+            string outDir = Path.Combine(GcsFixture.Root, "export");
+            Directory.CreateDirectory(outDir);
+            F.Send("ExportProfile", new ExportProfileModel { GameName = game, ProfilePath = outDir, Profiles = new List<string> { "Shared" } });
+            string exported = Directory.GetFiles(outDir).Single();
+
+            F.Send("DeleteProfile", new DeleteProfileModel { GameName = game, ProfileName = "Shared" });
+            GameProfileListModel list = GcsFixture.Capture<GameProfileListModel>(h => F.Main.GameProfilesListEvent += h, h => F.Main.GameProfilesListEvent -= h,
+                () => F.Send("ImportProfile", new ImportProfileModel { GameName = game, Profiles = new List<string> { exported } }));
+            Assert.Contains(list.GameProfileList.SelectMany(g => g.ProfileList), p => p.Name == "Shared");
+        }
+
+        [Fact]
+        public void InstalledGames_RecordsTheExe()
+        {
+            string game = F.FirstGameName();
+            GameModel games = GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
+                () => F.Send("InstalledGames", new InstalledGameModel { GameName = game, ExeDetection = "/opt/games/x/run.exe", ExePathDetectVia = "run.exe" }));
+            GameDashboardModel entry = games.GameDashboard.Single(g => g.Name == game);
+            Assert.Equal("/opt/games/x/run.exe", entry.ExePath);
+            Assert.Contains("run.exe", entry.ExePathList);
+        }
+
+        [Fact]
+        public void LiveTelemetry_RateLimitAndKeepAlive()
+        {
+            var service = new global::GameControlService.GameControlService();
+            MethodInfo feed = typeof(global::GameControlService.GameControlService).GetMethod("PCThreadGameTelemetry_LiveTelemetryChangeEvent", BindingFlags.NonPublic | BindingFlags.Instance);
+            int sent = 0;
+            EventHandler<string> count = (s, json) => { if (s == service) Interlocked.Increment(ref sent); };
+            global::GameControlService.GameControlService.LiveTelemetryPublished += count;
+            try
+            {
+                var start = Environment.TickCount64;
+                feed.Invoke(service, new object[] { null, new LiveTelemetryModel() });
+                Assert.Equal(1, sent);
+                feed.Invoke(service, new object[] { null, new LiveTelemetryModel() });   // inside 33 ms
+                Assert.Equal(1, sent);
+                Thread.Sleep(60);
+                feed.Invoke(service, new object[] { null, new LiveTelemetryModel() });   // same frame inside 1 s
+                Assert.Equal(1, sent);
+                Thread.Sleep((int)Math.Max(0, 1100 - (Environment.TickCount64 - start)));
+                feed.Invoke(service, new object[] { null, new LiveTelemetryModel() });   // keep-alive after 1 s
+                Assert.Equal(2, sent);
+            }
+            finally
+            {
+                global::GameControlService.GameControlService.LiveTelemetryPublished -= count;
+            }
+        }
+    }
+}
