@@ -20,21 +20,14 @@ namespace LogHelperTests
             return string.Concat(Directory.GetFiles(DIR.LOGFOLDER, "OneJalnerioLog-*.log").Select(File.ReadAllText));
         }
 
-        // LevelSet passes the mask on to the native logger (a stand-in under stubs/native); the
-        // mask itself is set before that call.
-        private static void Native(Action levelChange)
-        {
-            try { levelChange(); } catch (DllNotFoundException) { }
-        }
-
         [Fact]
         public void CategoryMask_ReplacesLevel_KeepingErrors()
         {
-            Native(() => LOGGER.LevelReplace((uint)EnumLogCategory.XML | (uint)EnumLogCategory.LOGCAT_MESSAGE));
+            LOGGER.LevelReplace((uint)EnumLogCategory.XML | (uint)EnumLogCategory.LOGCAT_MESSAGE);
 
             Assert.Equal(LOG_LEVEL.ERROR | LOG_LEVEL.XML | LOG_LEVEL.MESSAGES, LOGGER.LevelGet());
 
-            Native(() => LOGGER.LevelIncrease((uint)EnumLogCategory.XML | (uint)EnumLogCategory.ThreadDeviceWheel));
+            LOGGER.LevelIncrease((uint)EnumLogCategory.XML | (uint)EnumLogCategory.ThreadDeviceWheel);
 
             Assert.Equal(LOG_LEVEL.ERROR | LOG_LEVEL.XML | LOG_LEVEL.MESSAGES | LOG_LEVEL.THREAD_DEVICE_WHEEL, LOGGER.LevelGet());
         }
