@@ -14,19 +14,7 @@
 #include <sys/stat.h>
 #include <sys/time.h>
 
-static std::string u8(const char16_t* s)
-{
-    std::string r;
-    if (!s) return r;
-    for (; *s; ++s)
-    {
-        unsigned c = *s;
-        if (c < 0x80) r += (char)c;
-        else if (c < 0x800) { r += (char)(0xC0 | (c >> 6)); r += (char)(0x80 | (c & 0x3F)); }
-        else { r += (char)(0xE0 | (c >> 12)); r += (char)(0x80 | ((c >> 6) & 0x3F)); r += (char)(0x80 | (c & 0x3F)); }
-    }
-    return r;
-}
+#include "u8.h"
 
 struct Log { std::string path, app; unsigned mask; bool open; };
 static std::vector<Log> g_logs;

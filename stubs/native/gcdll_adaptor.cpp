@@ -37,19 +37,7 @@ typedef void (*CbVoid)();
 
 static std::recursive_mutex g_lock;
 
-static std::string u8(const char16_t* s)
-{
-    std::string r;
-    if (!s) return r;
-    for (; *s; ++s)
-    {
-        unsigned c = *s;
-        if (c < 0x80) r += (char)c;
-        else if (c < 0x800) { r += (char)(0xC0 | (c >> 6)); r += (char)(0x80 | (c & 0x3F)); }
-        else { r += (char)(0xE0 | (c >> 12)); r += (char)(0x80 | ((c >> 6) & 0x3F)); r += (char)(0x80 | (c & 0x3F)); }
-    }
-    return r;
-}
+#include "u8.h"
 
 static char16_t* u16dup(const std::string& s)
 {

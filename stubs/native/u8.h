@@ -1,0 +1,17 @@
+// Shared by the native stand-ins: UTF-16 text from .NET (CharSet.Unicode) as UTF-8.
+#pragma once
+#include <string>
+
+static std::string u8(const char16_t* s)
+{
+    std::string r;
+    if (!s) return r;
+    for (; *s; ++s)
+    {
+        unsigned c = *s;
+        if (c < 0x80) r += (char)c;
+        else if (c < 0x800) { r += (char)(0xC0 | (c >> 6)); r += (char)(0x80 | (c & 0x3F)); }
+        else { r += (char)(0xE0 | (c >> 12)); r += (char)(0x80 | ((c >> 6) & 0x3F)); r += (char)(0x80 | (c & 0x3F)); }
+    }
+    return r;
+}
