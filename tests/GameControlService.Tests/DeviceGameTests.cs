@@ -126,11 +126,16 @@ namespace GameControlService.Tests
             }
         }
 
-        [Fact(Skip = "Passes alone and after GameControlJobTests; in the whole project run the LED and display workers send nothing during the game (open: issue 9)")]
+        [Fact]
         public void TelemetryFrames_DriveRevLedsAndDisplay_OnceHardwareSupportIsOn()
         {
             WaitForWheel();
             F.Send("UnitsChanged", new SettingUnitModel { UnitSpeed = 0, UnitTemperature = 0, UnitVolume = 0 }); // the display shows km/h
+            var handler = PCThreadDeviceWheelMain._VelvalioProfileHandler;
+            var display = handler.FeaturePropertyGet().DisplayLedCopyGet;
+            display.IsEnabled = true; // another test may have loaded a profile with the display off
+            var send = new FeaturePropertyAggregation(null, null, null, null, null, null, null) { DisplayLedCopySet = display };
+            handler.FeaturePropertySet(send);
             string exe = NativeStandIns.SupportedGameExe();
             // A game's LED output stays off until its hardware support is on; set before the launch, it holds for it.
             F.Send("HardwareSupport", new EnableHardwareSupportModel { GameName = PCUiUserControlListboxGames.Instance.AvailableGameList.First(g => g.ExePathList.Contains(exe)).Name, IsEnabled = true });
