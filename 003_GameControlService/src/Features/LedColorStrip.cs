@@ -9,12 +9,12 @@ namespace GameControlService.Features
 {
     public class LedColorStrip : IDeepCopy<LedColorStrip>
     {
+        public LedColorStrip() : this(0) { } // the JSON reader builds a strip without arguments
+
         /// <summary>
         /// A negative size is clamped to 0, giving an empty strip instead of an exception from the
         /// list capacity.
         /// </summary>
-        public LedColorStrip() : this(0) { } // the JSON reader builds a strip without arguments
-
         public LedColorStrip(int size = 0)
         {
             if (size < 0)
