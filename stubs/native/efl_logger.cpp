@@ -14,7 +14,7 @@
 #include <sys/stat.h>
 #include <sys/time.h>
 
-#include "u8.h"
+#include "common.h"
 
 struct Log { std::string path, app; unsigned mask; bool open; };
 static std::vector<Log> g_logs;

@@ -37,7 +37,7 @@ typedef void (*CbVoid)();
 
 static std::recursive_mutex g_lock;
 
-#include "u8.h"
+#include "common.h"
 
 static char16_t* u16dup(const std::string& s)
 {
@@ -119,13 +119,15 @@ static std::string iface_state(Iface* i)
     return led_state(i);
 }
 
-static void record_if_changed(Iface* i)
+// Records s unless it is what was last recorded under last.
+static void record_changed(std::string& last, const std::string& s)
 {
-    std::string s = iface_state(i);
-    if (s == i->lastRecorded) return;
-    i->lastRecorded = s;
+    if (s == last) return;
+    last = s;
     record(s);
 }
+
+static void record_if_changed(Iface* i) { record_changed(i->lastRecorded, iface_state(i)); }
 
 // ---- notification thread ----------------------------------------------------------------------
 static CbDeviceArrived g_cbArrived;
@@ -166,15 +168,7 @@ static void notify_run()
     }
 }
 
-static void notify_stop()
-{
-    g_notifyExit = true;
-    if (g_notifyThread.joinable())
-    {
-        if (g_notifyThread.get_id() == std::this_thread::get_id()) g_notifyThread.detach();
-        else g_notifyThread.join();
-    }
-}
+static void notify_stop() { stop_thread(g_notifyThread, g_notifyExit); }
 
 extern "C" {
 
@@ -263,13 +257,8 @@ int InterfaceWheelCommandGet(void* dev, void** p) { return iface_get(dev, p, &g_
 void InterfaceDestroy(unsigned type, void* p) { Iface* i = if_of(p); record(fmt("Interface destroy %s", i ? i->tag : "?")); }
 int InterfaceWheelCommandBmeRefresh(void* dev) { return dev == &g_ifCmd || dev_of(dev) != nullptr; }
 
-static std::map<void*, void*> g_settingsEvent;
-int DeviceSettingsChangedSubscribe(void* dev, void* hEvent)
-{
-    std::lock_guard<std::recursive_mutex> g(g_lock);
-    g_settingsEvent[dev] = hEvent;   // kept only: the handle is a managed wait handle, not one this library can set
-    return dev_of(dev) != nullptr;
-}
+// The handle is a managed wait handle, not one this library can set: the subscription only succeeds.
+int DeviceSettingsChangedSubscribe(void* dev, void* hEvent) { return dev_of(dev) != nullptr; }
 
 // ---- LEDs (rev, flag and button interfaces share the item calls) --------------------------------
 static Led* led_at(void* p, int idx)
@@ -367,8 +356,6 @@ int VibrationSetOn(void* p, int idx, int percentage)
 struct ItmParamInfo { int32_t idParam; int32_t unit; int16_t unitValue; uint8_t isUnitRequested; uint8_t idDisplayDevice; };
 #pragma pack(pop)
 static CbItmPageChanged g_cbItmParams;
-static CbVoid g_cbItmAnalysis;
-static bool g_itmEnabled = false;
 static int g_itmAnalysisPage = 0;
 static std::map<int, int> g_itmPage;                 // display device -> page
 static std::map<int, float> g_itmValues;             // param id -> value
@@ -385,7 +372,7 @@ static std::vector<int> page_params(int page)
     return r;
 }
 
-int ItmEnable(void* p, int enable) { if (p != &g_ifItm) return 0; g_itmEnabled = enable != 0; record(fmt("ItmEnable %d", enable != 0)); return 1; }
+int ItmEnable(void* p, int enable) { if (p != &g_ifItm) return 0; record(fmt("ItmEnable %d", enable != 0)); return 1; }
 
 int ItmPageSet(void* p, int deviceId, int page)
 {
@@ -424,7 +411,7 @@ int ItmSubscribedParamsGet(void* p, ItmParamInfo* data, unsigned short count)
 }
 
 int ItmParamsChangedEventSubscribe(void* p, CbItmPageChanged cb) { if (p != &g_ifItm) return 0; std::lock_guard<std::recursive_mutex> l(g_lock); g_cbItmParams = cb; return 1; }
-int ItmAnalysisPageChangedEventSubscribe(void* p, CbVoid cb) { if (p != &g_ifItm) return 0; std::lock_guard<std::recursive_mutex> l(g_lock); g_cbItmAnalysis = cb; return 1; }
+int ItmAnalysisPageChangedEventSubscribe(void* p, CbVoid cb) { if (p != &g_ifItm) return 0; return 1; }   // the analysis page is changed only by the program here
 int ItmPageAnalysisSet(void* p, int page) { if (p != &g_ifItm) return 0; if (g_itmAnalysisPage != page) record(fmt("ItmAnalysisPage %d", page)); g_itmAnalysisPage = page; return 1; }
 int ItmPageAnalysisGet(void* p) { return p == &g_ifItm ? g_itmAnalysisPage : 0; }
 
@@ -441,7 +428,7 @@ int ItmUnitSubmitAll(void* p)
     std::lock_guard<std::recursive_mutex> l(g_lock);
     std::string s = "ItmUnits";
     for (auto& u : g_itmUnits) s += fmt(" %d=%d", u.first, u.second.first);
-    if (s != g_itmLastUnits) { g_itmLastUnits = s; record(s); }
+    record_changed(g_itmLastUnits, s);
     return 1;
 }
 int ItmParameterSet(void* p, int paramId, float value, int submit)
@@ -457,12 +444,13 @@ int ItmParameterSubmitAll(void* p)
     std::lock_guard<std::recursive_mutex> l(g_lock);
     std::string s = "ItmValues";
     for (auto& v : g_itmValues) s += fmt(" %d=%g", v.first, v.second);
-    if (s != g_itmLastValues) { g_itmLastValues = s; record(s); }
+    record_changed(g_itmLastValues, s);
     return 1;
 }
 
 // ---- tuning menu ------------------------------------------------------------------------------
 static uint8_t g_tm[64] = { 1, 90, 100, 100, 0, 0, 0, 0, 100, 100, 100, 0, 0, 0, 100, 0 };
+static const std::vector<uint8_t> g_tmDefault(g_tm, g_tm + sizeof g_tm);   // the start values, for the reset
 static int g_clutchBitePoint = 50;
 static bool g_tmSimplified = false;
 static CbVoid g_cbTm;
@@ -493,8 +481,7 @@ int TuningMenuUserSetupSet(void* p, int idx) { if (p != &g_ifTm) return 0; g_tm[
 int TuningMenuDataReset(void* p)
 {
     if (p != &g_ifTm) return 0;
-    static const uint8_t def[16] = { 1, 90, 100, 100, 0, 0, 0, 0, 100, 100, 100, 0, 0, 0, 100, 0 };
-    { std::lock_guard<std::recursive_mutex> l(g_lock); memset(g_tm, 0, sizeof g_tm); memcpy(g_tm, def, sizeof def); }
+    { std::lock_guard<std::recursive_mutex> l(g_lock); memcpy(g_tm, g_tmDefault.data(), sizeof g_tm); }
     record("TuningMenu reset");
     tm_changed();
     return 1;
@@ -505,7 +492,7 @@ int ClutchBitePointSet(void* dev, int v) { g_clutchBitePoint = v; record(fmt("Cl
 // ---- force feedback ---------------------------------------------------------------------------
 struct FfbEffect { uint32_t duration, startDelay, gain; void* envelope; uint32_t dirType; int32_t dir0, dir1; uint32_t tsSize; void* ts; };
 struct FfbConditional { int32_t offset, posCoeff, negCoeff; uint32_t posSat, negSat; int32_t deadBand; };
-struct Effect { uint32_t type; bool playing; };
+struct Effect { bool playing; };
 static std::map<uint32_t, Effect> g_effects;
 static uint32_t g_nextEffect = 1;
 
@@ -516,7 +503,6 @@ int EffectForceFeedbackDownload(void* p, uint32_t effectId, const FfbEffect* inf
     uint32_t h = **handle;
     if (!g_effects.count(h)) { h = g_nextEffect++; **handle = h; }
     Effect& e = g_effects[h];
-    e.type = effectId;
     if (flag & 0x10000000) e.playing = true;   // DL_FLAG.START
     std::string s = fmt("Ffb download type=%u handle=%u gain=%u flags=0x%x", effectId, h, info->gain, flag);
     if (info->ts && info->tsSize >= sizeof(FfbConditional))

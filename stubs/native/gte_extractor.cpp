@@ -31,7 +31,7 @@
 #include <unistd.h>
 #include <sys/stat.h>
 
-#include "u8.h"
+#include "common.h"
 
 typedef void (*CbName)(const char16_t* name);
 typedef void (*CbFrame)(const char16_t* json, int interval);
@@ -57,7 +57,6 @@ static std::u16string u16(const std::string& s)
     return r;
 }
 
-static std::string lower(std::string s) { for (auto& c : s) c = (char)tolower((unsigned char)c); return s; }
 static std::string base_name(const std::string& p)
 {
     size_t k = p.find_last_of("/\\");
@@ -103,8 +102,9 @@ static void watcher_run(std::shared_ptr<Watcher> w)
         std::string hit;
         for (auto& n : w->names)
         {
+            std::string ln = lower(n);
             bool runs = false;
-            for (auto& p : now) if (p == lower(n)) { runs = true; break; }
+            for (auto& p : now) if (p == ln) { runs = true; break; }
             if (runs != w->forStop) { hit = n; break; }
         }
         if (!hit.empty())
@@ -177,15 +177,7 @@ static void feeder_run(std::string path, CbFrame cb, int interval)
     }
 }
 
-static void feeder_stop()
-{
-    g_feederExit = true;
-    if (g_feeder.joinable())
-    {
-        if (g_feeder.get_id() == std::this_thread::get_id()) g_feeder.detach();
-        else g_feeder.join();
-    }
-}
+static void feeder_stop() { stop_thread(g_feeder, g_feederExit); }
 
 extern "C" {
 

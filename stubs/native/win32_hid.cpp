@@ -12,7 +12,7 @@
  * SetupDiGetDeviceInterfaceDetail, SetupDiDestroyDeviceInfoList; RegisterDeviceNotification,
  * UnregisterDeviceNotification, RegisterClassEx, UnregisterClass, CreateWindowEx, DestroyWindow,
  * DefWindowProc, GetMessage, TranslateMessage, DispatchMessage, PostMessage, PostQuitMessage;
- * CreateFile, CancelIoEx, GetCurrentThreadId (with their A/W spellings where Windows has them).
+ * CreateFile, CancelIoEx, GetCurrentThreadId (under these names, which .NET finds for any CharSet).
  *
  * HOW A USER PLUGS, UNPLUGS AND MOVES A DEVICE: the stand-in watches a text file (checked every
  * 50 ms): $HIDSIM_FILE if that variable is set, else "hid_devices.txt" beside the library (the
@@ -56,6 +56,8 @@
 #include <unistd.h>
 #include <vector>
 
+#include "common.h"
+
 #define EXPORT extern "C" __attribute__((visibility("default")))
 
 typedef int BOOL;
@@ -87,6 +89,10 @@ struct Device {
 };
 
 static const char* AXIS_NAMES[AXES] = {"x", "y", "z", "rx", "ry", "rz", "slider"};
+// The input report (id 1): each axis as 16 bits at its offset, the vendor status byte, the hat, then
+// 128 button bits.
+static const int AXIS_OFFSETS[AXES] = {1, 3, 6, 8, 10, 12, 14};
+static const int REPORT_STATUS = 5, REPORT_HAT = 16, REPORT_BUTTONS = 17;
 
 static void DeviceRest(Device& d) {
     d.plugged = true; d.hat = 8; d.status = 0;
@@ -198,7 +204,6 @@ static State* Core() {
             {"shifter", 0x1a92, 0x1f2e3d03, false},
             {"handbrake", 0x1a93, 0x1f2e3d04, false},
         };
-        for (auto& d : shared->devices) DeviceRest(d);
         const char* env = getenv("HIDSIM_FILE");
         shared->file = env && *env ? env : LibraryDir() + "/hid_devices.txt";
         // The file as it is at start decides what is plugged in before anything is listed.
@@ -209,31 +214,19 @@ static State* Core() {
     return shared;
 }
 
-static std::string Lower(std::string s) {
-    for (auto& c : s) c = (char)tolower((unsigned char)c);
-    return s;
-}
-
-static std::string Narrow(const char16_t* w) {
-    std::string s;
-    for (; w && *w; w++) s += (char)(*w < 128 ? *w : '?');
-    return s;
-}
-
 // ---- input reports -------------------------------------------------------------------------
 
 static void ReportBuild(const Device& d, uint8_t* r) {
     memset(r, 0, REPORT_LEN);
-    static const int offsets[AXES] = {1, 3, 6, 8, 10, 12, 14};
     r[0] = 1;
     for (int i = 0; i < AXES; i++) {
-        r[offsets[i]] = (uint8_t)(d.axis[i] & 0xff);
-        r[offsets[i] + 1] = (uint8_t)((d.axis[i] >> 8) & 0xff);
+        r[AXIS_OFFSETS[i]] = (uint8_t)(d.axis[i] & 0xff);
+        r[AXIS_OFFSETS[i] + 1] = (uint8_t)((d.axis[i] >> 8) & 0xff);
     }
-    r[5] = (uint8_t)d.status;
-    r[16] = (uint8_t)(d.hat & 0x0f);
+    r[REPORT_STATUS] = (uint8_t)d.status;
+    r[REPORT_HAT] = (uint8_t)(d.hat & 0x0f);
     for (int b = 0; b < 128; b++)
-        if (d.buttons[b]) r[17 + b / 8] |= (uint8_t)(1 << (b % 8));
+        if (d.buttons[b]) r[REPORT_BUTTONS + b / 8] |= (uint8_t)(1 << (b % 8));
 }
 
 // Caller holds the lock.
@@ -300,8 +293,8 @@ static std::vector<Device> Parse(State* s, const std::string& text) {
             size_t a = v.find_first_not_of(" \t\r"), b = v.find_last_not_of(" \t\r");
             return a == std::string::npos ? std::string() : v.substr(a, b - a + 1);
         };
-        std::string dev = Lower(trim(line.substr(0, dot)));
-        std::string field = Lower(trim(line.substr(dot + 1, eq - dot - 1)));
+        std::string dev = lower(trim(line.substr(0, dot)));
+        std::string field = lower(trim(line.substr(dot + 1, eq - dot - 1)));
         std::string value = trim(line.substr(eq + 1));
         for (auto& d : devs) {
             if (dev != d.name) continue;
@@ -431,14 +424,13 @@ EXPORT int32_t HidP_GetUsageValue(int reportType, uint16_t usagePage, uint16_t l
     if (reportType != 0) return HIDP_STATUS_INVALID_REPORT_TYPE;
     if (p.col != 1) return HIDP_STATUS_USAGE_NOT_FOUND;
     if (reportLength < (uint32_t)REPORT_LEN || report[0] != 1) return HIDP_STATUS_INCOMPATIBLE_REPORT_ID;
-    static const int offsets[AXES] = {1, 3, 6, 8, 10, 12, 14};
     if (usagePage == 0x01 && usage >= 0x30 && usage <= 0x36) {
-        int o = offsets[usage - 0x30];
+        int o = AXIS_OFFSETS[usage - 0x30];
         *value = (uint32_t)(report[o] | (report[o + 1] << 8));
         return HIDP_STATUS_SUCCESS;
     }
-    if (usagePage == 0x01 && usage == 0x39) { *value = report[16] & 0x0f; return HIDP_STATUS_SUCCESS; }
-    if (usagePage == 0xff00 && usage == 0x01) { *value = report[5]; return HIDP_STATUS_SUCCESS; }
+    if (usagePage == 0x01 && usage == 0x39) { *value = report[REPORT_HAT] & 0x0f; return HIDP_STATUS_SUCCESS; }
+    if (usagePage == 0xff00 && usage == 0x01) { *value = report[REPORT_STATUS]; return HIDP_STATUS_SUCCESS; }
     return HIDP_STATUS_USAGE_NOT_FOUND;
 }
 
@@ -451,7 +443,7 @@ EXPORT int32_t HidP_GetUsages(int reportType, uint16_t usagePage, uint16_t linkC
     if (reportLength < (uint32_t)REPORT_LEN || report[0] != 1) return HIDP_STATUS_INCOMPATIBLE_REPORT_ID;
     uint32_t count = 0;
     for (int b = 0; b < 128; b++) {
-        if (!(report[17 + b / 8] & (1 << (b % 8)))) continue;
+        if (!(report[REPORT_BUTTONS + b / 8] & (1 << (b % 8)))) continue;
         if (count < *usageLength) usageList[count] = (uint16_t)(b + 1);
         count++;
     }
@@ -475,8 +467,6 @@ EXPORT void* SetupDiGetClassDevs(const GUID_* guid, const void* enumerator, HWND
     s->infoSets[set] = true;
     return set;
 }
-EXPORT void* SetupDiGetClassDevsA(const GUID_* g, const void* e, HWND p, DWORD f) { return SetupDiGetClassDevs(g, e, p, f); }
-EXPORT void* SetupDiGetClassDevsW(const GUID_* g, const void* e, HWND p, DWORD f) { return SetupDiGetClassDevs(g, e, p, f); }
 
 static InfoSet* InfoSetGet(void* set) {
     State* s = Core();
@@ -514,8 +504,6 @@ EXPORT BOOL SetupDiGetDeviceInterfaceDetail(void* set, SP_DEVICE_INTERFACE_DATA_
     memcpy(detail + 4, path.c_str(), path.size() + 1);
     return 1;
 }
-EXPORT BOOL SetupDiGetDeviceInterfaceDetailA(void* s, SP_DEVICE_INTERFACE_DATA_* d, uint8_t* o, DWORD n, DWORD* r, void* i) { return SetupDiGetDeviceInterfaceDetail(s, d, o, n, r, i); }
-EXPORT BOOL SetupDiGetDeviceInterfaceDetailW(void* s, SP_DEVICE_INTERFACE_DATA_* d, uint8_t* o, DWORD n, DWORD* r, void* i) { return SetupDiGetDeviceInterfaceDetail(s, d, o, n, r, i); }
 
 // ---- user32.dll --------------------------------------------------------------------------------
 
@@ -531,8 +519,6 @@ EXPORT void* RegisterDeviceNotification(HWND recipient, const uint8_t* filter, D
     s->notifications[h] = {recipient, type};
     return (void*)h;
 }
-EXPORT void* RegisterDeviceNotificationW(HWND r, const uint8_t* f, DWORD fl) { return RegisterDeviceNotification(r, f, fl); }
-EXPORT void* RegisterDeviceNotificationA(HWND r, const uint8_t* f, DWORD fl) { return RegisterDeviceNotification(r, f, fl); }
 
 EXPORT BOOL UnregisterDeviceNotification(void* handle) {
     State* s = Core();
@@ -545,7 +531,7 @@ struct WNDCLASSEXW_ {
     void *hInstance, *hIcon, *hCursor, *hbrBackground; const char16_t *lpszMenuName, *lpszClassName; void* hIconSm;
 };
 
-EXPORT uint16_t RegisterClassExW(const WNDCLASSEXW_* wc) {
+EXPORT uint16_t RegisterClassEx(const WNDCLASSEXW_* wc) {
     State* s = Core();
     std::lock_guard<std::mutex> g(s->lock);
     if (!wc || !wc->lpszClassName || !wc->lpfnWndProc) { errno = 87; return 0; }
@@ -554,16 +540,14 @@ EXPORT uint16_t RegisterClassExW(const WNDCLASSEXW_* wc) {
     s->classes[name] = wc->lpfnWndProc;
     return (uint16_t)(0xC000 + s->classes.size());
 }
-EXPORT uint16_t RegisterClassEx(const WNDCLASSEXW_* wc) { return RegisterClassExW(wc); }
 
-EXPORT BOOL UnregisterClassW(const char16_t* name, void* instance) {
+EXPORT BOOL UnregisterClass(const char16_t* name, void* instance) {
     State* s = Core();
     std::lock_guard<std::mutex> g(s->lock);
     return name && s->classes.erase(std::u16string(name)) ? 1 : 0;
 }
-EXPORT BOOL UnregisterClass(const char16_t* name, void* instance) { return UnregisterClassW(name, instance); }
 
-EXPORT HWND CreateWindowExW(DWORD exStyle, const char16_t* className, const char16_t* windowName, DWORD style, int x, int y,
+EXPORT HWND CreateWindowEx(DWORD exStyle, const char16_t* className, const char16_t* windowName, DWORD style, int x, int y,
                             int w, int h, HWND parent, void* menu, void* instance, void* param) {
     State* s = Core();
     std::lock_guard<std::mutex> g(s->lock);
@@ -572,9 +556,6 @@ EXPORT HWND CreateWindowExW(DWORD exStyle, const char16_t* className, const char
     HWND hwnd = (HWND)(++s->nextHandle);
     s->windows[hwnd] = {it->second, ThreadId()};
     return hwnd;
-}
-EXPORT HWND CreateWindowEx(DWORD e, const char16_t* c, const char16_t* n, DWORD st, int x, int y, int w, int h, HWND p, void* m, void* i, void* pa) {
-    return CreateWindowExW(e, c, n, st, x, y, w, h, p, m, i, pa);
 }
 
 EXPORT BOOL DestroyWindow(HWND hwnd) {
@@ -594,15 +575,14 @@ EXPORT BOOL DestroyWindow(HWND hwnd) {
     return 1;
 }
 
-EXPORT LRESULT DefWindowProcW(HWND hwnd, uint32_t msg, WPARAM w, LPARAM l) {
+EXPORT LRESULT DefWindowProc(HWND hwnd, uint32_t msg, WPARAM w, LPARAM l) {
     if (msg == WM_CLOSE) DestroyWindow(hwnd);
     return 0;
 }
-EXPORT LRESULT DefWindowProc(HWND hwnd, uint32_t msg, WPARAM w, LPARAM l) { return DefWindowProcW(hwnd, msg, w, l); }
 
 struct MSG_ { HWND hwnd; uint32_t message; WPARAM wParam; LPARAM lParam; uint32_t time; int32_t x, y; };
 
-EXPORT BOOL GetMessageW(MSG_* m, HWND filter, uint32_t min, uint32_t max) {
+EXPORT BOOL GetMessage(MSG_* m, HWND filter, uint32_t min, uint32_t max) {
     State* s = Core();
     std::unique_lock<std::mutex> g(s->lock);
     Queue& q = s->queues[ThreadId()];
@@ -618,11 +598,10 @@ EXPORT BOOL GetMessageW(MSG_* m, HWND filter, uint32_t min, uint32_t max) {
     m->hwnd = msg.hwnd; m->message = msg.msg; m->wParam = msg.w; m->lParam = msg.l;
     return 1;
 }
-EXPORT BOOL GetMessage(MSG_* m, HWND f, uint32_t a, uint32_t b) { return GetMessageW(m, f, a, b); }
 
 EXPORT BOOL TranslateMessage(const MSG_* m) { return 0; }
 
-EXPORT LRESULT DispatchMessageW(const MSG_* m) {
+EXPORT LRESULT DispatchMessage(const MSG_* m) {
     State* s = Core();
     WNDPROC proc = nullptr;
     {
@@ -635,16 +614,14 @@ EXPORT LRESULT DispatchMessageW(const MSG_* m) {
     if (s->ownedParams.erase(m->lParam)) free((void*)m->lParam);
     return r;
 }
-EXPORT LRESULT DispatchMessage(const MSG_* m) { return DispatchMessageW(m); }
 
-EXPORT BOOL PostMessageW(HWND hwnd, uint32_t msg, WPARAM w, LPARAM l) {
+EXPORT BOOL PostMessage(HWND hwnd, uint32_t msg, WPARAM w, LPARAM l) {
     State* s = Core();
     std::lock_guard<std::mutex> g(s->lock);
     if (!s->windows.count(hwnd)) { errno = 1400; return 0; }
     Post(s, hwnd, msg, w, l);
     return 1;
 }
-EXPORT BOOL PostMessage(HWND h, uint32_t m, WPARAM w, LPARAM l) { return PostMessageW(h, m, w, l); }
 
 EXPORT void PostQuitMessage(int code) {
     State* s = Core();
@@ -655,16 +632,16 @@ EXPORT void PostQuitMessage(int code) {
 
 // ---- kernel32.dll ------------------------------------------------------------------------------
 
-EXPORT intptr_t CreateFileW(const char16_t* name, DWORD access, DWORD share, void* security, DWORD disposition, DWORD flags, void* tmpl) {
+EXPORT intptr_t CreateFile(const char16_t* name, DWORD access, DWORD share, void* security, DWORD disposition, DWORD flags, void* tmpl) {
     State* s = Core();
-    std::string path = Lower(Narrow(name));
+    std::string path = lower(u8(name));
     std::lock_guard<std::mutex> g(s->lock);
     for (size_t i = 0; i < s->devices.size(); i++) {
         const Device& d = s->devices[i];
         if (!d.plugged) continue;
         auto paths = DevicePaths(d);
         for (size_t c = 0; c < paths.size(); c++) {
-            if (Lower(paths[c]) != path) continue;
+            if (paths[c] != path) continue;   // the paths are lower case
             int fds[2];
             if (pipe2(fds, O_CLOEXEC) != 0) return -1;
             fcntl(fds[1], F_SETFL, fcntl(fds[1], F_GETFL) | O_NONBLOCK);
@@ -683,7 +660,6 @@ EXPORT intptr_t CreateFileW(const char16_t* name, DWORD access, DWORD share, voi
     errno = 2; /* ERROR_FILE_NOT_FOUND */
     return -1;
 }
-EXPORT intptr_t CreateFile(const char16_t* n, DWORD a, DWORD sh, void* se, DWORD d, DWORD f, void* t) { return CreateFileW(n, a, sh, se, d, f, t); }
 
 EXPORT BOOL CancelIoEx(intptr_t handle, void* overlapped) {
     State* s = Core();
