@@ -2,9 +2,11 @@
 // not available here). It simulates a plain device set: a wheel base with a steering wheel rim and
 // pedals through the base, USB pedals, a USB shifter and a USB handbrake. A device is opened from its
 // HID path (the product id in "pid_XXXX" chooses which one); the HID layer decides what is plugged in.
-// Every setter stores its value and the getters return what was stored; structs passed as pointers are
-// marshalled into the caller's memory; the settings-changed event handle and the tuning-menu and pedal
-// calibration callbacks are signalled when a stored value changes. Only the members the code calls.
+// Setting setters store their value and the getters return what was stored; LED, rumble, text, effect
+// and HID command setters check their arguments only, as nothing reads those back. Structs passed as
+// pointers are marshalled into the caller's memory; the settings-changed event handle and the
+// tuning-menu and pedal calibration callbacks are signalled when a stored value changes (the event also
+// on each calibration, LED colour save and pedal curve set). Only the members the code calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,8 +22,6 @@ namespace JalnerioSdkDll
         /// <summary>One simulated device: its identity and its stored values, kept across plug cycles.</summary>
         private sealed class SimDevice
         {
-            public uint Type;
-            public ushort ProductId;
             public string Name;
             public FS_DEVICE_INFO Info;
             public uint[] Interfaces = new uint[0];
@@ -34,20 +34,12 @@ namespace JalnerioSdkDll
         {
             public SimDevice Device;
             public uint Type;
-            public readonly Dictionary<string, long> Values = new Dictionary<string, long>();
-            public Dictionary<int, bool> ItemOn = new Dictionary<int, bool>();
-            public Dictionary<int, int> ItemColor = new Dictionary<int, int>();
-            public string Text = string.Empty;
             public CallbackTmDataChanged TmCallback;
-            public CallbackOnPPCalibrationMessage PPCallback;
             // force feedback / FullForce
             public uint NextEffectHandle = 1;
-            public readonly HashSet<uint> PlayingEffects = new HashSet<uint>();
-            public int SampleBufferSize;
             public long SamplesQueued;
             public int SampleRate;
             public DateTime PlayStart;
-            public byte[] LastHidCommand;
         }
 
         private static readonly object _lock = new object();
@@ -62,7 +54,8 @@ namespace JalnerioSdkDll
         private static bool _tmStandard = false;
 
         // Podium pedal curves [pedal][curve] and the selected curve per pedal.
-        private static readonly FS_PEDAL_CUSTOM_CURVE[,] _ppCurves = new FS_PEDAL_CUSTOM_CURVE[FS_PP_MAX_PEDALS, 6];
+        private const int PpCurveCount = 6;
+        private static readonly FS_PEDAL_CUSTOM_CURVE[,] _ppCurves = new FS_PEDAL_CUSTOM_CURVE[FS_PP_MAX_PEDALS, PpCurveCount];
         private static readonly int[] _ppSelectedCurve = new int[FS_PP_MAX_PEDALS];
         private static FS_PP_CALIBRATION_RESULT _ppLastResult;
         private static int _ppLastMsgType = FS_PODIUMPEDALS_MSG_TYPE.FS_PP_MSG_UNDEFINED;
@@ -74,13 +67,7 @@ namespace JalnerioSdkDll
             {
                 _tmSetups[i] = DefaultTuning((byte)i);
             }
-            for (int p = 0; p < FS_PP_MAX_PEDALS; p++)
-            {
-                for (int c = 0; c < 6; c++)
-                {
-                    _ppCurves[p, c] = DefaultCurve(c);
-                }
-            }
+            ResetCurves();
         }
 
         private static IntPtr NewHandle() => new IntPtr(Interlocked.Increment(ref _nextHandle));
@@ -102,7 +89,7 @@ namespace JalnerioSdkDll
             {
                 return dev;
             }
-            dev = new SimDevice { Type = type, ProductId = pid };
+            dev = new SimDevice();
             FS_DEVICE_INFO info = new FS_DEVICE_INFO { ProductId = pid, Type = (int)type, FirmwareVersion = Fw(1, 2, 3) };
             switch (type)
             {
@@ -169,6 +156,19 @@ namespace JalnerioSdkDll
             return ToBytes(d);
         }
 
+        /// <summary>Every pedal back to its default curves, curve 0 selected (the caller holds the lock or is the static constructor).</summary>
+        private static void ResetCurves()
+        {
+            for (int p = 0; p < FS_PP_MAX_PEDALS; p++)
+            {
+                _ppSelectedCurve[p] = 0;
+                for (int c = 0; c < PpCurveCount; c++)
+                {
+                    _ppCurves[p, c] = DefaultCurve(c);
+                }
+            }
+        }
+
         private static FS_PEDAL_CUSTOM_CURVE DefaultCurve(int curveIdx)
         {
             int n = curveIdx == 3 ? 1 : FS_PP_MAX_CURVE_POINTS;
@@ -216,6 +216,25 @@ namespace JalnerioSdkDll
             }
         }
 
+        /// <summary>SUCCESS for a known interface, INVALID_PARAMETER otherwise.</summary>
+        private static int Valid(IntPtr p) => Itf(p) == null ? FS_ERROR.INVALID_PARAMETER : FS_ERROR.SUCCESS;
+
+        /// <summary>SUCCESS for a known interface and an index within its items, INVALID_PARAMETER otherwise.</summary>
+        private static int ValidItem(IntPtr p, int index) =>
+            Itf(p) is SimInterface i && index >= 0 && index < ItemCount(i.Type) ? FS_ERROR.SUCCESS : FS_ERROR.INVALID_PARAMETER;
+
+        /// <summary>For a known interface, signals its device's settings-changed event (a calibration, a save, a curve set).</summary>
+        private static int Touch(IntPtr p)
+        {
+            SimInterface i = Itf(p);
+            if (i == null)
+            {
+                return FS_ERROR.INVALID_PARAMETER;
+            }
+            SignalSettingsChanged(i.Device);
+            return FS_ERROR.SUCCESS;
+        }
+
         /// <summary>Signals the device's settings-changed event handle, if one was subscribed.</summary>
         private static void SignalSettingsChanged(SimDevice dev)
         {
@@ -257,26 +276,28 @@ namespace JalnerioSdkDll
             return FS_ERROR.SUCCESS;
         }
 
-        private static long Load(IntPtr p, string key, long fallback = 0)
+        private static long Load(SimInterface i, string key, long fallback)
         {
-            SimInterface i = Itf(p);
-            if (i == null)
-            {
-                return fallback;
-            }
             lock (_lock)
             {
                 return i.Device.Values.TryGetValue(key, out long v) ? v : fallback;
             }
         }
 
+        private static long Load(IntPtr p, string key, long fallback = 0)
+        {
+            SimInterface i = Itf(p);
+            return i == null ? fallback : Load(i, key, fallback);
+        }
+
         private static int Load<T>(IntPtr p, string key, ref T value, Func<long, T> conv, long fallback = 0)
         {
-            if (Itf(p) == null)
+            SimInterface i = Itf(p);
+            if (i == null)
             {
                 return FS_ERROR.INVALID_PARAMETER;
             }
-            value = conv(Load(p, key, fallback));
+            value = conv(Load(i, key, fallback));
             return FS_ERROR.SUCCESS;
         }
 
@@ -404,90 +425,37 @@ namespace JalnerioSdkDll
             return FS_ERROR.SUCCESS;
         }
 
-        private static int SetItem(IntPtr pInterface, int index, bool on)
-        {
-            SimInterface i = Itf(pInterface);
-            if (i == null || index < 0 || index >= ItemCount(i.Type)) return FS_ERROR.INVALID_PARAMETER;
-            lock (_lock) i.ItemOn[index] = on;
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSItemSetOff(IntPtr pInterface, int index) => ValidItem(pInterface, index);
 
-        public static int FSItemSetOff(IntPtr pInterface, int index) => SetItem(pInterface, index, false);
+        public static int FSItemSetOn(IntPtr pInterface, int index) => ValidItem(pInterface, index);
 
-        public static int FSItemSetOn(IntPtr pInterface, int index) => SetItem(pInterface, index, true);
-
-        public static int FSItemSubmitToDevice(IntPtr pInterface) => Itf(pInterface) == null ? FS_ERROR.INVALID_PARAMETER : FS_ERROR.SUCCESS;
+        public static int FSItemSubmitToDevice(IntPtr pInterface) => Valid(pInterface);
 
         public static int FSLedButtonsIsRevLedModeEnabled(IntPtr pInterface) => (int)Load(pInterface, "revLedMode");
 
         public static int FSLedButtonsRevLedModeEnable(IntPtr pInterface, bool enable) => Store(pInterface, "revLedMode", enable ? 1 : 0);
 
-        public static int FSLedColorsDefaultSet(IntPtr pInterface, bool a, bool b)
-        {
-            SimInterface i = Itf(pInterface);
-            if (i == null) return FS_ERROR.INVALID_PARAMETER;
-            lock (_lock) i.ItemColor.Clear();
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSLedColorsDefaultSet(IntPtr pInterface, bool a, bool b) => Valid(pInterface);
 
-        public static int FSLedColorsSave(IntPtr pInterface) => Store(pInterface, "ledColorsSaved", Environment.TickCount64);
+        public static int FSLedColorsSave(IntPtr pInterface) => Touch(pInterface);
 
         public static int FSLedDigitCountGet(IntPtr pInterface, ref int count) => FSItemCountGet(pInterface, ref count);
 
-        public static int FSLedDigitSetOff(IntPtr pInterface, int index) => SetItem(pInterface, index, false);
+        public static int FSLedDigitSetOff(IntPtr pInterface, int index) => ValidItem(pInterface, index);
 
-        public static int FSLedDigitSetOn2(IntPtr pInterface, int digit, bool s0, bool s1, bool s2, bool s3, bool s4, bool s5, bool s6, bool s7)
-        {
-            SimInterface i = Itf(pInterface);
-            if (i == null || digit < 0 || digit >= ItemCount(i.Type)) return FS_ERROR.INVALID_PARAMETER;
-            int segments = (s0 ? 1 : 0) | (s1 ? 2 : 0) | (s2 ? 4 : 0) | (s3 ? 8 : 0) | (s4 ? 16 : 0) | (s5 ? 32 : 0) | (s6 ? 64 : 0) | (s7 ? 128 : 0);
-            lock (_lock)
-            {
-                i.ItemOn[digit] = segments != 0;
-                i.ItemColor[digit] = segments;
-            }
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSLedDigitSetOn2(IntPtr pInterface, int digit, bool s0, bool s1, bool s2, bool s3, bool s4, bool s5, bool s6, bool s7) => ValidItem(pInterface, digit);
 
-        public static int FSLedSetChar1(IntPtr pInterface, string text)
-        {
-            SimInterface i = Itf(pInterface);
-            if (i == null) return FS_ERROR.INVALID_PARAMETER;
-            lock (_lock) i.Text = text ?? string.Empty;
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSLedSetChar1(IntPtr pInterface, string text) => Valid(pInterface);
 
-        public static int FSLedItemColorSet1(IntPtr pInterface, int index, int r, int g, int b)
-        {
-            SimInterface i = Itf(pInterface);
-            if (i == null || index < 0 || index >= ItemCount(i.Type)) return FS_ERROR.INVALID_PARAMETER;
-            lock (_lock) i.ItemColor[index] = ((r & 0xFF) << 16) | ((g & 0xFF) << 8) | (b & 0xFF);
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSLedItemColorSet1(IntPtr pInterface, int index, int r, int g, int b) => ValidItem(pInterface, index);
 
-        public static int FSLedItemColorSet2(IntPtr pInterface, int index, int color, int brightness)
-        {
-            SimInterface i = Itf(pInterface);
-            if (i == null || index < 0 || index >= ItemCount(i.Type)) return FS_ERROR.INVALID_PARAMETER;
-            lock (_lock) i.ItemColor[index] = color;
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSLedItemColorSet2(IntPtr pInterface, int index, int color, int brightness) => ValidItem(pInterface, index);
 
         public static int FSLedRevsMirrorEnable(IntPtr pInterface, bool enable) => Store(pInterface, "revsMirror", enable ? 1 : 0);
 
         public static int FSLedRimWhiteLEDSet(IntPtr pInterface, bool on) => Store(pInterface, "rimWhiteLed", on ? 1 : 0);
 
-        public static int FSRumbleSetOn(IntPtr pInterface, int motor, int intensity)
-        {
-            SimInterface i = Itf(pInterface);
-            if (i == null || motor < 0 || motor >= ItemCount(i.Type)) return FS_ERROR.INVALID_PARAMETER;
-            lock (_lock)
-            {
-                i.ItemOn[motor] = intensity > 0;
-                i.ItemColor[motor] = intensity;
-            }
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSRumbleSetOn(IntPtr pInterface, int motor, int intensity) => ValidItem(pInterface, motor);
 
         // ------------------------------------------------------------------ force feedback / FullForce
 
@@ -501,29 +469,13 @@ namespace JalnerioSdkDll
                 {
                     effectHandle = i.NextEffectHandle++;
                 }
-                if ((flags & FS_DL_EFFECT_FLAG.START) != 0)
-                {
-                    i.PlayingEffects.Add(effectHandle);
-                }
             }
             return FS_ERROR.SUCCESS;
         }
 
-        public static int FSFfbStartEffect(IntPtr pFfb, uint effectHandle, int a, int b)
-        {
-            SimInterface i = Itf(pFfb);
-            if (i == null) return FS_ERROR.INVALID_PARAMETER;
-            lock (_lock) i.PlayingEffects.Add(effectHandle);
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSFfbStartEffect(IntPtr pFfb, uint effectHandle, int a, int b) => Valid(pFfb);
 
-        public static int FSFfSetSampleBufferSize(IntPtr pFullForce, int size)
-        {
-            SimInterface i = Itf(pFullForce);
-            if (i == null || size <= 0) return FS_ERROR.INVALID_PARAMETER;
-            lock (_lock) i.SampleBufferSize = size;
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSFfSetSampleBufferSize(IntPtr pFullForce, int size) => size <= 0 ? FS_ERROR.INVALID_PARAMETER : Valid(pFullForce);
 
         private static long Buffered(SimInterface i)
         {
@@ -581,7 +533,6 @@ namespace JalnerioSdkDll
             lock (_lock)
             {
                 byte[] data = _tmSetups[_tmIndex];
-                data[0] = (byte)_tmIndex;
                 Marshal.Copy(data, 0, pData, data.Length);
             }
             return FS_ERROR.SUCCESS;
@@ -611,11 +562,11 @@ namespace JalnerioSdkDll
             return FS_ERROR.SUCCESS;
         }
 
-        public static int FSTmDataSave(IntPtr pTm) => Itf(pTm) == null ? FS_ERROR.INVALID_PARAMETER : FS_ERROR.SUCCESS;
+        public static int FSTmDataSave(IntPtr pTm) => Valid(pTm);
 
         public static int FSTmIsAutoSetupAvailable(IntPtr pTm, ref int errorCode)
         {
-            errorCode = Itf(pTm) == null ? FS_ERROR.INVALID_PARAMETER : FS_ERROR.SUCCESS;
+            errorCode = Valid(pTm);
             return 0;
         }
 
@@ -662,26 +613,30 @@ namespace JalnerioSdkDll
             swType == FS_WHEEL_SWTYPE.PSWBMW || swType == FS_WHEEL_SWTYPE.PSWBENT || swType == FS_WHEEL_SWTYPE.CSSWFORMV3
             || swType == FS_WHEEL_SWTYPE.GTSWX || swType == FS_WHEEL_SWTYPE.CSSWPVGT;
 
-        public static bool FSUtilHasPedalBrakeRumbleMotors(uint pedalsType) => pedalsType == FS_PEDALSTYPE.CSPV3 || pedalsType == FS_PEDALSTYPE.PODIUMPEDALS;
-        public static bool FSUtilHasPedalThrottleRumbleMotors(uint pedalsType) => pedalsType == FS_PEDALSTYPE.CSPV3 || pedalsType == FS_PEDALSTYPE.PODIUMPEDALS;
+        private static bool IsPodiumRimOrModule(uint swType, uint moduleType) => IsPodiumRim(swType) || moduleType != FS_WHEEL_SW_MODULETYPE.UNINITIALIZED;
+
+        private static bool IsRumbleBrakePedals(uint pedalsType) => pedalsType == FS_PEDALSTYPE.CSPV3 || pedalsType == FS_PEDALSTYPE.PODIUMPEDALS;
+
+        public static bool FSUtilHasPedalBrakeRumbleMotors(uint pedalsType) => IsRumbleBrakePedals(pedalsType);
+        public static bool FSUtilHasPedalThrottleRumbleMotors(uint pedalsType) => IsRumbleBrakePedals(pedalsType);
         public static bool FSUtilHasWheelBaseModeCompV25(uint wheelType) => IsDd(wheelType);
         public static bool FSUtilHasWheelBaseMultipleTopLevelCollection(uint wheelType) => IsDd(wheelType);
         public static bool FSUtilHasWheelBaseRevLeds(uint wheelType) => wheelType == FS_WHEEL_TYPE.CSWV25 || wheelType == FS_WHEEL_TYPE.CSLE;
         public static bool FSUtilHasWheelRimAnalogJoystick(uint swType, uint moduleType) => moduleType == FS_WHEEL_SW_MODULETYPE.PBMR || swType == FS_WHEEL_SWTYPE.GTSWX || swType == FS_WHEEL_SWTYPE.PSWBMW || swType == FS_WHEEL_SWTYPE.PSWBENT;
         public static bool FSUtilHasWheelRimBuiltInAnalogPaddle(uint swType) => IsPodiumRim(swType) || swType == FS_WHEEL_SWTYPE.CSWRFORMV2 || swType == FS_WHEEL_SWTYPE.CSSWF1ESV2;
         public static bool FSUtilHasWheelRimLedDisplay(uint swType, uint moduleType) => IsRimWithLeds(swType) || moduleType != FS_WHEEL_SW_MODULETYPE.UNINITIALIZED;
-        public static bool FSUtilHasWheelRimLedFlag(uint swType, uint moduleType) => IsPodiumRim(swType) || moduleType != FS_WHEEL_SW_MODULETYPE.UNINITIALIZED;
-        public static bool FSUtilHasWheelRimMultiPositionSwitch(uint swType, uint moduleType) => IsPodiumRim(swType) || moduleType != FS_WHEEL_SW_MODULETYPE.UNINITIALIZED;
+        public static bool FSUtilHasWheelRimLedFlag(uint swType, uint moduleType) => IsPodiumRimOrModule(swType, moduleType);
+        public static bool FSUtilHasWheelRimMultiPositionSwitch(uint swType, uint moduleType) => IsPodiumRimOrModule(swType, moduleType);
         public static bool FSUtilHasWheelRimMultipleDPads(uint swType) => swType == FS_WHEEL_SWTYPE.GTSWX;
         public static bool FSUtilHasWheelRimOLED(uint swType, uint moduleType) => swType == FS_WHEEL_SWTYPE.PSWBMW || swType == FS_WHEEL_SWTYPE.PSWBENT || swType == FS_WHEEL_SWTYPE.CSSWFORMV3;
-        public static bool FSUtilHasWheelRimRGBLedButtons(uint swType, uint moduleType) => IsPodiumRim(swType) || moduleType != FS_WHEEL_SW_MODULETYPE.UNINITIALIZED;
+        public static bool FSUtilHasWheelRimRGBLedButtons(uint swType, uint moduleType) => IsPodiumRimOrModule(swType, moduleType);
         public static bool FSUtilHasWheelRimRevLeds(uint swType, uint moduleType) => IsRimWithLeds(swType) || moduleType != FS_WHEEL_SW_MODULETYPE.UNINITIALIZED;
         public static bool FSUtilHasWheelRimRevStripe(uint swType) => swType == FS_WHEEL_SWTYPE.CSWRBMW || swType == FS_WHEEL_SWTYPE.CSSWBMWV2;
-        public static bool FSUtilHasWheelRimRotaryEncoder(uint swType, uint moduleType) => IsPodiumRim(swType) || moduleType != FS_WHEEL_SW_MODULETYPE.UNINITIALIZED;
+        public static bool FSUtilHasWheelRimRotaryEncoder(uint swType, uint moduleType) => IsPodiumRimOrModule(swType, moduleType);
         public static bool FSUtilHasWheelRimRumbleMotors(uint swType) => IsPodiumRim(swType) || swType == FS_WHEEL_SWTYPE.CSWRFORM || swType == FS_WHEEL_SWTYPE.CSWRFORMV2;
         public static bool FSUtilHasWheelRimThumbEncoder(uint swType) => swType == FS_WHEEL_SWTYPE.CSSWFORMV3 || swType == FS_WHEEL_SWTYPE.GTSWX;
         public static bool FSUtilHasWheelRimToggleSwitch(uint swType, uint moduleType) => moduleType == FS_WHEEL_SW_MODULETYPE.PBMR;
-        public static bool FSUtilIsPedalBrakeForceSupported(uint pedalsType) => pedalsType == FS_PEDALSTYPE.PODIUMPEDALS || pedalsType == FS_PEDALSTYPE.CSPV3;
+        public static bool FSUtilIsPedalBrakeForceSupported(uint pedalsType) => IsRumbleBrakePedals(pedalsType);
         public static bool FSUtilIsWheelBaseButtonModuleFirmwareUpdateCapable(uint wheelType) => IsDd(wheelType);
         public static bool FSUtilIsWheelBaseCompCSLEPS4(uint wheelType, uint baseType) => baseType == FS_WHEEL_BASETYPE.CSLEPS4;
         public static bool FSUtilIsWheelBaseCompCSWV25(uint wheelType, uint baseType) => wheelType == FS_WHEEL_TYPE.CSWV25;
@@ -696,7 +651,7 @@ namespace JalnerioSdkDll
         public static bool FSUtilIsWheelBasePlayStationCompatible(uint wheelType) => wheelType == FS_WHEEL_TYPE.CSLEPS4 || wheelType == FS_WHEEL_TYPE.DD10_PS4 || wheelType == FS_WHEEL_TYPE.GTDDPRO;
         public static bool FSUtilIsWheelBaseWQRFirmwareUpdateCapable(uint wheelType) => IsDd(wheelType);
         public static bool FSUtilIsWheelRimFirmwareUpdateCapable(uint swType) => IsPodiumRim(swType);
-        public static bool FSUtilIsWheelRimRGBLedsSupported(uint swType, uint moduleType) => IsPodiumRim(swType) || moduleType != FS_WHEEL_SW_MODULETYPE.UNINITIALIZED;
+        public static bool FSUtilIsWheelRimRGBLedsSupported(uint swType, uint moduleType) => IsPodiumRimOrModule(swType, moduleType);
         public static bool FSUtilIsWheelRimTopLevelCollection2Used(uint wheelType) => IsDd(wheelType);
         public static int FSUtilWheelBaseMaxRotationGet(uint wheelType) => IsDd(wheelType) ? 2520 : (wheelType == FS_WHEEL_TYPE.CSLE || wheelType == FS_WHEEL_TYPE.CSLEPS4 ? 1080 : 900);
 
@@ -712,23 +667,17 @@ namespace JalnerioSdkDll
             return FS_ERROR.SUCCESS;
         }
 
-        public static int FSUtilWheelRimFormV1TypeProductNameGet(int type, ref string name)
+        private static int RimTypeName(int type, ref string name)
         {
             name = "Steering wheel type " + type;
             return FS_ERROR.SUCCESS;
         }
 
-        public static int FSUtilWheelRimFormV2TypeProductNameGet(int type, ref string name)
-        {
-            name = "Steering wheel type " + type;
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSUtilWheelRimFormV1TypeProductNameGet(int type, ref string name) => RimTypeName(type, ref name);
 
-        public static int FSUtilWheelRimP1TypeProductNameGet(int type, ref string name)
-        {
-            name = "Steering wheel type " + type;
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSUtilWheelRimFormV2TypeProductNameGet(int type, ref string name) => RimTypeName(type, ref name);
+
+        public static int FSUtilWheelRimP1TypeProductNameGet(int type, ref string name) => RimTypeName(type, ref name);
 
         public static int FSUtilWheelRimProductNameGet(uint swType, ref string name, uint moduleType)
         {
@@ -741,8 +690,8 @@ namespace JalnerioSdkDll
         public static int FSWheelAnalogueClutchPaddleModeGet(IntPtr pWheel, ref int mode) => Load(pWheel, "clutchPaddleMode", ref mode, v => (int)v);
         public static int FSWheelAngleGet(IntPtr pWheel, ref int angle) => Load(pWheel, "angle", ref angle, v => (int)v, 1080);
         public static int FSWheelAngleSet(IntPtr pWheel, int angle) => angle <= 0 ? FS_ERROR.INVALID_PARAMETER : Store(pWheel, "angle", angle);
-        public static int FSWheelButtonModuleDetectionRefresh(IntPtr pWheel) => Itf(pWheel) == null ? FS_ERROR.INVALID_PARAMETER : FS_ERROR.SUCCESS;
-        public static int FSWheelCenterCalibrate(IntPtr pWheel) => Store(pWheel, "centerCalibrated", Load(pWheel, "centerCalibrated") + 1);
+        public static int FSWheelButtonModuleDetectionRefresh(IntPtr pWheel) => Valid(pWheel);
+        public static int FSWheelCenterCalibrate(IntPtr pWheel) => Touch(pWheel);
         public static int FSWheelClutchBitePointGet(IntPtr pWheel, ref int cbp) => Load(pWheel, "cbp", ref cbp, v => (int)v, 50);
         public static int FSWheelClutchBitePointSet(IntPtr pWheel, int cbp) => cbp < 0 || cbp > 100 ? FS_ERROR.INVALID_PARAMETER : Store(pWheel, "cbp", cbp);
 
@@ -762,17 +711,10 @@ namespace JalnerioSdkDll
             return FS_ERROR.SUCCESS;
         }
 
-        public static int FSWheelHardwareExtFlagsGet(IntPtr pWheel) => (int)Load(pWheel, "hwExtFlags");
+        /// <summary>The simulated wheel has no extended hardware flags.</summary>
+        public static int FSWheelHardwareExtFlagsGet(IntPtr pWheel) => 0;
 
-        public static int FSWheelHidCommandSend(IntPtr pWheel, IntPtr pCommand)
-        {
-            SimInterface i = Itf(pWheel);
-            if (i == null || pCommand == IntPtr.Zero) return FS_ERROR.INVALID_PARAMETER;
-            byte[] report = new byte[64];
-            Marshal.Copy(pCommand, report, 0, report.Length);
-            lock (_lock) i.LastHidCommand = report;
-            return FS_ERROR.SUCCESS;
-        }
+        public static int FSWheelHidCommandSend(IntPtr pWheel, IntPtr pCommand) => pCommand == IntPtr.Zero ? FS_ERROR.INVALID_PARAMETER : Valid(pWheel);
 
         public static int FSWheelIsSettingEnabled(IntPtr pWheel, int setting, ref int state) => Load(pWheel, "setting" + setting, ref state, v => (int)v);
 
@@ -790,8 +732,8 @@ namespace JalnerioSdkDll
         public static int FSWheelMpsFunctionGet(IntPtr pWheel, ref int mps) => Load(pWheel, "mps", ref mps, v => (int)v);
         public static int FSWheelOledPixelTest(IntPtr pWheel, int step) => Store(pWheel, "oledTestStep", step);
         public static int FSWheelOperationHoursCounterReportEnable(IntPtr pWheel, bool enable) => Store(pWheel, "hoursReport", enable ? 1 : 0);
-        public static int FSWheelOperationHoursCounterReportTrigger(IntPtr pWheel) => Itf(pWheel) == null ? FS_ERROR.INVALID_PARAMETER : FS_ERROR.SUCCESS;
-        public static int FSWheelPeripheralAxisCalibrate(IntPtr pPeripheral, int axis, int position) => Store(pPeripheral, "axisCal" + axis + "_" + position, Load(pPeripheral, "axisCal" + axis + "_" + position) + 1);
+        public static int FSWheelOperationHoursCounterReportTrigger(IntPtr pWheel) => Valid(pWheel);
+        public static int FSWheelPeripheralAxisCalibrate(IntPtr pPeripheral, int axis, int position) => Touch(pPeripheral);
         public static int FSWheelPeripheralBootloaderModeSet(IntPtr pPeripheral) => Store(pPeripheral, "bootloader", 1);
         public static int FSWheelPeripheralBrakeGainGet(IntPtr pPeripheral) => (int)Load(pPeripheral, "brakeGain", 50);
         public static int FSWheelPeripheralBrakeGainSet(IntPtr pPeripheral, uint gain) => Store(pPeripheral, "brakeGain", gain);
@@ -800,10 +742,10 @@ namespace JalnerioSdkDll
         public static int FSWheelPeripheralIsAutoCalibrationMode(IntPtr pPeripheral, ref bool isAuto) => Load(pPeripheral, "autoCalibration", ref isAuto, v => v != 0, 1);
         public static int FSWheelPeripheralIsShifterCalibrationRequired(IntPtr pPeripheral, ref bool required) => Load(pPeripheral, "gearCalibrated1", ref required, v => v == 0, 1);
         public static int FSWheelPeripheralIsShifterModeH(IntPtr pPeripheral, ref bool isH) => Load(pPeripheral, "shifterModeH", ref isH, v => v != 0, 1);
-        public static int FSWheelPeripheralUsbReportTrigger(IntPtr pPeripheral) => Itf(pPeripheral) == null ? FS_ERROR.INVALID_PARAMETER : FS_ERROR.SUCCESS;
+        public static int FSWheelPeripheralUsbReportTrigger(IntPtr pPeripheral) => Valid(pPeripheral);
         public static int FSWheelSettingEnable(IntPtr pWheel, int setting, bool enable) => Store(pWheel, "setting" + setting, enable ? 1 : 0);
         public static int FSWheelShifterCalibrate(IntPtr pWheel, bool nextGear) => Store(pWheel, "shifterCalStep", nextGear ? Load(pWheel, "shifterCalStep") + 1 : 0);
-        public static int FSWheelUsbReportTrigger(IntPtr pWheel, int report) => Itf(pWheel) == null ? FS_ERROR.INVALID_PARAMETER : FS_ERROR.SUCCESS;
+        public static int FSWheelUsbReportTrigger(IntPtr pWheel, int report) => Valid(pWheel);
 
         // ------------------------------------------------------------------ podium pedals
 
@@ -816,24 +758,29 @@ namespace JalnerioSdkDll
             return FS_ERROR.SUCCESS;
         }
 
-        /// <summary>Runs a calibration of the pedals the caller lists: each ends at its full range, then the callback is called.</summary>
-        private static int PPCalibrate(IntPtr pPP, IntPtr pCalibration, CallbackOnPPCalibrationMessage cb, string kind)
+        /// <summary>The pedals the caller lists (at pData), each at its full range 0-100.</summary>
+        private static FS_PP_CALIBRATION_RESULT FullRange(IntPtr pData)
         {
-            SimInterface i = Itf(pPP);
-            if (i == null || pCalibration == IntPtr.Zero) return FS_ERROR.INVALID_PARAMETER;
-            FS_PP_CALIBRATION_PEDAL_DATA request = Marshal.PtrToStructure<FS_PP_CALIBRATION_PEDAL_DATA>(pCalibration);
+            FS_PP_CALIBRATION_PEDAL_DATA request = Marshal.PtrToStructure<FS_PP_CALIBRATION_PEDAL_DATA>(pData);
             int n = Math.Max(0, Math.Min(request.nNumPedals, FS_PP_MAX_PEDALS));
             FS_PP_CALIBRATION_RESULT result = new FS_PP_CALIBRATION_RESULT { nNumPedals = n, PedalData = new FS_PP_PEDAL_CALIBRATION_RESULT[FS_PP_MAX_PEDALS] };
             for (int k = 0; k < n; k++)
             {
                 result.PedalData[k] = new FS_PP_PEDAL_CALIBRATION_RESULT { Pedal = request.PedalType[k], nMinValue = 0, nMaxValue = 100 };
             }
+            return result;
+        }
+
+        /// <summary>Runs a calibration of the pedals the caller lists: each ends at its full range, then the callback is called.</summary>
+        private static int PPCalibrate(IntPtr pPP, IntPtr pCalibration, CallbackOnPPCalibrationMessage cb, string kind)
+        {
+            if (Itf(pPP) == null || pCalibration == IntPtr.Zero) return FS_ERROR.INVALID_PARAMETER;
+            FS_PP_CALIBRATION_RESULT result = FullRange(pCalibration);
             lock (_lock)
             {
                 _ppLastResult = result;
                 _ppLastMsgType = FS_PODIUMPEDALS_MSG_TYPE.FS_PP_MSG_DONE;
                 _ppLastMessages = new[] { kind + " done" };
-                i.PPCallback = cb;
             }
             if (cb != null)
             {
@@ -851,7 +798,7 @@ namespace JalnerioSdkDll
         public static int FSPPGetCurvePoints(IntPtr pPP, FS_PEDAL_TYPE pedal, int curveIdx, IntPtr pCurve)
         {
             int p = PedalIndex(pedal);
-            if (Itf(pPP) == null || p < 0 || curveIdx < 0 || curveIdx >= 6 || pCurve == IntPtr.Zero) return FS_ERROR.INVALID_PARAMETER;
+            if (Itf(pPP) == null || p < 0 || curveIdx < 0 || curveIdx >= PpCurveCount || pCurve == IntPtr.Zero) return FS_ERROR.INVALID_PARAMETER;
             lock (_lock) Marshal.StructureToPtr(_ppCurves[p, curveIdx], pCurve, false);
             return FS_ERROR.SUCCESS;
         }
@@ -859,20 +806,7 @@ namespace JalnerioSdkDll
         public static int FSPPGetEndpointData(IntPtr pPP, IntPtr pPedalData, IntPtr pResult)
         {
             if (Itf(pPP) == null || pPedalData == IntPtr.Zero || pResult == IntPtr.Zero) return FS_ERROR.INVALID_PARAMETER;
-            FS_PP_CALIBRATION_PEDAL_DATA request = Marshal.PtrToStructure<FS_PP_CALIBRATION_PEDAL_DATA>(pPedalData);
-            int n = Math.Max(0, Math.Min(request.nNumPedals, FS_PP_MAX_PEDALS));
-            FS_PP_CALIBRATION_RESULT result = new FS_PP_CALIBRATION_RESULT { nNumPedals = n, PedalData = new FS_PP_PEDAL_CALIBRATION_RESULT[FS_PP_MAX_PEDALS] };
-            for (int k = 0; k < n; k++)
-            {
-                int p = PedalIndex(request.PedalType[k]);
-                result.PedalData[k] = new FS_PP_PEDAL_CALIBRATION_RESULT
-                {
-                    Pedal = request.PedalType[k],
-                    nMinValue = (int)Load(pPP, "ppEndMin" + p, 0),
-                    nMaxValue = (int)Load(pPP, "ppEndMax" + p, 100),
-                };
-            }
-            Marshal.StructureToPtr(result, pResult, false);
+            Marshal.StructureToPtr(FullRange(pPedalData), pResult, false);
             return FS_ERROR.SUCCESS;
         }
 
@@ -932,14 +866,7 @@ namespace JalnerioSdkDll
         public static int FSPPResetToFactoryDefaults(IntPtr pPP)
         {
             if (Itf(pPP) == null) return FS_ERROR.INVALID_PARAMETER;
-            lock (_lock)
-            {
-                for (int p = 0; p < FS_PP_MAX_PEDALS; p++)
-                {
-                    _ppSelectedCurve[p] = 0;
-                    for (int c = 0; c < 6; c++) _ppCurves[p, c] = DefaultCurve(c);
-                }
-            }
+            lock (_lock) ResetCurves();
             return Store(pPP, "ppBrakeForce", 50);
         }
 
@@ -948,17 +875,17 @@ namespace JalnerioSdkDll
         public static int FSPPSetCurvePoints(IntPtr pPP, FS_PEDAL_TYPE pedal, int curveIdx, IntPtr pCurve, bool savePermanent)
         {
             int p = PedalIndex(pedal);
-            if (Itf(pPP) == null || p < 0 || curveIdx < 0 || curveIdx >= 6 || pCurve == IntPtr.Zero) return FS_ERROR.INVALID_PARAMETER;
+            if (Itf(pPP) == null || p < 0 || curveIdx < 0 || curveIdx >= PpCurveCount || pCurve == IntPtr.Zero) return FS_ERROR.INVALID_PARAMETER;
             FS_PEDAL_CUSTOM_CURVE curve = Marshal.PtrToStructure<FS_PEDAL_CUSTOM_CURVE>(pCurve);
             if (curve.nNumPoints < 1 || curve.nNumPoints > FS_PP_MAX_CURVE_POINTS) return FS_ERROR.INVALID_PARAMETER;
             lock (_lock) _ppCurves[p, curveIdx] = curve;
-            return Store(pPP, "ppCurve" + p + "_" + curveIdx, Environment.TickCount64);
+            return Touch(pPP);
         }
 
         public static int FSPPSetSelectedCurve(IntPtr pPP, FS_PEDAL_TYPE pedal, int curveIdx)
         {
             int p = PedalIndex(pedal);
-            if (Itf(pPP) == null || p < 0 || curveIdx < 0 || curveIdx >= 6) return FS_ERROR.INVALID_PARAMETER;
+            if (Itf(pPP) == null || p < 0 || curveIdx < 0 || curveIdx >= PpCurveCount) return FS_ERROR.INVALID_PARAMETER;
             lock (_lock) _ppSelectedCurve[p] = curveIdx;
             return Store(pPP, "ppSelected" + p, curveIdx);
         }

@@ -15,16 +15,12 @@ namespace JalnerioSdkDll
         {
             public const int SUCCESS = 0;
             public const int INVALID_PARAMETER = -1;
-            public const int NOT_INITIALIZED = -2;
             public const int INTERFACE_NOT_SUPPORTED = -3;
             public const int DEVICE_NOT_CONNECTED = -4;
-            public const int NO_MEMORY = -5;
-            public const int UNKNOWN = -6;
         }
 
         public struct FS_DEVICE_TYPE
         {
-            public const uint UNKNOWN = 0;
             public const uint WHEEL = 1;
             public const uint PEDAL = 2;
             public const uint SHIFTER = 3;
@@ -33,7 +29,6 @@ namespace JalnerioSdkDll
 
         public struct FS_INTERFACETYPE
         {
-            public const uint UNINITIALIZED = 0;
             public const uint FORCE_FEEDBACK = 1;
             public const uint FULL_FORCE = 2;
             public const uint RUMBLE_WHEEL = 3;
@@ -88,7 +83,6 @@ namespace JalnerioSdkDll
             public const uint PDD25PLUS = 14;
             public const uint MIATA = 15;
             public const uint MIATAPS = 16;
-            public const uint MAX = 17;
         }
 
         public struct FS_WHEEL_SWTYPE
@@ -129,13 +123,11 @@ namespace JalnerioSdkDll
             public const uint UNINITIALIZED = 0;
             public const uint PBME = 1;
             public const uint PBMR = 2;
-            public const uint MAX = 3;
         }
 
         public struct FS_WHEEL_SW_VARIANT
         {
             public const uint UNDEFINED = 0;
-            public const uint UNKNOWN = 1;
             public const uint CSSWFORMV3_ORIG = 2;
             public const uint CSSWFORMV3_REDBULL = 3;
             public const uint CSSWFORMV3_KOBAYASHI = 4;
@@ -158,7 +150,6 @@ namespace JalnerioSdkDll
         public struct FS_PEDALSTYPE
         {
             public const uint UNINITIALIZED = 0;
-            public const uint UNKNOWN = 1;
             public const uint ANALOG = 2;
             public const uint CSPV3 = 3;
             public const uint CSLEPLC = 4;
@@ -177,13 +168,10 @@ namespace JalnerioSdkDll
         {
             public const uint UNAVAILABLE = 0;
             public const uint MODE_HPATTERN = 1;
-            public const uint MODE_SEQUENTIAL = 2;
         }
 
         public struct FS_WHEEL_SETTING
         {
-            public const int UNINITIALIZED = 0;
-            public const int AUTOCENTER_SPRING = 1;
             public const int COMBINED_PEDALS = 2;
             public const int SHIFTER_PADDLES_TO_SHIFTER_SQ = 3;
             public const int LED_STRIPE_STEERING_WHEEL = 4;
@@ -242,7 +230,6 @@ namespace JalnerioSdkDll
         public struct FS_PODIUMPEDALS_MSG_TYPE
         {
             public const int FS_PP_MSG_UNDEFINED = 0;
-            public const int FS_PP_MSG_INFO = 1;
             public const int FS_PP_MSG_DONE = 2;
         }
 

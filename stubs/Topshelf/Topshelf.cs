@@ -4,7 +4,7 @@
  * running in the console until Ctrl+C, SIGINT or SIGTERM, and calls WhenStopped. There are no Windows
  * sessions: a SIGHUP delivers a session change with SessionChangeReasonCode.SessionUnlock to
  * WhenSessionChanged (when EnableSessionChanged was called). Exceptions that escape the callbacks or
- * any thread go to OnException. Names, account and recovery settings are kept, not acted on. Once the
+ * any thread go to OnException. Names, account and recovery settings are accepted, not acted on. Once the
  * service has stopped, the process ends with the host's exit code, as a service manager ends the
  * process of a stopped service (threads the service leaves behind would otherwise keep it alive).
  */
@@ -45,34 +45,17 @@ namespace Topshelf
     {
     }
 
+    /// <summary>Handed to ConstructUsing; the service's names are not kept.</summary>
     public class HostSettings
     {
-        public string ServiceName { get; internal set; }
-        public string DisplayName { get; internal set; }
-        public string Description { get; internal set; }
     }
 
+    /// <summary>Recovery settings are accepted, not acted on: there is no service manager to restart the service.</summary>
     public class ServiceRecoveryConfigurator
     {
-        public List<TimeSpan> Restarts { get; } = new List<TimeSpan>();
-        public bool CrashOnly { get; private set; }
-        public int ResetPeriodDays { get; private set; }
-
-        public ServiceRecoveryConfigurator RestartService(TimeSpan delay)
-        {
-            Restarts.Add(delay);
-            return this;
-        }
-
-        public void OnCrashOnly()
-        {
-            CrashOnly = true;
-        }
-
-        public void SetResetPeriod(int days)
-        {
-            ResetPeriodDays = days;
-        }
+        public ServiceRecoveryConfigurator RestartService(TimeSpan delay) { return this; }
+        public void OnCrashOnly() { }
+        public void SetResetPeriod(int days) { }
     }
 
     public class ServiceConfigurator<T> where T : class
@@ -94,15 +77,14 @@ namespace Topshelf
         internal bool SessionChangedEnabled;
         internal Action<Exception> ExceptionCallback;
         internal Func<ConsoleHost> HostFactory;
-        public ServiceRecoveryConfigurator Recovery { get; } = new ServiceRecoveryConfigurator();
 
-        public void SetServiceName(string name) { Settings.ServiceName = name; }
-        public void SetDisplayName(string name) { Settings.DisplayName = name; }
-        public void SetDescription(string description) { Settings.Description = description; }
+        public void SetServiceName(string name) { }
+        public void SetDisplayName(string name) { }
+        public void SetDescription(string description) { }
         public void EnableSessionChanged() { SessionChangedEnabled = true; }
         public void RunAsLocalSystem() { }
         public void OnException(Action<Exception> callback) { ExceptionCallback = callback; }
-        public void EnableServiceRecovery(Action<ServiceRecoveryConfigurator> configure) { configure(Recovery); }
+        public void EnableServiceRecovery(Action<ServiceRecoveryConfigurator> configure) { configure(new ServiceRecoveryConfigurator()); }
 
         public void Service<T>(Action<ServiceConfigurator<T>> configure) where T : class
         {
@@ -140,26 +122,12 @@ namespace Topshelf
             };
             try
             {
-                try
+                if (!Guarded(Start))
                 {
-                    Start();
-                }
-                catch (Exception ex)
-                {
-                    Report(ex);
                     return 1;
                 }
                 stopRequested.Wait();
-                try
-                {
-                    Stop();
-                }
-                catch (Exception ex)
-                {
-                    Report(ex);
-                    return 1;
-                }
-                return 0;
+                return Guarded(Stop) ? 0 : 1;
             }
             finally
             {
@@ -179,14 +147,22 @@ namespace Topshelf
             context.Cancel = true;
             if (Configurator.SessionChangedEnabled)
             {
-                try
-                {
-                    ChangeSession(new SessionChangedArguments(SessionChangeReasonCode.SessionUnlock, Environment.ProcessId));
-                }
-                catch (Exception ex)
-                {
-                    Report(ex);
-                }
+                Guarded(() => ChangeSession(new SessionChangedArguments(SessionChangeReasonCode.SessionUnlock, Environment.ProcessId)));
+            }
+        }
+
+        /// <summary>Runs a service callback; an exception it throws goes to OnException. False when one was thrown.</summary>
+        private bool Guarded(Action callback)
+        {
+            try
+            {
+                callback();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Report(ex);
+                return false;
             }
         }
 

@@ -13,21 +13,19 @@ using System.Xml.Linq;
 
 namespace WixSharp
 {
-    /// <summary>A WiX extension that the bundle source needs: its namespace and its library.</summary>
+    /// <summary>A WiX extension that the bundle source needs: its namespace prefix and namespace.</summary>
     public class WixExtension
     {
         public string Prefix;
         public string Namespace;
-        public string Assembly;
 
-        public WixExtension(string prefix, string ns, string assembly)
+        public WixExtension(string prefix, string ns)
         {
             Prefix = prefix;
             Namespace = ns;
-            Assembly = assembly;
         }
 
-        public static WixExtension Util = new WixExtension("util", "http://schemas.microsoft.com/wix/UtilExtension", "WixUtilExtension.dll");
+        public static WixExtension Util = new WixExtension("util", "http://schemas.microsoft.com/wix/UtilExtension");
     }
 }
 
@@ -121,17 +119,12 @@ namespace WixSharp.Bootstrapper
         {
             var e = Common(wix, "MsiPackage");
             e.Add(new XAttribute("DisplayInternalUI", DisplayInternalUI ? "yes" : "no"));
-            foreach (var attr in Pairs(AttributesDefinition))
-                e.SetAttributeValue(attr.Key, attr.Value);
-            foreach (var prop in Pairs(MsiProperties))
-                e.Add(new XElement(wix + "MsiProperty", new XAttribute("Name", prop.Key), new XAttribute("Value", prop.Value)));
+            foreach (var attr in Variables.ToStringVariables(AttributesDefinition))
+                e.SetAttributeValue(attr.Name, attr.Value);
+            foreach (var prop in Variables.ToStringVariables(MsiProperties))
+                e.Add(new XElement(wix + "MsiProperty", new XAttribute("Name", prop.Name), new XAttribute("Value", prop.Value)));
             return e;
         }
-
-        static IEnumerable<KeyValuePair<string, string>> Pairs(string definition)
-            => (definition ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
-                                 .Select(pair => pair.Split(new[] { '=' }, 2))
-                                 .Select(p => new KeyValuePair<string, string>(p[0].Trim(), p.Length > 1 ? p[1].Trim() : ""));
     }
 
     /// <summary>The bootstrapper application: a managed assembly, "%this%" being the builder's own.</summary>
