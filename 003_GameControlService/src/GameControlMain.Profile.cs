@@ -53,7 +53,7 @@ namespace GameControlService
                 PCUtilDirectoriesAndFiles.GetFiles(path, @"*.pws", ref outList);
                 // Takes the first file whose base name equals either the old or the new name; null
                 // when neither exists, which skips the whole move below.
-                var fileExists = outList.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x.Split('\\').Last()) == renameProfileModel.NewProfileName || Path.GetFileNameWithoutExtension(x.Split('\\').Last()) == renameProfileModel.ProfileName);
+                var fileExists = outList.FirstOrDefault(x => Path.GetFileNameWithoutExtension(PCUtilDirectoriesAndFiles.LeafName(x)) == renameProfileModel.NewProfileName || Path.GetFileNameWithoutExtension(PCUtilDirectoriesAndFiles.LeafName(x)) == renameProfileModel.ProfileName);
 
                 var gameConfig = new PCXmlFileGameConfig();
                 var profileName = gameConfig.PrivateStringRegValueGet(Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMajorId), Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMinorId), "DefaultProfile");

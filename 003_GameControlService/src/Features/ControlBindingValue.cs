@@ -5,7 +5,6 @@
  * optional registry location and command, and a change notification for every value set.
  */
 using System;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Input;
@@ -45,7 +44,6 @@ namespace GameControlService.Features
         public string RegistryName { get; set; }
         public ICommand Command { get; set; }
         public ICommand ColorChanged { get; set; }
-        public ObservableCollection<PCGameTelemetryDataJsonShared.TelemetryItem> TelemetryItems { get; set; }
 
         // A label is display text, not part of a profile: the view models store the whole profile
         // on every change notification, so setting a label raises none.
@@ -75,7 +73,6 @@ namespace GameControlService.Features
             RegistryName = Copy.RegistryName;
             Command = Copy.Command;
             ColorChanged = Copy.ColorChanged;
-            TelemetryItems = Copy.TelemetryItems;
             m_Label = Copy.m_Label;
             SetValueFromControlBinding(Copy);
         }
@@ -121,16 +118,6 @@ namespace GameControlService.Features
             PrivateValueSet(value);
         }
 
-        public ControlBindingValue(object value, Type type, ObservableCollection<PCGameTelemetryDataJsonShared.TelemetryItem> telemetryItems,
-            string xmlAttribute, int xmlAttributeValue, string xmlKey, string xmlParentNodeName, string label, CBVDisplayType displayType,
-            string registrySubkey, string registryName, PCUiCommandRelay command, int order)
-            : this(value, type, xmlKey, xmlParentNodeName, label, displayType, registrySubkey, registryName, command, order)
-        {
-            TelemetryItems = telemetryItems;
-            XmlAttribute = xmlAttribute;
-            m_XmlAttributeValue = xmlAttributeValue;
-        }
-
         public virtual object Clone()
         {
             return new ControlBindingValue(this) { m_IsClone = true };
@@ -145,6 +132,12 @@ namespace GameControlService.Features
         public void DefaultValueApply()
         {
             PrivateValueSet(DefaultValue);
+        }
+
+        /// <summary>Makes the present value, boxed as its declared Type, the default DefaultValueApply restores.</summary>
+        public void CurrentValueAsDefault()
+        {
+            DefaultValue = PrivateValueGet();
         }
 
         public string GetValueAsString()

@@ -222,7 +222,7 @@ namespace GameControlService.Features
         {
             foreach (ControlBindingValue Item in Container.Values)
             {
-                Item.DefaultValue = Item.Type == typeof(bool) ? Item.BoolValue : Item.Type == typeof(double) ? Item.DoubleValue : (object)Item.IntValue;
+                Item.CurrentValueAsDefault();
             }
         }
 

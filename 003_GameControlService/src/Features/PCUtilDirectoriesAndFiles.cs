@@ -236,6 +236,15 @@ namespace GameControlService.Features
         }
 
         /// <summary>
+        /// The file name after the last '/' or '\' (so also after the "\" joins that on Linux are
+        /// part of a name, see FilesBeside), e.g. Dir/3_1\Race.pws gives Race.pws.
+        /// </summary>
+        public static string LeafName(string FilePath)
+        {
+            return System.IO.Path.GetFileName(FilePath).Split('\\').Last();
+        }
+
+        /// <summary>
         /// Strips the folder part, e.g. C:\Games\cfg\a.xml gives a.xml, but only for a file that
         /// exists.
         /// </summary>
@@ -248,7 +257,7 @@ namespace GameControlService.Features
                     return false;
                 }
 
-                Name = Path.GetFileName(FilePath).Split('\\').Last();
+                Name = LeafName(FilePath);
             }
             catch (Exception)
             {

@@ -2,8 +2,9 @@
  * Connects the 3-digit display LED settings to the profile handler, in the style of the other
  * view models: profile changes from the handler are written into the LED tab's display container
  * (PCUiUserControlTabLed.ItemSettingsDisplayLed) for the detected game, and a profile set from
- * the app goes to the handler, which hands it to the display controller. Wheel and game events
- * keep the game ids and what the wheel offers.
+ * the app goes to the handler, which hands it to the display controller. A detected game rebuilds
+ * the container for that game; Initialize, Uninitialize, game removal and the wheel events are
+ * kept for their callers but do nothing.
  */
 using GameControlService.Features.Feature_RevLed;
 
@@ -12,11 +13,6 @@ namespace GameControlService.Features.Feature_DisplayLed
     public class PCViewModelDisplayLed
     {
         public IVelvalioProfileHandler _ProfileHandler;
-
-        PCGameTelemetryDataJsonShared m_TelemetryDataJsonShared;
-        bool m_IsWheelArrived = false;
-        int m_MajorId = -1;
-        int m_MinorId = -1;
 
         public PCViewModelDisplayLed(IVelvalioProfileHandler profileHandler)
         {
@@ -49,19 +45,15 @@ namespace GameControlService.Features.Feature_DisplayLed
 
         public void Initialize(PCGameTelemetryDataJsonShared TelemetryDataJsonShared)
         {
-            m_TelemetryDataJsonShared = TelemetryDataJsonShared;
         }
 
         public void Uninitialize()
         {
-            m_TelemetryDataJsonShared = null;
         }
 
         /// <summary>Tags the current profile with the game and rebuilds the view for that game's telemetry.</summary>
         public void EventGameDetected(int MajorId, int MinorId, short GameSupportType)
         {
-            m_MajorId = MajorId;
-            m_MinorId = MinorId;
             DisplayLedProfile Profile = _ProfileHandler.FeaturePropertyGet().DisplayLedCopyGet;
             if (Profile != null)
             {
@@ -72,18 +64,14 @@ namespace GameControlService.Features.Feature_DisplayLed
 
         public void EventGameRemoved()
         {
-            m_MajorId = -1;
-            m_MinorId = -1;
         }
 
         public void EventWheelArrived(ZalmevanDeviceWheel DeviceWheel)
         {
-            m_IsWheelArrived = true;
         }
 
         public void EventWheelRemoved()
         {
-            m_IsWheelArrived = false;
         }
     }
 }

@@ -87,13 +87,21 @@ namespace GameControlService.Features.GameTelemetry
                 List.Clear();
             }
 
+            // The user's per-game values are loaded once, after Configuration.xml, and used for
+            // both game files.
+            XDocument User;
             try
             {
                 if (!File.Exists(ConfigurationFile))
                 {
                     PrivateWriteShippedConfiguration();
                 }
-                PrivateReadGames(XDocument.Load(ConfigurationFile), false);
+                XDocument Configuration = XDocument.Load(ConfigurationFile);
+                lock (UserSettingsLock)
+                {
+                    User = PrivateUserSettingsLoad();
+                }
+                PrivateReadGames(Configuration, User, false);
             }
             catch (Exception ex)
             {
@@ -105,7 +113,7 @@ namespace GameControlService.Features.GameTelemetry
             {
                 if (File.Exists(CustomGameConfigurationFile))
                 {
-                    PrivateReadGames(XDocument.Load(CustomGameConfigurationFile), true);
+                    PrivateReadGames(XDocument.Load(CustomGameConfigurationFile), User, true);
                 }
             }
             catch (Exception ex)
@@ -147,7 +155,7 @@ namespace GameControlService.Features.GameTelemetry
             HashSet<string> InstalledIds = new HashSet<string>();
             foreach (KeyValuePair<string, string> Manifest in AppManifestFileNameList)
             {
-                string Name = Path.GetFileNameWithoutExtension(Manifest.Value.Replace('\\', '/'));
+                string Name = Path.GetFileNameWithoutExtension(PCUtilDirectoriesAndFiles.LeafName(Manifest.Value));
                 if (Name.StartsWith("appmanifest_"))
                 {
                     InstalledIds.Add(Name.Substring("appmanifest_".Length));
@@ -254,13 +262,8 @@ namespace GameControlService.Features.GameTelemetry
         public Dictionary<string, string> WRC23ProfileCarListGet() => PrivateCarListGet("ProfileCarsList_WRC_23.xml", "Profile");
         #endregion
 
-        private void PrivateReadGames(XDocument Doc, bool IsCustomGame)
+        private void PrivateReadGames(XDocument Doc, XDocument User, bool IsCustomGame)
         {
-            XDocument User;
-            lock (UserSettingsLock)
-            {
-                User = PrivateUserSettingsLoad();
-            }
             foreach (XElement Game in Doc.Root.Elements("Game"))
             {
                 int MajorId = (int)Game.Attribute("majorId");
