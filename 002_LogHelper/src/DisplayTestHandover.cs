@@ -39,18 +39,7 @@ namespace LogHelper
                 handler = s_Handler;
             }
 
-            if (handler == null) return new NullScope();
-
-            try
-            {
-                return handler() ?? new NullScope();
-            }
-            catch (Exception ex)
-            {
-                // A throwing handler must not stop the display test - fall back to a no-op scope.
-                LogHelper.Instance.LogAsync($"DisplayTestHandover: handler threw, running the test without the display: {ex.Message}", true);
-                return new NullScope();
-            }
+            return ScopeFrom(handler, "DisplayTestHandover: handler threw, running the test without the display: ");
         }
 
         /// <summary>
@@ -76,6 +65,15 @@ namespace LogHelper
                 handler = s_KeepHandler;
             }
 
+            return ScopeFrom(handler, "DisplayTestHandover: keep handler threw, running without the hold: ");
+        }
+
+        /// <summary>
+        /// Calls the handler copied by Borrow or Keep; a missing handler, a null result or a throw
+        /// gives a no-op scope, a throw is logged as failureLog followed by the exception message.
+        /// </summary>
+        private static IDisposable ScopeFrom(Func<IDisposable> handler, string failureLog)
+        {
             if (handler == null) return new NullScope();
 
             try
@@ -84,7 +82,8 @@ namespace LogHelper
             }
             catch (Exception ex)
             {
-                LogHelper.Instance.LogAsync($"DisplayTestHandover: keep handler threw, running without the hold: {ex.Message}", true);
+                // A throwing handler must not stop the display test - fall back to a no-op scope.
+                LogHelper.Instance.LogAsync(failureLog + ex.Message, true);
                 return new NullScope();
             }
         }

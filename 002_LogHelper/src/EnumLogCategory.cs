@@ -1,7 +1,6 @@
 /*
- * Log categories as the settings UI names them, each with the LOG_LEVEL bit it switches on; the
- * LOGCAT_ names are the same values under a second naming. Callers OR the values of the checked
- * categories into the mask they pass to LOGGER.
+ * Log categories as the settings UI names them, each with the LOG_LEVEL bit it switches on. Callers
+ * OR the values of the checked categories into the mask they pass to LOGGER.
  */
 namespace LogHelper
 {
@@ -25,24 +24,5 @@ namespace LogHelper
         ITM = 1u << 16,
         CDALP = 1u << 17,
         Message = 1u << 18,
-
-        LOGCAT_THREAD_DEVICE_WHEEL = ThreadDeviceWheel,
-        LOGCAT_THREAD_GAME_TELEMETRY = ThreadGameTelemetry,
-        LOGCAT_THREAD_GAME_DETECTOR = ThreadGameDetector,
-        LOGCAT_THREAD_NET_GAME_TELEMETRY = ThreadNetGameTelemetry,
-        LOGCAT_THREAD_NET_LISTENER = ThreadNetListener,
-        LOGCAT_THREAD_NET_RECEIVER = ThreadNetReceiver,
-        LOGCAT_THREAD_NET_TRANSMITTER = ThreadNetTransmitter,
-        LOGCAT_CLIENT_CONNECTION_MANAGER = ClientConnectionManager,
-        LOGCAT_UI_LIST_BOX_GAMES = UIListBoxGames,
-        LOGCAT_XML = XML,
-        LOGCAT_REGISTRY = Registry,
-        LOGCAT_DIRECTORY = Directory,
-        LOGCAT_STEAM_FILES = SteamFiles,
-        LOGCAT_INFO = Info,
-        LOGCAT_THREAD_BEHAVIOUR = ThreadBehaviour,
-        LOGCAT_ITM = ITM,
-        LOGCAT_CDALP = CDALP,
-        LOGCAT_MESSAGE = Message,
     }
 }

@@ -25,10 +25,6 @@ namespace DalviDex
         private const byte RimButtonsBufIndex = 1;
         private const byte DefaultMouseSpeed = 15;
 
-        private readonly IntPtr m_pCmdWheel;
-        private readonly uint m_SteeringWheelType;
-        private readonly uint m_SteeringWheelModuleType;
-        private readonly bool m_HasMultipleTopLevelCollection;
         private FS_REG_MOUSE_SETTINGS m_Settings;
 
         public List<FSMouseEmulationItem> Hotkey { get; set; }
@@ -53,11 +49,6 @@ namespace DalviDex
 
         public FSWheelMouseEmulation(IntPtr pCmdWheel, uint steeringWheelType, uint steeringWheelModuleType, bool hasMultipleTopLevelCollection)
         {
-            m_pCmdWheel = pCmdWheel;
-            m_SteeringWheelType = steeringWheelType;
-            m_SteeringWheelModuleType = steeringWheelModuleType;
-            m_HasMultipleTopLevelCollection = hasMultipleTopLevelCollection;
-
             Hotkey = FillButtons();
             LeftClick = FillButtons();
             RightClick = FillButtons();
@@ -66,16 +57,28 @@ namespace DalviDex
             YAxis = FillAxes();
             WheelAxis = FillWheel();
 
-            byte[] saved = Util.RegistryValueGet(RegistrySubkey, RegistryName) as byte[];
-            if (saved != null && saved.Length == Marshal.SizeOf<FS_REG_MOUSE_SETTINGS>())
+            if (TryLoadSaved(out FS_REG_MOUSE_SETTINGS saved))
             {
-                m_Settings = MemoryMarshal.Read<FS_REG_MOUSE_SETTINGS>(saved);
+                m_Settings = saved;
                 PrivateSelectionFromSettings();
             }
             else
             {
                 SetDefault();
             }
+        }
+
+        /// <summary>Reads the stored settings; false when there are none or their size is not the structure's.</summary>
+        private static bool TryLoadSaved(out FS_REG_MOUSE_SETTINGS settings)
+        {
+            settings = new FS_REG_MOUSE_SETTINGS();
+            byte[] saved = Util.RegistryValueGet(RegistrySubkey, RegistryName) as byte[];
+            if (saved == null || saved.Length != Marshal.SizeOf<FS_REG_MOUSE_SETTINGS>())
+            {
+                return false;
+            }
+            Util.ByteArrayToStructure(saved, ref settings);
+            return true;
         }
 
         private static List<FSMouseEmulationItem> FillButtons()
@@ -133,9 +136,7 @@ namespace DalviDex
         /// <summary>Stores the settings for the driver; without a registry the values live on in this object.</summary>
         private void PrivateSave()
         {
-            byte[] bytes = new byte[Marshal.SizeOf<FS_REG_MOUSE_SETTINGS>()];
-            MemoryMarshal.Write(bytes, in m_Settings);
-            Util.RegistryValueSet(RegistrySubkey, RegistryName, bytes, RegistryValueKind.Binary);
+            Util.RegistryValueSet(RegistrySubkey, RegistryName, Util.StructureToByteArray(m_Settings), RegistryValueKind.Binary);
         }
 
         /// <summary>Defaults: emulation off, hotkey on button 1, left/right/middle on buttons 2 to 4, joystick axes, no wheel.</summary>
@@ -161,10 +162,9 @@ namespace DalviDex
         /// <summary>Reads back the hotkey state, which the driver toggles when the hotkey is pressed.</summary>
         public void HotKeyStateUpdate()
         {
-            byte[] saved = Util.RegistryValueGet(RegistrySubkey, RegistryName) as byte[];
-            if (saved != null && saved.Length == Marshal.SizeOf<FS_REG_MOUSE_SETTINGS>())
+            if (TryLoadSaved(out FS_REG_MOUSE_SETTINGS saved))
             {
-                m_Settings.HotkeyEnabled = MemoryMarshal.Read<FS_REG_MOUSE_SETTINGS>(saved).HotkeyEnabled;
+                m_Settings.HotkeyEnabled = saved.HotkeyEnabled;
             }
             IsHotkeyEnabled = m_Settings.HotkeyEnabled != 0;
         }

@@ -46,7 +46,7 @@ namespace DalviDex
         private double sldCombinedPedals;
         private double sldClutchCombined;
 
-        /// <summary>Raw steering position of the last calibration measure (2530 after a removal).</summary>
+        /// <summary>Set to 2530 after a removal; nothing reads it and the calibration measure does not update it.</summary>
         public int CurrentCalibrationValue = 2530;
 
         /// <summary>True while the message being handled came from the mobile connection.</summary>
@@ -154,7 +154,8 @@ namespace DalviDex
         /// <summary>
         /// Measures the steering position: CalibrationAngle is the raw position (0..65535, centre
         /// 32767) that the game layer turns into degrees, Angle the position in degrees within the
-        /// wheel's rotation (SEN). fMeasureCompleted tells whether a wheel base was there to measure.
+        /// wheel's rotation (SEN). fMeasureCompleted tells whether a wheel base was there to measure;
+        /// alwaysExecute is kept for the callers and changes nothing.
         /// </summary>
         public MeasurementModel GetCalibrationAngle(FSDevice device, ref bool fMeasureCompleted, bool alwaysExecute)
         {
@@ -175,10 +176,6 @@ namespace DalviDex
             measurement.CalibrationAngle = raw;
             measurement.Angle = (int)Math.Round((raw - 32767) / WbAxisMax * rotation);
             measurement.CalibrationAngleText = measurement.Angle;
-            if (alwaysExecute || CurrentCalibrationValue != raw)
-            {
-                CurrentCalibrationValue = raw;
-            }
             fMeasureCompleted = true;
             return measurement;
         }

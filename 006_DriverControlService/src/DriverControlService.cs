@@ -24,7 +24,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using static JalnerioSdkDll.JalnerioSdkLibAdapter;
 using GameControlService;
-using DalviDex.Helper;
 using DalviDex.Model;
 using System.Runtime.CompilerServices;
 using DriverControlService.Helpers;

@@ -23,7 +23,7 @@ namespace LogHelperTests
         [Fact]
         public void CategoryMask_ReplacesLevel_KeepingErrors()
         {
-            LOGGER.LevelReplace((uint)EnumLogCategory.XML | (uint)EnumLogCategory.LOGCAT_MESSAGE);
+            LOGGER.LevelReplace((uint)EnumLogCategory.XML | (uint)EnumLogCategory.Message);
 
             Assert.Equal(LOG_LEVEL.ERROR | LOG_LEVEL.XML | LOG_LEVEL.MESSAGES, LOGGER.LevelGet());
 

@@ -1,5 +1,4 @@
 using DalviDex;
-using DalviDex.Helper;
 using LogHelper;
 using MqttPublisher;
 
