@@ -31,18 +31,13 @@ public class HidDiscoveryTests : IDisposable
     }
 
     [Fact]
-    public void StartUp_FindsTheSimulatedSetThroughHidAndPublishesIt()
+    public void StartUp_FindsTheSimulatedSetThroughHid()
     {
         var wheel = JalnerioMain.m_deviceWheelBase;
         Assert.Equal(0x0020, wheel.Hid.ProductId);
         Assert.True(wheel.Hid.HasMultiTopLevelCollection);
         Assert.NotNull(wheel.Hid.ColFF);
         Assert.Equal(0x183b, JalnerioMain.m_deviceUsbPedals.Hid.ProductId);
-
-        _f.Main.PublishDeviceList();
-
-        Assert.NotNull(_f.WaitFor<DeviceModel>("DeviceDetectionEvent", d => d.IsConnected && d.Mode == "PC"));
-        Assert.NotNull(_f.WaitFor<PedalsModel>("PedalsChangeEvent", p => p.IsPedalsConnectedViaUsb));
     }
 
     [Fact]

@@ -41,8 +41,6 @@ public sealed class ServiceFixture : IDisposable
 
     public void Clear() => received.Clear();
 
-    public IEnumerable<string> Topics() => received.Select(m => m.Topic).Distinct();
-
     /// <summary>Sends a message as the desktop app does: {"Action":…,"Message":…} on the UI topic.</summary>
     public void SendFromApp(string action, string message, string key = "UIPublisherQueueName")
     {
@@ -61,19 +59,35 @@ public sealed class ServiceFixture : IDisposable
     public string WaitFor(string key, Func<string, bool> match = null, int timeoutMs = 5000)
     {
         string topic = Topic(key);
-        var until = DateTime.UtcNow.AddMilliseconds(timeoutMs);
-        do
+        string payload = null;
+        WaitUntil(() =>
         {
             foreach (var m in received)
             {
                 if (m.Topic == topic && (match == null || match(m.Payload)))
                 {
-                    return m.Payload;
+                    payload = m.Payload;
+                    return true;
                 }
             }
+            return false;
+        }, timeoutMs);
+        return payload;
+    }
+
+    /// <summary>Checks done every 50 ms until it holds or ms have passed; returns whether it held.</summary>
+    public static bool WaitUntil(Func<bool> done, int ms = 5000)
+    {
+        var until = DateTime.UtcNow.AddMilliseconds(ms);
+        while (!done())
+        {
+            if (DateTime.UtcNow >= until)
+            {
+                return false;
+            }
             Thread.Sleep(50);
-        } while (DateTime.UtcNow < until);
-        return null;
+        }
+        return true;
     }
 
     public string LogText()

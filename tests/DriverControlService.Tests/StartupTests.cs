@@ -56,11 +56,7 @@ public class StartupTests
             c.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", 1883).Build()).GetAwaiter().GetResult();
             c.PublishStringAsync(ServiceFixture.Topic("UIPublisherQueueName"), "LoadDeviceList please").GetAwaiter().GetResult();
         }
-        var until = DateTime.UtcNow.AddSeconds(5);
-        while (!fx.LogText().Contains("Subscriber_MessageReceivedHandler:Error Message") && DateTime.UtcNow < until)
-        {
-            Thread.Sleep(50);
-        }
+        ServiceFixture.WaitUntil(() => fx.LogText().Contains("Subscriber_MessageReceivedHandler:Error Message"));
         Assert.Contains("Subscriber_MessageReceivedHandler:Error Message", fx.LogText());
         fx.Clear();
         fx.SendFromApp("TuningMenuRefresh", "refresh");
@@ -77,11 +73,7 @@ public class StartupTests
         Assert.False(Publisher.client.IsConnected);
 
         fx.Service.SessionChangeService(new SessionChangedArguments(SessionChangeReasonCode.SessionUnlock, 1));
-        var until = DateTime.UtcNow.AddSeconds(5);
-        while (!(Publisher.client.IsConnected && Publisher.mobClient.IsConnected) && DateTime.UtcNow < until)
-        {
-            Thread.Sleep(50);
-        }
+        ServiceFixture.WaitUntil(() => Publisher.client.IsConnected && Publisher.mobClient.IsConnected);
         Assert.True(Publisher.client.IsConnected);
         Assert.True(Publisher.mobClient.IsConnected);
         fx.SendFromApp("TuningMenuRefresh", "refresh");

@@ -127,53 +127,35 @@ namespace GameControlService.Tests
         }
 
         [Fact]
-        public void TelemetryFrames_DriveRevLedsAndDisplay_OnceHardwareSupportIsOn()
+        public void TelemetryFrames_DriveLiveTelemetryRevLedsAndDisplay_OnceHardwareSupportIsOn()
         {
             WaitForWheel();
             F.Send("UnitsChanged", new SettingUnitModel { UnitSpeed = 0, UnitTemperature = 0, UnitVolume = 0 }); // the display shows km/h
-            var handler = PCThreadDeviceWheelMain._VelvalioProfileHandler;
-            var display = handler.FeaturePropertyGet().DisplayLedCopyGet;
+            var display = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().DisplayLedCopyGet;
             display.IsEnabled = true; // another test may have loaded a profile with the display off
-            var send = new FeaturePropertyAggregation(null, null, null, null, null, null, null) { DisplayLedCopySet = display };
-            handler.FeaturePropertySet(send);
+            PCThreadDeviceWheelMain.Instance._ViewModelDisplayLed.SetPropertyDisplayLedController(display);
             string exe = NativeStandIns.SupportedGameExe();
             // A game's LED output stays off until its hardware support is on; set before the launch, it holds for it.
             F.Send("HardwareSupport", new EnableHardwareSupportModel { GameName = PCUiUserControlListboxGames.Instance.AvailableGameList.First(g => g.ExePathList.Contains(exe)).Name, IsEnabled = true });
             Func<string> revLeds = () => NativeStandIns.Record().LastOrDefault(l => l.StartsWith("RevLed[rim]")) ?? "";
-            Process game = NativeStandIns.StartGame(exe);
-            try
-            {
-                File.WriteAllText(NativeStandIns.FramesFile, "{\"IsInGame\":true,\"iSpeed\":50,\"iGear\":2,\"RPM\":1000,\"MaxRPM\":8000}\n");
-                Assert.True(NativeStandIns.WaitUntil(() => NativeStandIns.Record().Contains("Display \"050\"") && !revLeds().Contains("=on:")), revLeds());
-                File.AppendAllText(NativeStandIns.FramesFile, "{\"IsInGame\":true,\"iSpeed\":123,\"iGear\":3,\"RPM\":7900,\"MaxRPM\":8000}\n");
-                Assert.True(NativeStandIns.WaitUntil(() => NativeStandIns.Record().Contains("Display \"123\"") && revLeds().Contains("=on:")), revLeds());
-            }
-            finally
-            {
-                NativeStandIns.Stop(game);
-                File.WriteAllText(NativeStandIns.FramesFile, "");
-            }
-        }
-
-        [Fact]
-        public void TelemetryFrames_DriveLiveTelemetry()
-        {
             LiveTelemetryModel last = null;
             EventHandler<object> h = (s, e) => { if (e is LiveTelemetryModel m && m.RPM > 0) last = m; };
             PCThreadGameTelemetry.LiveTelemetryChangeEvent += h;
             try
             {
-                WaitForWheel();
-                Process game = NativeStandIns.StartGame(NativeStandIns.SupportedGameExe());
+                Process game = NativeStandIns.StartGame(exe);
                 try
                 {
-                    File.AppendAllText(NativeStandIns.FramesFile,
-                        "{\"Major\":0,\"Minor\":0,\"IsInGame\":true,\"iSpeed\":123,\"iGear\":3,\"RPM\":7900,\"MaxRPM\":8000}\n");
-                    Assert.True(NativeStandIns.WaitUntil(() => last != null), "no live telemetry");
+                    File.WriteAllText(NativeStandIns.FramesFile, "{\"IsInGame\":true,\"iSpeed\":50,\"iGear\":2,\"RPM\":1000,\"MaxRPM\":8000}\n");
+                    Assert.True(NativeStandIns.WaitUntil(() => NativeStandIns.Record().Contains("Display \"050\"") && !revLeds().Contains("=on:")), revLeds());
+                    File.AppendAllText(NativeStandIns.FramesFile, "{\"IsInGame\":true,\"iSpeed\":123,\"iGear\":3,\"RPM\":7900,\"MaxRPM\":8000}\n");
+                    Assert.True(NativeStandIns.WaitUntil(() => NativeStandIns.Record().Contains("Display \"123\"") && revLeds().Contains("=on:")), revLeds());
+                    Assert.True(NativeStandIns.WaitUntil(() => last?.RPM == 7900), "no live telemetry");
                 }
                 finally
                 {
                     NativeStandIns.Stop(game);
+                    File.WriteAllText(NativeStandIns.FramesFile, "");
                 }
             }
             finally

@@ -17,15 +17,6 @@ namespace GameControlService.Tests
         private readonly GcsFixture F;
         public FeaturesUiLayerTests(GcsFixture f) { F = f; }
 
-        private static FeaturePropertyAggregation Props => PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
-
-        private static void Set(Action<FeaturePropertyAggregation> fill)
-        {
-            var send = new FeaturePropertyAggregation(null, null, null, null, null, null, null);
-            fill(send);
-            PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertySet(send);
-        }
-
         [Fact]
         public void ProfileSavedBySaveLoad_ReadBackByWheelSettings_KeepsEverySection()
         {
@@ -36,12 +27,12 @@ namespace GameControlService.Tests
             ui.CheckboxIsDynamicFfbSaveChecked = ui.CheckboxIsVibrationSaveChecked = ui.CheckboxIsLedSaveChecked = ui.CheckboxIsItmSaveChecked = true;
             ui.CheckboxIsVibrationSaveEnabled = true;
 
-            var ffb = Props.DynamicFFBCopyGet; ffb.SpeedDamping.DamperStrength = 61;
-            var vib = Props.VibrationCopyGet; vib.SWProfile.ABSStrength = 62; vib.BrakeProfile.SuspensionTravelThreshhold = 0.25;
-            var rev = Props.RevLedWheelCopyGet; rev.Brightness = 63;
-            var flag = Props.FlagLedCopyGet; flag.Brightness = 64; flag.IsFlagBlue.Interval = 640;
-            var disp = Props.DisplayLedCopyGet; disp.IsEnabled = false;
-            Set(p => { p.DynamicFFBCopySet = ffb; p.VibrationCopySet = vib; p.RevLedWheelCopySet = rev; p.FlagLedCopySet = flag; p.DisplayLedCopySet = disp; });
+            var ffb = GcsFixture.Props.DynamicFFBCopyGet; ffb.SpeedDamping.DamperStrength = 61;
+            var vib = GcsFixture.Props.VibrationCopyGet; vib.SWProfile.ABSStrength = 62; vib.BrakeProfile.SuspensionTravelThreshhold = 0.25;
+            var rev = GcsFixture.Props.RevLedWheelCopyGet; rev.Brightness = 63;
+            var flag = GcsFixture.Props.FlagLedCopyGet; flag.Brightness = 64; flag.IsFlagBlue.Interval = 640;
+            var disp = GcsFixture.Props.DisplayLedCopyGet; disp.IsEnabled = false;
+            GcsFixture.Set(p => { p.DynamicFFBCopySet = ffb; p.VibrationCopySet = vib; p.RevLedWheelCopySet = rev; p.FlagLedCopySet = flag; p.DisplayLedCopySet = disp; });
 
             string file = ui.GameSettingsDir + "\\IssueEight.pws";
             PCThreadDeviceWheelMain.Instance.m_DeviceWheelSaveLoad.PrivateTrySave();
@@ -50,11 +41,11 @@ namespace GameControlService.Tests
             // Change every section, then load the file back.
             ffb.SpeedDamping.DamperStrength = 1; vib.SWProfile.ABSStrength = 1; vib.BrakeProfile.SuspensionTravelThreshhold = 1;
             rev.Brightness = 1; flag.Brightness = 1; flag.IsFlagBlue.Interval = 1; disp.IsEnabled = true;
-            Set(p => { p.DynamicFFBCopySet = ffb; p.VibrationCopySet = vib; p.RevLedWheelCopySet = rev; p.FlagLedCopySet = flag; p.DisplayLedCopySet = disp; });
-            Assert.Equal(1, Props.RevLedWheelCopyGet.Brightness);
+            GcsFixture.Set(p => { p.DynamicFFBCopySet = ffb; p.VibrationCopySet = vib; p.RevLedWheelCopySet = rev; p.FlagLedCopySet = flag; p.DisplayLedCopySet = disp; });
+            Assert.Equal(1, GcsFixture.Props.RevLedWheelCopyGet.Brightness);
             Assert.True(PCXmlFileWheelSettings.Load(file, false, true, true, true, true, false, 0));
 
-            var back = Props;
+            var back = GcsFixture.Props;
             Assert.Equal(61, back.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
             Assert.Equal(62, back.VibrationCopyGet.SWProfile.ABSStrength);
             Assert.Equal(0.25, back.VibrationCopyGet.BrakeProfile.SuspensionTravelThreshhold);

@@ -29,11 +29,21 @@ namespace GameControlService.Tests
             Service.Initialize();
             // The wheel thread finds the simulated devices after start and sets up their
             // profiles; the jobs are tried once that has settled.
-            for (int i = 0; i < 100 && !GameControlMain.IsDeviceConnected; i++) Thread.Sleep(100);
+            NativeStandIns.WaitUntil(() => GameControlMain.IsDeviceConnected, 10000);
             Thread.Sleep(1500);
         }
 
         public GameControlMain Main => Service.gameControlMain;
+
+        public static FeaturePropertyAggregation Props => PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
+
+        /// <summary>Sends the parts fill sets, in an otherwise empty aggregation, to the profile handler.</summary>
+        public static void Set(Action<FeaturePropertyAggregation> fill)
+        {
+            var send = new FeaturePropertyAggregation(null, null, null, null, null, null, null);
+            fill(send);
+            PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertySet(send);
+        }
 
         public string SettingsFile => LogHelper.DIR.APPDATAXMLFOLDER + "\\" + GameControlMain.CURRENTSETTINGS;
 
@@ -79,23 +89,12 @@ namespace GameControlService.Tests
         private readonly GcsFixture F;
         public GameControlJobTests(GcsFixture f) { F = f; }
 
-        private FeaturePropertyAggregation Props => PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet();
-
-        [Fact]
-        public void Refresh_LoadGame_PublishesAvailableGames()
-        {
-            GameModel games = GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
-                () => F.Send("Refresh", "LoadGame"));
-            Assert.NotNull(games);
-            Assert.NotEmpty(games.GameDashboard);
-        }
-
         [Fact]
         public void DynamicFFB_SetsDeviceAndSavesThenRefreshReturnsIt()
         {
             F.Send("DynamicFFB", new DynamicFFBModel { DamperStrength = 37, SpeedThreshhold = 120, SpeedThreshholdMax = 280, WheelAngleRange = 45, FadeIntesity = 3, ReverseDamperStrength = 22 });
 
-            Assert.Equal(37, Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
+            Assert.Equal(37, GcsFixture.Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
             Assert.Contains("FFBProfile", File.ReadAllText(F.SettingsFile));
             DynamicFFBModel back = GcsFixture.Capture<DynamicFFBModel>(h => F.Main.DynamicFFBEvent += h, h => F.Main.DynamicFFBEvent -= h,
                 () => F.Send("Refresh", "DynamicFFB"));
@@ -124,7 +123,7 @@ namespace GameControlService.Tests
             Assert.NotNull(current);
             current.BaseProfile.DisplayDurationInMs = 7000;
             F.Send("ITM", current);
-            Assert.Equal(7000, Props.ITMProfileCopyGet.BaseProfile.DisplayDurationInMs);
+            Assert.Equal(7000, GcsFixture.Props.ITMProfileCopyGet.BaseProfile.DisplayDurationInMs);
         }
 
         [Fact]
@@ -132,7 +131,7 @@ namespace GameControlService.Tests
         {
             F.Send("DynamicFFB", new DynamicFFBModel { DamperStrength = 12, SpeedThreshhold = 120, SpeedThreshholdMax = 280, WheelAngleRange = 45 });
             F.Send("Reset", new ResetModel { ResetType = "DynamicFFB" });
-            Assert.Equal(new FeaturePropertyDynamicFFB().SpeedDamping.DamperStrength, Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
+            Assert.Equal(new FeaturePropertyDynamicFFB().SpeedDamping.DamperStrength, GcsFixture.Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
         }
 
         [Fact]
@@ -140,16 +139,7 @@ namespace GameControlService.Tests
         {
             F.Send("DynamicFFB", new DynamicFFBModel { DamperStrength = 13, SpeedThreshhold = 120, SpeedThreshholdMax = 280, WheelAngleRange = 45 });
             F.Send("Reset", new ResetModel { ResetType = "Nothing" });
-            Assert.Equal(13, Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
-        }
-
-        [Fact]
-        public void DisplayAllLED_PublishesTheLedModels()
-        {
-            LEDModel led = GcsFixture.Capture<LEDModel>(h => F.Main.DisplayLEDChangeEvent += h, h => F.Main.DisplayLEDChangeEvent -= h,
-                () => F.Send("Refresh", "DisplayAllLED"));
-            Assert.NotNull(led);
-            Assert.NotNull(led.ShiftBrackets);
+            Assert.Equal(13, GcsFixture.Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
         }
 
         [Fact]
@@ -157,11 +147,13 @@ namespace GameControlService.Tests
         {
             LEDModel led = GcsFixture.Capture<LEDModel>(h => F.Main.DisplayLEDChangeEvent += h, h => F.Main.DisplayLEDChangeEvent -= h,
                 () => F.Send("Refresh", "DisplayAllLED"));
+            Assert.NotNull(led);
+            Assert.NotNull(led.ShiftBrackets);
             led.Speed = led.Speed == 1 ? 2 : 1;
             LEDModel back = GcsFixture.Capture<LEDModel>(h => F.Main.DisplayLEDChangeEvent += h, h => F.Main.DisplayLEDChangeEvent -= h,
                 () => F.Send("DisplayLED", led));
             Assert.Equal(led.Speed, back.Speed);
-            Assert.Equal(led.Speed, (int)Props.DisplayLedCopyGet.Speed.Prio);
+            Assert.Equal(led.Speed, (int)GcsFixture.Props.DisplayLedCopyGet.Speed.Prio);
         }
 
         [Fact]
@@ -171,7 +163,7 @@ namespace GameControlService.Tests
                 () => F.Send("Refresh", "DisplayAllLED"));
             rev.Brightness = rev.Brightness == 40 ? 41 : 40;
             F.Send("RevLEDWheel", rev);
-            Assert.Equal(rev.Brightness, Props.RevLedWheelCopyGet.Brightness);
+            Assert.Equal(rev.Brightness, GcsFixture.Props.RevLedWheelCopyGet.Brightness);
             Assert.Contains("RevLedWheel", File.ReadAllText(F.SettingsFile));
         }
 
@@ -182,7 +174,7 @@ namespace GameControlService.Tests
                 () => F.Send("Refresh", "DisplayAllLED"));
             flag.Brightness = flag.Brightness == 30 ? 31 : 30;
             F.Send("FlagLED", flag);
-            Assert.Equal(flag.Brightness, Props.FlagLedCopyGet.Brightness);
+            Assert.Equal(flag.Brightness, GcsFixture.Props.FlagLedCopyGet.Brightness);
         }
 
         [Fact]
@@ -192,7 +184,7 @@ namespace GameControlService.Tests
                 () => F.Send("Refresh", "DisplayAllLED"));
             btn.MaxRawRevLed = btn.MaxRawRevLed == 15000u ? 15001u : 15000u;
             F.Send("ButtonLED", btn);
-            Assert.Equal(btn.MaxRawRevLed, Props.ButtonLedProfileCopyGet.MaxRawRevLed);
+            Assert.Equal(btn.MaxRawRevLed, GcsFixture.Props.ButtonLedProfileCopyGet.MaxRawRevLed);
             Assert.Contains("ButtonLedProfile", File.ReadAllText(F.SettingsFile));
         }
 
@@ -207,7 +199,7 @@ namespace GameControlService.Tests
 
             F.Send("DynamicFFB", new DynamicFFBModel { DamperStrength = 5, SpeedThreshhold = 120, SpeedThreshholdMax = 280, WheelAngleRange = 45 });
             F.Send("SaveLoadProfile", new SaveLoadProfileModel { Action = "LOAD", GameName = game, ProfileName = "RoundTrip", DynamicFFB = true });
-            Assert.Equal(71, Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
+            Assert.Equal(71, GcsFixture.Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
         }
 
         [Fact]
@@ -261,6 +253,8 @@ namespace GameControlService.Tests
             F.Send("FavouriteChanged", new GameFavouriteModel { GameName = game, IsFavourite = true });
             GameModel games = GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
                 () => F.Send("Refresh", "LoadGame"));
+            Assert.NotNull(games);
+            Assert.NotEmpty(games.GameDashboard);
             Assert.True(games.GameDashboard.Single(g => g.Name == game).IsFavourite);
         }
 
@@ -364,7 +358,7 @@ namespace GameControlService.Tests
             rev = JSONHelper.SerializeDtoToJSON(rev).DeSerializeDtoToJSON<RevLedProfileModel>();
             rev.Brightness = rev.Brightness == 50 ? 51 : 50;
             F.Send("RevLEDBase", rev);
-            Assert.Equal(rev.Brightness, Props.RevLedBaseCopyGet.Brightness);
+            Assert.Equal(rev.Brightness, GcsFixture.Props.RevLedBaseCopyGet.Brightness);
         }
 
         [Fact]

@@ -52,8 +52,7 @@ public sealed class FirmwareUpdateTests : IDisposable
         }
         Assert.Equal(File.ReadAllText(Path.Combine(server.Root, "fw", "wheelbase.bin")), File.ReadAllText(Path.Combine(fw, "wheelbase.bin")));
         Assert.Equal(File.ReadAllText(Path.Combine(server.Root, "fw", "versions.xml")), File.ReadAllText(Path.Combine(fw, "versions.xml")));
-        foreach (var f in Directory.GetFiles(work, "*", SearchOption.AllDirectories)) File.SetAttributes(f, FileAttributes.Normal);
-        Directory.Delete(work, true);
+        UpdateServer.DeleteTree(work);
     }
 
     [Fact]

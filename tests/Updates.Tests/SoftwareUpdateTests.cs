@@ -32,12 +32,6 @@ public sealed class SoftwareUpdateTests : IDisposable
     }
 
     [Fact]
-    public void Check_ReportsTheVersionTheServerOffers()
-    {
-        Checked();
-    }
-
-    [Fact]
     public void Download_ReportsProgress_ChecksTheHash_AndOffersTheInstaller()
     {
         var adapter = Checked();

@@ -99,13 +99,15 @@ public sealed class UpdateServer : IDisposable
     {
         try { server.Kill(); server.WaitForExit(5000); } catch (Exception) { }
         try { Directory.Delete(Root, true); } catch (Exception) { }
-        try
-        {
-            foreach (var f in Directory.GetFiles(Public, "*", SearchOption.AllDirectories))
-                File.SetAttributes(f, FileAttributes.Normal);
-            Directory.Delete(Public, true);
-        }
-        catch (Exception) { }
+        try { DeleteTree(Public); } catch (Exception) { }
+    }
+
+    /// <summary>Deletes the folder and all it holds, read-only files included.</summary>
+    public static void DeleteTree(string folder)
+    {
+        foreach (var f in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+            File.SetAttributes(f, FileAttributes.Normal);
+        Directory.Delete(folder, true);
     }
 }
 
