@@ -1,5 +1,5 @@
 using System;
-using static GameControlService.Features.GameControlDll;
+using static GameControlService.GameControlDll;
 
 namespace GameControlService.Features
 {

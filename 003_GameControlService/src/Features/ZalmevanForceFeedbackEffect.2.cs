@@ -9,7 +9,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-using GameControlDll;
+using static GameControlService.GameControlDll;
 
 namespace GameControlService.Features
 {

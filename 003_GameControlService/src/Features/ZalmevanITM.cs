@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using DalviDex;
-using static GameControlService.Features.GameControlDll;
-using ERROR = GameControlService.Features.GameControlDll.ERROR;
+using static GameControlService.GameControlDll;
+using ERROR = GameControlService.GameControlDll.ERROR;
 using System.Runtime.InteropServices;
 
 namespace GameControlService.Features

@@ -10,6 +10,7 @@ using Newtonsoft.Json.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
+using GameControlService.Features;
 
 namespace GameTelemetry
 {
