@@ -157,7 +157,12 @@ namespace DalviDex
             }
             catch (Exception ex)
             {
-                if (ex.Message != "Failed to fetch release.json")
+                // A reset would fetch the manifest again, so a bad manifest gets the error report instead.
+                if (ex.Message == "Invalid release.json")
+                {
+                    ReportDownloadError();
+                }
+                else if (ex.Message != "Failed to fetch release.json")
                 {
                     await CleanUpAndReset();
                 }
@@ -191,7 +196,8 @@ namespace DalviDex
             }
 
             string jsonContent = await jsonResponse.Content.ReadAsStringAsync();
-            releaseModel = JsonConvert.DeserializeObject<FirmwareUpdateJsonModel>(jsonContent);
+            try { releaseModel = JsonConvert.DeserializeObject<FirmwareUpdateJsonModel>(jsonContent); }
+            catch (JsonException) { releaseModel = null; } // not JSON: invalid, like an empty manifest
 
             if (releaseModel == null)
             {
@@ -387,11 +393,11 @@ namespace DalviDex
 
 
 
+                    ReportAndSaveDownloadProgress(90);
                     // Mark download as complete
                     FirwareTracker.IsDownloading = Status.Success;
                     FirwareTracker.CompletedChunks.Clear();
                     SaveFirwareTracker(FirwareTracker);
-                    ReportAndSaveDownloadProgress(90);
                     IsDownloaded = true;
                     // After download, verify integrity for each file
                     bool allFilesValid = true;
@@ -422,7 +428,9 @@ namespace DalviDex
                     }
                     else
                     {
-                        ReportDownloadError();
+                        // Refused files leave the folder, so no later RunFirmwareCopy copies them; the catch marks the download failed.
+                        foreach (var (_, refusedPath) in downloadedFiles) File.Delete(refusedPath);
+                        throw new InvalidDataException("Firmware checksum mismatch");
                     }
                 }
                 catch (Exception)

@@ -262,10 +262,15 @@ namespace DalviDex
             catch (Exception ex)
             {
                 // Resetting here would call back into this method through CleanUpAndReset and
-                // fetch again. The fetch failure raised by CheckUpdateAvaialable is therefore
-                // matched by its message and left without a reset, while any other error wipes
-                // state and rechecks.
-                if (ex.Message != "Failed to fetch release.json")
+                // fetch again. The fetch failure and the invalid manifest raised by
+                // CheckUpdateAvaialable are therefore matched by their messages and left without a
+                // reset, the invalid manifest answered once with the error report, while any other
+                // error wipes state and rechecks.
+                if (ex.Message == "Invalid release.json")
+                {
+                    await ReportDownloadError();
+                }
+                else if (ex.Message != "Failed to fetch release.json")
                 {
                     await CleanUpAndReset();
                 }
@@ -306,8 +311,10 @@ namespace DalviDex
 
             // No serializer options are passed, so System.Text.Json's default case-sensitive name
             // matching applies here, while the tracker is read and written with Newtonsoft.Json.
-            ReleaseModel articles = System.Text.Json.JsonSerializer.Deserialize<ReleaseModel>(await response.Content.ReadAsStringAsync());
-            if (string.IsNullOrEmpty(articles.Version))
+            // A manifest that is not JSON counts as invalid, like one without a Version.
+            ReleaseModel articles = null;
+            try { articles = System.Text.Json.JsonSerializer.Deserialize<ReleaseModel>(await response.Content.ReadAsStringAsync()); } catch (System.Text.Json.JsonException) { }
+            if (string.IsNullOrEmpty(articles?.Version))
                 throw new Exception("Invalid release.json");
 
             // Kept in fields because the not-available, download-available, install and error
@@ -717,8 +724,8 @@ namespace DalviDex
 
         /// <summary>
         /// Reports 98 %, verifies the package hash and extracts the installer. A bad hash or a
-        /// failed extraction wipes progress and starts the download over through
-        /// ReportZippingFailedAndRestartDownload.
+        /// failed extraction wipes progress through ReportZippingFailedAndRestartDownload, so the
+        /// next pass downloads from the start.
         /// </summary>
         public async Task UnzipAndReportInstallAvailable()
         {
@@ -1121,8 +1128,10 @@ namespace DalviDex
         private async Task ReportZippingFailedAndRestartDownload()
         {
             // Resets progress to 10 % with no completed chunks and IsDownloading set to
-            // InProgress, then deletes the package and reruns CheckUpdateStatus, whose in-progress
-            // branch resumes from chunk 0 because CompletedChunks is empty.
+            // InProgress, then deletes the package and reports the error. It runs inside
+            // TriggerDownload, which still holds the lock file, so the restart comes with the next
+            // Download (retry) or Check, whose in-progress branch resumes from chunk 0 because
+            // CompletedChunks is empty.
             var tracker = LoadTracker();
             tracker.ProgressPercentage = 10;
             tracker.DownloadedSize = 0;
@@ -1130,7 +1139,7 @@ namespace DalviDex
             tracker.CompletedChunks = new HashSet<int>();
             SaveTracker(tracker);
             await CleanUpAsync();
-            await CheckUpdateStatus();
+            await ReportDownloadError();
         }
 
         public void ReportNotAvailableUpdate()

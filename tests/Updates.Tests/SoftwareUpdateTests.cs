@@ -55,8 +55,8 @@ public sealed class SoftwareUpdateTests : IDisposable
             var adapter = Checked();
             adapter.convertAction(new SoftwareUpdateActionModel { UpdateAction = UpdateAction.Download });
 
-            // After the failed hash check the package is dropped and the state set back to 10 %.
-            Assert.NotNull(UpdateServer.WaitFor(seen, m => m.Progress == 10));
+            // After the failed hash check the package is dropped, the state set back to 10 % and the error reported.
+            Assert.NotNull(UpdateServer.WaitFor(seen, m => m.ErrorCode == "ERR-DOWNLOAD"));
             Thread.Sleep(1500);
             lock (seen)
             {
