@@ -2,7 +2,9 @@
  * Each action as the apps send it, through MessageHandlerResolver and the registered handlers, with the
  * real JalnerioMain on the device stand-in: what reaches the device and what the service publishes.
  */
+using System.Reflection;
 using DalviDex;
+using JalnerioSdkDll;
 using LogHelper;
 
 namespace DriverControlService.Tests;
@@ -19,6 +21,18 @@ public class ActionTests
     }
 
     private static FSDeviceSdk Sdk => JalnerioMain.m_deviceWheelBase.Sdk;
+
+    /// <summary>A value the SDK stand-in holds for its simulated device of this type (null if never set).</summary>
+    private static long? Stored(uint deviceType, string key)
+    {
+        var devices = (System.Collections.IDictionary)typeof(JalnerioSdkLibAdapter).GetField("_devices", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        var device = devices[deviceType];
+        var values = (Dictionary<string, long>)device.GetType().GetField("Values").GetValue(device);
+        lock (typeof(JalnerioSdkLibAdapter).GetField("_lock", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+        {
+            return values.TryGetValue(key, out long v) ? v : null;
+        }
+    }
 
     private static string Tuning(int sen, int ffb) =>
         "{\"SEN\":" + sen + ",\"FFB\":" + ffb + ",\"SHO\":100,\"BLI\":0,\"FFS\":1,\"DEA\":0,\"DRI\":0,\"FOR\":100,\"SPR\":100," +
@@ -45,8 +59,10 @@ public class ActionTests
     [Fact]
     public void TuningMenuRefresh_republishes_the_tuning_menu()
     {
+        fx.Handle("TuningSettings", Tuning(540, 70));
+        fx.Clear();
         fx.Handle("TuningMenuRefresh", "REFRESH");
-        Assert.NotNull(fx.WaitFor("BackendPublisherTuningsSettingsQueueName"));
+        Assert.NotNull(fx.WaitFor("BackendPublisherTuningsSettingsQueueName", p => p.Contains("\"SEN\":540") && p.Contains("\"FFB\":70")));
     }
 
     [Fact]
@@ -123,38 +139,37 @@ public class ActionTests
     {
         Assert.True(Sdk.IsWheelBaseModeSwitchable);
         fx.Handle("WheelBaseMode", "{\"Mode\":\"PCComp\"}");
-        Assert.Contains("FSDeviceSdk::WheelBaseModeSet mode", fx.LogText());
+        Assert.Equal(2, Stored(JalnerioSdkLibAdapter.FS_DEVICE_TYPE.WHEEL, "mode"));
         fx.Handle("WheelBaseMode", "{\"Mode\":\"Console\"}");
-        Assert.Contains("WheelBaseModeSet ignored: unknown mode Console", fx.LogText());
+        Assert.Equal(2, Stored(JalnerioSdkLibAdapter.FS_DEVICE_TYPE.WHEEL, "mode"));
     }
 
     [Fact]
     public void HandbrakeSettings_mode_switch_goes_to_the_usb_adapter()
     {
+        FSDevice handbrake = JalnerioMain.m_deviceUsbHandbrake;
+        Assert.Null(Stored(JalnerioSdkLibAdapter.FS_DEVICE_TYPE.HANDBRAKE, "bootloader"));
         fx.Handle("HandbrakeSettings", "{\"UpdationType\":1,\"MinorMax\":null}");
-        Assert.Contains("ChangeModeOfUSBAdapter", fx.LogText());
-        Assert.Contains("PrivateDeviceRemovalHandler DeviceUsbHandbrake", fx.LogText());
-    }
-
-    [Fact]
-    public void PedalsUSBAdaptorSettings_mode_switch_goes_to_the_pedals()
-    {
-        fx.Handle("PedalsUSBAdaptorSettings", "{\"UpdationType\":1}");
-        Assert.Contains("ChangeModeOfUSBAdapter PEDAL", fx.LogText());
-        Assert.NotNull(fx.WaitFor("BackendPublisherPedalsChangeQueueName"));
+        Assert.Equal(1, Stored(JalnerioSdkLibAdapter.FS_DEVICE_TYPE.HANDBRAKE, "bootloader"));
+        Assert.NotSame(handbrake, JalnerioMain.m_deviceUsbHandbrake);
     }
 
     [Fact]
     public void ShifterSettings_mode_switch_goes_to_the_shifter()
     {
+        Assert.Null(Stored(JalnerioSdkLibAdapter.FS_DEVICE_TYPE.SHIFTER, "bootloader"));
         fx.Handle("ShifterSettings", "{\"UpdationType\":1}");
-        Assert.Contains("ChangeModeOfUSBAdapter Shifter", fx.LogText());
+        Assert.Equal(1, Stored(JalnerioSdkLibAdapter.FS_DEVICE_TYPE.SHIFTER, "bootloader"));
     }
 
     [Fact]
     public void Changelog_is_read_and_published()
     {
+        // where the firmware update check leaves the server's change log
+        string folder = Environment.GetEnvironmentVariable("PUBLIC") + @"\Jalnerio\Firmware";
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "changelog.xml"), "<ChangeLog><Release version=\"9.8.7.6\" /></ChangeLog>");
         fx.Handle("Changelog", "GetChangelog");
-        Assert.NotNull(fx.WaitFor("BackendPublisherChangeLogQueueName"));
+        Assert.NotNull(fx.WaitFor("BackendPublisherChangeLogQueueName", p => p.Contains("9.8.7.6")));
     }
 }

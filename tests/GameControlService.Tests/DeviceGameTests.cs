@@ -102,23 +102,25 @@ namespace GameControlService.Tests
         }
 
         [Fact]
-        public void GameLaunchThenStop_PublishesAvailableGamesTwice()
+        public void GameLaunchThenStop_PublishesTheGameActiveThenInactive()
         {
-            int published = 0;
-            EventHandler<GameModel> h = (s, e) => Interlocked.Increment(ref published);
+            string exe = NativeStandIns.SupportedGameExe();
+            string name = PCUiUserControlListboxGames.Instance.AvailableGameList.First(g => g.ExePathList.Contains(exe)).Name;
+            bool? active = null;
+            EventHandler<GameModel> h = (s, e) => active = e.GameDashboard.Single(g => g.Name == name).IsActive;
             F.Main.AvailableGamesEvent += h;
             try
             {
-                Process game = NativeStandIns.StartGame(NativeStandIns.SupportedGameExe());
+                Process game = NativeStandIns.StartGame(exe);
                 try
                 {
-                    Assert.True(NativeStandIns.WaitUntil(() => published >= 1), "no publish on launch");
+                    Assert.True(NativeStandIns.WaitUntil(() => active == true), "not active on launch");
                 }
                 finally
                 {
                     NativeStandIns.Stop(game);
                 }
-                Assert.True(NativeStandIns.WaitUntil(() => published >= 2), "no publish on stop");
+                Assert.True(NativeStandIns.WaitUntil(() => active == false), "still active after stop");
             }
             finally
             {
@@ -130,7 +132,7 @@ namespace GameControlService.Tests
         public void TelemetryFrames_DriveLiveTelemetryRevLedsAndDisplay_OnceHardwareSupportIsOn()
         {
             WaitForWheel();
-            F.Send("UnitsChanged", new SettingUnitModel { UnitSpeed = 0, UnitTemperature = 0, UnitVolume = 0 }); // the display shows km/h
+            F.Send("UnitsChanged", new SettingUnitModel { UnitSpeed = 1, UnitTemperature = 0, UnitVolume = 0 }); // the display shows mph
             var display = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().DisplayLedCopyGet;
             display.IsEnabled = true; // another test may have loaded a profile with the display off
             PCThreadDeviceWheelMain.Instance._ViewModelDisplayLed.SetPropertyDisplayLedController(display);
@@ -147,9 +149,9 @@ namespace GameControlService.Tests
                 try
                 {
                     File.WriteAllText(NativeStandIns.FramesFile, "{\"IsInGame\":true,\"iSpeed\":50,\"iGear\":2,\"RPM\":1000,\"MaxRPM\":8000}\n");
-                    Assert.True(NativeStandIns.WaitUntil(() => NativeStandIns.Record().Contains("Display \"050\"") && !revLeds().Contains("=on:")), revLeds());
+                    Assert.True(NativeStandIns.WaitUntil(() => NativeStandIns.Record().Contains("Display \"031\"") && !revLeds().Contains("=on:")), revLeds());
                     File.AppendAllText(NativeStandIns.FramesFile, "{\"IsInGame\":true,\"iSpeed\":123,\"iGear\":3,\"RPM\":7900,\"MaxRPM\":8000}\n");
-                    Assert.True(NativeStandIns.WaitUntil(() => NativeStandIns.Record().Contains("Display \"123\"") && revLeds().Contains("=on:")), revLeds());
+                    Assert.True(NativeStandIns.WaitUntil(() => NativeStandIns.Record().Contains("Display \"076\"") && revLeds().Contains("=on:")), revLeds());
                     Assert.True(NativeStandIns.WaitUntil(() => last?.RPM == 7900), "no live telemetry");
                 }
                 finally

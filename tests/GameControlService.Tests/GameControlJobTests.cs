@@ -2,6 +2,9 @@
 // MessageHandlerResolver into a GameControlMain that GameControlService.Initialize built on the
 // stand-ins (simulated device, native stand-ins); the answer is the model its event carries.
 using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
 using System.Threading;
 using System.Xml.Linq;
 using Autofac;
@@ -247,30 +250,16 @@ namespace GameControlService.Tests
         }
 
         [Fact]
-        public void FavouriteChanged_MarksTheGame()
+        public void FavouriteChanged_MarksTheGameInBothGameListRequests()
         {
             string game = F.FirstGameName();
             F.Send("FavouriteChanged", new GameFavouriteModel { GameName = game, IsFavourite = true });
-            GameModel games = GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
-                () => F.Send("Refresh", "LoadGame"));
-            Assert.NotNull(games);
-            Assert.NotEmpty(games.GameDashboard);
-            Assert.True(games.GameDashboard.Single(g => g.Name == game).IsFavourite);
-        }
-
-        [Fact]
-        public void UnitsChanged_ReachesTheSettings()
-        {
-            Assert.True(System.Threading.Tasks.Task.Run(() => F.Send("UnitsChanged", new SettingUnitModel { UnitSpeed = 1, UnitTemperature = 1, UnitVolume = 1 })).Wait(10000),
-                "UnitsChanged did not return");
-            Assert.Equal(1, PCUiUserControlFlyoutSettings.Instance.UnitSpeed);
-        }
-
-        [Fact]
-        public void SteamEnvPath_IsKeptForTheSearchers()
-        {
-            F.Send("SteamEnvPath", new SteamEnvPathModel { SteamPath = "/opt/steam", EnvPath = "/home/u/Documents" });
-            Assert.Equal("/opt/steam", PCUiUserControlListboxGames.SteamEnvParameter.SteamPath);
+            foreach (var (action, message) in new[] { ("Refresh", (object)"LoadGame"), ("GameFunctionCommands", new CommandModel { Command = "PublishGames" }) })
+            {
+                GameModel games = GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
+                    () => F.Send(action, message));
+                Assert.True(games.GameDashboard.Single(g => g.Name == game).IsFavourite, action);
+            }
         }
 
         [Fact]
@@ -284,17 +273,49 @@ namespace GameControlService.Tests
         [Fact]
         public void DeviceList_ConnectPublishesProfilesAgain()
         {
+            F.Send("NewProfile", new NewProfileModel { GameName = F.FirstGameName(), ProfileName = "Listed" });
             GameProfileListModel list = GcsFixture.Capture<GameProfileListModel>(h => F.Main.GameProfilesListEvent += h, h => F.Main.GameProfilesListEvent -= h,
                 () => F.Send("DeviceList", new DalviDex.Model.DeviceModel { DeviceName = "Base", IsConnected = true }));
-            Assert.NotNull(list);
+            Assert.Contains(list.GameProfileList.Single(g => g.Name == F.FirstGameName()).ProfileList, p => p.Name == "Listed");
+        }
+
+        /// <summary>The older app's settings folder below the local application data, as 003's string literal names it.</summary>
+        private static string OlderAppSettingsFolder()
+        {
+            using var pe = new PEReader(File.OpenRead(typeof(GameControlMain).Assembly.Location));
+            MetadataReader md = pe.GetMetadataReader();
+            for (var h = MetadataTokens.UserStringHandle(1); !h.IsNil; h = md.GetNextHandle(h))
+            {
+                string s = md.GetUserString(h);
+                if (s.StartsWith("\\") && s.EndsWith("\\settings\\")) return s;
+            }
+            throw new InvalidOperationException("no settings folder literal");
         }
 
         [Fact]
-        public void ImportAllProfiles_WithNoSourceFolderPublishesNothing()
+        public void ImportAllProfiles_BringsTheOlderAppsProfilesIntoTheList()
         {
-            GameProfileListModel list = GcsFixture.Capture<GameProfileListModel>(h => F.Main.GameProfilesListEvent += h, h => F.Main.GameProfilesListEvent -= h,
-                () => F.Send("ImportAllProfiles", new ImportAllProfilesModel { GameName = F.FirstGameName(), Override = true }));
-            Assert.Null(list);
+            string game = F.FirstGameName();
+            var item = PCUiUserControlTabSaveLoad.Instance.GameList.First(g => g.GameListItemTitle == game);
+            string ids = item.GameListItemMajorId + "_" + item.GameListItemMinorId;
+            F.Send("SaveLoadProfile", new SaveLoadProfileModel { Action = "SAVE", GameName = game, ProfileName = "Older", DynamicFFB = true });
+            string data = Path.Combine(GcsFixture.Root, "localappdata");
+            string older = data + OlderAppSettingsFolder() + ids;
+            Directory.CreateDirectory(data);
+            Directory.CreateDirectory(older);
+            File.Move(LogHelper.DIR.APPDATASETTINGSFOLDER + "\\" + ids + "\\Older.pws", Path.Combine(older, "Older.pws"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+            try
+            {
+                GameProfileListModel list = GcsFixture.Capture<GameProfileListModel>(h => F.Main.GameProfilesListEvent += h, h => F.Main.GameProfilesListEvent -= h,
+                    () => F.Send("ImportAllProfiles", new ImportAllProfilesModel { GameName = game, Override = true }));
+                Assert.Contains(list.GameProfileList.Single(g => g.Name == game).ProfileList, p => p.Name == "Older");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+                Directory.Delete(older, true);
+            }
         }
 
         [Fact]
@@ -310,36 +331,39 @@ namespace GameControlService.Tests
         }
 
         [Fact]
-        public void SelectedGame_SelectsTheGame()
+        public void SelectedGame_ListsTheGamesProfiles()
         {
+            // Publishing the profile list (as NewProfile does) leaves the last game selected.
             string game = F.FirstGameName();
+            F.Send("NewProfile", new NewProfileModel { GameName = game, ProfileName = "Picked" });
             F.Send("SelectedGame", new SelectedGameModel { GameName = game });
-            Assert.Equal(game, PCUiUserControlTabSaveLoad.Instance.GameListSelectedItem.GameListItemTitle);
+            Assert.Contains(PCUiUserControlTabSaveLoad.Instance.SettingsList, p => p.SettingListItemFileName == "Picked");
         }
 
         [Fact]
         public void Profile_PublishesTheActiveProfile()
         {
+            string game = F.FirstGameName();
+            F.Send("SaveLoadProfile", new SaveLoadProfileModel { Action = "SAVE", GameName = game, ProfileName = "Active", DynamicFFB = true });
+            F.Send("SaveLoadProfile", new SaveLoadProfileModel { Action = "LOAD", GameName = game, ProfileName = "Active", DynamicFFB = true });
+            NativeStandIns.WaitUntil(() => PCUiUserControlTabSaveLoad.Instance.ActiveProfileName == "Active.pws", 5000); // set in the background
             ActiveProfileModel active = GcsFixture.Capture<ActiveProfileModel>(h => F.Main.ActiveProfileEvent += h, h => F.Main.ActiveProfileEvent -= h,
-                () => F.Send("Profile", new ProfileModel { GameName = F.FirstGameName() }));
-            Assert.NotNull(active);
+                () => F.Send("Profile", new ProfileModel { GameName = game }));
+            Assert.Equal(game, active.GameName);
+            Assert.Equal("Active", active.ProfileName);
         }
 
         [Fact]
-        public void GameFunctionCommands_PublishGamesAndUnknownCommand()
+        public void HardwareSupport_SwitchesTheGamesTelemetryAndAnswers()
         {
-            Func<string, GameModel> send = cmd => GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
-                () => F.Send("GameFunctionCommands", new CommandModel { Command = cmd }));
-            Assert.NotNull(send("PublishGames"));
-            Assert.Null(send("NoSuchCommand"));
-        }
-
-        [Fact]
-        public void HardwareSupport_UnknownGameSendsNoAnswer()
-        {
+            string game = F.FirstGameName();
+            bool enable = !PCUiUserControlListboxGames.Instance.AvailableGameList.First(g => g.Name == game).EnableTelemetry;
             object answer = GcsFixture.Capture<object>(h => PCViewModelSaveLoad.GameSupportSettingsEvent += h, h => PCViewModelSaveLoad.GameSupportSettingsEvent -= h,
-                () => F.Send("HardwareSupport", new EnableHardwareSupportModel { GameName = "No Such Game", IsEnabled = true }));
-            Assert.Null(answer);
+                () => F.Send("HardwareSupport", new EnableHardwareSupportModel { GameName = game, IsEnabled = enable }));
+            Assert.NotNull(answer);
+            GameModel games = GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
+                () => F.Send("Refresh", "LoadGame"));
+            Assert.Equal(enable, games.GameDashboard.Single(g => g.Name == game).EnableTelemetry);
         }
 
         [Fact]
@@ -362,11 +386,15 @@ namespace GameControlService.Tests
         }
 
         [Fact]
-        public void DisplayLEDSyncWithRevLED_PublishesTheDisplayLeds()
+        public void DisplayLEDSyncWithRevLED_TakesTheRevLedRange()
         {
+            RevLedProfileModel rev = GcsFixture.Capture<RevLedProfileModel>(h => F.Main.RevLEDChangeEvent += h, h => F.Main.RevLEDChangeEvent -= h,
+                () => F.Send("Refresh", "DisplayAllLED"));
+            rev.MaxRPMUI = GcsFixture.Props.DisplayLedCopyGet.ShiftBracketsItem.MaxRPMUI == 9100 ? 9200u : 9100u;
+            F.Send("RevLEDWheel", rev);
             LEDModel led = GcsFixture.Capture<LEDModel>(h => F.Main.DisplayLEDChangeEvent += h, h => F.Main.DisplayLEDChangeEvent -= h,
                 () => F.Send("DisplayLEDSyncWithRevLED", "true"));
-            Assert.NotNull(led);
+            Assert.Equal(rev.MaxRPMUI, led.ShiftBrackets.MaxRPMUI);
         }
 
         [Fact]

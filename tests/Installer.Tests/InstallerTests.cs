@@ -88,9 +88,17 @@ public class DecisionTests
     [Fact]
     public void ParameterIsFoundAsLowerCaseSubstringOfAnArgument()
     {
-        var last = Environment.GetCommandLineArgs().Last().ToLower();
-        Assert.True(Win32Tools.IsParameterSet(last.Substring(1)));
-        Assert.False(Win32Tools.IsParameterSet("/uninstall"));
+        // The installer's command line, put where the runtime keeps the process's arguments.
+        var args = typeof(Environment).GetField("s_commandLineArgs", BindingFlags.Static | BindingFlags.NonPublic);
+        var runner = args.GetValue(null);
+        args.SetValue(null, new[] { "/opt/JalnerioAppInstaller.exe", "/UNINSTALL", "/automatic" });
+        try
+        {
+            Assert.True(Win32Tools.IsParameterSet("/uninstall"));
+            Assert.True(Win32Tools.IsParameterSet("/auto"));
+            Assert.False(Win32Tools.IsParameterSet("/silent"));
+        }
+        finally { args.SetValue(null, runner); }
     }
 }
 
