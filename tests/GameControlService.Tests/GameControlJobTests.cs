@@ -333,9 +333,11 @@ namespace GameControlService.Tests
         [Fact]
         public void SelectedGame_ListsTheGamesProfiles()
         {
-            // Publishing the profile list (as NewProfile does) leaves the last game selected.
             string game = F.FirstGameName();
+            string other = PCUiUserControlTabSaveLoad.Instance.GameList.First(g => !g.IsSeparator && !string.IsNullOrEmpty(g.GameListItemTitle) && g.GameListItemTitle != game).GameListItemTitle;
             F.Send("NewProfile", new NewProfileModel { GameName = game, ProfileName = "Picked" });
+            F.Send("SelectedGame", new SelectedGameModel { GameName = other });
+            Assert.DoesNotContain(PCUiUserControlTabSaveLoad.Instance.SettingsList, p => p.SettingListItemFileName == "Picked");
             F.Send("SelectedGame", new SelectedGameModel { GameName = game });
             Assert.Contains(PCUiUserControlTabSaveLoad.Instance.SettingsList, p => p.SettingListItemFileName == "Picked");
         }
