@@ -3,10 +3,15 @@
 // pedals through the base, USB pedals, a USB shifter and a USB handbrake. A device is opened from its
 // HID path (the product id in "pid_XXXX" chooses which one); the HID layer decides what is plugged in.
 // Setting setters store their value and the getters return what was stored; LED, rumble, text, effect
-// and HID command setters check their arguments only, as nothing reads those back. Structs passed as
+// and HID command setters check their arguments only, as nothing reads those back (they are recorded, below). Structs passed as
 // pointers are marshalled into the caller's memory; the settings-changed event handle and the
 // tuning-menu and pedal calibration callbacks are signalled when a stored value changes (the event also
 // on each calibration, LED colour save and pedal curve set). Only the members the code calls.
+// What the program sends to the device (LED, display text, rumble, effect, HID command and mode calls) is
+// written, one line per change, to the file named by JALNERIO_SDK_RECORD (nothing is written when it is unset):
+//   <device name> <interface> <what>=<value>, e.g. "Simulated wheel base LED_REVS_WHEEL_STEERING_WHEEL 3=on",
+//   "... 3.color=rgb(0,100,0)", "... LED_DISPLAY_SEVEN_SEGMENT text="123"", "... WHEEL hid=01 03 08 40 00 00 00 00",
+//   "... FULL_FORCE samples=800@8000", "... WHEEL mode=2".
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +40,7 @@ namespace JalnerioSdkDll
             public SimDevice Device;
             public uint Type;
             public CallbackTmDataChanged TmCallback;
+            public readonly Dictionary<string, string> Recorded = new Dictionary<string, string>();
             // force feedback / FullForce
             public uint NextEffectHandle = 1;
             public long SamplesQueued;
@@ -276,6 +282,22 @@ namespace JalnerioSdkDll
             return FS_ERROR.SUCCESS;
         }
 
+        /// <summary>Writes "what=value" of a known interface to the JALNERIO_SDK_RECORD file when it changed; returns result.</summary>
+        private static int Record(IntPtr p, string what, string value, int result)
+        {
+            string path = Environment.GetEnvironmentVariable("JALNERIO_SDK_RECORD");
+            SimInterface i = Itf(p);
+            if (result != FS_ERROR.SUCCESS || string.IsNullOrEmpty(path) || i == null) return result;
+            lock (_lock)
+            {
+                if (i.Recorded.TryGetValue(what, out string last) && last == value) return result;
+                i.Recorded[what] = value;
+                string type = typeof(FS_INTERFACETYPE).GetFields().FirstOrDefault(f => (uint)f.GetRawConstantValue() == i.Type)?.Name;
+                System.IO.File.AppendAllText(path, $"{i.Device.Name} {type} {what}={value}\n");
+            }
+            return result;
+        }
+
         private static long Load(SimInterface i, string key, long fallback)
         {
             lock (_lock)
@@ -425,15 +447,15 @@ namespace JalnerioSdkDll
             return FS_ERROR.SUCCESS;
         }
 
-        public static int FSItemSetOff(IntPtr pInterface, int index) => ValidItem(pInterface, index);
+        public static int FSItemSetOff(IntPtr pInterface, int index) => Record(pInterface, index.ToString(), "off", ValidItem(pInterface, index));
 
-        public static int FSItemSetOn(IntPtr pInterface, int index) => ValidItem(pInterface, index);
+        public static int FSItemSetOn(IntPtr pInterface, int index) => Record(pInterface, index.ToString(), "on", ValidItem(pInterface, index));
 
         public static int FSItemSubmitToDevice(IntPtr pInterface) => Valid(pInterface);
 
         public static int FSLedButtonsIsRevLedModeEnabled(IntPtr pInterface) => (int)Load(pInterface, "revLedMode");
 
-        public static int FSLedButtonsRevLedModeEnable(IntPtr pInterface, bool enable) => Store(pInterface, "revLedMode", enable ? 1 : 0);
+        public static int FSLedButtonsRevLedModeEnable(IntPtr pInterface, bool enable) => Record(pInterface, "revLedMode", enable ? "1" : "0", Store(pInterface, "revLedMode", enable ? 1 : 0));
 
         public static int FSLedColorsDefaultSet(IntPtr pInterface, bool a, bool b) => Valid(pInterface);
 
@@ -441,21 +463,22 @@ namespace JalnerioSdkDll
 
         public static int FSLedDigitCountGet(IntPtr pInterface, ref int count) => FSItemCountGet(pInterface, ref count);
 
-        public static int FSLedDigitSetOff(IntPtr pInterface, int index) => ValidItem(pInterface, index);
+        public static int FSLedDigitSetOff(IntPtr pInterface, int index) => Record(pInterface, "digit" + index, "off", ValidItem(pInterface, index));
 
-        public static int FSLedDigitSetOn2(IntPtr pInterface, int digit, bool s0, bool s1, bool s2, bool s3, bool s4, bool s5, bool s6, bool s7) => ValidItem(pInterface, digit);
+        public static int FSLedDigitSetOn2(IntPtr pInterface, int digit, bool s0, bool s1, bool s2, bool s3, bool s4, bool s5, bool s6, bool s7) =>
+            Record(pInterface, "digit" + digit, string.Concat(new[] { s0, s1, s2, s3, s4, s5, s6, s7 }.Select(b => b ? '1' : '0')), ValidItem(pInterface, digit));
 
-        public static int FSLedSetChar1(IntPtr pInterface, string text) => Valid(pInterface);
+        public static int FSLedSetChar1(IntPtr pInterface, string text) => Record(pInterface, "text", "\"" + text + "\"", Valid(pInterface));
 
-        public static int FSLedItemColorSet1(IntPtr pInterface, int index, int r, int g, int b) => ValidItem(pInterface, index);
+        public static int FSLedItemColorSet1(IntPtr pInterface, int index, int r, int g, int b) => Record(pInterface, index + ".color", $"rgb({r},{g},{b})", ValidItem(pInterface, index));
 
-        public static int FSLedItemColorSet2(IntPtr pInterface, int index, int color, int brightness) => ValidItem(pInterface, index);
+        public static int FSLedItemColorSet2(IntPtr pInterface, int index, int color, int brightness) => Record(pInterface, index + ".color", $"c{color}@{brightness}", ValidItem(pInterface, index));
 
         public static int FSLedRevsMirrorEnable(IntPtr pInterface, bool enable) => Store(pInterface, "revsMirror", enable ? 1 : 0);
 
         public static int FSLedRimWhiteLEDSet(IntPtr pInterface, bool on) => Store(pInterface, "rimWhiteLed", on ? 1 : 0);
 
-        public static int FSRumbleSetOn(IntPtr pInterface, int motor, int intensity) => ValidItem(pInterface, motor);
+        public static int FSRumbleSetOn(IntPtr pInterface, int motor, int intensity) => Record(pInterface, "motor" + motor, intensity.ToString(), ValidItem(pInterface, motor));
 
         // ------------------------------------------------------------------ force feedback / FullForce
 
@@ -470,10 +493,10 @@ namespace JalnerioSdkDll
                     effectHandle = i.NextEffectHandle++;
                 }
             }
-            return FS_ERROR.SUCCESS;
+            return Record(pFfb, "effect" + effectHandle, $"download id={effectId} flags=0x{flags:x}", FS_ERROR.SUCCESS);
         }
 
-        public static int FSFfbStartEffect(IntPtr pFfb, uint effectHandle, int a, int b) => Valid(pFfb);
+        public static int FSFfbStartEffect(IntPtr pFfb, uint effectHandle, int a, int b) => Record(pFfb, "effect" + effectHandle, $"start {a} {b}", Valid(pFfb));
 
         public static int FSFfSetSampleBufferSize(IntPtr pFullForce, int size) => size <= 0 ? FS_ERROR.INVALID_PARAMETER : Valid(pFullForce);
 
@@ -495,7 +518,7 @@ namespace JalnerioSdkDll
                 i.PlayStart = DateTime.UtcNow;
                 i.SamplesQueued = left + count;
             }
-            return FS_ERROR.SUCCESS;
+            return Record(pFullForce, "samples", $"{count}@{rate}", FS_ERROR.SUCCESS);
         }
 
         public static int FSFfGetBufferedSampleCount(IntPtr pFullForce)
@@ -514,7 +537,7 @@ namespace JalnerioSdkDll
                 i.SamplesQueued = 0;
                 i.SampleRate = 0;
             }
-            return FS_ERROR.SUCCESS;
+            return Record(pFullForce, "samples", "stop", FS_ERROR.SUCCESS);
         }
 
         // ------------------------------------------------------------------ tuning menu
@@ -714,7 +737,8 @@ namespace JalnerioSdkDll
         /// <summary>The simulated wheel has no extended hardware flags.</summary>
         public static int FSWheelHardwareExtFlagsGet(IntPtr pWheel) => 0;
 
-        public static int FSWheelHidCommandSend(IntPtr pWheel, IntPtr pCommand) => pCommand == IntPtr.Zero ? FS_ERROR.INVALID_PARAMETER : Valid(pWheel);
+        public static int FSWheelHidCommandSend(IntPtr pWheel, IntPtr pCommand) => pCommand == IntPtr.Zero ? FS_ERROR.INVALID_PARAMETER :
+            Record(pWheel, "hid", string.Join(" ", Enumerable.Range(0, 8).Select(k => Marshal.ReadByte(pCommand, k).ToString("X2"))), Valid(pWheel));
 
         public static int FSWheelIsSettingEnabled(IntPtr pWheel, int setting, ref int state) => Load(pWheel, "setting" + setting, ref state, v => (int)v);
 
@@ -726,7 +750,7 @@ namespace JalnerioSdkDll
             return FS_ERROR.SUCCESS;
         }
 
-        public static int FSWheelModeSet(IntPtr pWheel, int mode) => Store(pWheel, "mode", mode);
+        public static int FSWheelModeSet(IntPtr pWheel, int mode) => Record(pWheel, "mode", mode.ToString(), Store(pWheel, "mode", mode));
         public static int FSWheelMotorSensorCalibrate(IntPtr pWheel) => Store(pWheel, "motorCalibrated", 1);
         public static int FSWheelMotorSensorCalibrationErase(IntPtr pWheel) => Store(pWheel, "motorCalibrated", 0);
         public static int FSWheelMpsFunctionGet(IntPtr pWheel, ref int mps) => Load(pWheel, "mps", ref mps, v => (int)v);
