@@ -479,6 +479,8 @@ namespace DalviDex
                         // Wheel data is refreshed on every call, whatever page is shown;
                         // hasDeviceError is passed by ref so UpdateWheelData can change it.
                         UpdateWheelData(ref hasDeviceError, false);
+                        // The rim angle that the game layer's dynamic FFB reads (GLOBAL.CalibrationAngle).
+                        PushSteeringWheelCalibrationTOGCS();
 
                         #region Connect-page Data
                         // Pages are matched against the lowercased enum name, so CurrentPage.Home
