@@ -59,9 +59,7 @@ namespace GameControlService
                 }
 
                 // Update Hardware Settings
-                m_ThreadDeviceWheelMain.m_DeviceWheelSaveLoad.UpdateProfileBasedonCurrentSettings(System.IO.Path.Combine(LogHelper.DIR.APPDATASETTINGSFOLDER,
-                                                                                            PCUiUserControlTabSaveLoad.Instance.GameMajorId + "_" +
-                                                                                            PCUiUserControlTabSaveLoad.Instance.GameMinorId, SelectedProfileFileName),
+                m_ThreadDeviceWheelMain.m_DeviceWheelSaveLoad.UpdateProfileBasedonCurrentSettings($"{LogHelper.DIR.APPDATASETTINGSFOLDER}\\{PCUiUserControlTabSaveLoad.Instance.GameMajorId}_{PCUiUserControlTabSaveLoad.Instance.GameMinorId}\\{SelectedProfileFileName}",
                                                                                             Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMajorId),
                                                                                             Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMinorId),
                                                                                             false,
