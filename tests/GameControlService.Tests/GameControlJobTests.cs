@@ -235,21 +235,6 @@ namespace GameControlService.Tests
         }
 
         [Fact]
-        public void CustomGames_AddThenDelete()
-        {
-            Func<string, GameModel> send = json => GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
-                () => F.Send("CustomGames", json));
-            string exe = Path.Combine(GcsFixture.Root, "mytest.exe");
-            File.WriteAllText(exe, "");
-            GameModel added = send(JSONHelper.SerializeDtoToJSON(new CustomGameModel { ActionType = "Add", GameName = "My Test Game", ExeDetection = exe, ExePathDetectVia = exe }));
-            GameDashboardModel game = added.GameDashboard.Single(g => g.Name == "My Test Game");
-            Assert.True(game.IsCustomGame);
-
-            GameModel deleted = send(JSONHelper.SerializeDtoToJSON(new CustomGameModel { ActionType = "Delete", GameID = game.GameID.ToString(), GameName = "My Test Game" }));
-            Assert.DoesNotContain(deleted.GameDashboard, g => g.Name == "My Test Game");
-        }
-
-        [Fact]
         public void FavouriteChanged_MarksTheGameInBothGameListRequests()
         {
             string game = F.FirstGameName();

@@ -32,6 +32,10 @@ namespace GameControlService.Tests
             Assert.DoesNotContain(after.GameDashboard, g => g.Name == "Registry Game A");
             Assert.Contains(after.GameDashboard, g => g.Name == "Registry Game B");
             Assert.NotNull(entry("Registry Game B"));
+            Assert.True(after.GameDashboard.Single(g => g.Name == "Registry Game B").IsCustomGame);
+            // The other tests take the first game of the list, which a custom game left behind would be.
+            id = PCUiUserControlListboxGames.Instance.AvailableGameList.Single(g => g.Name == "Registry Game B").GameID;
+            Assert.DoesNotContain(send(new CustomGameModel { ActionType = "Delete", GameID = id.ToString(), GameName = "Registry Game B" }).GameDashboard, g => g.Name == "Registry Game B");
         }
 
         [Fact]
