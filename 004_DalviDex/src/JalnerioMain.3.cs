@@ -49,6 +49,7 @@ namespace DalviDex
                 {
                     PopulateUSBPedalsTuningSettingsData();
                 }
+                transferDeviceInfo.HandBrakeData.IsConnectedViaUSB = m_deviceUsbHandbrake?.Sdk != null && m_deviceUsbHandbrake.Sdk.IsHandbrakeConnectedViaUsb;
 
                 // Everything else needs a wheel base. Without one, the returned model holds only
                 // defaults plus whatever the USB pedal step filled.

@@ -734,7 +734,7 @@ namespace DalviDex
                 // entry is added and published even when no old one existed.
                 TorroroDeviceModel existingInfo = m_ConnectedDevices.FirstOrDefault(x => x.DevicePath == m_deviceUsbHandbrake.Hid.SymbolicLinkName);
 
-                TorroroDeviceModel controllerInfo = ConstructJalnerioDeviceInfo();
+                TorroroDeviceModel controllerInfo = ConstructJalnerioDeviceInfo().ForDevice(m_deviceUsbHandbrake.Hid.SymbolicLinkName);
                 if (existingInfo != null)
                 {
                     m_ConnectedDevices.Remove(existingInfo);
@@ -786,7 +786,7 @@ namespace DalviDex
             {
                 TorroroDeviceModel existingInfo = m_ConnectedDevices.FirstOrDefault(x => x.DevicePath == m_deviceUsbShifter.Hid.SymbolicLinkName);
 
-                TorroroDeviceModel controllerInfo = ConstructJalnerioDeviceInfo();
+                TorroroDeviceModel controllerInfo = ConstructJalnerioDeviceInfo().ForDevice(m_deviceUsbShifter.Hid.SymbolicLinkName);
                 if (existingInfo != null)
                 {
                     m_ConnectedDevices.Remove(existingInfo);

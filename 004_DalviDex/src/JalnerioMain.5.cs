@@ -45,7 +45,7 @@ namespace DalviDex
                 // Built after m_deviceUsbPedals has been assigned, then added and published; the
                 // old record is removed before the add, so this path leaves exactly one record for
                 // the device.
-                var jalnerioDeviceInfo = ConstructJalnerioDeviceInfo();
+                var jalnerioDeviceInfo = ConstructJalnerioDeviceInfo().ForDevice(m_deviceUsbPedals.Hid.SymbolicLinkName);
                 if (obj != null)
                     m_ConnectedDevices.Remove(obj);
                 m_ConnectedDevices.Add(jalnerioDeviceInfo);

@@ -42,6 +42,7 @@ namespace DalviDex
         private double sldBrake;
         private double sldClutch;
         private double sldHandbrake;
+        private double sldHandbrakeUsb;
         private double sldHandbrakePedalsUSB;
         private double sldCombinedPedals;
         private double sldClutchCombined;
@@ -137,14 +138,16 @@ namespace DalviDex
 
         /// <summary>
         /// The handbrake is the slider axis (255 released, 0 pulled), given as a whole percent;
-        /// null when there is no device or the axis did not change.
+        /// null when there is no device or the axis did not change. The USB handbrake keeps its
+        /// own last value apart from the wheel base's.
         /// </summary>
         private int? GetHandBrakePressureApplied(FSDevice device, ref bool updated)
         {
             if (device == null) return null;
             int raw = device.DeviceStateData.Slider;
-            if (sldHandbrake == raw) return null;
-            sldHandbrake = raw;
+            ref double last = ref (device == m_deviceUsbHandbrake ? ref sldHandbrakeUsb : ref sldHandbrake);
+            if (last == raw) return null;
+            last = raw;
             updated = true;
             return (int)Math.Round((WbSliderMax - raw) / WbSliderMax * 100);
         }
@@ -154,7 +157,8 @@ namespace DalviDex
         /// <summary>
         /// Measures the steering position: CalibrationAngle is the raw position (0..65535, centre
         /// 32767) that the game layer turns into degrees, Angle the position in degrees within the
-        /// wheel's rotation (SEN). fMeasureCompleted tells whether a wheel base was there to measure;
+        /// wheel's rotation (SEN); the measure is left in the wheel base data's CalibrationSettings,
+        /// which the calibration publishers send. fMeasureCompleted tells whether a wheel base was there to measure;
         /// alwaysExecute is kept for the callers and changes nothing.
         /// </summary>
         public MeasurementModel GetCalibrationAngle(FSDevice device, ref bool fMeasureCompleted, bool alwaysExecute)
@@ -176,6 +180,10 @@ namespace DalviDex
             measurement.CalibrationAngle = raw;
             measurement.Angle = (int)Math.Round((raw - 32767) / WbAxisMax * rotation);
             measurement.CalibrationAngleText = measurement.Angle;
+            if (jalnerioDeviceModel?.BaseWheelData != null)
+            {
+                jalnerioDeviceModel.BaseWheelData.CalibrationSettings = measurement;
+            }
             fMeasureCompleted = true;
             return measurement;
         }

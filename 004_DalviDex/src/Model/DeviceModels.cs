@@ -24,6 +24,18 @@ namespace DalviDex.Model
         public MaxTorqueModel MaxTorqueData { get; set; } = new MaxTorqueModel();
         public BaseWheelModel BaseWheelData { get; set; } = new BaseWheelModel();
         public ForceFeedbackTestModel ForceFeedbackTestData { get; set; } = new ForceFeedbackTestModel();
+
+        /// <summary>
+        /// The connected-list entry of one USB device: the snapshot's parts, with the device's own
+        /// path and its own device data (ID and name the path, as the arrival handler sets them).
+        /// </summary>
+        public TorroroDeviceModel ForDevice(string devicePath)
+        {
+            var entry = (TorroroDeviceModel)MemberwiseClone();
+            entry.DevicePath = devicePath;
+            entry.DeviceData = DeviceData?.ForDevice(devicePath);
+            return entry;
+        }
     }
 
     public class HandBrakeModel
@@ -300,6 +312,14 @@ namespace DalviDex.Model
         public string FirmwareVersionUsbPedals { get; set; }
         public string FirmwareVersionUsbShifter { get; set; }
         public string FirmwareVersionUsbHandbrake { get; set; }
+
+        internal DeviceModel ForDevice(string devicePath)
+        {
+            var data = (DeviceModel)MemberwiseClone();
+            data.DeviceID = devicePath;
+            data.DeviceName = devicePath;
+            return data;
+        }
     }
 
     /// <summary>Software update requests from the UI (SoftwareUpdateActionModel.UpdateAction).</summary>
