@@ -159,14 +159,15 @@ public partial class MainView : Window
 					// Remove any items we've marked as stale prior to changing versions
 					viewModel.RemoveStaleDependents();
 
-					// Hide the installer window while we're running
-					HideInstallerWindow();
-
 					// Start the executable and wait
 					proc.Start();
+
+					// Hide the installer window while we're running
+					HideInstallerWindow();
 					// The wait blocks this window's thread until the uninstaller exits, so the
 					// reset and restore below run only afterwards.
 					proc.WaitForExit();
+					proc.Dispose();
 
 					// reset the view.
 					viewModel.UninstallFinished();
@@ -227,14 +228,15 @@ public partial class MainView : Window
 					// Remove any items we've marked as stale prior to changing versions
 					viewModel.RemoveStaleDependents();
 
-					// Hide the installer window while we're running
-					HideInstallerWindow();
-
 					// Start the executable and wait
 					proc.Start();
+
+					// Hide the installer window while we're running
+					HideInstallerWindow();
 					// Once the external uninstaller exits, UpdateFinished is called here rather
 					// than UninstallFinished.
 					proc.WaitForExit();
+					proc.Dispose();
 
 					// reset the view.
 					viewModel.UpdateFinished();
