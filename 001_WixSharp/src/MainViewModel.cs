@@ -727,8 +727,8 @@ public class MainViewModel : INotifyPropertyChanged
     }
 
     /// <summary>
-    /// Apply starts only when planning succeeded. A failed plan returns without any UI change, so
-    /// the progress screen stays as it was.
+    /// Apply starts only when planning succeeded. A failed plan shows the failure message and
+    /// unlocks exit.
     /// </summary>
     private void OnPlanComplete(object sender, PlanCompleteEventArgs e)
     {
@@ -737,6 +737,16 @@ public class MainViewModel : INotifyPropertyChanged
         {
             // IntPtr.Zero passes no parent window handle to Apply.
             Bootstrapper.Engine.Apply(IntPtr.Zero);
+        }
+        else
+        {
+            SetupCompletionMessage = InstallerDecisions.ApplyFailureMessage(
+                IsInstallationRunning ? "Installation" : "Uninstallation", e.Status, "Kindly restart the PC and try again.");
+            IsSetupCompleted = true;
+            IsExitEnabled = true;
+            ExitOptionVisible = true;
+            IsInstallationRunning = false;
+            IsUninstallationRunning = false;
         }
 
     }
@@ -798,20 +808,19 @@ public class MainViewModel : INotifyPropertyChanged
                             // uninstall string unchanged.
                             if (display_name.StartsWith(JALNERIO_DRV_DISPLAY_NAME))
                             {
-                                installs.Add(display_name, uninstall_string);
+                                installs[display_name] = uninstall_string;
                             }
                             else if (display_name.StartsWith(JALNERIO_APP_DISPLAY_NAME) ||
                                 display_name.StartsWith(JALNERIO_APP_OLD_DISPLAY_NAME))
                             {
-                                installs.Add(display_name, uninstall_string + " /auto");
+                                installs[display_name] = uninstall_string + " /auto";
                             }
 
                         }
                         catch (Exception ex)
                         {
-                            // Any exception for one subkey, including Add on a display name
-                            // already present, shows a message box and the scan continues with the
-                            // next subkey.
+                            // Any exception for one subkey shows a message box and the scan
+                            // continues with the next subkey.
                             MessageBox.Show("Exception occured examinig the registry: " + ex.Message, "Error", MessageBoxButton.OK);
                         }
                     }
