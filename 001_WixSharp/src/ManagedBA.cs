@@ -65,5 +65,5 @@ public class ManagedBA : BootstrapperApplication
         Engine.Quit(0);
     }
 
-    private static readonly Mutex RunMutex = new Mutex(true, "03EE05F4-4D3D-4EA8-91DC-6BC592C1392C");
+    private static readonly Mutex RunMutex = new Mutex(false, "03EE05F4-4D3D-4EA8-91DC-6BC592C1392C");
 }
