@@ -40,7 +40,7 @@ namespace OneJalnerioAppInstaller
                 new ExePackage(dotNetPkg)
                 {
                     // Permanent packages stay behind when the bundle is uninstalled. Detection is
-                    // skipped when both the key exists and the version is at least v8.0.28.
+                    // skipped when both the 8.0.28 runtime entry exists and the version is at least v8.0.28.
                     InstallCommand = "/install /quiet /norestart",
                     RepairCommand = "/repair /quiet /norestart",
                     UninstallCommand = "/uninstall /quiet /norestart",
@@ -108,6 +108,7 @@ namespace OneJalnerioAppInstaller
                                     Id='SearchDotNetRuntime8X86Exists'
                                     Root='HKLM'
                                     Key='SOFTWARE\WOW6432Node\dotnet\Setup\InstalledVersions\x86\sharedfx\Microsoft.NETCore.App'
+                                    Value='8.0.28'
                                     Variable='DotNetRuntime8X86Exists'
                                     Result='exists'
                                     Win64='yes' />"));
