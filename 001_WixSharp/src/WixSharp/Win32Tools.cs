@@ -176,7 +176,7 @@ namespace WixSharp
                     if(OpenProcessToken(proc.Handle, TOKEN_ADJUST_PRIVILEGES|TOKEN_QUERY, ref hToken) != 0) 
                     {
                         tkp.PrivilegeCount = 1; 
-                        tkp.Privileges[2] = SE_PRIVILEGE_ENABLED; 
+                        tkp.Privileges[2] = bEnablePrivilege ? SE_PRIVILEGE_ENABLED : 0; 
                         tkp.Privileges[1] = tLUID.HighPart; 
                         tkp.Privileges[0] = tLUID.LowPart; 
                         // The 16-byte structure is copied into a 256-byte unmanaged buffer, and
