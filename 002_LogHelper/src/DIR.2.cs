@@ -56,7 +56,7 @@ namespace LogHelper
         /// </summary>
         public struct GAMES
         {
-            public const string ACSETTINGSFOLDER = @"Assetto Corsa Competizione\Config";
+            public const string ACSETTINGSFOLDER = @"Assetto Corsa\cfg";
             public const string ACCSETTINGSFOLDER = @"Assetto Corsa Competizione\Config";
             public const string ACESETTINGSFOLDER = @"Assetto Corsa EVO\Config";
             public const string ACRSETTINGSFOLDER = @"Assetto Corsa Rally\Config";

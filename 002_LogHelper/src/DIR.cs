@@ -73,11 +73,7 @@ namespace LogHelper
         /// </summary>
         public struct GAMES
         {
-            /// <summary>
-            /// Holds exactly the same path as ACCSETTINGSFOLDER, so both names resolve to the
-            /// Competizione config folder.
-            /// </summary>
-            public const string ACSETTINGSFOLDER = @"Assetto Corsa Competizione\Config";
+            public const string ACSETTINGSFOLDER = @"Assetto Corsa\cfg";
             public const string ACCSETTINGSFOLDER = @"Assetto Corsa Competizione\Config";  // LEGACY V1
             public const string ACESETTINGSFOLDER = @"Assetto Corsa EVO\Config";
             public const string AUTOMOBILISTAPLUGINFOLDER = "plugins"; // The Plugin SubFolder in the Automobilista installation
