@@ -94,15 +94,15 @@ namespace LogHelper
             if (allowLog)
             {
                 // This is null until LoggingService.InitializeNLog has run, and in that case the
-                // logging calls below fail.
+                // logging calls below are skipped.
                 var _logger = LoggingService.GetLogger();
 
                 // Errors are always written. Other messages are written only when LogSettings.Info
                 // is true, and it starts false, so informational text is dropped until it is set.
                 if (isError)
-                    _logger.LogError(message);
+                    _logger?.LogError(message);
                 else if (LogSettings.Info == true)
-                    _logger.LogInformation(message);
+                    _logger?.LogInformation(message);
             }
         }
 
