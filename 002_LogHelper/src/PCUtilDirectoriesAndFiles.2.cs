@@ -302,9 +302,12 @@ namespace LogHelper
         {
 
             string FileString = "";
-            // When the read fails, FileString stays empty, no line is scanned, and FoundString
-            // keeps the value it came in with.
-            ReadFileContentToString(FilePath, ref FileString);
+            // When the read fails, the method returns false and FoundString keeps the value it
+            // came in with.
+            if (!ReadFileContentToString(FilePath, ref FileString))
+            {
+                return false;
+            }
 
             StringReader reader = new StringReader(FileString);
 
@@ -335,7 +338,10 @@ namespace LogHelper
 
             string FileString = "";
             string NewFileString = "";
-            ReadFileContentToString(FilePath, ref FileString);
+            if (!ReadFileContentToString(FilePath, ref FileString))
+            {
+                return false;
+            }
 
             StringReader reader = new StringReader(FileString);
 
