@@ -370,9 +370,10 @@ namespace LogHelper
         public static bool ReadLineFromFileContent(string FilePath, string SearchString, ref string FoundString)
         {
             var sr = "";
-            // A failed read is logged inside ReadFileContentToString and leaves sr empty, so no
-            // line matches and FoundString stays as it was passed in.
-            ReadFileContentToString(FilePath, ref sr);
+            // A failed read is logged inside ReadFileContentToString and returns false, and
+            // FoundString stays as it was passed in.
+            if (!ReadFileContentToString(FilePath, ref sr))
+                return false;
             var sourceAsStringReader = new StringReader(sr);
             string line;
             while ((line = sourceAsStringReader.ReadLine()) != null)
@@ -384,8 +385,8 @@ namespace LogHelper
             }
             sourceAsStringReader.Close();
 
-            // Always returns true, whether or not a line was found, so callers must compare
-            // FoundString with its earlier value.
+            // Returns true once the file was read, whether or not a line was found, so callers must
+            // compare FoundString with its earlier value.
             return true;
         }
 
@@ -393,7 +394,8 @@ namespace LogHelper
         {
             var sr = "";
             var newlineVersion = "";
-            ReadFileContentToString(FilePath, ref sr);
+            if (!ReadFileContentToString(FilePath, ref sr))
+                return false;
             var sourceAsStringReader = new StringReader(sr);
             string line;
             while ((line = sourceAsStringReader.ReadLine()) != null)
