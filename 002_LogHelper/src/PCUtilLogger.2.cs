@@ -95,6 +95,7 @@ namespace LogHelper
         public void Uninitialize()
         {
             EFLUninit(m_Idx);
+            m_Initialized = false;
         }
 
         /// <summary>
@@ -173,7 +174,7 @@ namespace LogHelper
                     String l_FileName = null;
                     PCUtilDirectoriesAndFiles.GetFileName(l_Item, ref l_FileName);
                     PCUtilDirectoriesAndFiles.Copy(l_Item, l_DestinationFolder + "\\" + l_FileName, true);
-                    PCUtilDirectoriesAndFiles.Delete(l_DestinationFolder + "\\" + l_FileName);
+                    PCUtilDirectoriesAndFiles.Delete(DIR.LOGFOLDER + "\\" + l_FileName);
                 }
             }
 
