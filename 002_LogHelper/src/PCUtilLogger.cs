@@ -72,18 +72,16 @@ namespace LogHelper
 
         public static void LevelIncrease(UInt32 Level)
         {
-            // Adds rather than OR-ing, so Level must hold only bits that are not yet set: 0x1000 +
-            // 0x1000 gives 0x2000, which is the STEAM_GAMES bit, and DIRECTORY is lost.
-            PCUtilLogger.Instance.LogLevel = PCUtilLogger.Instance.LogLevel + Level;
+            // ORs Level into the mask, so bits that are already set stay set and no others change.
+            PCUtilLogger.Instance.LogLevel = PCUtilLogger.Instance.LogLevel | Level;
             PCUtilLogger.Instance.LevelSet();
         }
 
         public static void LevelDecrease(UInt32 Level)
         {
 
-            // Subtracts, so Level must hold only bits that are set. In the default unchecked
-            // context UInt32 arithmetic wraps, so 0 - 1 becomes 0xFFFFFFFF.
-            PCUtilLogger.Instance.LogLevel = PCUtilLogger.Instance.LogLevel - Level;
+            // Clears the bits of Level from the mask; bits of Level that are not set stay clear.
+            PCUtilLogger.Instance.LogLevel = PCUtilLogger.Instance.LogLevel & ~Level;
             PCUtilLogger.Instance.LevelSet();
         }
 
