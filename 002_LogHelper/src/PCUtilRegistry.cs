@@ -61,16 +61,14 @@ namespace LogHelper
                 RegistryKey l_SubKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Subkey);
                 // An empty name returns false instead of reading the key's default value, which
                 // GetValue("") would return.
-                if (Name == ""){ return false; }
+                if (Name == ""){ if (l_SubKey != null) { l_SubKey.Close(); } return false; }
                 if (l_SubKey == null) { return false; }
                 
                 
                 Object l_Buffer = l_SubKey.GetValue(Name);
                 if (l_Buffer == null) { l_SubKey.Close(); return false; }
                 
-                Value = Convert.ToInt32(l_Buffer);
-
-                l_SubKey.Close();
+                try { Value = Convert.ToInt32(l_Buffer); } finally { l_SubKey.Close(); }
 
                 LOGGER.Trace(LOG_LEVEL.REGISTRY, "PCUtilRegistry::GetRegistryValueCurrentUser | Subkey: " + Subkey + " Name: " + Name + " Value: " + Value);
                 return true;
@@ -89,7 +87,7 @@ namespace LogHelper
             try
             {
                 RegistryKey l_SubKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Subkey);
-                if (Name == "") { return false; }
+                if (Name == "") { if (l_SubKey != null) { l_SubKey.Close(); } return false; }
                 if (l_SubKey == null) { return false; }
 
                 Object l_Buffer = l_SubKey.GetValue(Name);
@@ -97,9 +95,7 @@ namespace LogHelper
                 
                 // A REG_SZ holding digits is parsed; text that is not a number throws
                 // FormatException and the method returns false.
-                Value = Convert.ToInt64(l_Buffer);
-
-                l_SubKey.Close();
+                try { Value = Convert.ToInt64(l_Buffer); } finally { l_SubKey.Close(); }
 
                 LOGGER.Trace(LOG_LEVEL.REGISTRY, "PCUtilRegistry::GetRegistryValueCurrentUser | Subkey: " + Subkey + " Name: " + Name + " Value: " + Value);
                 return true;
@@ -125,13 +121,18 @@ namespace LogHelper
 
                 // A value stored under another kind, such as a DWORD, fails this cast; the
                 // InvalidCastException is caught and false is returned.
-                Byte[] l_Buffer = (Byte[])l_SubKey.GetValue(Name);
-                if (l_Buffer == null) { l_SubKey.Close(); return false; }
-                // ToBoolean looks only at byte 0: any nonzero byte gives true and zero gives
-                // false. An empty binary value throws, so the method returns false.
-                Value = BitConverter.ToBoolean(l_Buffer, 0);
-
-                l_SubKey.Close();
+                try
+                {
+                    Byte[] l_Buffer = (Byte[])l_SubKey.GetValue(Name);
+                    if (l_Buffer == null) { return false; }
+                    // ToBoolean looks only at byte 0: any nonzero byte gives true and zero gives
+                    // false. An empty binary value throws, so the method returns false.
+                    Value = BitConverter.ToBoolean(l_Buffer, 0);
+                }
+                finally
+                {
+                    l_SubKey.Close();
+                }
 
                 LOGGER.Trace(LOG_LEVEL.REGISTRY, "PCUtilRegistry::GetRegistryValueCurrentUser | Subkey: " + Subkey + " Name: " + Name + " Value: " + Value);
                 return true;
@@ -157,11 +158,16 @@ namespace LogHelper
 
                 // Expects the eight-byte binary layout written by the Double setter or creator;
                 // any other kind fails the cast and returns false.
-                Byte[] l_Buffer = (Byte[])l_SubKey.GetValue(Name);
-                if (l_Buffer == null) { l_SubKey.Close(); return false; }
-                Value = BitConverter.ToDouble(l_Buffer, 0);
-
-                l_SubKey.Close();
+                try
+                {
+                    Byte[] l_Buffer = (Byte[])l_SubKey.GetValue(Name);
+                    if (l_Buffer == null) { return false; }
+                    Value = BitConverter.ToDouble(l_Buffer, 0);
+                }
+                finally
+                {
+                    l_SubKey.Close();
+                }
 
                 LOGGER.Trace(LOG_LEVEL.REGISTRY, "PCUtilRegistry::GetRegistryValueCurrentUser | Subkey: " + Subkey + " Name: " + Name + " Value: " + Value);
 
@@ -214,7 +220,10 @@ namespace LogHelper
                 l_SubKey.SetValue(Name, Value, RegistryValueKind.DWord);
                 l_SubKey.Close();
             }
-            catch (Exception) { }
+            catch (Exception Exception)
+            {
+                LOGGER.Trace(LOG_LEVEL.ERROR | LOG_LEVEL.REGISTRY, "PCUtilRegistry::SetRegistryValueCurrentUser [int] | Subkey: " + Subkey + " Name: " + Name + " | " + Exception.Message.ToString());
+            }
         }
 
         public static void SetRegistryValueCurrentUser(String Subkey, String Name, Int64 Value)

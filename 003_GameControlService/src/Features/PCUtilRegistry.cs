@@ -71,7 +71,7 @@ namespace GameControlService.Features
                     return false;
                 }
 
-                var regKey = Registry.CurrentUser.OpenSubKey(Subkey);
+                using var regKey = Registry.CurrentUser.OpenSubKey(Subkey);
 
                 if (Name == "")
                 {
@@ -116,7 +116,7 @@ namespace GameControlService.Features
                     return false;
                 }
 
-                var regKey = Registry.CurrentUser.OpenSubKey(Subkey);
+                using var regKey = Registry.CurrentUser.OpenSubKey(Subkey);
 
                 if (Name == "")
                 {
@@ -167,7 +167,7 @@ namespace GameControlService.Features
                     return false;
                 }
 
-                var regKey = Registry.CurrentUser.OpenSubKey(Subkey);
+                using var regKey = Registry.CurrentUser.OpenSubKey(Subkey);
 
                 if (regKey == null)
                 {
@@ -212,7 +212,7 @@ namespace GameControlService.Features
                     return false;
                 }
 
-                var regKey = Registry.CurrentUser.OpenSubKey(Subkey);
+                using var regKey = Registry.CurrentUser.OpenSubKey(Subkey);
 
                 if (regKey == null)
                 {
