@@ -252,10 +252,10 @@ namespace GameControlService.Features
 
                     _Adapter.SetThreeDigitLed("" + _CurrentCommando.Digits[0] + _CurrentCommando.Digits[1] + _CurrentCommando.Digits[2]);
                 }
-                else if (ConstCmd != null)
+                else if ((ConstCmd != null) && (_CurrentCommando.Prio == LED_PRIORITY_LEVEL.PRIO_OFF))
                 {
                     // The constant is written only when no pending command outranks the current
-                    // one; the current command is not rewritten on these passes.
+                    // one and the current one is empty; a live current command is not rewritten.
                     _Adapter.SetThreeDigitLed("" + ConstCmd.Digits[0] + ConstCmd.Digits[1] + ConstCmd.Digits[2]);
                 }
                 else if (_CurrentCommando.Prio == LED_PRIORITY_LEVEL.PRIO_OFF)
