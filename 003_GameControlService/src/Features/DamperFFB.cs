@@ -163,6 +163,8 @@ namespace GameControlService.Features
 			int lRetVal = GameControlDll.EffectForceFeedbackStop(_FFBInterface, _pEffectHandle);
 			if (ERROR.SUCCESS != lRetVal)
 				return false;
+			_IsStarted = false;
+			_CurrentDampeningEffect = -1;
 			return true;
 		}
 
@@ -185,6 +187,7 @@ namespace GameControlService.Features
 			catch(Exception e)
 			{
 				LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "ZalmevanForceFeedback::PrivateEffectDownload failed!" + e.Message.ToString());
+				return Marshal.GetHRForException(e);
 			}
 			return ERROR.SUCCESS;
 		}
