@@ -29,7 +29,7 @@ namespace GameControlService.Features
                 Idx++;
             }
             Success &= GameControlDll.RevLedSubmitToDevice(_VibrationInterface);
-            return true;
+            return Success;
         }
 
         public bool SetOff(int index)
