@@ -240,7 +240,6 @@ namespace GameControlService.Features
                     }
                     // Listeners run after the lock is released, so a slow handler does not hold up
                     // adapter swaps on other threads.
-                    UpdateDeviceSettingsChanged?.Invoke();
                     //trigger the delegate which forwards the message
                     if ((UpdateUiTuningMenu != null))
                     {
