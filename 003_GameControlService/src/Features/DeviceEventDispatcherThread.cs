@@ -278,7 +278,6 @@ namespace GameControlService.Features
                    
                 	// Handlers run outside the lock, so a slow UI handler does not hold up adapter
                 	// changes or callbacks that need _DeviceLocker.
-                	UpdateDeviceSettingsChanged?.Invoke();
                     
                     if (UpdateUiTuningMenu != null)
                     {
