@@ -140,7 +140,7 @@ namespace GameControlService.Features
                 Re &= ItemSetOff(i);
             }
             Re &= SubmitToDevice();
-            return true;
+            return Re;
         }
         private bool ItemSetOff(int ItemIndex)
         {
