@@ -228,6 +228,8 @@ namespace GameControlService.Features
                         _BCWorkerCollection.Work(relativeSeconds, elapsedSeconds);
                     }
                 }
+
+                _LastTickTime = now;
             }
             while (true);
 
