@@ -194,7 +194,7 @@ namespace GameControlService.Features
                 _DisplayLed.DisplayLedProfile = _Profile.DisplayLedCopyGet;
             }
 
-            if (_Profile.HasVibration)
+            if (_Profile.HasDisplayLed)
             {
                 _DisplayLed.DisplayLedProfile = _Profile.DisplayLedCopyGet;
             }
