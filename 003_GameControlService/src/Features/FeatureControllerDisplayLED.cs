@@ -619,7 +619,7 @@ namespace GameControlService.Features
                     MinRPMUI = this.MinRPMUI,
                     MaxRPMUI = this.MaxRPMUI,
                     GearsForward = BCUtility.DeepCopy(this.GearsForward),
-                    GearDefault = this.GearDefault,
+                    GearDefault = BCUtility.DeepCopy(this.GearDefault),
                     GearsBackward = BCUtility.DeepCopy(this.GearsBackward),
                     IsPerGearMode = this.IsPerGearMode,
                     IsRawEnabled = this.IsRawEnabled,
@@ -638,11 +638,11 @@ namespace GameControlService.Features
                 if (GearsForward.Count > MaxForwardGears)
                 {
                     bResult = true;
-                    GearsForward.RemoveAt(GearsForward.Count - MaxForwardGears);
+                    GearsForward.RemoveAt(GearsForward.Count - 1);
                 }
                 if (GearsBackward.Count > MaxBackwardGears)
                 {
-                    GearsBackward.RemoveAt(GearsBackward.Count - MaxBackwardGears);
+                    GearsBackward.RemoveAt(GearsBackward.Count - 1);
                     bResult = true;
                 }
 
