@@ -266,8 +266,8 @@ namespace GameControlService.Features
         /// <summary>
         /// Value-change pages go to the base unit only when no analysis page is chosen
         /// (PageAnalysisIDX below 1). The limit page is checked on its own and is skipped when it
-        /// equals the value-change page. Example: with an analysis page set, ret 3 and retThreshold
-        /// 3 send nothing, while ret 3 and retThreshold 5 send page 5.
+        /// equals a value-change page that was sent. Example: with an analysis page set, ret 3 and
+        /// retThreshold 3 send page 3, while ret 3 and retThreshold 5 send page 5.
         /// </summary>
         public void TickBaseItm(Double deltaTime, Double AbsTime)
         {
@@ -277,7 +277,7 @@ namespace GameControlService.Features
                 _ITMWorker.SetPage(1, ret, 1, true);
             }
             Int32 retThreshold = DetectPageChangeThreshold(_ITMProfile.BaseProfile, _TelemetryData);
-            if (0 < retThreshold && retThreshold != ret)
+            if (0 < retThreshold && (retThreshold != ret || 0 < _ITMProfile.BaseProfile.PageAnalysisIDX))
             {
                 _ITMWorker.SetPage(1, retThreshold, 1, true);
             }
