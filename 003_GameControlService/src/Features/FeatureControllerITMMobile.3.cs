@@ -245,6 +245,10 @@ namespace GameControlService.Features
                 ITMMobileModel.TimeCarAhead = GetFloatValue(gtData.TimeCarAhead);
                 ITMMobileModel.TimeCarBehind = GetFloatValue(gtData.TimeCarBehind);
             }
+            else
+            {
+                ITMMobileModel = new ITMMobileModel();
+            }
 
             if (IsInGame == true)
             {
@@ -361,6 +365,10 @@ namespace GameControlService.Features
                 TelemetryDataModel.Delta = GetFloatValue(gtData.DeltaLapTime);
                 TelemetryDataModel.TimeCarAhead = GetFloatValue(gtData.TimeCarAhead);
                 TelemetryDataModel.TimeCarBehind = GetFloatValue(gtData.TimeCarBehind);
+            }
+            else
+            {
+                TelemetryDataModel = new TelemetryData();
             }
 
             return (ITMMobileModel, TelemetryDataModel);
