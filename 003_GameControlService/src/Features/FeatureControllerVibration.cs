@@ -88,7 +88,7 @@ namespace GameControlService.Features
                 GTDataInfo CurrentTelemetry = _TelemetryData;
 
                 // check conditions
-                if (!(_IsGameRunning && _IsTelemetryRunning && (_TelemetryData != null)))
+                if (!(_IsGameRunning && _IsTelemetryRunning && (CurrentTelemetry != null)))
                 {
                     // Without a game, running telemetry or a telemetry object, nothing is sent; a
                     // command already on a worker simply runs out its duration.
@@ -334,7 +334,7 @@ namespace GameControlService.Features
         private int ThrottleStrengthOverSteer(VibrationThrottleProfile Profile, GTDataInfo gTData)
         {
 
-            if ((!gTData.HasWheelSlipAngleRearLeft) || (!gTData.HasWheelSlipAngleFrontRight) || (!Profile.OverSteerEnabled) )
+            if ((!gTData.HasWheelSlipAngleRearLeft) || (!gTData.HasWheelSlipAngleRearRight) || (!Profile.OverSteerEnabled) )
                 return 0;
 
             double FLF = 0;
@@ -763,7 +763,7 @@ namespace GameControlService.Features
         private int WheelStrengthOverSteer(VibrationSWProfile Profile, GTDataInfo gTData)
         {
 
-            if ((!gTData.HasWheelSlipAngleRearLeft) || (!gTData.HasWheelSlipAngleFrontRight) || (!Profile.OverSteerWheelEnabled))
+            if ((!gTData.HasWheelSlipAngleRearLeft) || (!gTData.HasWheelSlipAngleRearRight) || (!Profile.OverSteerWheelEnabled))
                 return 0;
 
             double FLF = 0;
