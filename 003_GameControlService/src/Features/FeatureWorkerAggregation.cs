@@ -109,6 +109,7 @@ namespace GameControlService.Features
             _VibrationWorkerPedal.Stop();
             _VibrationWorkerWheel.Stop();
             _FFBWorker.Stop();
+            _ButtonLedWorker.Stop();
         }
 
         /// <summary>

@@ -100,6 +100,15 @@ namespace GameControlService.Features.Feature_ButtonLed
       }
     }
 
+    public void Stop()
+    {
+      lock (this._DeviceLocker)
+      {
+        if (this._Adapter.IsAvailable())
+          this._Adapter.SetOff();
+      }
+    }
+
     public void Work(double Time, double DeltaTime)
     {
       lock (this._DeviceLocker)
