@@ -267,7 +267,7 @@ namespace GameControlService.Features
             {
                 // Replacement happens under the lock, and the flag makes the next tick restart the
                 // subscription from attempt 1.
-                _Adapter = ItmAdapter;
+                _Adapter = ItmAdapter ?? new NoITMDeviceAdapter();
     
                 // A new device starts its own subscription.
                 _DeviceChanged = true;
