@@ -1236,9 +1236,12 @@ namespace GameControlService.Features
             _DisplayTestEnabledItm = false;
             // Turns ITM on for the test only when it is off and a present display needs it; the
             // adapter's result records whether that happened.
-            if (!_ItmState.IsEnabled() && PrivateDisplayTestNeedsItmOn())
+            lock (_DeviceLocker)
             {
-                _DisplayTestEnabledItm = _Adapter.Enable(true);
+                if (!_ItmState.IsEnabled() && PrivateDisplayTestNeedsItmOn())
+                {
+                    _DisplayTestEnabledItm = _Adapter.Enable(true);
+                }
             }
 
             // Parking runs outside _DisplayTestLocker and sleeps 400 ms, so the caller blocks for
@@ -1276,19 +1279,22 @@ namespace GameControlService.Features
         /// </summary>
         private void PrivateDisplayTestPark ()
         {
-            PrivateDisplayTestParkOne(1, 1, ItmDisplay.Base, 6, _Adapter.HasBaseITM());
-            PrivateDisplayTestParkOne(4, 4, ItmDisplay.Bentley, 5, _Adapter.HasBentleyITM());
-            if (_Adapter.HasGtswxITM())
+            lock (_DeviceLocker)
             {
-                PrivateDisplayTestParkOne(3, 5, ItmDisplay.Gtswx, 6, true);
-            }
-            else if (_Adapter.HasFormV3ITM())
-            {
-                PrivateDisplayTestParkOne(3, 6, ItmDisplay.FormV3, 6, true);
-            }
-            else if (_Adapter.HasBMEITM())
-            {
-                PrivateDisplayTestParkOne(3, 3, ItmDisplay.Bme, 6, true);
+                PrivateDisplayTestParkOne(1, 1, ItmDisplay.Base, 6, _Adapter.HasBaseITM());
+                PrivateDisplayTestParkOne(4, 4, ItmDisplay.Bentley, 5, _Adapter.HasBentleyITM());
+                if (_Adapter.HasGtswxITM())
+                {
+                    PrivateDisplayTestParkOne(3, 5, ItmDisplay.Gtswx, 6, true);
+                }
+                else if (_Adapter.HasFormV3ITM())
+                {
+                    PrivateDisplayTestParkOne(3, 6, ItmDisplay.FormV3, 6, true);
+                }
+                else if (_Adapter.HasBMEITM())
+                {
+                    PrivateDisplayTestParkOne(3, 3, ItmDisplay.Bme, 6, true);
+                }
             }
             // The Legacy sets get one interval to reach the devices.
             Thread.Sleep(DisplayTestParkSettleMs);
@@ -1341,34 +1347,37 @@ namespace GameControlService.Features
                 }
             }
 
-            // With ITM off the displays stay parked. ITM is only turned off again if the hold
-            // turned it on.
-            if (!_ItmState.IsEnabled())
+            lock (_DeviceLocker)
             {
-                if (_DisplayTestEnabledItm)
+                // With ITM off the displays stay parked. ITM is only turned off again if the hold
+                // turned it on.
+                if (!_ItmState.IsEnabled())
                 {
-                    _Adapter.Enable(false);
-                    _DisplayTestEnabledItm = false;
+                    if (_DisplayTestEnabledItm)
+                    {
+                        _Adapter.Enable(false);
+                        _DisplayTestEnabledItm = false;
+                    }
+                    LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ITM, "ITM display test: ITM is off, leaving the displays on Legacy");
+                    return;
                 }
-                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ITM, "ITM display test: ITM is off, leaving the displays on Legacy");
-                return;
-            }
-            LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ITM, "ITM display test: restoring the pages");
-            // Restores the same display set that was parked, in the same order, with the same
-            // wheel priority.
-            PrivateDisplayTestRestoreOne(1, 1, ItmDisplay.Base, _Adapter.HasBaseITM());
-            PrivateDisplayTestRestoreOne(4, 4, ItmDisplay.Bentley, _Adapter.HasBentleyITM());
-            if (_Adapter.HasGtswxITM())
-            {
-                PrivateDisplayTestRestoreOne(3, 5, ItmDisplay.Gtswx, true);
-            }
-            else if (_Adapter.HasFormV3ITM())
-            {
-                PrivateDisplayTestRestoreOne(3, 6, ItmDisplay.FormV3, true);
-            }
-            else if (_Adapter.HasBMEITM())
-            {
-                PrivateDisplayTestRestoreOne(3, 3, ItmDisplay.Bme, true);
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ITM, "ITM display test: restoring the pages");
+                // Restores the same display set that was parked, in the same order, with the same
+                // wheel priority.
+                PrivateDisplayTestRestoreOne(1, 1, ItmDisplay.Base, _Adapter.HasBaseITM());
+                PrivateDisplayTestRestoreOne(4, 4, ItmDisplay.Bentley, _Adapter.HasBentleyITM());
+                if (_Adapter.HasGtswxITM())
+                {
+                    PrivateDisplayTestRestoreOne(3, 5, ItmDisplay.Gtswx, true);
+                }
+                else if (_Adapter.HasFormV3ITM())
+                {
+                    PrivateDisplayTestRestoreOne(3, 6, ItmDisplay.FormV3, true);
+                }
+                else if (_Adapter.HasBMEITM())
+                {
+                    PrivateDisplayTestRestoreOne(3, 3, ItmDisplay.Bme, true);
+                }
             }
         }
 
