@@ -221,10 +221,12 @@ namespace GameControlService.Features.Feature_ButtonLed
             if (PCUiUserControlTabLed.Instance.DeviceWheelRimHasPBMR)
             {
                 Green = Color2Percentage(Color.Green, 3.33f);
+                LedIndex = ReIndexPbmr(LedIndex);
             }
             if (PCUiUserControlTabLed.Instance.DeviceWheelRimIsGTSWX)
             {
                 Green = Color2Percentage(Color.Green, 3.33f);
+                LedIndex = ReIndexGtswx(LedIndex);
             }
 
             // The core path folds brightness into each channel with integer division: red 100 at
@@ -333,7 +335,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                 // A copy for each pass that both lambdas capture.
                 int Index = i;
                 // Together with the check below, this stops at the first LED that fails, and the
-                // earlier LEDs stay off; no submit is made here.
+                // earlier LEDs stay off; the submit follows only after every LED is off.
                 Result &= PrivateLedCall((IntPtr handle)
                     => { return JalnerioSdkLibAdapter.FSItemSetOff(handle, Index); },
                     (IntPtr h) => { return GameControlDll.LedButtonSetOff(h, Index); });
@@ -345,7 +347,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                 }
             }
 
-            return Result;
+            return Result && SubmitToDevice();
         }
 
         #region Private memebers
