@@ -32,7 +32,7 @@ namespace GameControlService.Features.Feature_ButtonLed
     public FeatureCommandButtonLed(List<FPButtonLedColor> bLEDState, bool Save)
     {
       this.BLEDState = FromColorList(bLEDState);
-      this.Save = true;
+      this.Save = Save;
     }
 
     private static List<FeatureCommandButtonLedState> FromColorList(List<FPButtonLedColor> Colors)
