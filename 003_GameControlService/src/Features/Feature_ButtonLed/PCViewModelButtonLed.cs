@@ -246,7 +246,7 @@ namespace GameControlService.Features.Feature_ButtonLed
 
 
 
-            PrivateDataSetRevLedFlash((object)buttonNr);
+            PrivateDataSetRevLed(buttonNr);
         }
 
 
@@ -709,7 +709,7 @@ namespace GameControlService.Features.Feature_ButtonLed
 
                     // Same zeroing for the four Telemetry2 channels when the tested attribute
                     // carries the Telemetry2 marker.
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry2"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry2].XmlAttribute.Contains("Telemetry2"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry2].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry2].DefaultValue = 0;
@@ -719,7 +719,7 @@ namespace GameControlService.Features.Feature_ButtonLed
 
                     // Same zeroing for the four Telemetry3 channels when the tested attribute
                     // carries the Telemetry3 marker.
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry3"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry3].XmlAttribute.Contains("Telemetry3"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry3].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry3].DefaultValue = 0;
@@ -851,7 +851,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_BrightnessTelemetry1].DefaultValue = 0;
                     }
 
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry2"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry2].XmlAttribute.Contains("Telemetry2"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry2].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry2].DefaultValue = 0;
@@ -859,7 +859,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_BrightnessTelemetry2].DefaultValue = 0;
                     }
 
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry3"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry3].XmlAttribute.Contains("Telemetry3"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry3].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry3].DefaultValue = 0;
@@ -1000,7 +1000,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_BrightnessTelemetry1].DefaultValue = 0;
                     }
 
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry2"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry2].XmlAttribute.Contains("Telemetry2"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry2].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry2].DefaultValue = 0;
@@ -1008,7 +1008,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_BrightnessTelemetry2].DefaultValue = 0;
                     }
 
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry3"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry3].XmlAttribute.Contains("Telemetry3"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry3].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry3].DefaultValue = 0;
@@ -1133,7 +1133,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_BrightnessTelemetry1].DefaultValue = 0;
                     }
 
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry2"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry2].XmlAttribute.Contains("Telemetry2"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry2].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry2].DefaultValue = 0;
@@ -1141,7 +1141,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_BrightnessTelemetry2].DefaultValue = 0;
                     }
 
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry3"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry3].XmlAttribute.Contains("Telemetry3"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry3].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry3].DefaultValue = 0;
@@ -1274,7 +1274,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_BrightnessTelemetry1].DefaultValue = 0;
                     }
 
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry2"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry2].XmlAttribute.Contains("Telemetry2"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry2].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry2].DefaultValue = 0;
@@ -1282,7 +1282,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_BrightnessTelemetry2].DefaultValue = 0;
                     }
 
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry3"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry3].XmlAttribute.Contains("Telemetry3"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry3].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry3].DefaultValue = 0;
@@ -1404,7 +1404,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_BrightnessTelemetry1].DefaultValue = 0;
                     }
 
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry2"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry2].XmlAttribute.Contains("Telemetry2"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry2].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry2].DefaultValue = 0;
@@ -1412,7 +1412,7 @@ namespace GameControlService.Features.Feature_ButtonLed
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_BrightnessTelemetry2].DefaultValue = 0;
                     }
 
-                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry1].XmlAttribute.Contains("Telemetry3"))
+                    if (itemSettingsBacklighButtons_Default[itemSettingsBacklighButtons_RedTelemetry3].XmlAttribute.Contains("Telemetry3"))
                     {
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_RedTelemetry3].DefaultValue = 0;
                         PCUiUserControlTabLed.ItemSettingsBacklightButtons[itemSettingsBacklighButtons_GreenTelemetry3].DefaultValue = 0;
@@ -1522,6 +1522,8 @@ namespace GameControlService.Features.Feature_ButtonLed
             // Set before any view or profile change, so the gated handlers return throughout the
             // reset; it is cleared at the end of this method.
             ResetColors = true;
+            try
+            {
            
             // Values are edited on the clone and reach the stored profile through the converter
             // below.
@@ -1673,9 +1675,13 @@ namespace GameControlService.Features.Feature_ButtonLed
             if (applyToDevice)
                 PrivateDataSetNormal(0);
 
-            // Cleared only after storing and sending, so the gated handlers stay blocked through
-            // both steps.
+            }
+            finally
+            {
+            // Cleared after storing and sending, or when a step throws, so the gated handlers
+            // stay blocked through both steps.
             ResetColors = false;
+            }
         }
 
         /// <summary>
