@@ -10,6 +10,7 @@
  */
 using LogHelper;
 using GameControlService.Features.GameTelemetry;
+using System.Runtime.CompilerServices;
 
 namespace GameControlService.Features.Feature_FlagLed
 {
@@ -26,6 +27,7 @@ namespace GameControlService.Features.Feature_FlagLed
         /// </summary>
         static int _GameMajorId = -1;
         static int _GameMinorId = -1;
+        private static readonly ConditionalWeakTable<PCControlBindingValueContainer, int[]> _ContainerGameIds = new ConditionalWeakTable<PCControlBindingValueContainer, int[]>();
 
         /// <summary>
         /// Builds one LED control for a profile entry, or returns null when MajorId is set but the
@@ -149,6 +151,8 @@ namespace GameControlService.Features.Feature_FlagLed
             // ids.
             _GameMajorId = FlagLedSettings.GameMajorId;
             _GameMinorId = FlagLedSettings.GameMinorId;
+            _ContainerGameIds.Remove(Container);
+            _ContainerGameIds.Add(Container, new int[] { _GameMajorId, _GameMinorId });
             PrivateAdd2Container(Container, "IsInPit", GetControlBindingValue(FlagLedSettings.IsInPit, "IsInPit", "Pitlane", "HintPitLane2", "IsInPit",
                 _GameMajorId, _GameMinorId, count++, true));
             PrivateAdd2Container(Container, "IsPitLimiterOn", GetControlBindingValue(FlagLedSettings.IsPitLimiterOn, "IsPitLimiterOn", "Pit Limiter", "HintPitLimiter1", "IsPitLimiterOn",
@@ -246,8 +250,8 @@ namespace GameControlService.Features.Feature_FlagLed
         }
 
         /// <summary>
-        /// Builds a new profile from the container. The game ids come from the static fields, not
-        /// the container, so they reflect the most recent GetControlBindingContainer call. Enabled
+        /// Builds a new profile from the container. The game ids are those recorded when this
+        /// container was built, or the static fields if it was never built here. Enabled
         /// and brightness are read only when their keys exist; otherwise the new profile keeps its
         /// own values. Each flag item goes through PrivateGetFlagLedItem, so a missing one comes
         /// back as a default FlagLed(6) rather than null.
@@ -255,8 +259,10 @@ namespace GameControlService.Features.Feature_FlagLed
         public static FlagLedsProfile GetFlagLeds(PCControlBindingValueContainer Container)
         {
             FlagLedsProfile FlagLedsProfile = new FlagLedsProfile();
-            FlagLedsProfile.GameMajorId = _GameMajorId;
-            FlagLedsProfile.GameMinorId = _GameMinorId;
+            int[] gameIds;
+            bool hasGameIds = _ContainerGameIds.TryGetValue(Container, out gameIds);
+            FlagLedsProfile.GameMajorId = hasGameIds ? gameIds[0] : _GameMajorId;
+            FlagLedsProfile.GameMinorId = hasGameIds ? gameIds[1] : _GameMinorId;
 
             if (Container.ContainsKey("FLAG_LED_BRIGHTNESS"))
             {
