@@ -418,11 +418,13 @@ namespace GameControlService.Features.Feature_FlagLed
         }
 
         /// <summary>
-        /// Unlike the flag setters, this consults neither a Has flag nor IsActive, so the profile
-        /// strip is applied whenever IsP2PAvailable is true.
+        /// Unlike the flag setters, this consults no Has flag, so the profile strip is applied
+        /// whenever the entry is active and IsP2PAvailable is true.
         /// </summary>
         private void P2PAvailableSet(ref LedColorStrip Color, FlagLedsProfile FlagLedSettings, GTDataInfo Telemetry)
         {
+            if (!FlagLedSettings.IsP2PAvailable.IsActive) return;
+
             if (Telemetry.IsP2PAvailable)
             {
                 Color = FlagLedSettings.IsP2PAvailable.ColorStrip;
@@ -430,12 +432,14 @@ namespace GameControlService.Features.Feature_FlagLed
             }
         }
         /// <summary>
-        /// It has the same unconditional form as P2PAvailableSet and is called after it, so
+        /// It has the same form as P2PAvailableSet and is called after it, so
         /// push-to-pass active outranks available.
         /// </summary>
         private void P2PActiveSet(ref LedColorStrip Color, FlagLedsProfile FlagLedSettings, GTDataInfo Telemetry)
         {
          
+            if (!FlagLedSettings.IsP2PActive.IsActive) return;
+
             if (Telemetry.IsP2PActive)
             {
                 Color = FlagLedSettings.IsP2PActive.ColorStrip;
