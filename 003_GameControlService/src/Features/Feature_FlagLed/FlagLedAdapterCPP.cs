@@ -139,7 +139,7 @@ namespace GameControlService.Features.Feature_FlagLed
                 Result &= ItemSetOff(i);
             }
             Result &= SubmitToDevice();
-            return true;
+            return Result;
         }
 
         private bool ItemSetOn(int ItemIndex)
