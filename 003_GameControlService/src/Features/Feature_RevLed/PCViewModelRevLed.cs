@@ -225,7 +225,7 @@ namespace GameControlService.Features.Feature_RevLed
 
         /// <summary>
         /// Clamps a gear to the profile's gear counts. With `BackwardGearsCount` 1, -2 returns -1.
-        /// With `ForwardGearsCount` 3, 4 returns 2 and 3 is returned unchanged. When per-gear mode
+        /// With `ForwardGearsCount` 3, both 3 and 4 return 2. When per-gear mode
         /// is off the result is always 0.
         /// </summary>
         private int FitGear2Range(RevLedProfile Profile, int CurrentGear)
@@ -234,7 +234,7 @@ namespace GameControlService.Features.Feature_RevLed
                 return 0;
             if (CurrentGear < 0 && CurrentGear < -Profile.BackwardGearsCount)                               // -Gear is 1 based so use <
                 return -Profile.BackwardGearsCount;                                                         // - to get neg CurrentGear
-            if (CurrentGear > 0 && CurrentGear > Profile.ForwardGearsCount)
+            if (CurrentGear > 0 && CurrentGear >= Profile.ForwardGearsCount)
                 return Profile.ForwardGearsCount - 1;
             return CurrentGear;
         }
@@ -750,9 +750,9 @@ namespace GameControlService.Features.Feature_RevLed
         }
         /// <summary>
         /// Does nothing when there are no backward gears. Otherwise it removes the last backward
-        /// gear from the copy. If `IsHigherAvaiable` holds and the parsed gear number equals the
-        /// new backward count, `PrivateChangeGear` is called with that count before the copy is
-        /// stored.
+        /// gear from the copy. If `IsHigherAvaiable` holds and the selected gear was the removed
+        /// one, `PrivateChangeGear` is called with the new lowest reverse gear (or neutral) before
+        /// the copy is stored.
         /// </summary>
         private void PrivateCommandButtonLowestGearDeleteClicked(object param)
         {
@@ -760,9 +760,9 @@ namespace GameControlService.Features.Feature_RevLed
                 return;
             RevLedProfile RevLedSettings = _RevLedProfile.DeepCopy();
             RevLedSettings.GearBackwardRemoveLast();
-            if (IsHigherAvaiable && (GetGearFromGearString() == RevLedSettings.BackwardGearsCount))         
+            if (IsHigherAvaiable && (m_Gear < -RevLedSettings.BackwardGearsCount))
             {
-                var NewGear =  RevLedSettings.BackwardGearsCount;
+                var NewGear =  -RevLedSettings.BackwardGearsCount;
                 PrivateChangeGear(NewGear);
                 PrivateUpdateGearString(_RevLedProfile);
             }
@@ -772,8 +772,8 @@ namespace GameControlService.Features.Feature_RevLed
 
         /// <summary>
         /// Returns the magnitude of the displayed gear: "N" gives 0, "R" gives 1, "R2" gives 2, and
-        /// "3" gives 3, so reverse gears come back as positive numbers. Any other text reaches
-        /// `Convert.ToInt32`, which throws `FormatException` for text such as "Default".
+        /// "3" gives 3, so reverse gears come back as positive numbers. Any other text that is
+        /// not a number, such as "Default", gives 0.
         /// </summary>
         private int GetGearFromGearString()
         {
@@ -785,7 +785,7 @@ namespace GameControlService.Features.Feature_RevLed
             else if (GearString.Contains("R") && GearString.Length > 1)
                 return Convert.ToInt32(GearString.Substring(1));
             else
-                return Convert.ToInt32(GearString);
+                return int.TryParse(GearString, out ret) ? ret : 0;
         }
         /// <summary>
         /// The gear string must be rebuilt before the full notify so that the view reads the new
