@@ -316,9 +316,10 @@ namespace GameControlService.Features.Feature_TuningMenu
             m_PCUiUserControlTabTuningMenu.hasBIL = PCUtilDevice.HasBIL(DeviceWheelProperties.SteeringWheelType);
             m_PCUiUserControlTabTuningMenu.hasROT = PCUtilDevice.HasROT(DeviceWheelProperties.SteeringWheelType);
 
-            // Only the pedal type is copied into the cache. On a rim-only change the other cached
-            // properties keep the values from the last full arrival.
+            // Only the pedal and rim types are copied into the cache. On a rim-only change the other
+            // cached properties keep the values from the last full arrival.
             m_DeviceWheelProperties.WheelPedalType = DeviceWheelProperties.WheelPedalType; //Incase we are just updating rim we need to refresh the pedalType.
+            m_DeviceWheelProperties.SteeringWheelType = DeviceWheelProperties.SteeringWheelType;
         }
 
         /// <summary>
@@ -449,7 +450,10 @@ namespace GameControlService.Features.Feature_TuningMenu
             }
 
 
-            MaxTorque = _TMDeviceAdapter.MaximumTorqueGet();
+            lock (_DeviceLocker)
+            {
+                MaxTorque = _TMDeviceAdapter.MaximumTorqueGet();
+            }
             PCUiUserControlTabTuningMenu.ItemSettings["MaxTorqueOutput"].DoubleValue = MaxTorque;
         }
 
