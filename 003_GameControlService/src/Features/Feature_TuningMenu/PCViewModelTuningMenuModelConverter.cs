@@ -38,7 +38,8 @@ namespace GameControlService.Features.Feature_TuningMenu
                 Container["FFS"].IntValue = TMData.FFS;
             }
 
-            Container["FFS"].IntValue = HighTorqueMode ? TMData.FFS : 0; // For Podium
+            if (IsPodiumDD && !UnknownSteeringWheel)
+                Container["FFS"].IntValue = HighTorqueMode ? TMData.FFS : 0; // For Podium
 
             // Any nonzero strength shows as 100, e.g. 40 shows as 100 and is later written back to
             // the device as 100.
