@@ -239,8 +239,9 @@ namespace GameControlService.Features.GameTelemetry
 
         /// <summary>
         /// Rewrites an existing custom game under its existing major and minor ids, so that data
-        /// keyed by those ids stays attached. It returns false only when the game config fails to
-        /// load. An exception is logged and the method still returns true.
+        /// keyed by those ids stays attached. It returns false when the game config fails to
+        /// load, a non-Steam launch path is missing or the rewrite fails. An exception is logged
+        /// and the method returns false.
         /// </summary>
         public async Task<bool> EditCustomGame(CustomGameModel customGameModel)
         {
@@ -292,21 +293,31 @@ namespace GameControlService.Features.GameTelemetry
                 PCUserControlDialogAddCustomGame.Instance.GameExePathList = new ObservableCollection<string> { customGameModel.ExePathDetectVia };
                 PCUserControlDialogAddCustomGame.Instance.GameImagePath = customGameModel.ImagePath;
 
+                // A non-Steam launch path that is not an existing file is refused before the old
+                // entry is removed.
+                if (!PCUserControlDialogAddCustomGame.Instance.IsSteamGame && !PCUtilDirectoriesAndFiles.FileExists(PCUserControlDialogAddCustomGame.Instance.GameLaunchSteamIdOrExePath))
+                {
+                    LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Custom game edit failed ,Please check game exe path");
+                    return false;
+                }
                 // Removes the old entry and its FavoriteList key and rebuilds the lists, using the
                 // config index from the model.
                 DeleteCustomGame(customGameModel.GameID);
                 // The dialog values are copied into a new list so that the later Reset cannot
                 // change what is written.
                 List<string> AddedExeDetectionListNew = new List<string>(PCUserControlDialogAddCustomGame.Instance.GameExePathList);
-                // Writes the entry back with the old ids. Its boolean result is not checked, so a
-                // missing exe path is not reported here.
-                PrivateEditCustomGameXmlEntry(AddedMajorId, AddedMinorId,
+                // Writes the entry back with the old ids. A false result is logged and returned.
+                if (!PrivateEditCustomGameXmlEntry(AddedMajorId, AddedMinorId,
                     PCUserControlDialogAddCustomGame.Instance.GameTitle,
                     PCUserControlDialogAddCustomGame.Instance.GameImagePath,
                     PCUserControlDialogAddCustomGame.Instance.GameLaunchSteamIdOrExePath,
                     PCUserControlDialogAddCustomGame.Instance.IsSteamGame,
                     IsFavourite,
-                    AddedExeDetectionListNew);
+                    AddedExeDetectionListNew))
+                {
+                    LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "PCUiUserControlListboxGames::PrivateEditCustomGame | PrivateEditCustomGameXmlEntry Failed! ");
+                    return false;
+                }
                 // Reloads the config so that the rebuild below sees the rewritten entry.
                 if (!m_XMLConfig.Initialize())
                 {
@@ -333,9 +344,10 @@ namespace GameControlService.Features.GameTelemetry
             catch (Exception ex)
             {
                 LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, $"EditCustomGame | Message: {ex.Message.ToString()}");
+                return false;
             }
 
-            // Reached both on success and after a caught exception.
+            // Reached only on success.
             return true;
         }
 
@@ -1090,6 +1102,10 @@ namespace GameControlService.Features.GameTelemetry
             List<string> AddedExeDetectionList = new List<string>(PCUserControlDialogAddCustomGame.Instance.GameExePathList);
             String TempImagePath = Path.GetTempPath() + Path.GetRandomFileName();
             PCUtilDirectoriesAndFiles.Copy(AddedGameImagePath, TempImagePath, true);
+            if (PCUtilDirectoriesAndFiles.FileExists(TempImagePath))
+            {
+                PCUtilDirectoriesAndFiles.Delete(TempImagePath);
+            }
             PCUserControlDialogAddCustomGame.Instance.Reset();
             // Fails without writing when a non-Steam game's launch path does not exist as a file.
             if (!PrivateCreateAndAddCustomGameXmlEntry(AddedGameTitle, AddedGameImagePath, AddedGameLaunchSteamIdOrExePath, IsSteamGame, AddedExeDetectionList))
@@ -1261,14 +1277,15 @@ namespace GameControlService.Features.GameTelemetry
                 xElement.Add(new XElement("title", AddedGameTitle));
                 xElement.Add(new XElement("img", AddedGameImagePath));
 
-                // Unlike the add path, detection entries and the Steam id are written exactly as
-                // passed in, with no file name or id extraction.
+                // As in the add path, only the file name of each detection entry and the id part
+                // of the Steam launch value are stored.
                 foreach (String exeName in AddedExeDetectionList)
                 {
-                    xElement.Add(new XElement("exe", exeName));
+                    xElement.Add(new XElement("exe", Path.GetFileName(exeName)));
                 }
 
                 String steamLaunchId = IsSteamGame ? AddedGameLaunchSteamIdOrExePath : "000000";
+                steamLaunchId = steamLaunchId.Substring(steamLaunchId.LastIndexOf('/') + 1);
                 xElement.Add(
                         new XElement("steamlaunch",
                             new XAttribute(
@@ -1286,20 +1303,23 @@ namespace GameControlService.Features.GameTelemetry
                 if (!IsSteamGame)
                 {
                     // A non-Steam game's launch path is saved through the game config, and
-                    // IsExeLaunch is saved for both launch types.
+                    // IsExeLaunch and IsFavorite are saved for both launch types.
                     m_XMLConfig.ExeLaunchSaveChanges((int)MajorId, (int)MinorId, AddedGameLaunchSteamIdOrExePath);
                 }
                 m_XMLConfig.IsExeLaunchSaveChanges((int)MajorId, (int)MinorId, !IsSteamGame);
+                m_XMLConfig.IsFavoriteSaveChanges((int)MajorId, (int)MinorId, IsFavourite);
 
                 // The new element is appended at the end of Config, so an edited game moves to the
                 // end of the file.
                 configNode.Add(xElement);
                 document.Save(CustomGameDestinationFile);
+                PCUiUserControlListboxGames.FavoriteList[AddedGameTitle] = IsFavourite;
                 return true;
             }
             catch(Exception ex)
             {
-                // Every exception in the rewrite ends up as false; nothing is logged.
+                // Every exception in the rewrite is logged and ends up as false.
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, $"PrivateEditCustomGameXmlEntry | Message: {ex.Message.ToString()}");
                 return false;
             }
         }
