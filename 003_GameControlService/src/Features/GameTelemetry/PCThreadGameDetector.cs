@@ -195,7 +195,13 @@ namespace GameControlService.Features.GameTelemetry
         /// </summary>
         private bool PrivateFindGame(string Game)
         {
-            if (Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Game)).Length != 0)
+            Process[] FoundProcesses = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Game));
+            foreach (Process FoundProcess in FoundProcesses)
+            {
+                FoundProcess.Dispose();
+            }
+
+            if (FoundProcesses.Length != 0)
             {
                 return true;
             }
