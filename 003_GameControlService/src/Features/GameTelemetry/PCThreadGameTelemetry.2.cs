@@ -283,17 +283,22 @@ namespace GameControlService.Features.GameTelemetry
                     {
                         // GEIT uses fixed major id 99 and minor id 0 instead of values from the
                         // config.
-                        GteDllExtractStart(99, 0, m_CallbackTelemetryExtracted); // 99|X=GEIT
+                        m_IsInitialized = GteDllExtractStart(99, 0, m_CallbackTelemetryExtracted); // 99|X=GEIT
                     }
                     else
                     {
                         int GameIndex = m_XmlGameConfig.GameIndexGet("exe", m_GameRunningExeName);
                         // For an exe with no config row, or an empty config, the event is set
-                        // again, so this branch runs again on the next wait.
+                        // again after a pause while a game runs, so this branch runs again.
                         if ((0 > GameIndex) || (0 == m_XmlGameConfig.MajorIdList.Count))
                         {
                             LogHelper.LogHelper.LOGGER.Trace(LogHelper.LogHelper.LOG_LEVEL.ERROR, "PCThreadGameTelemetry::Run failed! 0 > GameIndex || 0 == XmlGameConfig.MajorIdList.Count");
-                            m_ExtractStartDLL.Set();
+                            if (m_IsGameRunning)
+                            {
+                                m_IsExtractRetryScheduled = true;
+                                Thread.Sleep(TelemetryDumpIntervalMillis);
+                                m_ExtractStartDLL.Set();
+                            }
                             continue;
                         }
                         int MajorId = m_XmlGameConfig.MajorIdList[GameIndex];
@@ -332,13 +337,14 @@ namespace GameControlService.Features.GameTelemetry
                         lock (m_Lock)
                         {
                             object? JsonDataDecoded = null;
+                            string JSONDataEncoded = m_JSONDataEncoded;
                             // On a parse failure, continue leaves the lock and drops this frame,
                             // so the store keeps the previous frame.
-                            if (!string.IsNullOrWhiteSpace(m_JSONDataEncoded))
+                            if (!string.IsNullOrWhiteSpace(JSONDataEncoded))
                             {
                                 try
                                 {
-                                    JsonDataDecoded = System.Text.Json.JsonSerializer.Deserialize<JsonElement>(m_JSONDataEncoded);
+                                    JsonDataDecoded = System.Text.Json.JsonSerializer.Deserialize<JsonElement>(JSONDataEncoded);
                                 }
                                 catch (Exception)
                                 {
@@ -347,9 +353,9 @@ namespace GameControlService.Features.GameTelemetry
                             }
                             // A null, empty or whitespace payload counts as no data: the warning
                             // is shown and GameTelemetryStopped is raised.
-                            if (!string.IsNullOrWhiteSpace(m_JSONDataEncoded))
+                            if (!string.IsNullOrWhiteSpace(JSONDataEncoded))
                             {
-                                m_TelemetryDataJsonShared.DataEncoded = m_JSONDataEncoded;
+                                m_TelemetryDataJsonShared.DataEncoded = JSONDataEncoded;
                                 m_TelemetryDataJsonShared.DataDecoded = JsonDataDecoded;
                                 // The warning is cleared only when it is shown, so a steady stream
                                 // does not cause repeated property writes.
@@ -607,6 +613,7 @@ namespace GameControlService.Features.GameTelemetry
                         m_GameExeNameList.Add(GameExeName);
                     }
                 }
+                m_GameExeNameList.Add("GEIT.exe");
                 if (m_IsGameRunning == true)
                 {
                     GteDllGameStopDetectStart(m_GameRunningExeName, m_CallbackGameStopDetected);
