@@ -560,9 +560,8 @@ namespace GameControlService.Features.GameTelemetry
 
                     if (PrivateIsGEITRunning(m_GameRunningExeName))
                     {
-                        // GEIT uses fixed ids 99 and 0; the result is not checked and
-                        // m_IsInitialized is not set on this path.
-                        GteDllExtractStart(99, 0, m_CallbackTelemetryExtracted);
+                        // GEIT uses fixed ids 99 and 0; the result sets m_IsInitialized.
+                        m_IsInitialized = GteDllExtractStart(99, 0, m_CallbackTelemetryExtracted);
                     }
                     else
                     {
@@ -574,10 +573,14 @@ namespace GameControlService.Features.GameTelemetry
                             LogHelper.LOGGER.Trace(
                                 LogHelper.LOG_LEVEL.ERROR,
                                 "PCThreadGameTelemetry::Run failed! 0 > GameIndex || 0 == XmlGameConfig.MajorIdList.Count");
-                            // Signals again at once; the next WaitAny returns this event again
-                            // unless a lower-index event is set, so exit and stop are still
-                            // handled first.
-                            m_ExtractStartDLL.Set();
+                            // While the game runs, signals again after the same pause as a
+                            // failed start; once it has stopped, no retry is queued.
+                            if (m_IsGameRunning)
+                            {
+                                m_IsExtractRetryScheduled = true;
+                                Thread.Sleep(TelemetryDumpIntervalMs);
+                                m_ExtractStartDLL.Set();
+                            }
                             continue;
                         }
 
@@ -622,14 +625,15 @@ namespace GameControlService.Features.GameTelemetry
                         lock (m_Lock)
                         {
                             object jsonElement = null;
+                            string jsonDataEncoded = m_JSONDataEncoded;
 
                             // A null or whitespace payload is not parsed and is handled below as
                             // an empty packet.
-                            if (!string.IsNullOrWhiteSpace(m_JSONDataEncoded))
+                            if (!string.IsNullOrWhiteSpace(jsonDataEncoded))
                             {
                                 try
                                 {
-                                    jsonElement = JsonSerializer.Deserialize<JsonElement>(m_JSONDataEncoded);
+                                    jsonElement = JsonSerializer.Deserialize<JsonElement>(jsonDataEncoded);
                                 }
                                 catch (Exception)
                                 {
@@ -640,11 +644,11 @@ namespace GameControlService.Features.GameTelemetry
                                 }
                             }
 
-                            if (!string.IsNullOrWhiteSpace(m_JSONDataEncoded))
+                            if (!string.IsNullOrWhiteSpace(jsonDataEncoded))
                             {
                                 // Both fields are set before GetGameTelemetryData is called on the
                                 // same holder.
-                                m_TelemetryDataJsonShared.DataEncoded = m_JSONDataEncoded;
+                                m_TelemetryDataJsonShared.DataEncoded = jsonDataEncoded;
                                 m_TelemetryDataJsonShared.DataDecoded = jsonElement;
 
                                 // The first good frame clears the warning that
@@ -975,6 +979,7 @@ namespace GameControlService.Features.GameTelemetry
                         m_GameExeNameList.Add(it);
                     }
                 }
+                m_GameExeNameList.Add("GEIT.exe");
 
                 if (m_IsGameRunning)
                 {
