@@ -437,7 +437,7 @@ namespace GameControlService.Features.GameTelemetry
                 if (GameItem.IsFavorite)
                     status += " | Favorite";
 
-                if (!GameItem.GameListItemIsHidden) status += " | Hidden";
+                if (GameItem.GameListItemIsHidden) status += " | Hidden";
 
                 if (GameItem.GameListItemIsExeLaunch)
                     status += " | Launch via Exe";
@@ -474,9 +474,9 @@ namespace GameControlService.Features.GameTelemetry
 
                 foreach (GameListItem GameItem in m_GameList)
                 {
-                    // Passes the first non-separator item whose enabled and hidden flags are both
-                    // set to the other page as its selection.
-                    if (GameItem.GameListItemIsEnabled && GameItem.GameListItemIsHidden && !GameItem.IsSeparator)
+                    // Passes the first non-separator item that is enabled and not hidden to the
+                    // other page as its selection.
+                    if (GameItem.GameListItemIsEnabled && !GameItem.GameListItemIsHidden && !GameItem.IsSeparator)
                     {
                         PCUiUserControlTabSaveLoad.Instance.GameListSelectedItem = GameItem;
                         break;
@@ -739,9 +739,9 @@ namespace GameControlService.Features.GameTelemetry
         #region Exe path set
 
         /// <summary>
-        /// Writes the empty string held in GamePlayerName as the game's exe launch path, saves it
-        /// for the game's major/minor ids, and reloads the config. GameTitle and ExeDir are not
-        /// read.
+        /// Writes the path held in GamePlayerName as the game's exe launch path when it is not
+        /// empty, saves it for the game's major/minor ids, and reloads the config. GameTitle and
+        /// ExeDir are not read.
         /// </summary>
         private void PrivateCommandExePathSet
             (
@@ -757,6 +757,12 @@ namespace GameControlService.Features.GameTelemetry
             if (!XMLConfig.Initialize())
             {
                 LOGGER.Trace(LOG_LEVEL.ERROR, "PCUiUserControlListboxGames::PrivateDefaultDeviceWheelSettingsSet | XMLConfig.Initialize() Failed! ");
+                return;
+            }
+
+            // An empty path is not saved, so the game keeps its current exe launch path.
+            if (GamePlayerName == "")
+            {
                 return;
             }
 
@@ -1191,8 +1197,8 @@ namespace GameControlService.Features.GameTelemetry
 
             // Assign the values from the edited game to the device config
             int MajorId = XMLConfig.MajorIdList[GameListItemConfigIndex];
-            // All fields are read before PrivateDeleteCustomGame runs, because the delete removes
-            // the entry these config lists come from.
+            // All fields are read before the entry is deleted, because the delete removes the
+            // entry these config lists come from.
             int MinorId = XMLConfig.MinorIdList[GameListItemConfigIndex];
             string GameTitle = XMLConfig.TitleList[GameListItemConfigIndex];
             string GameImagePath = XMLConfig.ImageLogoList[GameListItemConfigIndex];
@@ -1216,8 +1222,14 @@ namespace GameControlService.Features.GameTelemetry
                 PCUserControlDialogAddCustomGame.Instance.GameExePathList.Add(TempItem);
             }
 
+            // A non-Steam launch path that is not an existing file is refused before the entry is
+            // deleted.
+            if (!PCUserControlDialogAddCustomGame.Instance.IsSteamGame && !PCUtilDirectoriesAndFiles.FileExists(PCUserControlDialogAddCustomGame.Instance.GameLaunchSteamIdOrExePath))
+            {
+                return false;
+            }
             // Resave the changes to the device config file
-            PrivateDeleteCustomGame(param);
+            XMLConfig.CustomGameDelete(MajorId, MinorId);
             // A copy of the dialog's exe list is taken so the written entry doesn't share the
             // dialog's collection.
             List<string> ExeNameList = new List<string>(PCUserControlDialogAddCustomGame.Instance.GameExePathList);

@@ -784,7 +784,7 @@ namespace GameControlService.Features.GameTelemetry
             if (Selected != null && gametitleSave == Selected.GameListItemTitle)
             {
                 // Passing the row that is already selected switches from keeping the current title
-                // to picking the first row that is enabled, has GameListItemIsHidden set and is
+                // to picking the first row that is enabled, is not hidden and is
                 // not a separator. Passing null or a different row keeps the current title.
                 IsDefault = false;
             }
@@ -797,7 +797,7 @@ namespace GameControlService.Features.GameTelemetry
                 // If default, search for the previous row, otherwise
                 // search for the first enabled row
                 if ((IsDefault && (d.GameListItemTitle == gametitleSave)) ||
-                    (!IsDefault && d.GameListItemIsEnabled && d.GameListItemIsHidden && (d.IsSeparator == false)))
+                    (!IsDefault && d.GameListItemIsEnabled && !d.GameListItemIsHidden && (d.IsSeparator == false)))
                 {
                     GameListSelectedItem = d;
                     OnPropertyChanged("GameListSelectedItem");
