@@ -161,6 +161,10 @@ namespace GameControlService.Features.GameTelemetry
         public System.Windows.Input.ICommand ImageClickLaunchBrowser
         {
             get {
+                if (m_ImageClickLaunchBrowser == null)
+                {
+                    m_ImageClickLaunchBrowser = new PCUiCommandRelay(PrivateLaunchBrowser);
+                }
                 return m_ImageClickLaunchBrowser;
             }
 
@@ -169,13 +173,15 @@ namespace GameControlService.Features.GameTelemetry
 
         private void PrivateLaunchBrowser(object Url)
         {
-            Process browser = new Process();
+            using (Process browser = new Process())
+            {
             browser.StartInfo.UseShellExecute = true;
             browser.StartInfo.FileName = (String)Url;
             try {        
                 browser.Start();
             } catch (Exception e){
                     LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "PCUiUserControlTabMainMenu::PrivateLaunchBrowser | Browser.Start() Failed! " + e.Message.ToString() );    
+            }
             }
         }
         public System.Windows.Input.ICommand ButtonLaunchDashboard
