@@ -1329,8 +1329,8 @@ namespace GameControlService.Features.GameTelemetry
         /// <summary>
         /// Builds a plain snapshot of the active profile. Replace removes every ".pws" occurrence
         /// from the name and Trim strips brackets from both ends, so "A.pws" and "[X]" become "A"
-        /// and "X". The custom-game flag is true for any major id above 11, so a cleared profile
-        /// with major id -1 reports false.
+        /// and "X". The custom-game flag is true for a custom game slot (major id 1000 or more), so a
+        /// cleared profile with major id -1 reports false.
         /// </summary>
         public ActiveProfileModel GetActiveProfileModel()
         {
@@ -1338,7 +1338,7 @@ namespace GameControlService.Features.GameTelemetry
             activeProfileModel.ProfileName = this.ActiveProfileName.Replace(".pws", "");
             activeProfileModel.GameName = (this.ActiveProfileGameName != null ? this.ActiveProfileGameName : string.Empty).Trim(new char[] { '[', ']' });
 
-            activeProfileModel.IsCustomGame = ActiveProfileGameMajorId > 11;
+            activeProfileModel.IsCustomGame = ActiveProfileGameMajorId >= 1000;
 
             return activeProfileModel;
         }
@@ -2686,7 +2686,8 @@ namespace GameControlService.Features.GameTelemetry
 
                 var ProfileCarListName = ProfileListSelectedItem;
                
-                ProfileCarList.Remove(ProfileCarListName);
+                var existingBinding = ProfileCarList.FirstOrDefault(p => p.ProfileListItemId == ProfileCarListName.ProfileListItemId && p.ProfileListItemProfileName == ProfileCarListName.ProfileListItemProfileName);
+                ProfileCarList.Remove(existingBinding ?? ProfileCarListName);
 
                 var selectedFileName = SettingsListSelectedItem.SettingListItemFileName;
 
@@ -2701,7 +2702,7 @@ namespace GameControlService.Features.GameTelemetry
             }
             catch(Exception e)
             {
-
+                LogHelper.LOGGER.Trace(LOG_LEVEL.ERROR, "PrivateRemoveCarToProfile Failed! " + e.Message);
             }
         }
 
