@@ -438,11 +438,15 @@ namespace GameControlService.Features.GameTelemetry
             RevLedSliderSettings.Clear();
             RevLedBaseSettings.Clear();
             RevLedBaseSliderSettings.Clear();
+            RevLedBrightnessSetting.Clear();
+            FlagLedBrightnessSetting.Clear();
 
             OnPropertyChanged("RevLedSettings");
             OnPropertyChanged("RevLedSliderSettings");
             OnPropertyChanged("RevLedBaseSettings");
             OnPropertyChanged("RevLedBaseSliderSettings");
+            OnPropertyChanged("RevLedBrightnessSetting");
+            OnPropertyChanged("FlagLedBrightnessSetting");
 
             DisplayLedSettings.Clear();
 
@@ -456,6 +460,7 @@ namespace GameControlService.Features.GameTelemetry
             ITMBaseSettings.Clear();
             ITMGtswxSettings.Clear();
             ITMBentleySettings.Clear();
+            ITMFormV3Settings.Clear();
             
             OnPropertyChanged("DisplayLedSettings");
             OnPropertyChanged("VibrationSettingsThrottle");
@@ -464,6 +469,9 @@ namespace GameControlService.Features.GameTelemetry
             OnPropertyChanged("TuningMenuSettings");
             OnPropertyChanged("ITMRimSettings");
             OnPropertyChanged("ITMBaseSettings");
+            OnPropertyChanged("ITMGtswxSettings");
+            OnPropertyChanged("ITMBentleySettings");
+            OnPropertyChanged("ITMFormV3Settings");
 
             // The leading spaces are part of the displayed text. Each step writes the same text
             // without the "(Unavailable)" suffix when it finds data.
@@ -1079,10 +1087,22 @@ namespace GameControlService.Features.GameTelemetry
                 OnPropertyChanged("RevLedSliderSettings");
                 OnPropertyChanged("RevLedBrightnessSetting");
 
-                // In this branch the bounds are fixed, and the loading checkboxes are left to the
-                // other LED steps.
+                // In this branch the bounds are fixed.
                 RpmMin = 0;
                 RpmMax = 100;
+
+                //Loading
+                PCUiUserControlTabSaveLoad.Instance.CheckboxIsLedLoadChecked = true;
+                PCUiUserControlTabSaveLoad.Instance.CheckboxIsLedLoadEnabled = true;
+                //Saving
+                if (PCUiUserControlTabSaveLoad.Instance.IsProfileRecommended)
+                {
+                    PCUiUserControlTabSaveLoad.Instance.CheckboxIsLedSaveChecked = true;
+                }
+                else
+                {
+                    PCUiUserControlTabSaveLoad.Instance.CheckboxIsLedSaveChecked = PCUiUserControlTabSaveLoad.Instance.CheckboxIsLedSaveEnabled;
+                }
             }
             else
             {
