@@ -54,7 +54,7 @@ public class PCUserControlDialogAddCustomGame : PCUiModelBase
     public string GameImagePath { get { return m_GameImagePath; } set { m_GameImagePath = value; OnPropertyChanged("GameImagePath"); PrivateCheckIfAddIsAllowed(); } }
     public bool GameImageAvailable { get { return m_GameImageAvailable; } set { m_GameImageAvailable = value; OnPropertyChanged("GameImageAvailable"); } }
     public string GameLaunchSteamIdOrExePath { get { return m_GameLaunchSteamIdOrExePath; } set { m_GameLaunchSteamIdOrExePath = value; OnPropertyChanged("GameLaunchSteamIdOrExePath"); PrivateCheckIfAddIsAllowed(); } }
-    public ObservableCollection<string> GameExePathList { get { return m_GameExePathList; } set { m_GameExePathList = value; OnPropertyChanged("GameExePathList"); PrivateCheckIfAddIsAllowed(); } }
+    public ObservableCollection<string> GameExePathList { get { return m_GameExePathList; } set { if (m_GameExePathList != null) { m_GameExePathList.CollectionChanged -= PrivateCollectionChanged; } m_GameExePathList = value; if (m_GameExePathList != null) { m_GameExePathList.CollectionChanged += PrivateCollectionChanged; } OnPropertyChanged("GameExePathList"); PrivateCheckIfAddIsAllowed(); } }
     public bool IsSteamGame
     {
         get { return m_IsSteamGame; }
