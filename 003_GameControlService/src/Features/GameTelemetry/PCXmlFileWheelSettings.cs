@@ -684,7 +684,7 @@ namespace GameControlService.Features.GameTelemetry
                         //from legacy FW values for MPS and FFS to new FW values
                         PrivateTryConvertOldToNewFWValues(ref tmData);
                     }
-                    util.TuningMenuSave(PCThreadDeviceWheelMain.Instance.TuningMenuDataGet());
+                    util.TuningMenuSave(tmData);
 
                     // If changed, update binding
                     PCUiUserControlTabTuningMenu.ItemSettings.XmlBuildFromSettings();
@@ -1223,13 +1223,14 @@ namespace GameControlService.Features.GameTelemetry
             catch (Exception ex)
             {
                 LOGGER.Trace(LOG_LEVEL.ERROR, "PCXmlFileWheelSettings::SaveProfileCarsList | XDocument.Load Failed! " + ex.Message.ToString());
+                return false;
             }
 
             XDocument xdoc = XDocument.Load(FilePath);
 
-            xdoc.Descendants("Setting")
-               .Select(node => new { node, attr = node.Attribute("name") })
-               .Where(a => a.attr != null && a.attr.Value == "File1")
+            xdoc.Descendants()
+               .Select(node => new { node, attr = node.Attribute("Profile") })
+               .Where(a => a.node.Name.LocalName == CarId && a.attr != null && (a.attr.Value == Profile || a.attr.Value == Profile + ".pws"))
                .Select(a => a.node)
                .ToList().ForEach(x => { x.Remove(); });
 
