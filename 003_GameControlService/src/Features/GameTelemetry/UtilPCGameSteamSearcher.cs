@@ -236,15 +236,15 @@ namespace GameControlService.Features.GameTelemetry
         }
 
         /// <summary>
-        /// Returns the pair's key, the SteamApps directory, for the first manifest whose file path
-        /// contains Id. Doubled backslashes copied from libraryfolders.vdf are collapsed, e.g.
+        /// Returns the pair's key, the SteamApps directory, for the first manifest whose file name
+        /// is appmanifest_Id.acf. Doubled backslashes copied from libraryfolders.vdf are collapsed, e.g.
         /// D:\\Lib\SteamApps becomes D:\Lib\SteamApps. Path is untouched on failure.
         /// </summary>
         public bool AppManifestFilePathGet( string Id, ref string Path )
         {
             foreach( KeyValuePair<string, string> kvp in AppManifestFileNameList )
             {
-                if ( kvp.Value.Contains(Id))
+                if ( PrivateManifestMatchesId(kvp.Value, Id))
                 {
                     Path = kvp.Key.Replace("\\\\", "\\");
                     return true;
@@ -257,7 +257,7 @@ namespace GameControlService.Features.GameTelemetry
         }
 
         /// <summary>
-        /// Parses the first manifest whose path contains Id and returns the Value of the first node
+        /// Parses the first manifest named appmanifest_Id.acf and returns the Value of the first node
         /// anywhere in it keyed Key, e.g. "installdir". A key naming a block gives true with a null
         /// Value. Returns false with Value untouched when no manifest or key matches.
         /// </summary>
@@ -267,9 +267,13 @@ namespace GameControlService.Features.GameTelemetry
             string fileContent = "";
             foreach (KeyValuePair<string, string> kvp in AppManifestFileNameList)
             {
-                if (kvp.Value.Contains(Id))
+                if (PrivateManifestMatchesId(kvp.Value, Id))
                 {
-                    PCUtilDirectoriesAndFiles.ReadFileContentToString(kvp.Value, ref fileContent);
+                    if (PCUtilDirectoriesAndFiles.ReadFileContentToString(kvp.Value, ref fileContent) == false || string.IsNullOrEmpty(fileContent?.Trim('\n', '\t')))
+                    {
+                        LOGGER.Trace(LOG_LEVEL.ERROR, "PCGameSteamSearch::AppManifestFileContentGet | AppManifestFile[" + Id + "] could not be read");
+                        return false;
+                    }
                     isFileFound = true;
                     break;
                 }
@@ -399,6 +403,11 @@ namespace GameControlService.Features.GameTelemetry
             }
 
             return true;
+        }
+
+        private static bool PrivateManifestMatchesId(string ManifestFile, string Id)
+        {
+            return System.IO.Path.GetFileNameWithoutExtension(PCUtilDirectoriesAndFiles.LeafName(ManifestFile)).Equals("appmanifest_" + Id, StringComparison.OrdinalIgnoreCase);
         }
 
     }
