@@ -226,8 +226,8 @@ namespace GameControlService.Features
 
         /// <summary>
         /// Rebuilds an instance from an element written by BuildXMLElement and returns null for a
-        /// null node. If a gear list, the default gear, the pit lane or pit limiter strip, or the
-        /// flash, rev-LED, per-gear or raw-mode flag cannot be read, it logs and returns null.
+        /// null node. If a gear list, the default gear, the pit lane, pit limiter or flash strip, or
+        /// the flash, rev-LED, per-gear or raw-mode flag cannot be read, it logs and returns null.
         /// RawMin, RawMax and the two pit flags fall back to defaults instead. The gear lists are
         /// trimmed before the instance is returned.
         /// </summary>
@@ -305,6 +305,7 @@ namespace GameControlService.Features
                 LogHelper.LOGGER.Trace(
                     LogHelper.LOG_LEVEL.ERROR,
                     LegacyPropertyXMLHelper.ErrorMessage(Node, "FlashColorStripe"));
+                return null;
             }
 
             // The raw bounds are optional: a missing value is logged and replaced with 1000 or
@@ -489,9 +490,9 @@ namespace GameControlService.Features
             IsPitLaneEnabled = true;
             IsPitLimiterEnabled = true;
 
-            PitLaneColorStrip = WheelIsPitLimiterOnDefault();
+            PitLaneColorStrip = WheelIsInPitRevLedDefault();
 
-            PitLimiterColor = WheelIsInPitRevLedDefault();
+            PitLimiterColor = WheelIsPitLimiterOnDefault();
 
             m_RevLedFlashColorList = WheelRevLedFlashSetting();
 
