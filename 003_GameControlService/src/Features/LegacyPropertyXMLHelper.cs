@@ -62,6 +62,10 @@ namespace GameControlService.Features
         public static List<T> StructTypeFromXMLElementList<T>(XElement Node) where T : struct
         {
             List<T> ReturnValue = new List<T>();
+            if (Node == null)
+            {
+                return null;
+            }
 
             foreach (XElement Ele in Node.Elements())
             {
