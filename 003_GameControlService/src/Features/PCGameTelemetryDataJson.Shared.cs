@@ -70,10 +70,13 @@ namespace GameControlService.Features
         }
         public bool DataGet(string Name, ref double Value)
         {
-            if (null == m_DataDecoded[Name])
-                return false;
-            Value = (double)m_DataDecoded[Name].GetSingle();
-            return true;
+            try
+            {
+                Value = m_DataDecoded.GetProperty(Name).GetDouble();
+                return true;
+            }
+            catch { }
+            return false;
         }
         public ObservableCollection<TelemetryItem> DataKeyValuePairListGet()
         {
