@@ -70,6 +70,21 @@ namespace GameControlService.Features
 
         public bool DataGet(string Name, ref double[] Value)
         {
+            if (m_DataDecoded is JsonElement)
+            {
+                JsonElement root = m_DataDecoded;
+                JsonElement je;
+                if (root.ValueKind != JsonValueKind.Object || !root.TryGetProperty(Name, out je) || je.ValueKind != JsonValueKind.Array) { return false; }
+                List<double> DataArray = new List<double>();
+                foreach (JsonElement el in je.EnumerateArray())
+                {
+                    double dVal;
+                    if (el.ValueKind != JsonValueKind.Number || !el.TryGetDouble(out dVal)) { return false; }
+                    DataArray.Add(dVal);
+                }
+                Value = DataArray.ToArray();
+                return true;
+            }
             if (m_DataDecoded[Name] == null) { return false; }
             Value = m_DataDecoded[Name];
             return true;
