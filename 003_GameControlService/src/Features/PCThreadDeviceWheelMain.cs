@@ -540,7 +540,7 @@ namespace GameControlService.Features
         /// Undoes GameDetected. It clears the running state, notifies the view models and the
         /// service, clears the game entry's active flag and raises GameDetectionRemovedEvent with
         /// null. Listeners can tell removal from detection by that null argument. Any exception
-        /// ends the method silently.
+        /// is logged and ends the method.
         /// </summary>
         public void GameRemoved(int MajorId, int MinorId)
         {
@@ -555,7 +555,7 @@ namespace GameControlService.Features
                 // support for that LED set. With no active wheel, both are skipped.
                 if (m_DeviceCollection.ActiveWheelGet() != null && m_DeviceCollection.ActiveWheelGet().Properties.IsRevLedBaseSupported)
                 {
-                    _ViewModelRevLedBase.EventWheelRemoved();
+                    _ViewModelRevLedBase.EventGameRemoved();
                 }
                 if (m_DeviceCollection.ActiveWheelGet() != null && m_DeviceCollection.ActiveWheelGet().Properties.IsRevLedSupported)
                 {
@@ -566,7 +566,7 @@ namespace GameControlService.Features
                 _ViewModelVibration.EventGameRemoved();
                 m_DeviceWheelSaveLoad.EventGameRemoved();
 
-                _VelvalioService.GameRemoved();
+                _VelvalioService?.GameRemoved();
 
                 m_GameDetected = false;
 
@@ -575,9 +575,12 @@ namespace GameControlService.Features
                          x.GameListItemMinorId == MinorId.ToString());
 
                 var gameModel = PCUiUserControlListboxGames.Instance.AvailableGameList
-                .FirstOrDefault(x => x.Name == selectedGame.GameListItemTitle);
+                .FirstOrDefault(x => selectedGame != null && x.Name == selectedGame.GameListItemTitle);
 
-                gameModel.IsActive = false;
+                if (gameModel != null)
+                {
+                    gameModel.IsActive = false;
+                }
 
                 var handler = GameDetectionRemovedEvent;
                 if (handler != null)
@@ -591,6 +594,7 @@ namespace GameControlService.Features
             }
             catch (Exception ex)
             {
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, $"PCThreadDeviceWheelMain :" + ex.ToString());
             }
         }
 
