@@ -46,6 +46,7 @@ namespace GameControlService.Features
             PrivateRegistryPropertyGet("AudioNotification", ref m_AudioNotificationsIsChecked);
             PrivateRegistryPropertyGet("MinimizeToTray", ref m_MinimizeToTrayIsChecked);
             PrivateRegistryPropertyGet("MinimizeToTrayAtStart", ref m_MinimizeToTrayAtStartIsChecked);
+            PrivateRegistryPropertyGet("MinimizeToTrayWhenClosed", ref m_MinimizeToTrayWhenClosedIsChecked);
             PrivateRegistryPropertyGet("DeviceMismatchRememberChoice", ref m_DeviceMismatchWarningIsChecked);
             // Language is only read here; the LangIdx setter never writes it back to the registry.
             PrivateRegistryPropertyGet("Language", ref m_LangIdx);
@@ -228,8 +229,7 @@ namespace GameControlService.Features
         // ----------
         public bool MinimizeToTrayWhenClosedIsChecked
         {
-            // The constructor doesn't load MinimizeToTrayWhenClosed, so it starts false on every
-            // new instance even though setting it writes the registry.
+            // The constructor loads MinimizeToTrayWhenClosed, and setting it writes the registry.
             set
             {
                 m_MinimizeToTrayWhenClosedIsChecked = value;
@@ -304,6 +304,10 @@ namespace GameControlService.Features
             catch (Exception e)
             {
                 LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "PCUiUserControlFlyoutSettings::PrivateShowLiveLog | Log.Start()() Failed! " + e.Message.ToString());
+            }
+            finally
+            {
+                pProcess.Dispose();
             }
         }
 
@@ -467,9 +471,8 @@ namespace GameControlService.Features
                     return;
                 }
 
-                // The path is built from the process's current working directory at the time of
-                // the call.
-                string path = System.IO.Directory.GetCurrentDirectory() + "\\OneFanatec.exe";
+                // The path is built from the directory the application was loaded from.
+                string path = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "OneFanatec.exe");
                 PCUtilRegistry.SetRegistryValueCurrentUser(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", "OneFanatec", path);
             }
             else
