@@ -743,7 +743,7 @@ namespace GameControlService.Features
                 (SteeringWheelType == GameControlDll.STEERINGWHEEL_TYPE.BENTLEY) ||
                 (SteeringWheelType == GameControlDll.STEERINGWHEEL_TYPE.GTSWX) ||
                 (SteeringWheelType == GameControlDll.STEERINGWHEEL_TYPE.CSSWFORMV3) ||
-                (SteeringWheelType != GameControlDll.STEERINGWHEEL_TYPE.CSSWPVGT) ||
+                (SteeringWheelType == GameControlDll.STEERINGWHEEL_TYPE.CSSWPVGT) ||
                 (ButtonModule == GameControlDll.BUTTON_MODULE_TYPE.PBME))
             {
                 // LED Flag is available
