@@ -460,7 +460,10 @@ namespace GameControlService.Features
                 return false;
             }
 
-            ReadFileContentToString(FilePath, ref buffer);
+            if (!ReadFileContentToString(FilePath, ref buffer))
+            {
+                return false;
+            }
 
             var stringReade = new StringReader(buffer);
 
