@@ -152,7 +152,7 @@ namespace GameControlService.Features
         public static event EventHandler<int> LEDStatusPublishEvent;
         /// <summary>
         /// The profile file name that PrivateSetAsDefault makes or unmakes the game default. It is
-        /// static and is not written in this class.
+        /// static and is cleared here once it has been applied.
         /// </summary>
         public static string SelectedProfileFileName = string.Empty;
         /// <summary>
@@ -1087,9 +1087,13 @@ namespace GameControlService.Features
                 IsWRC23CurrentGameList = DetectCurrentGameListItem("WRC", 16, 0);
                 IsFMCurrentGameList = DetectCurrentGameListItem("MF", 17, 0);
 
-                // Called on every frame with the telemetry ids and the static
-                // SelectedProfileFileName.
-                PrivateSetAsDefault(GameTelemetryData.Major, GameTelemetryData.Minor);
+                // Applies a pending static SelectedProfileFileName once with the telemetry ids,
+                // unless it already is that game's default, then clears it.
+                if (!string.IsNullOrEmpty(SelectedProfileFileName) && m_UiSaveLoad.DefaultSettingGet(GameTelemetryData.Major.ToString(), GameTelemetryData.Minor.ToString()) != SelectedProfileFileName)
+                {
+                    PrivateSetAsDefault(GameTelemetryData.Major, GameTelemetryData.Minor);
+                    SelectedProfileFileName = string.Empty;
+                }
 
                 _CDALPManager.SetProfileList(FromProfileList());
                 bool isCarPresetAvailable = false;
@@ -2164,9 +2168,9 @@ namespace GameControlService.Features
 
             if (string.Empty != deviceList)
             {
-                PCUtilRegistry.SetRegistryValueCurrentUser(@"SOFTWARE\Welmenia\FanatecService\Settings", "DeviceMismatchOk", PreIsDevicesMatch);
-
+                PreIsDevicesMatch = false;
             }
+            PCUtilRegistry.SetRegistryValueCurrentUser(@"SOFTWARE\Welmenia\FanatecService\Settings", "DeviceMismatchOk", PreIsDevicesMatch);
 
             return PreIsDevicesMatch;
         }
