@@ -499,10 +499,10 @@ namespace GameControlService.Features
             PCXmlFileGameConfig GameConfig = new PCXmlFileGameConfig();
             GameConfig.Initialize();
 
-            // The game index picks the default file name from GameProfileList, and this path does
-            // not check the index.
+            // The game index picks the default file name from GameProfileList; a game missing
+            // from the configuration is treated as having no default.
             int nIndexGame = GameConfig.GameIndexGet(MajorId, MinorId);
-            string DefaultSetting = GameConfig.GameProfileList[nIndexGame];
+            string DefaultSetting = (nIndexGame < 0) ? "" : GameConfig.GameProfileList[nIndexGame];
 
             // Cleared before the empty-default return, so car-bound profiles still load for games
             // that have no default profile.
@@ -1368,7 +1368,8 @@ namespace GameControlService.Features
                 {
                     _SetAsDefaultKey = TelemetrySettings;
                     using (var profile = LogHelper.PerfProbe.Measure("SaveLoad.SetAsDefault"))
-                        PrivateSetAsDefault(gtDataInfo.Major, gtDataInfo.Minor);
+                        if (PrivateIsDefaultChangeNeeded(gtDataInfo.Major, gtDataInfo.Minor))
+                            PrivateSetAsDefault(gtDataInfo.Major, gtDataInfo.Minor);
                 }
 
                 // refresh the enabled profile list for CDALP at most once per second
@@ -1891,7 +1892,7 @@ namespace GameControlService.Features
                 var FileNameWithExtension = FileName + @".pws";
                 var GameMajorId = m_UiSaveLoad.GameMajorId;
                 var GameMinorId = m_UiSaveLoad.GameMinorId;
-                bool DoChange = false;
+                bool DoChange = true;
                 bool IsAssigned = false;
                 bool IsSaved = false;
                 string ErrorMsg = "";
@@ -2154,7 +2155,7 @@ namespace GameControlService.Features
                                         IsRimRightPaddleConnected,
                                         ((m_UiSaveLoad.CheckboxIsTuningMenuSaveChecked == true) && (m_UiSaveLoad.CheckboxIsTuningMenuSaveEnabled == true)),
                                         ((m_UiSaveLoad.CheckboxIsDynamicFfbSaveChecked == true) && (m_UiSaveLoad.CheckboxIsDynamicFfbSaveEnabled == true)),
-                                        ((m_UiSaveLoad.CheckboxIsVibrationSaveChecked == true) && (m_UiSaveLoad.CheckboxIsVibrationSaveEnabled == false)),
+                                        ((m_UiSaveLoad.CheckboxIsVibrationSaveChecked == true) && (m_UiSaveLoad.CheckboxIsVibrationSaveEnabled == true)),
                                         ((m_UiSaveLoad.CheckboxIsLedSaveChecked == true) && (m_UiSaveLoad.CheckboxIsLedSaveEnabled == true)),
                                         ((m_UiSaveLoad.CheckboxIsItmSaveChecked == true) && (m_UiSaveLoad.CheckboxIsItmSaveEnabled == true)),
                                         GameMajorId,
@@ -2543,6 +2544,21 @@ namespace GameControlService.Features
         }
 
         /// <summary>
+        /// True when a profile is selected and it differs from the game's stored default.
+        /// </summary>
+        private static bool PrivateIsDefaultChangeNeeded(int majorId, int minorId)
+        {
+            if (string.IsNullOrEmpty(SelectedProfileFileName))
+            {
+                return false;
+            }
+            var NameList = new PCXmlFileGameConfig();
+            NameList.Initialize();
+            int nIndexGame = NameList.GameIndexGet(majorId, minorId);
+            return nIndexGame >= 0 && !string.Equals(NameList.AttributeList[nIndexGame].GameProfile, SelectedProfileFileName);
+        }
+
+        /// <summary>
         /// Writes the toggled default for the game and rebuilds the profile list with the selected
         /// file chosen. Unknown games return without any change, and errors are logged. The tick
         /// calls this only when the game or selected file changes.
@@ -2888,6 +2904,10 @@ namespace GameControlService.Features
             catch (Exception e)
             {
                 LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "PCUiUserControlFlyoutAbout::PrivateLaunchBrowser | Browser.Start() Failed! " + e.Message.ToString());
+            }
+            finally
+            {
+                Browser.Dispose();
             }
         }
 
