@@ -46,6 +46,8 @@ namespace GameControlService.Features
         private bool m_IsWheelRumbleSupported         = false;
         private bool m_IsPedalRumbleViaWheelSupported = false;
         private bool m_IsPedalRumbleViaUsbSupported   = false;
+        private bool m_IsPedalBrakeViaWheelSupported    = false;
+        private bool m_IsPedalThrottleViaWheelSupported = false;
 
         /// <summary>
         /// Pedal types remembered per link so the tab can fall back to the other link's type when
@@ -193,13 +195,13 @@ namespace GameControlService.Features
             m_PCUiUserControlTabVibration.DeviceSteeringWheelSupported              = DeviceWheel.Properties.IsWheelRumbleSupported;
 
             m_PedalViaWheelType                                                     = DeviceWheel.Properties.WheelPedalType;
-            // The wheel's pedal data replaces the tab's pedal fields unless a USB pedal is active
-            // and the wheel reports a known pedal type; with no active USB pedal the wheel always
-            // wins, and an unknown or uninitialized wheel pedal type also overwrites the tab.
-            if (!m_IsPedalViaUsbActive ||
-                m_PedalViaWheelType == GameControlDll.STEERINGWHEEL_TYPE.UNINITIALIZED ||
-                m_PedalViaWheelType == GameControlDll.STEERINGWHEEL_TYPE.UNKNOWN)
+            // The wheel's pedal data replaces the tab's pedal fields only when no USB pedal is
+            // active and the wheel reports a known pedal type.
+            if (!m_IsPedalViaUsbActive &&
+                m_PedalViaWheelType != GameControlDll.PEDAL_TYPE.UNINITIALIZED &&
+                m_PedalViaWheelType != GameControlDll.PEDAL_TYPE.UNKNOWN)
             {
+                m_IsPedalViaWheelActive = DeviceWheel.Properties.IsPedalRumbleBrakeSupported || DeviceWheel.Properties.IsPedalRumbleThrottleSupported;
                 m_PCUiUserControlTabVibration.DevicePedalType                           = DeviceWheel.Properties.WheelPedalType;
                 m_PCUiUserControlTabVibration.DevicePedalName                           = PCUtilDevice.PedalsNameGet(DeviceWheel.Properties.WheelPedalType);
                 m_PCUiUserControlTabVibration.DevicePedalBrakeSupported                 = DeviceWheel.Properties.IsPedalRumbleBrakeSupported;
@@ -210,6 +212,8 @@ namespace GameControlService.Features
             // Either brake or throttle rumble on the wheel counts as pedal rumble via the wheel;
             // EventPedalRemoved checks this before handing the pedal back to the wheel link.
             m_IsPedalRumbleViaWheelSupported    = DeviceWheel.Properties.IsPedalRumbleThrottleSupported || DeviceWheel.Properties.IsPedalRumbleBrakeSupported;
+            m_IsPedalBrakeViaWheelSupported     = DeviceWheel.Properties.IsPedalRumbleBrakeSupported;
+            m_IsPedalThrottleViaWheelSupported  = DeviceWheel.Properties.IsPedalRumbleThrottleSupported;
 
         }
         public void EventWheelRemoved()
@@ -219,6 +223,8 @@ namespace GameControlService.Features
             m_IsWheelArrived                                        = false;
             m_IsPedalViaWheelActive                                 = false;
             m_IsPedalRumbleViaWheelSupported                        = false;
+            m_IsPedalBrakeViaWheelSupported                         = false;
+            m_IsPedalThrottleViaWheelSupported                      = false;
             m_IsWheelRumbleSupported                                = false;
             
             m_PCUiUserControlTabVibration.DeviceSteeringWheelType                  = GameControlDll.STEERINGWHEEL_TYPE.UNKNOWN;
@@ -290,8 +296,8 @@ namespace GameControlService.Features
             m_IsPedalRumbleViaUsbSupported                              = false;
 
             // Pedal type falls back to the type the wheel reported, or to UNKNOWN with no wheel;
-            // brake and throttle support are cleared in both cases, even when the wheel's pedal
-            // supports them.
+            // brake and throttle support follow what the wheel's pedal reported, and are cleared
+            // with no wheel.
             if (m_IsWheelArrived)
             {
                 m_PCUiUserControlTabVibration.DevicePedalType           = m_PedalViaWheelType;
@@ -302,8 +308,8 @@ namespace GameControlService.Features
             }
 
             m_PCUiUserControlTabVibration.DevicePedalName               = PCUtilDevice.PedalsNameGet(m_PCUiUserControlTabVibration.DevicePedalType);
-            m_PCUiUserControlTabVibration.DevicePedalBrakeSupported     = false;
-            m_PCUiUserControlTabVibration.DevicePedalThrottleSupported  = false;
+            m_PCUiUserControlTabVibration.DevicePedalBrakeSupported     = m_IsPedalBrakeViaWheelSupported;
+            m_PCUiUserControlTabVibration.DevicePedalThrottleSupported  = m_IsPedalThrottleViaWheelSupported;
 
             // Hands the pedal role to the wheel link when the wheel reported brake or throttle
             // rumble.
