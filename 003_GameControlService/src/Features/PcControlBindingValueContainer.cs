@@ -74,7 +74,7 @@ namespace GameControlService.Features
             // Walks the tree from XmlParentNode in document order and adds an empty child only to
             // the first element whose local name equals ParentName; if none matches, nothing
             // changes.
-            foreach (XElement PotentialMatch in XmlParentNode.DescendantNodesAndSelf())
+            foreach (XElement PotentialMatch in XmlParentNode.DescendantsAndSelf())
             {
                 if (ParentName == PotentialMatch.Name.LocalName)
                 {
