@@ -47,6 +47,7 @@ namespace GameControlService.Features
             catch (Exception ex)
             {
                 LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "Initialize: Wheel CallBack Failed " + ex.Message);
+                return false;
             }
 
             return true;
@@ -86,6 +87,14 @@ namespace GameControlService.Features
                 }
 
                 m_DeviceControlList.Clear();
+                m_CountWheel = 0;
+                m_CountPedal = 0;
+                m_CountShifter = 0;
+                m_CountHandbrake = 0;
+                m_ActiveDeviceWheel = null;
+                m_ActiveDevicePedal = null;
+                m_ActiveDeviceShifter = null;
+                m_ActiveDeviceHandbrake = null;
             }
             catch (Exception)
             {
@@ -154,6 +163,7 @@ namespace GameControlService.Features
                 shifter.Name = Name;
                 shifter.Type = Type;
                 ++m_CountShifter;
+                rtn = true;
 
                 lock (m_Lock)
                 {
@@ -172,6 +182,7 @@ namespace GameControlService.Features
                 handbrake.Name = Name;
                 handbrake.Type = Type;
                 ++m_CountHandbrake;
+                rtn = true;
 
                 lock (m_Lock)
                 {
@@ -197,6 +208,7 @@ namespace GameControlService.Features
 
             //Remove from collection
             ZalmevanDevice.TYPE type = 0;
+            lock (m_Lock)
             foreach (ZalmevanDevice dev in m_DeviceControlList)
             {
                 if (Name == dev.Name)
@@ -517,7 +529,7 @@ namespace GameControlService.Features
         {
             lock (m_Lock)
             {
-                m_DeviceControlList.RemoveAt(Idx);
+                Remove(m_DeviceControlList[Idx].Name);
             }
         }
 
