@@ -113,6 +113,8 @@ namespace GameControlService.Features
                 IntPtr pSteeringWheel = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(GameControlDll.FIRMWARE_VERSION)));
                 IntPtr pWheelButtonModule = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(GameControlDll.FIRMWARE_VERSION)));
 
+                IntPtr[] pAllocated = { pBase, pMotor, pWQR, pSteeringWheel, pWheelButtonModule };
+
                 GameControlDll.DeviceFirmwareVersionsGet(pDeviceWheel, ref pBase, ref pMotor, ref pWQR, ref pSteeringWheel, ref pWheelButtonModule);
 
                 //FW versions
@@ -133,6 +135,11 @@ namespace GameControlService.Features
                     {
                         Properties.FWVersionBaseString = Properties.FWVersionBase.Major.ToString();
                     }
+                }
+
+                foreach (IntPtr pAlloc in pAllocated)
+                {
+                    Marshal.FreeHGlobal(pAlloc);
                 }
 
                 Properties.IsTuningMenuSupported = PrivateIsTuningMenuSupported();
@@ -366,7 +373,7 @@ namespace GameControlService.Features
                     }
                 }
 
-                if (IntPtr.Zero != Led7SegmentInterface && bRimChangedOnly)
+                if (IntPtr.Zero != Led7SegmentInterface)
                 {
                     GameControlDll.InterfaceDestroy(GameControlDll.INTERFACE_TYPE.INTERFACETYPE_LED_DISPLAY_SEVEN_SEGMENT, Led7SegmentInterface);
                     Led7SegmentInterface = IntPtr.Zero;
@@ -751,7 +758,10 @@ namespace GameControlService.Features
                 Thread.Sleep(20);
 
                 //Create and initialize the device
-                Create(bRimChangedOnly);
+                if (!Create(bRimChangedOnly))
+                {
+                    return false;
+                }
 
                 return true;
             }
