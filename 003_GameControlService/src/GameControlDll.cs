@@ -218,7 +218,6 @@ namespace GameControlService
         public static extern bool DeviceNameGet(IntPtr DeviceObject, [MarshalAs(UnmanagedType.LPWStr)] ref String DeviceName);
 
         [DllImport(ENDORDALVIDEXADAPTERD, CallingConvention = CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.I1)]
         public static extern int DeviceWheelCount();
 
         [DllImport(ENDORDALVIDEXADAPTERD, CallingConvention = CallingConvention.Cdecl)]
