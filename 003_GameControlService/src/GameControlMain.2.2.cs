@@ -499,7 +499,7 @@ namespace GameControlService
             }
             catch (System.Exception ex)
             {
-                System.Console.WriteLine("Error updating LED settings: " + ex.Message);
+                LOGGER.Trace(LOG_LEVEL.ERROR, "SetDisplayLED Failed! " + ex.Message.ToString());
             }
         }
 

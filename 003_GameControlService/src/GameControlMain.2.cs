@@ -691,9 +691,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                // Failures here are written with Console.WriteLine instead of LOGGER.Trace, which
-                // every other method uses.
-                Console.WriteLine($"Error updating LED settings: {ex.Message}");
+                LOGGER.Trace(LOG_LEVEL.ERROR, "SetDisplayLED Failed! " + ex.Message);
             }
             
         }
