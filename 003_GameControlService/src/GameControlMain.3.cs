@@ -675,10 +675,33 @@ namespace GameControlService
             // from 3 to 5 adds two entries, both copied from gear 3.
             if (revLedModel == null)
             {
-                // The model is created only once. Its constructor values become the profile's
-                // scalar settings on the SetRevLED call below, because that call copies every
-                // scalar unconditionally.
-                revLedModel = new RevLedProfileModel();
+                // The model is created only once, seeded from the current wheel profile, so the
+                // SetRevLED call below writes back the profile's own scalar settings and gears.
+                RevLedProfile current = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().RevLedWheelCopyGet;
+                revLedModel = new RevLedProfileModel
+                {
+                    Brightness = current.Brightness,
+                    IsPitLaneEnabled = current.IsPitLaneEnabled,
+                    IsPitLimiterEnabled = current.IsPitLimiterEnabled,
+                    IsFlashEnabled = current.IsFlashEnabled,
+                    PitLaneInterval = current.PitLaneInterval,
+                    PitLimiterInterval = current.PitLimiterInterval,
+                    FlashInterval = current.FlashInterval,
+                    IsEnabled = current.IsEnabled,
+                    IsSupported = current.IsSupported,
+                    TelemetryDataListIsExpanded = current.TelemetryDataListIsExpanded,
+                    RevLedExpanded = current.RevLedExpanded,
+                    IsInRawMode = current.IsInRawMode,
+                    IsPerGearMode = current.IsPerGearMode,
+                    MinRPMUI = current.MinRPMUI,
+                    MaxRPMUI = current.MaxRPMUI,
+                    RevLedGearsForward = current.RevLedGearsForward?.Select(ToRevLedGearModel).ToList() ?? new List<RevLedProfileModel.RevLedGearProfile>(),
+                    RevLedGearsBackward = current.RevLedGearsBackward?.Select(ToRevLedGearModel).ToList() ?? new List<RevLedProfileModel.RevLedGearProfile>(),
+                    RevLedGearDefault = current.RevLedGearDefault == null ? null : ToRevLedGearModel(current.RevLedGearDefault),
+                    PitLaneColorStrip = null,
+                    PitLimiterColorStrip = null,
+                    FlashColorStrip = null
+                };
             }
 
             // 确保有足够的档位设置
@@ -695,6 +718,23 @@ namespace GameControlService
 
             // 应用档位设置
             SetRevLED(revLedModel);
+        }
+
+        // Copies a profile gear into a model gear.
+        private static RevLedProfileModel.RevLedGearProfile ToRevLedGearModel(RevLedGearProfile g)
+        {
+            return new RevLedProfileModel.RevLedGearProfile
+            {
+                ColorRaw = g.ColorRaw,
+                ColorPercentage = g.ColorPerecentage,
+                RPMRawThreshold = g.RPMRawThreshold,
+                RPMPercentageThreshold = g.RPMPercentageThreshold,
+                RPMFlashRawThreshold = g.RPMFlashRawThreshold,
+                RPMFlashPercentageThreshold = g.RPMFlashPercentageThreshold,
+                PeriodFlashRaw = g.PeriodFlashRaw,
+                PeriodFlashPercentage = g.PeriodFlashPercentage,
+                Brightness = g.Brightness
+            };
         }
 
         // 确保档位设置列表中有足够的元素
