@@ -51,7 +51,7 @@ namespace GameControlService
 
                 PCUtilDirectoriesAndFiles.GetFiles(pathToProfileFolder, "*.pws", ref arrPWSProfiles);
 
-                string? newProfileFileName = arrPWSProfiles.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x) == renameProfileModel.NewProfileName || Path.GetFileNameWithoutExtension(x) == renameProfileModel.ProfileName);
+                string? newProfileFileName = arrPWSProfiles.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x) == renameProfileModel.ProfileName);
 
                 PCXmlFileGameConfig pCXmlFileGameConfig = new PCXmlFileGameConfig();
                 string? defaultProfileName = pCXmlFileGameConfig.PrivateStringRegValueGet(Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMajorId), Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMinorId),
@@ -75,10 +75,19 @@ namespace GameControlService
                     if (fi.Exists)
                     {
                         string randomTempFileNameForCopy = Path.Combine(pathToProfileFolder, Guid.NewGuid().ToString() + ".pws");
+                        string originalProfileFileName = fi.FullName;
                         fi.CopyTo(randomTempFileNameForCopy, true);
                         fi.Delete();
                         string newTempFileName = Path.Combine(pathToProfileFolder, renameProfileModel.NewProfileName + ".pws");
-                        File.Move(randomTempFileNameForCopy, newTempFileName);
+                        try
+                        {
+                            File.Move(randomTempFileNameForCopy, newTempFileName);
+                        }
+                        catch
+                        {
+                            File.Move(randomTempFileNameForCopy, originalProfileFileName);
+                            throw;
+                        }
 
                         string extendedProfilePathFile = PCXmlFileWheelSettings.GetPathtoProfileCarsList(PCUiUserControlTabSaveLoad.Instance.GameMajorId, PCUiUserControlTabSaveLoad.Instance.GameMinorId);
                         if (File.Exists(extendedProfilePathFile))

@@ -51,9 +51,9 @@ namespace GameControlService
                 var path = $"{LogHelper.DIR.APPDATASETTINGSFOLDER}\\{PCUiUserControlTabSaveLoad.Instance.GameMajorId}_{PCUiUserControlTabSaveLoad.Instance.GameMinorId}";
                 var outList = Array.Empty<string>();
                 PCUtilDirectoriesAndFiles.GetFiles(path, @"*.pws", ref outList);
-                // Takes the first file whose base name equals either the old or the new name; null
-                // when neither exists, which skips the whole move below.
-                var fileExists = outList.FirstOrDefault(x => Path.GetFileNameWithoutExtension(PCUtilDirectoriesAndFiles.LeafName(x)) == renameProfileModel.NewProfileName || Path.GetFileNameWithoutExtension(PCUtilDirectoriesAndFiles.LeafName(x)) == renameProfileModel.ProfileName);
+                // Takes the file whose base name equals the old name; null when it does not exist,
+                // which skips the whole move below.
+                var fileExists = outList.FirstOrDefault(x => Path.GetFileNameWithoutExtension(PCUtilDirectoriesAndFiles.LeafName(x)) == renameProfileModel.ProfileName);
 
                 var gameConfig = new PCXmlFileGameConfig();
                 var profileName = gameConfig.PrivateStringRegValueGet(Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMajorId), Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMinorId), "DefaultProfile");
@@ -81,13 +81,22 @@ namespace GameControlService
                     {
                         // The file passes through a fresh GUID name, so the original is deleted
                         // before the target name is taken. File.Move throws if the target already
-                        // exists, leaving the temporary copy behind.
+                        // exists; the copy then goes back under the original name.
                         var profileCarListPath = $"{path}\\{Guid.NewGuid()}.pws";
+                        var originalFileName = fileInfo.FullName;
                         fileInfo.CopyTo(profileCarListPath, true);
                         fileInfo.Delete();
 
                         var newFileName = $"{path}\\{renameProfileModel.NewProfileName}.pws";
-                        File.Move(profileCarListPath, newFileName);
+                        try
+                        {
+                            File.Move(profileCarListPath, newFileName);
+                        }
+                        catch
+                        {
+                            File.Move(profileCarListPath, originalFileName);
+                            throw;
+                        }
 
                         var profileCarListFile = PCXmlFileWheelSettings.GetPathtoProfileCarsList(PCUiUserControlTabSaveLoad.Instance.GameMajorId, PCUiUserControlTabSaveLoad.Instance.GameMinorId);
 
