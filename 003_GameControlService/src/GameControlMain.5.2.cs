@@ -35,13 +35,13 @@ namespace GameControlService
                 pCXmlFileGameConfig.Initialize();
                 var Index = pCXmlFileGameConfig.GameIndexGet(Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMajorId),
                                                                 Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMinorId));
-                if (string.Equals(pCXmlFileGameConfig.AttributeList[Index].GameProfile, SelectedProfileFileName))
-                {
-                    pCXmlFileGameConfig.GameProfileList[Index] = string.Empty;
-                }
-                else
+                if (favoriteProfileModel.IsFav)
                 {
                     pCXmlFileGameConfig.GameProfileList[Index] = SelectedProfileFileName;
+                }
+                else if (string.Equals(pCXmlFileGameConfig.AttributeList[Index].GameProfile, SelectedProfileFileName))
+                {
+                    pCXmlFileGameConfig.GameProfileList[Index] = string.Empty;
                 }
                 PCViewModelSaveLoad.SelectedProfileFileName = SelectedProfileFileName;
 
@@ -305,7 +305,11 @@ namespace GameControlService
                 gameDashboard.DeleteCustomGame(customGameModel.GameID);
                 if (isActive)
                 {
-                    PCUiUserControlListboxGames.Instance.AvailableGameList.FirstOrDefault(x => x.Name == activeGame.Name).IsActive = isActive;
+                    var remainingGame = PCUiUserControlListboxGames.Instance.AvailableGameList.FirstOrDefault(x => x.Name == activeGame.Name);
+                    if (remainingGame != null)
+                    {
+                        remainingGame.IsActive = isActive;
+                    }
                 }
                 PublishGameList();
             }
