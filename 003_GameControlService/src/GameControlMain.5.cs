@@ -155,6 +155,7 @@ namespace GameControlService
                     if (selectedSetting == null)
                     {
                         LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, $"SaveLoadProfile LOAD aborted: profile \"{saveLoadProfileModel.ProfileName}\" not in SettingsList ({PCUiUserControlTabSaveLoad.Instance.SettingsList.Count} entries) for game {saveLoadProfileModel.GameName}");
+                        return;
                     }
                     m_ThreadDeviceWheelMain.m_DeviceWheelSaveLoad.PrivateTryLoad(selectedSetting);
                 }
