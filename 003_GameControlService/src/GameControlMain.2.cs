@@ -31,6 +31,7 @@ namespace GameControlService
         {
             Task.Factory.StartNew(() =>
             {
+                lock (dynamicFFBLock)
                 try
                 {
                     // The model is created on the first call only. Later calls overwrite the

@@ -50,6 +50,7 @@ namespace GameControlService
         private PCUiUserControlTabVibration m_PCUiUserControlTabVibration = PCUiUserControlTabVibration.Instance;
         public static GameDashboard gameDashboard;
         private DynamicFFBModel dynamicFFBModel;
+        private readonly object dynamicFFBLock = new object();
         private VibrationModel vibrationModel;
         private ITMModel itmModel;
         private LEDModel led;
@@ -650,22 +651,25 @@ namespace GameControlService
             {
                 try
                 {
-                    dynamicFFBModel ??= new DynamicFFBModel();
-                    var model = dynamicFFBModel;
-                    if (PCThreadDeviceWheelMain.Instance != null)
+                    lock (dynamicFFBLock)
                     {
-                        FeaturePropertyDynamicFFB featurePropertyDynamicFFB = PCThreadDeviceWheelMain.Instance._ViewModelFFB._ProfileHandler.FeaturePropertyGet().DynamicFFBCopyGet;
-                        model.SpeedDampingEnabled = featurePropertyDynamicFFB.SpeedDamping.SpeedDampingEnabled;
-                        model.SpeedThreshholdMax = featurePropertyDynamicFFB.SpeedDamping.SpeedThreshholdMax;
-                        model.SpeedThreshhold = featurePropertyDynamicFFB.SpeedDamping.SpeedThreshhold;
-                        model.WheelAngleRange = featurePropertyDynamicFFB.SpeedDamping.WheelAngleRange;
-                        model.DamperStrength = featurePropertyDynamicFFB.SpeedDamping.DamperStrength;
+                        dynamicFFBModel ??= new DynamicFFBModel();
+                        var model = dynamicFFBModel;
+                        if (PCThreadDeviceWheelMain.Instance != null)
+                        {
+                            FeaturePropertyDynamicFFB featurePropertyDynamicFFB = PCThreadDeviceWheelMain.Instance._ViewModelFFB._ProfileHandler.FeaturePropertyGet().DynamicFFBCopyGet;
+                            model.SpeedDampingEnabled = featurePropertyDynamicFFB.SpeedDamping.SpeedDampingEnabled;
+                            model.SpeedThreshholdMax = featurePropertyDynamicFFB.SpeedDamping.SpeedThreshholdMax;
+                            model.SpeedThreshhold = featurePropertyDynamicFFB.SpeedDamping.SpeedThreshhold;
+                            model.WheelAngleRange = featurePropertyDynamicFFB.SpeedDamping.WheelAngleRange;
+                            model.DamperStrength = featurePropertyDynamicFFB.SpeedDamping.DamperStrength;
 
-                        model.ReverseDamperStrength = featurePropertyDynamicFFB.ReverseDamping.DamperStrength;
-                        model.ReverseDampingEnabled = featurePropertyDynamicFFB.ReverseDamping.ReverseDampingEnabled;
-                        model.FadeIntesity = featurePropertyDynamicFFB.ReverseDamping.FadeIntesity;
+                            model.ReverseDamperStrength = featurePropertyDynamicFFB.ReverseDamping.DamperStrength;
+                            model.ReverseDampingEnabled = featurePropertyDynamicFFB.ReverseDamping.ReverseDampingEnabled;
+                            model.FadeIntesity = featurePropertyDynamicFFB.ReverseDamping.FadeIntesity;
 
-                        PublishDynamicFFBEvent(dynamicFFBModel);
+                            PublishDynamicFFBEvent(dynamicFFBModel);
+                        }
                     }
                 }
                 catch (Exception ex) { LOGGER.Trace(LOG_LEVEL.ERROR, ex.Message.ToString()); }

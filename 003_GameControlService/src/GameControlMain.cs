@@ -93,6 +93,7 @@ namespace GameControlService
         public static GameDashboard gameDashboard;
 
         private DynamicFFBModel dynamicFFBModel;
+        private readonly object dynamicFFBLock = new object();
         private VibrationModel vibrationModel;
         private ITMModel itmModel;
         private LEDModel led;
