@@ -393,59 +393,59 @@ namespace GameControlService
                 if (!model.SWRevLimiterThreshold.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.SWRevLimiterThreshold);
-                    model.SWRevLimiterThreshold = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.SWRevLimiterThreshold = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.SWSuspensionTravelThreshold.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.SWSuspensionTravelThreshold);
-                    model.SWSuspensionTravelThreshold = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.SWSuspensionTravelThreshold = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.SWUnderSteerFrictionLimit.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.SWUnderSteerFrictionLimit);
-                    model.SWUnderSteerFrictionLimit = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.SWUnderSteerFrictionLimit = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.SWOverSteerFrictionLimit.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.SWOverSteerFrictionLimit);
-                    model.SWOverSteerFrictionLimit = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.SWOverSteerFrictionLimit = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
 
                 if (!model.BrakeSuspensionTravelThreshold.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.BrakeSuspensionTravelThreshold);
-                    model.BrakeSuspensionTravelThreshold = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.BrakeSuspensionTravelThreshold = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.BrakeUnderSteerFrictionLimit.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.BrakeUnderSteerFrictionLimit);
-                    model.BrakeUnderSteerFrictionLimit = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.BrakeUnderSteerFrictionLimit = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.BrakeOverSteerFrictionLimit.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.BrakeOverSteerFrictionLimit);
-                    model.BrakeOverSteerFrictionLimit = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.BrakeOverSteerFrictionLimit = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
 
                 if (!model.ThrottleRevThreshold.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.ThrottleRevThreshold);
-                    model.ThrottleRevThreshold = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.ThrottleRevThreshold = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.ThrottleSuspensionTravelThreshold.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.ThrottleSuspensionTravelThreshold);
-                    model.ThrottleSuspensionTravelThreshold = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.ThrottleSuspensionTravelThreshold = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.ThrottleUnderSteerFrictionLimit.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.ThrottleUnderSteerFrictionLimit);
-                    model.ThrottleUnderSteerFrictionLimit = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.ThrottleUnderSteerFrictionLimit = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.ThrottleOverSteerFrictionLimit.ToString().Contains("."))
                 {
                     var number = Convert.ToDouble(model.ThrottleOverSteerFrictionLimit);
-                    model.ThrottleOverSteerFrictionLimit = number.ToString("N1", CultureInfo.InvariantCulture);
+                    model.ThrottleOverSteerFrictionLimit = number.ToString("F1", CultureInfo.InvariantCulture);
                 }
 
 

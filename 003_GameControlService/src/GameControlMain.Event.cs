@@ -49,9 +49,9 @@ namespace GameControlService
 
         #region profile set from the preset list or car list
         /// <summary>
-        /// Toggles the game's stored favourite profile: when the config already holds this
-        /// profile's file name, the entry is cleared, otherwise it is replaced. Example: stored
-        /// "A.xml" with a request for A clears it; a request for B stores "B.xml". An unknown game
+        /// Sets the game's stored favourite profile from IsFav: true stores this profile's file
+        /// name; false clears the entry when it holds this profile. Example: stored "A.xml" with
+        /// IsFav false for A clears it; IsFav true for B stores "B.xml". An unknown game
         /// or profile name leaves a selection null, the following dereference throws, and nothing
         /// after it runs.
         /// </summary>
@@ -62,8 +62,7 @@ namespace GameControlService
                 UpdatedSelectedGame(new SelectedGameModel { GameName = favoriteProfileModel.GameName });
                 PCUiUserControlTabSaveLoad.Instance.GameListSelectedItem = PCUiUserControlTabSaveLoad.Instance.GameList.FirstOrDefault(x => x.GameListItemTitle == favoriteProfileModel.GameName);
                 PCUiUserControlTabSaveLoad.Instance.SettingsListSelectedItem = PCUiUserControlTabSaveLoad.Instance.SettingsList.FirstOrDefault(x => x.SettingListItemFileName == favoriteProfileModel.ProfileName);
-                // The item's default flag takes the caller's IsFav as given, while the XML toggle
-                // below decides the stored value on its own.
+                // The item's default flag takes the caller's IsFav as given.
                 PCUiUserControlTabSaveLoad.Instance.SettingsListSelectedItem.SettingListItemIsDefault = favoriteProfileModel.IsFav;
                 string sProfileNameWithExtension = Convert.ToString(PCUiUserControlTabSaveLoad.Instance.SettingsListSelectedItem.SettingListItemFileNameWithExtension);
                 //add or remove favorite
@@ -78,16 +77,15 @@ namespace GameControlService
                 // converted to int, which depend on the game selection made above.
                 int iGameIndex = pCXmlFileGameConfig.GameIndexGet(Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMajorId), Convert.ToInt32(PCUiUserControlTabSaveLoad.Instance.GameMinorId));
 
-                // The comparison reads the loaded attribute value, while the toggle writes only
+                // The comparison reads the loaded attribute value, while the change writes only
                 // GameProfileList, which is what the save below persists.
-                if (string.Equals(pCXmlFileGameConfig.AttributeList[iGameIndex].GameProfile, sProfileNameWithExtension))
-                {
-                    pCXmlFileGameConfig.GameProfileList[iGameIndex] = string.Empty;
-                }
-                else
+                if (favoriteProfileModel.IsFav)
                 {
                     pCXmlFileGameConfig.GameProfileList[iGameIndex] = sProfileNameWithExtension;
-
+                }
+                else if (string.Equals(pCXmlFileGameConfig.AttributeList[iGameIndex].GameProfile, sProfileNameWithExtension))
+                {
+                    pCXmlFileGameConfig.GameProfileList[iGameIndex] = string.Empty;
                 }
                 // The selected file name is recorded before PrivateSetAsDefault runs.
                 PCViewModelSaveLoad.SelectedProfileFileName = sProfileNameWithExtension;
@@ -367,7 +365,7 @@ namespace GameControlService
 
         /// <summary>
         /// Same pattern, keyed by GameID; deleting the active game itself makes the restore lookup
-        /// return null, which is caught and logged without publishing.
+        /// return null, so the restore is skipped and the list is still published.
         /// </summary>
         public void DeleteCustomGame(CustomGameModel customGameModel)
         {
@@ -383,7 +381,11 @@ namespace GameControlService
                 gameDashboard.DeleteCustomGame(customGameModel.GameID);
                 if (isActive)
                 {
-                    PCUiUserControlListboxGames.Instance.AvailableGameList.FirstOrDefault(x => x.Name == activeGame.Name).IsActive = isActive;
+                    var remainingActiveGame = PCUiUserControlListboxGames.Instance.AvailableGameList.FirstOrDefault(x => x.Name == activeGame.Name);
+                    if (remainingActiveGame != null)
+                    {
+                        remainingActiveGame.IsActive = isActive;
+                    }
                 }
 
                 PublishGameList();
@@ -486,7 +488,7 @@ namespace GameControlService
         /// <summary>
         /// Normalizes each threshold field before raising the event: a value whose text has no "."
         /// is parsed as a double and rewritten with one decimal in invariant format, e.g. "5"
-        /// becomes "5.0" and "1200" becomes "1,200.0"; "0.25" is left as is. A non-numeric value
+        /// becomes "5.0" and "1200" becomes "1200.0"; "0.25" is left as is. A non-numeric value
         /// throws, the event is not raised, and fields already rewritten stay changed.
         /// </summary>
         public void PublishVibrationEvent(VibrationModel model)
@@ -496,57 +498,57 @@ namespace GameControlService
                 if (!model.SWRevLimiterThreshold.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.SWRevLimiterThreshold);
-                    model.SWRevLimiterThreshold = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.SWRevLimiterThreshold = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.SWSuspensionTravelThreshold.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.SWSuspensionTravelThreshold);
-                    model.SWSuspensionTravelThreshold = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.SWSuspensionTravelThreshold = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.SWUnderSteerFrictionLimit.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.SWUnderSteerFrictionLimit);
-                    model.SWUnderSteerFrictionLimit = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.SWUnderSteerFrictionLimit = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.SWOverSteerFrictionLimit.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.SWOverSteerFrictionLimit);
-                    model.SWOverSteerFrictionLimit = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.SWOverSteerFrictionLimit = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.BrakeSuspensionTravelThreshold.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.BrakeSuspensionTravelThreshold);
-                    model.BrakeSuspensionTravelThreshold = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.BrakeSuspensionTravelThreshold = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.BrakeUnderSteerFrictionLimit.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.BrakeUnderSteerFrictionLimit);
-                    model.BrakeUnderSteerFrictionLimit = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.BrakeUnderSteerFrictionLimit = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.BrakeOverSteerFrictionLimit.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.BrakeOverSteerFrictionLimit);
-                    model.BrakeOverSteerFrictionLimit = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.BrakeOverSteerFrictionLimit = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.ThrottleRevThreshold.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.ThrottleRevThreshold);
-                    model.ThrottleRevThreshold = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.ThrottleRevThreshold = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.ThrottleSuspensionTravelThreshold.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.ThrottleSuspensionTravelThreshold);
-                    model.ThrottleSuspensionTravelThreshold = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.ThrottleSuspensionTravelThreshold = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.ThrottleUnderSteerFrictionLimit.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.ThrottleUnderSteerFrictionLimit);
-                    model.ThrottleUnderSteerFrictionLimit = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.ThrottleUnderSteerFrictionLimit = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
                 if (!model.ThrottleOverSteerFrictionLimit.ToString().Contains("."))
                 {
                     var numberupdate = Convert.ToDouble(model.ThrottleOverSteerFrictionLimit);
-                    model.ThrottleOverSteerFrictionLimit = numberupdate.ToString("N1", CultureInfo.InvariantCulture);
+                    model.ThrottleOverSteerFrictionLimit = numberupdate.ToString("F1", CultureInfo.InvariantCulture);
                 }
 
                 // The handler is typed on object, so subscribers receive the VibrationModel as an
