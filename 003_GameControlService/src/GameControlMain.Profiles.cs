@@ -80,6 +80,7 @@ namespace GameControlService
                     if (settingItem == null)
                     {
                         LOGGER.Trace(LOG_LEVEL.ERROR, $"SaveLoadProfile LOAD aborted: profile \"{saveLoadProfileModel.ProfileName}\" not in SettingsList ({PCUiUserControlTabSaveLoad.Instance.SettingsList.Count} entries) for game {saveLoadProfileModel.GameName}");
+                        return;
                     }
                     m_ThreadDeviceWheelMain.m_DeviceWheelSaveLoad.PrivateTryLoad(settingItem);
                 }
