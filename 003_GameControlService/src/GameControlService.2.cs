@@ -75,6 +75,7 @@ namespace GameControlService
             {
                 // Detaching and nulling the engine here means the Dispose call below finds
                 // gameControlMain null and skips its own unsubscribe.
+                lock (subscriberLockobj)
                 if (gameControlMain != null)
                 {
                     UnsubscribeEvents();
@@ -210,6 +211,11 @@ namespace GameControlService
             gameControlMain.LEDStatusEvent -= GameControlMain_LEDStatusEvent;
             gameControlMain.LEDStateEvent -= GameControlMain_LEDStateEvent;
             PCViewModelSaveLoad.GameSupportSettingsEvent -= new EventHandler<object>(PCViewModelSaveLoad_GameSupportSettingsEvent);
+            gameControlMain.DisplayLEDChangeEvent -= GameControlMain_DisplayLEDChangeEvent;
+            gameControlMain.RevLEDChangeEvent -= GameControlMain_RevLEDChangeEvent;
+            gameControlMain.ButtonLedChangeEvent -= GameControlMain_ButtonLEDChangeEvent;
+            gameControlMain.FlagLedChangeEvent -= new System.EventHandler<FlagLedModel>(GameControlMain_FlagLedChangeEvent);
+            gameControlMain.RevLEDBaseChangeEvent -= GameControlMain_RevLedBaseChangeEvent;
         }
 
         private void GameControlMain_GameProfilesListEvent(object sender, GameProfileListModel e)
@@ -325,12 +331,15 @@ namespace GameControlService
                 // the container and engine are left alone.
                 if (disposing)
                 {
+                    Subscriber.MessageReceivedHandler -= new EventHandler<string>(Subscriber_MessageReceivedHandler);
+                    lock (subscriberLockobj)
                     if (gameControlMain != null)
                     {
                         UnsubscribeEvents();
                         gameControlMain = null;
                     }
 
+                    lock (subscriberLockobj)
                     if (container != null)
                     {
                         container.Dispose(); 
