@@ -111,6 +111,7 @@ namespace GameControlService
         {
             try
             {
+                lock (subscriberLockobj)
                 if (gameControlMain != null)
                 {
                     UnsubscribeEvents();
@@ -269,6 +270,11 @@ namespace GameControlService
             this.gameControlMain.LEDStatusEvent -= GameControlMain_LEDStatusEvent;
             this.gameControlMain.LEDStateEvent -= GameControlMain_LEDStateEvent;
             PCViewModelSaveLoad.GameSupportSettingsEvent -= PCViewModelSaveLoad_GameSupportSettingsEvent;
+            this.gameControlMain.DisplayLEDChangeEvent -= GameControlMain_DisplayLEDChangeEvent;
+            this.gameControlMain.RevLEDChangeEvent -= GameControlMain_RevLEDChangeEvent;
+            this.gameControlMain.ButtonLedChangeEvent -= GameControlMain_ButtonLEDChangeEvent;
+            this.gameControlMain.FlagLedChangeEvent -= GameControlMain_FlagLedChangeEvent;
+            this.gameControlMain.RevLEDBaseChangeEvent -= GameControlMain_RevLedBaseChangeEvent;
         }
 
         private void GameControlMain_GameProfilesListEvent(object sender, GameProfileListModel e) =>
@@ -491,12 +497,16 @@ namespace GameControlService
             {
                 if (disposing)
                 {
+                    Subscriber.MessageReceivedHandler -= new EventHandler<string>(Subscriber_MessageReceivedHandler);
+
+                    lock (subscriberLockobj)
                     if (gameControlMain != null)
                     {
                         UnsubscribeEvents();
                         gameControlMain = null;
                     }
 
+                    lock (subscriberLockobj)
                     if (container != null)
                     {
                         container.Dispose();
