@@ -144,7 +144,7 @@ namespace DalviDex
 
         #region device ids
         /// <summary>
-        /// Lowercases only for the search. It then reads four characters starting four past the
+        /// The search ignores case. It then reads four characters starting four past the
         /// first "pid" match, which skips "pid" and its separator, and parses them as hexadecimal.
         /// Example: \\?\USB#VID_0EB7&amp;PID_0E04&amp;MI_00# has "pid" at index 17, so "0E04" is
         /// read and 0x0E04 = 3588 is returned.
@@ -155,12 +155,15 @@ namespace DalviDex
             // For example the vendor cannot be identified by the symbolic link name ("\\?\USB#VID_0EB7&PID_0E04&MI_00#").
             // VID_0EB7&PID_0002
 
-            int iPidOffset = strSymbolicLinkName.ToLower().IndexOf("pid");
+            int iPidOffset = strSymbolicLinkName.IndexOf("pid", StringComparison.OrdinalIgnoreCase);
+            if (iPidOffset < 0)
+            {
+                throw new FormatException("Product id marker not found in device path.");
+            }
 
-            // If "pid" is absent, IndexOf gives -1 and the four characters from index 3 are
-            // parsed. int.Parse throws FormatException on non-hex characters. Substring throws
+            // int.Parse throws FormatException on non-hex characters. Substring throws
             // ArgumentOutOfRangeException when fewer than four characters remain. A null string
-            // throws at ToLower.
+            // throws at IndexOf.
             return int.Parse(strSymbolicLinkName.Substring(iPidOffset + 4, 4), System.Globalization.NumberStyles.HexNumber);
         }
 

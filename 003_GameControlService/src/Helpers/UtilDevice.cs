@@ -84,7 +84,11 @@ namespace GameControlService.Helpers
 
         public static int ProductIdGet(string strSymbolicLinkName)
         {
-            int idx = strSymbolicLinkName.ToLower().IndexOf("pid");
+            int idx = strSymbolicLinkName.IndexOf("pid", StringComparison.OrdinalIgnoreCase);
+            if (idx < 0)
+            {
+                throw new FormatException("Product id marker not found in device path.");
+            }
             // The search for "pid" ignores case. The four characters after the marker and one
             // separator are parsed as hex, so a path containing "pid_1234" gives 0x1234, which is
             // 4660.
