@@ -2305,9 +2305,10 @@ namespace GameControlService
 
                 try
                 {
-                    // File.Delete does not throw when the file itself is missing, so a repeated
-                    // enable passes this step as long as the folder path exists.
-                    File.Delete(folderFile);
+                    // The file is deleted only when it exists, so a repeated enable, or one where
+                    // the mod folder was never created, passes this step.
+                    if (File.Exists(folderFile))
+                        File.Delete(folderFile);
                 }
                 catch (Exception e)
                 {
