@@ -2033,9 +2033,9 @@ namespace GameControlService
         /// <summary>
         /// Installs a telemetry structure file into the game's udp folder, then loads
         /// telemetry\Config.json. It adds or updates one packet entry whose structure contains
-        /// "_fanalab" and writes the JSON back. There is no catch, so a missing or unreadable
-        /// Config.json, or a failed write, raises to the caller after the hardware XML and the
-        /// success Message are already set.
+        /// "_fanalab" and writes the JSON back. A missing or malformed Config.json replaces Message
+        /// with a failure text and returns false; a failed write raises to the caller after the
+        /// hardware XML and the success Message are already set.
         /// </summary>
         private static bool PrivateWRC23(ref string Message, int MajorId, int MinorId, bool Enable)
         {
@@ -2068,12 +2068,22 @@ namespace GameControlService
             LogHelper.PCUtilDirectoriesAndFiles.Copy(telemetryPath, gameTelemetryPath, true);
 
             // Deserialize with Newtonsoft – load existing json file here to Root
-            using (StreamReader file = File.OpenText(FolderPath))
+            try
             {
-                JsonSerializer serializer = new JsonSerializer();
-                // Root and Packet are the JSON shapes for Config.json; packets.udp.packets is the
-                // list edited below.
-                packets = (Root)serializer.Deserialize(file, typeof(Root));
+                using (StreamReader file = File.OpenText(FolderPath))
+                {
+                    JsonSerializer serializer = new JsonSerializer();
+                    // Root and Packet are the JSON shapes for Config.json; packets.udp.packets is the
+                    // list edited below.
+                    packets = (Root)serializer.Deserialize(file, typeof(Root));
+                }
+                if (packets?.udp?.packets == null) { throw new JsonSerializationException("Config.json has no udp packet list"); }
+            }
+            catch (Exception e)
+            {
+                Message = "EA WRC: Config file setup failed! (JSON error: " + e.Message.ToString() + ")";
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, $"{nameof(PCGameFeatureNativeLed)}::{nameof(PrivateWRC23)} | {e.Message.ToString()}");
+                return false;
             }
 
             // Check if there is already a _fanalab entry
@@ -2134,8 +2144,8 @@ namespace GameControlService
                 serializer.Serialize(file, packets);
             }
 
-            // Reached only if every step above succeeded; failures surface as exceptions, not as
-            // false.
+            // Reached only if every step above succeeded; a failed read returned false above, and
+            // a failed write surfaces as an exception.
             return true;
         }
 

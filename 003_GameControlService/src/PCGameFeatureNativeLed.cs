@@ -1690,8 +1690,8 @@ namespace GameControlService
 
         private static Boolean PrivateWRC23(ref String Message, int MajorId, int MinorId, Boolean Enable)
         {
-            // The XML Value and the success Message are set first. The rest runs without a try
-            // block, so a missing or malformed Config.json raises an exception to the caller.
+            // The XML Value and the success Message are set first. A missing or malformed
+            // Config.json replaces Message with a failure text and returns false.
             if (Enable)
             {
                 SetHardwareConfigurationValues("16", "0", "False");
@@ -1723,12 +1723,22 @@ namespace GameControlService
             LogHelper.PCUtilDirectoriesAndFiles.Copy(StructureSourcePath, StructureTargetPath, true);
 
             // Read file
-            using (StreamReader file = System.IO.File.OpenText(Path))
+            try
             {
-                JsonSerializer serializer = new JsonSerializer();
-                // Deserialized into Root, whose udp.packets list holds the entries that the loops
-                // below read and change.
-                root = (Root)serializer.Deserialize(file, typeof(Root));
+                using (StreamReader file = System.IO.File.OpenText(Path))
+                {
+                    JsonSerializer serializer = new JsonSerializer();
+                    // Deserialized into Root, whose udp.packets list holds the entries that the loops
+                    // below read and change.
+                    root = (Root)serializer.Deserialize(file, typeof(Root));
+                }
+                if (root?.udp?.packets == null) { throw new JsonSerializationException("Config.json has no udp packet list"); }
+            }
+            catch (Exception ex)
+            {
+                Message = $"EA WRC: Config file setup failed! (JSON error: {ex.Message.ToString()})";
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, $"PCGameFeatureNativeLed::PrivateWRC23 | {ex.Message.ToString()}");
+                return false;
             }
 
             // Check if FanaLab Packet is present
@@ -1931,10 +1941,10 @@ namespace GameControlService
                 var targetFile = Path.Combine(modsFanatecDir, "fanatectelemetry.lua");
                 try
                 {
-                    // File.Delete does not throw for a missing file, but a missing protocols
-                    // folder raises DirectoryNotFoundException. The catch reports that as a delete
-                    // failure.
-                    File.Delete(targetFile);
+                    // The file is deleted only when it exists, so a repeated enable, or one where
+                    // the mod folder was never created, passes this step.
+                    if (File.Exists(targetFile))
+                        File.Delete(targetFile);
                 }
                 catch (Exception ex)
                 {
