@@ -139,6 +139,10 @@ namespace GameControlService
             GreenTelemetry1 = Copy.GreenTelemetry1;
             BlueTelemetry1 = Copy.BlueTelemetry1;
             BrightnessTelemetry1 = Copy.BrightnessTelemetry1;
+            RedPressed = Copy.RedPressed;
+            GreenPressed = Copy.GreenPressed;
+            BluePressed = Copy.BluePressed;
+            BrightnessPressed = Copy.BrightnessPressed;
             RedRevLed = Copy.RedRevLed;
             GreenRevLed = Copy.GreenRevLed;
             BlueRevLed = Copy.BlueRevLed;
@@ -1244,9 +1248,9 @@ namespace GameControlService
         /// </summary>
         public void LedBacklightButtonsColorSetUsingDefaultOrRegistry()
         {
-            // Starts at 0. If the registry read fails, the helper creates the missing value from
+            // Starts at -1. If the registry read fails, the helper creates the missing value from
             // OptionValues as it stands at that point.
-            long OptionValues = 0;
+            long OptionValues = -1;
 
             // Set from registry or default
             if (PrivateRegistryPropertyGet(RegistrySubkey, Key, ref OptionValues) && OptionValues != -1)
@@ -1269,7 +1273,7 @@ namespace GameControlService
             // Reads a named value under this object's RegistrySubkey and returns it as an int. A
             // failed read or a stored -1 returns the caller's value unchanged, though a failed
             // read also creates the value in the registry.
-            long OptionValues = 0;
+            long OptionValues = -1;
 
             // Set from registry or default
             if (PrivateRegistryPropertyGet(RegistrySubkey, key, ref OptionValues) && OptionValues != -1)
@@ -1681,7 +1685,7 @@ namespace GameControlService
             {
                 if (m_FlagLedSettingsWasOpen == value) return;
                 m_FlagLedSettingsWasOpen = value;
-                OnPropertyChanged("RevFlagSettingsWasOpen");
+                OnPropertyChanged("FlagLedSettingsWasOpen");
             }
         }
         #endregion
@@ -1899,14 +1903,16 @@ namespace GameControlService
             }
             else
             {
-                // Only the display panel is checked here. Its backed-up slider limits are copied
-                // back before the picker takes over, and the flag is cleared so a later picker
-                // open skips this step.
-                if (DisplaySettingsWasOpen)
+                // When any panel was open, its backed-up slider limits are copied back before the
+                // picker takes over, and the flags are cleared so a later picker open skips this
+                // step.
+                if (DisplaySettingsWasOpen || RevLedSettingsWasOpen || FlagLedSettingsWasOpen)
                 {
                     PCUiUserControlTabLed.ItemSettingsBacklightButtons["RPM_SLIDER_RAW_RPM_MAX"].IntValue = PCUiUserControlTabLed.ItemSettingsRevLedRaw["RpmSliderRawRpmMax"].IntValue;
                     PCUiUserControlTabLed.ItemSettingsBacklightButtons["RPM_SLIDER_RAW_RPM_MIN"].IntValue = PCUiUserControlTabLed.ItemSettingsRevLedRaw["RpmSliderRawRpmMin"].IntValue;
                     DisplaySettingsWasOpen = false;
+                    RevLedSettingsWasOpen = false;
+                    FlagLedSettingsWasOpen = false;
                 }
                 // Goes through the setter, so LedNumberActive notifies; the toggle test above
                 // compares against this value on the next click.
