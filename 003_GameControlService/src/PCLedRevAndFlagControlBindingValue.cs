@@ -221,9 +221,9 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
   /// DefaultValue is unpacked instead.
   /// </summary>
   public void LedColorSetUsingDefaultOrRegistry () {
-    long value = 0;
-    // When the value is missing, the helper also creates it with the 0 held in value before this
-    // test fails.
+    long value = -1;
+    // When the value is missing, the helper also creates it with the -1 held in value before this
+    // test fails, so the default is used again on the next load.
     if (this.PrivateRegistryPropertyGet(this.RegistrySubkey, this.Key, ref value) && (-1 != value))
       this.LedColorSet(value);
      else
@@ -348,7 +348,7 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
     set {
 
       this.m_IsColorSettable = value;
-      base.OnPropertyChanged("SingleColor");
+      base.OnPropertyChanged("IsColorSettable");
     }
   }
   /// <summary>
