@@ -103,7 +103,7 @@ namespace GameControlService
 
         /// <summary>
         /// Moves the raw RPM slider bounds so that min sits at most 250 RPM below the flash value
-        /// and max follows flash + 250, capped at 20000. Values are read from and written to
+        /// and max is raised to flash + 250 when lower, capped at 20000. Values are read from and written to
         /// PCUiUserControlTabLed.ViewDisplayLedBehavior. A key missing from Container is logged and
         /// the method continues.
         /// </summary>
@@ -127,9 +127,9 @@ namespace GameControlService
                 PCUiUserControlTabLed.ViewDisplayLedBehavior["RpmSliderRawRpmMin"].IntValue = minVal;
             }
 
-            // Max is rewritten unless it is already exactly 20000 and at least flash + 250. For
-            // example, flash 8000 with max 9000 gives 8250, while flash 19900 is capped at 20000.
-            if (maxVal < (flashVal + 250) || maxVal != 20000)
+            // Max is rewritten only when it is below flash + 250 and not already 20000. For
+            // example, flash 8000 with max 8100 gives 8250, while flash 19900 is capped at 20000.
+            if (maxVal < (flashVal + 250) && maxVal != 20000)
             {
                 maxVal = Math.Min(flashVal + 250, 20000);
                 PCUiUserControlTabLed.ViewDisplayLedBehavior["RpmSliderRawRpmMax"].IntValue = maxVal;
