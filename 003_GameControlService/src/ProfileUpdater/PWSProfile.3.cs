@@ -508,7 +508,7 @@ namespace ProfileUpdater
         }
 
         /// <summary>
-        /// Builds a LegacyPropertyRevLED from the RevLed and RevLedRaw children of the root. It
+        /// Builds a LegacyPropertyRevLED from the PercentageName and RawName children of the root. It
         /// returns null when neither section exists or when any lookup or parse throws. As a side
         /// effect, it replaces the root attributes of XmlFile with Version 3.0, keeping
         /// IsRecommended only when it was "True".
@@ -558,11 +558,11 @@ namespace ProfileUpdater
 
                 // A null RevLed or RevLedRaw node is treated as an absent section by the null
                 // checks below.
-                System.Xml.Linq.XElement RevNode = LegacyPropertyXMLHelper.GetNode(Children, "RevLed");
+                System.Xml.Linq.XElement RevNode = LegacyPropertyXMLHelper.GetNode(Children, PercentageName);
 
                 System.Collections.Generic.Dictionary<string, System.Xml.Linq.XElement> Revs = LegacyPropertyXMLHelper.Childrens2Dict(RevNode);
 
-                System.Xml.Linq.XElement RevRawNode = LegacyPropertyXMLHelper.GetNode(Children, "RevLedRaw");
+                System.Xml.Linq.XElement RevRawNode = LegacyPropertyXMLHelper.GetNode(Children, RawName);
 
                 System.Collections.Generic.Dictionary<string, System.Xml.Linq.XElement> RevRaws = LegacyPropertyXMLHelper.Childrens2Dict(RevRawNode);
 
