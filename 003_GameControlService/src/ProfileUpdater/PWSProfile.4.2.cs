@@ -240,7 +240,7 @@ namespace ProfileUpdater
         /// <summary>
         /// Reads the legacy LedFlags section into a FlagLedsProfile and restamps the root as
         /// version 3.2. Because the restamp happens first, it survives even when the method then
-        /// returns null. Exceptions are swallowed without logging, and any missing flag element
+        /// returns null. Exceptions are logged and yield null, and any missing flag element
         /// voids the whole result.
         /// </summary>
         public static FlagLedsProfile GetPropertyFlagLeds(XDocument XmlFile)
@@ -319,8 +319,9 @@ namespace ProfileUpdater
                 // still writes the restamped document.
                 return null;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "PWSProfile::GetPropertyFlagLeds() failed: " + e.Message);
                 return null;
             }
         }
