@@ -451,7 +451,7 @@ namespace ProfileUpdater
         /// <summary>
         /// Looks up the named top-level element and parses it as a legacy rev-LED setting. Unlike
         /// the 3.1 and 3.2 readers, it does not touch root attributes. It returns null when parsing
-        /// yields null or anything throws.
+        /// yields null or anything throws, and logs the message of what threw.
         /// </summary>
         public static RevLedProfile GetRevLedProfile(XDocument XmlFile, string Name)
         {
@@ -464,8 +464,9 @@ namespace ProfileUpdater
                     return RevLedProfileFromLegacyProp(Property);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "PWSProfile::GetRevLedProfile() failed: " + e.Message);
                 return null;
             }
 
@@ -630,7 +631,7 @@ namespace ProfileUpdater
 
         /// <summary>
         /// Parses the named top-level element as a legacy display-LED setting and converts it. It
-        /// returns null when parsing yields null or on any exception.
+        /// returns null when parsing yields null or on any exception, which it logs.
         /// </summary>
         public static DisplayLedProfile GetDisplayLedProfile(XDocument XmlFile, string Name)
         {
@@ -643,8 +644,9 @@ namespace ProfileUpdater
                     return DisplayLedFromLegacyProp(Prop); ;
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LogHelper.LOGGER.Trace(LogHelper.LOG_LEVEL.ERROR, "PWSProfile::GetDisplayLedProfile() failed: " + e.Message);
                 return null;
             }
 

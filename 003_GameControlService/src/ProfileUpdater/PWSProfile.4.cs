@@ -254,7 +254,7 @@ namespace ProfileUpdater
             // Reads the legacy LedFlags section into a FlagLedsProfile and, like
             // GetPropertyDisplayLed, restamps the given document's root, here to Version 3.2. Each
             // flag child used below is required: a missing one or an unparsable value throws, and
-            // the method returns null without logging.
+            // the method logs the message and returns null.
             try
             {
                 LegacyPropertyXMLHelper.Childrens2Dict(XmlFile.Root);
@@ -322,6 +322,7 @@ namespace ProfileUpdater
             }
             catch (Exception E)
             {
+                LOGGER.Trace(ERROR, "PWSProfile::GetPropertyFlagLeds() failed: " + E.Message);
                 return null;
             }
         }
@@ -431,8 +432,8 @@ namespace ProfileUpdater
             try
             {
                 // Looks up the child named Name directly under the root and parses it as a legacy
-                // rev-LED section. Returns null, without logging, when FromXMLElement gives null
-                // or anything throws.
+                // rev-LED section. Returns null when FromXMLElement gives null, and logs the
+                // message and returns null when anything throws.
                 var revLedProp = LegacyPropertyRevLED.FromXMLElement(LegacyPropertyXMLHelper.GetNode(LegacyPropertyXMLHelper.Childrens2Dict(XmlFile.Root), Name));
                 if (revLedProp != null)
                 {
@@ -441,6 +442,7 @@ namespace ProfileUpdater
             }
             catch (Exception E)
             {
+                LOGGER.Trace(ERROR, "PWSProfile::GetRevLedProfile() failed: " + E.Message);
                 return null;
             }
             return null;
@@ -592,6 +594,7 @@ namespace ProfileUpdater
             }
             catch (Exception E)
             {
+                LOGGER.Trace(ERROR, "PWSProfile::GetDisplayLedProfile() failed: " + E.Message);
                 return null;
             }
             return null;
