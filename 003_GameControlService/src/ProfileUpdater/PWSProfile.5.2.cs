@@ -94,6 +94,7 @@ namespace ProfileUpdater
             int durationSeconds = profile.DisplayDurationInMs / 1000;
             SetValueFromNode(node23, ref durationSeconds);
             profile.DisplayDurationInMs = durationSeconds * 1000;
+            SetValueFromNode(node24, ref profile.PageIDX);
             SetValueFromNode(node25, ref profile.ShowLimitLowerFLTireTemp);
             SetValueFromNode(node26, ref profile.PageAnalysisIDX);
             SetValueFromNode(node27, ref profile.ShowLimitLowerRRTireTempThreshold);

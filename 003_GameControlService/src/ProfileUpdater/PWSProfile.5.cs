@@ -47,7 +47,7 @@ namespace ProfileUpdater
 			XElement node21 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_ERS_LEVEL");
 			XElement node22 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_BEST_LAP_TIME");
 			XElement node23 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_DISPLAY_DURATION");
-			LegacyPropertyXMLHelper.GetNode(Dict, "PAGEIDX");
+			XElement node24 = LegacyPropertyXMLHelper.GetNode(Dict, "PAGEIDX");
 			XElement node25 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_TYRE_FL_C_TEMP");
 			XElement node26 = LegacyPropertyXMLHelper.GetNode(Dict, "PAGE_ANALYSIS_IDX");
 			XElement node27 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_TYRE_RR_C_TEMP");
@@ -88,6 +88,7 @@ namespace ProfileUpdater
 			int value = iTMBaseProfile.DisplayDurationInMs / 1000;
 			SetValueFromNode(node23, ref value);
 			iTMBaseProfile.DisplayDurationInMs = value * 1000;
+			SetValueFromNode(node24, ref iTMBaseProfile.PageIDX);
 			SetValueFromNode(node25, ref iTMBaseProfile.ShowLimitLowerFLTireTemp);
 			SetValueFromNode(node26, ref iTMBaseProfile.PageAnalysisIDX);
 			SetValueFromNode(node27, ref iTMBaseProfile.ShowLimitLowerRRTireTempThreshold);
