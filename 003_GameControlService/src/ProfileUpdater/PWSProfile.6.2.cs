@@ -544,7 +544,7 @@ namespace ProfileUpdater
             // starting value. Negative text such as "-5", text too large for a uint, or
             // non-numeric text throws inside the try and is ignored in the same way; "1500" sets
             // 1500.
-            foreach (var attribute in RedNode.Attributes())
+            foreach (var attribute in RedNode?.Attributes() ?? new List<XAttribute>())
             {
                 if (attribute.Name.ToString().Contains("RPMRaw"))
                 {
@@ -565,7 +565,7 @@ namespace ProfileUpdater
 
             // The percentage follows the same rule: RPMPercentage="85" sets PrecentageThreshhold
             // to 85, while "0" or "abc" keep the starting value.
-            foreach (var attribute in GreenNode.Attributes())
+            foreach (var attribute in GreenNode?.Attributes() ?? new List<XAttribute>())
             {
                 if (attribute.Name.ToString().Contains("RPMPercentage"))
                 {
@@ -584,7 +584,7 @@ namespace ProfileUpdater
                 }
             }
 
-            foreach (var attribute in BlueNode.Attributes())
+            foreach (var attribute in BlueNode?.Attributes() ?? new List<XAttribute>())
             {
                 if (attribute.Name.ToString().Contains("RevLedEnabled"))
                 {
@@ -656,7 +656,7 @@ namespace ProfileUpdater
             // Telemetry. Its integer value is cast to TelmetryChannel as is. Text that does not
             // parse is ignored, and the item keeps its starting channel; if several attributes
             // match, the last one that parses wins.
-            foreach (var attribute in RedNode.Attributes())
+            foreach (var attribute in RedNode?.Attributes() ?? new List<XAttribute>())
             {
                 if (attribute.Name.ToString().Contains("Telemetry"))
                 {
