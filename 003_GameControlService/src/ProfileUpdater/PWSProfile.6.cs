@@ -451,7 +451,7 @@ namespace ProfileUpdater
             GetUIntFromNode(revLedBright, ref revLedColor.Brigthness);
             outRevLed.Color = revLedColor;
 
-            var att = revLedRed.Attributes();
+            var att = revLedRed?.Attributes() ?? Array.Empty<XAttribute>();
             foreach (var a in att)
             {
                 // Matched by substring, so any attribute whose name contains RPMRaw counts, and
@@ -474,7 +474,7 @@ namespace ProfileUpdater
                 }
             }
 
-            var attTmp = revLedGreen.Attributes();
+            var attTmp = revLedGreen?.Attributes() ?? Array.Empty<XAttribute>();
             foreach (var a in attTmp)
             {
                 // Follows the same rules as the raw threshold: "0" and unparsable values keep
@@ -496,7 +496,7 @@ namespace ProfileUpdater
                 }
             }
 
-            var attTmp2 = revLedBlue.Attributes();
+            var attTmp2 = revLedBlue?.Attributes() ?? Array.Empty<XAttribute>();
             foreach (var a in attTmp2)
             {
                 // Any value other than exactly "0" turns the mode on, so "1" and "True" both
@@ -556,7 +556,7 @@ namespace ProfileUpdater
             GetUIntFromNode(telemetryBright, ref color.Brigthness);
             outTelemetryItem.LedColor = color;
 
-            var att = telemetryRed.Attributes();
+            var att = telemetryRed?.Attributes() ?? Array.Empty<XAttribute>();
             foreach (var a in att)
             {
                 if (a.Name.ToString().Contains("Telemetry"))
