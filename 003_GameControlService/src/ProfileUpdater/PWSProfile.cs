@@ -323,12 +323,12 @@ namespace ProfileUpdater
                 rl.AppendChild(revcol1);
 
                 XmlElement rlb = doc.CreateElement("RevLedRawBase");
-                rlb.AppendChild(r1); rlb.AppendChild(r2); rlb.AppendChild(r3);
-                rlb.AppendChild(r4); rlb.AppendChild(r5); rlb.AppendChild(r6);
-                rlb.AppendChild(r7); rlb.AppendChild(r8); rlb.AppendChild(r9);
-                rlb.AppendChild(rf); rlb.AppendChild(rmin); rlb.AppendChild(rmax);
-                rlb.AppendChild(rfi);
-                rlb.AppendChild(revcol1);
+                rlb.AppendChild(r1.CloneNode(true)); rlb.AppendChild(r2.CloneNode(true)); rlb.AppendChild(r3.CloneNode(true));
+                rlb.AppendChild(r4.CloneNode(true)); rlb.AppendChild(r5.CloneNode(true)); rlb.AppendChild(r6.CloneNode(true));
+                rlb.AppendChild(r7.CloneNode(true)); rlb.AppendChild(r8.CloneNode(true)); rlb.AppendChild(r9.CloneNode(true));
+                rlb.AppendChild(rf.CloneNode(true)); rlb.AppendChild(rmin.CloneNode(true)); rlb.AppendChild(rmax.CloneNode(true));
+                rlb.AppendChild(rfi.CloneNode(true));
+                rlb.AppendChild(revcol1.CloneNode(true));
 
                 // Both rev-light blocks are added after the existing children of the root Settings
                 // element.
