@@ -130,9 +130,8 @@ namespace ProfileUpdater {
 					}
 
 					// The wheel LEDs follow the display profile's game id, not one of their own,
-					// so this block expects DisplayLeds to have parsed; if it did not, the
-					// exception is caught and the step returns "0".
-					if (DisplayLeds.GameMajorId == 16 || DisplayLeds.GameMajorId == 17)
+					// so when DisplayLeds did not parse the group is simply marked supported.
+					if (DisplayLeds != null && (DisplayLeds.GameMajorId == 16 || DisplayLeds.GameMajorId == 17))
 					{
 						WheelLeds.IsEnabled = false;
 						WheelLeds.IsSupported = false;
@@ -161,7 +160,7 @@ namespace ProfileUpdater {
 
 					// The base LEDs use the same rule, also keyed on the display profile's game
 					// id.
-					if (DisplayLeds.GameMajorId == 16 || DisplayLeds.GameMajorId == 17)
+					if (DisplayLeds != null && (DisplayLeds.GameMajorId == 16 || DisplayLeds.GameMajorId == 17))
 					{
 						BaseLeds.IsEnabled = false;
 						BaseLeds.IsSupported = false;
@@ -290,9 +289,9 @@ namespace ProfileUpdater {
 				string itmProfileJson = xRoot.GetJsonElement("ITMPRofile");
 				ITMProfile ITMPRofile = FeaturePropertyUtilJsonParser.ITMProfileFromJSON(itmProfileJson);
 
-				// The test is on the raw JSON, not the parsed profile; only custom games are
-				// changed, and other files just get the new Version.
-				if (itmProfileJson != null )
+				// The test is on the parsed profile; only custom games are changed, and other
+				// files, or files with no ITM profile, just get the new Version.
+				if (ITMPRofile != null )
 				{
 					if (isCustomGame)
 					{
@@ -530,7 +529,7 @@ namespace ProfileUpdater {
 
 				// The custom-game path matches the 4.7 step and also disables FormV3Profile and
 				// resets its page indexes.
-				if (itmProfileJson != null && isCustomGame)
+				if (ITMPRofile != null && isCustomGame)
 				{
 					if (isCustomGame)
 					{
@@ -565,9 +564,9 @@ namespace ProfileUpdater {
 						XMLPropertyWriter.ITMProfileSave(ITMPRofile);
 					}
 				}
-				else
+				else if (ITMPRofile != null && xRoot.Childrens2Dict().GetNode("ITMPRofile") != null)
 				{
-					// Non-custom games, and files with no ITM JSON, come here; sub-profiles absent
+					// Non-custom games with a stored, parsed ITM profile come here; sub-profiles absent
 					// from the stored element are filled from the Bme settings.
 					XElement itmNode = xRoot.Childrens2Dict().GetNode("ITMPRofile");
 
