@@ -34,15 +34,15 @@ namespace DalviDex
 
         public double AngleDegree
         {
-            // Treats Angle as radians: an Angle of π reads as 180.
-            get { return (this.Angle * 360) / (2 * Math.PI); }
-            set { this.Angle = (value * 2 * Math.PI) / 360; }
+            // Angle is in degrees (SteeringWheelAdapter compares it with degree bounds).
+            get { return this.Angle; }
+            set { this.Angle = value; }
         }
 
         public CartesianCoord ToCartesianCoors()
         {
-            // Cos and Sin take Angle as radians.
-            return new CartesianCoord { X = Radius * Math.Cos(Angle), Y = Radius * Math.Sin(Angle) };
+            // Cos and Sin take radians, so the degree Angle is converted first.
+            return new CartesianCoord { X = Radius * Math.Cos(Angle * Math.PI / 180), Y = Radius * Math.Sin(Angle * Math.PI / 180) };
         }
     }
 }
