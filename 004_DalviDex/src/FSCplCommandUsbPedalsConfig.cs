@@ -44,7 +44,7 @@ namespace DalviDex
             if (m_IsInitialized)
                 return;
 
-            if (m_pCmdUsbPedals != null)
+            if (m_pCmdUsbPedals != IntPtr.Zero)
             {
                 if (m_DevicePedalsInfo.u.Pedals.UsbPedalsType == (long)JalnerioSdkLibAdapter.FS_PEDALSTYPE.CSPV3)
                 {
@@ -63,7 +63,7 @@ namespace DalviDex
 
         public void BrakeGainSet(int gain)
         {
-            if (m_pCmdUsbPedals != null)
+            if (m_pCmdUsbPedals != IntPtr.Zero)
             {
                 // The int is cast to UInt32 unchecked, so a negative gain such as -1 reaches the
                 // device as 4294967295.
@@ -79,7 +79,7 @@ namespace DalviDex
 
         public int BrakeGainGet()
         {
-            if (m_pCmdUsbPedals != null)
+            if (m_pCmdUsbPedals != IntPtr.Zero)
             {
                 m_CurrentBrakeGain = JalnerioSdkLibAdapter.FSWheelPeripheralBrakeGainGet(m_pCmdUsbPedals);
             }
@@ -88,11 +88,11 @@ namespace DalviDex
 
         public void CSPv3BrakeGainSet(int gain)
         {
-            if (m_pCmdUsbPedals != null)
+            if (m_pCmdUsbPedals != IntPtr.Zero)
             {
-                // Sends the gain as given, without the 100-minus inversion that CSPv3BrakeGainGet
+                // Sends the gain with the same 100-minus inversion that CSPv3BrakeGainGet
                 // applies.
-                if (JalnerioSdkLibAdapter.FS_ERROR.SUCCESS != JalnerioSdkLibAdapter.FSWheelPeripheralBrakeGainSet(m_pCmdUsbPedals, (UInt32)gain))
+                if (JalnerioSdkLibAdapter.FS_ERROR.SUCCESS != JalnerioSdkLibAdapter.FSWheelPeripheralBrakeGainSet(m_pCmdUsbPedals, (UInt32)(100 - gain)))
                 {
                     LogHelper.LogHelper.Instance.LogAsync("FSCplCommandUsbPedalsConfig::BrakeGainSet FSWheelPeripheralBrakeGainSet failed!", false);
 
@@ -103,7 +103,7 @@ namespace DalviDex
 
         public int CSPv3BrakeGainGet()
         {
-            if (m_pCmdUsbPedals != null)
+            if (m_pCmdUsbPedals != IntPtr.Zero)
             {
                 // Raw 25 yields 75, and a raw value above 100 would yield a negative gain.
                 m_CurrentBrakeGain = 100 - JalnerioSdkLibAdapter.FSWheelPeripheralBrakeGainGet(m_pCmdUsbPedals);
@@ -113,7 +113,7 @@ namespace DalviDex
 
         public void CalibrationModeSet(bool IsAutoCalibration)
         {
-            if (m_pCmdUsbPedals != null)
+            if (m_pCmdUsbPedals != IntPtr.Zero)
             {
                 if (JalnerioSdkLibAdapter.FS_ERROR.SUCCESS != JalnerioSdkLibAdapter.FSWheelPeripheralCalibrationModeSet(m_pCmdUsbPedals, IsAutoCalibration))
                 {
@@ -128,7 +128,7 @@ namespace DalviDex
         {
             bool IsAutoCalibration = false;
 
-            if (m_pCmdUsbPedals != null)
+            if (m_pCmdUsbPedals != IntPtr.Zero)
             {
                 // A failed query returns false, which callers cannot tell apart from manual mode.
                 if (JalnerioSdkLibAdapter.FS_ERROR.SUCCESS != JalnerioSdkLibAdapter.FSWheelPeripheralIsAutoCalibrationMode(m_pCmdUsbPedals, ref IsAutoCalibration))
@@ -144,7 +144,7 @@ namespace DalviDex
 
         public void AxisCalibrate(int axis, int position)
         {
-            if (m_pCmdUsbPedals != null)
+            if (m_pCmdUsbPedals != IntPtr.Zero)
             {
                 // Axis and position go to the adapter unchanged, with no range check here.
                 if (JalnerioSdkLibAdapter.FS_ERROR.SUCCESS != JalnerioSdkLibAdapter.FSWheelPeripheralAxisCalibrate(m_pCmdUsbPedals, axis, position))
