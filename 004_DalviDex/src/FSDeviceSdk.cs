@@ -484,7 +484,7 @@ namespace DalviDex
         public int SEN
         {
             get { return m_SEN; }
-            set { m_SEN = (byte)value; NotifyPropertyChanged("SEN"); }
+            set { m_SEN = value; NotifyPropertyChanged("SEN"); }
         }
         public int CBP
         {
@@ -843,6 +843,7 @@ namespace DalviDex
                 LogHelper.LogHelper.Instance.LogAsync("FSDeviceSdk::WheelBaseEnumerate m_DeviceWheelBaseInfo.Type != FS_DEVICE_TYPE.WHEEL");
 
                 FSDeviceRelease(m_hDeviceWheel);
+                m_hDeviceWheel = IntPtr.Zero;
                 return false;
             }
 
@@ -870,6 +871,7 @@ namespace DalviDex
             {
                 LogHelper.LogHelper.Instance.LogAsync("FSDeviceSdk::PedalsEnumerate m_DevicePedalsInfo.Type != FS_DEVICE_TYPE.PEDAL");
                 FSDeviceRelease(m_hDevicePedals);
+                m_hDevicePedals = IntPtr.Zero;
                 return false;
             }
 
@@ -897,6 +899,7 @@ namespace DalviDex
             {
                 LogHelper.LogHelper.Instance.LogAsync("FSDeviceSdk::PedalsEnumerate ShifterEnumerate.Type != FS_DEVICE_TYPE.SHIFTER");
                 FSDeviceRelease(m_hDeviceShifter);
+                m_hDeviceShifter = IntPtr.Zero;
                 return false;
             }
 
@@ -923,6 +926,7 @@ namespace DalviDex
             {
                 LogHelper.LogHelper.Instance.LogAsync("FSDeviceSdk::HandbrakeEnumerate ShifterEnumerate.Type != FS_DEVICE_TYPE.HANDBRAKE");
                 FSDeviceRelease(m_hDeviceHandbrake);
+                m_hDeviceHandbrake = IntPtr.Zero;
                 return false;
             }
 
@@ -2390,7 +2394,7 @@ namespace DalviDex
                 HasUsbPedalsManualCalibration = FSUtilIsPedalBrakeForceSupported(PedalsType);
                 PedalsViaUsbProductNameGet = UtilDevice.PedalsProductNameGet((uint)m_DevicePedalsInfo.u.Pedals.UsbPedalsType);
                 WheelBaseProductName = PedalsViaUsbProductNameGet;
-                HasClutchPedal = UtilDevice.HasClutchPedal(m_DevicePedalsInfo.u.Wheel.WheelBasePedalsType);
+                HasClutchPedal = UtilDevice.HasClutchPedal((uint)m_DevicePedalsInfo.u.Pedals.UsbPedalsType);
                 IsBrakeMaxVisible = IsUsbPedalsBrakeMaxVisibleCheck(PedalsType);
                 // The handbrake option is shown only for adapter and legacy USB pedals.
                 HandbrakeViaUsbPedalsVisibility = (IsUsbPedalsViaAdapter || IsUsbPedalsLegacy);
@@ -2641,6 +2645,10 @@ namespace DalviDex
                 {
                     LogHelper.LogHelper.Instance.LogAsync("BmeFirmwareVersionBugCheck true == HasWheelSettingsChanged");
                 }
+                else
+                {
+                    break;
+                }
             }
         }
 
@@ -2887,7 +2895,7 @@ namespace DalviDex
 
         public void UsbShifterCalibrate(byte value)
         {
-            if (IntPtr.Zero == m_hDeviceShifter && IntPtr.Zero == m_pCmdUsbAdapterShifter)
+            if (IntPtr.Zero == m_hDeviceShifter || IntPtr.Zero == m_pCmdUsbAdapterShifter)
             {
                 LogHelper.LogHelper.Instance.LogAsync("FSCplCommandWheelConfig::UsbShifterCalibrate failed! IntPtr.Zero!");
                 return;
@@ -2903,7 +2911,7 @@ namespace DalviDex
         /// </summary>
         public bool IsUsbShifterModeH()
         {
-            if (IntPtr.Zero == m_hDeviceShifter && IntPtr.Zero == m_pCmdUsbAdapterShifter)
+            if (IntPtr.Zero == m_hDeviceShifter || IntPtr.Zero == m_pCmdUsbAdapterShifter)
             {
                 LogHelper.LogHelper.Instance.LogAsync("FSDeviceSdk::IsUsbShifterModeH failed! IntPtr.Zero!");
                 return false;
@@ -2922,7 +2930,7 @@ namespace DalviDex
         /// </summary>
         public bool IsUsbShifterCalibrationRequired()
         {
-            if (IntPtr.Zero == m_hDeviceShifter && IntPtr.Zero == m_pCmdUsbAdapterShifter)
+            if (IntPtr.Zero == m_hDeviceShifter || IntPtr.Zero == m_pCmdUsbAdapterShifter)
             {
                 LogHelper.LogHelper.Instance.LogAsync("FSDeviceSdk::IsUsbShifterCalibrationRequired failed! IntPtr.Zero!");
                 return false;
