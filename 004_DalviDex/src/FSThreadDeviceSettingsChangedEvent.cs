@@ -58,6 +58,7 @@ namespace DalviDex
                 if (IsRunning() && device != null)
                 {
                     m_hEventDeviceConnected.Set();
+                    m_hEventSettingsUpdate.Set();
                 }
             }
         }
@@ -94,13 +95,14 @@ namespace DalviDex
                     }
                 }
 
-                if (m_Device != null)
+                FSDevice? device = m_Device;
+                if (device != null)
                 {
-                    if (m_Device.Sdk != null)
+                    if (device.Sdk != null)
                     {
                         try
                         {
-                            if (m_Device.Sdk.HasWheelSettingsChanged())
+                            if (device.Sdk.HasWheelSettingsChanged())
                             {
                                 DeviceSettingsChanged?.Invoke();
 
