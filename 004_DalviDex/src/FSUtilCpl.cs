@@ -369,12 +369,15 @@ namespace DalviDex
             int iLedFlagsCount = 0;
             // Flag and rim counts are read separately because the two groups can hold different
             // numbers of LEDs.
-            FSItemCountGet(InterfaceCmdWheelLedFlags, ref iLedFlagsCount);
-            for (int i = 0; i <= iLedFlagsCount - 1; i++)
+            if (IntPtr.Zero != InterfaceCmdWheelLedFlags)
             {
-                FSLedItemColorSet2(InterfaceCmdWheelLedFlags, i, (int)dwColor, 100);
+                FSItemCountGet(InterfaceCmdWheelLedFlags, ref iLedFlagsCount);
+                for (int i = 0; i <= iLedFlagsCount - 1; i++)
+                {
+                    FSLedItemColorSet2(InterfaceCmdWheelLedFlags, i, (int)dwColor, 100);
+                }
+                FSItemSubmitToDevice(InterfaceCmdWheelLedFlags);
             }
-            FSItemSubmitToDevice(InterfaceCmdWheelLedFlags);
 
             int iRevLedsCount = 0;
             FSItemCountGet(InterfaceCmdWheelLedRevsRim, ref iRevLedsCount);
@@ -389,8 +392,11 @@ namespace DalviDex
 
             // Both groups are cleared and submitted before white-LED mode is dropped, so no white
             // frame stays on screen.
-            FSItemSetOff(InterfaceCmdWheelLedFlags, -1);
-            FSItemSubmitToDevice(InterfaceCmdWheelLedFlags);
+            if (IntPtr.Zero != InterfaceCmdWheelLedFlags)
+            {
+                FSItemSetOff(InterfaceCmdWheelLedFlags, -1);
+                FSItemSubmitToDevice(InterfaceCmdWheelLedFlags);
+            }
             FSItemSetOff(InterfaceCmdWheelLedRevsRim, -1);
             FSItemSubmitToDevice(InterfaceCmdWheelLedRevsRim);
             FSLedRimWhiteLEDSet(InterfaceCmdWheelLedRevsRim, false);
@@ -1119,6 +1125,9 @@ namespace DalviDex
             {
                 FSFfbStartEffect(pCmdFFB, FFBId, 0, 1);
             }
+            Marshal.FreeHGlobal(pFFBEffectRumble);
+            Marshal.FreeHGlobal(pPerRumble);
+            Marshal.FreeHGlobal(pEnvRumble);
         }
 
         /// <summary>
@@ -1165,6 +1174,8 @@ namespace DalviDex
             {
                 FSFfbStartEffect(pCmdFFB, FFBId, 0, 1);
             }
+            Marshal.FreeHGlobal(pFFBEffectSine);
+            Marshal.FreeHGlobal(pPerSine);
         }
 
         /// <summary>
@@ -1215,6 +1226,8 @@ namespace DalviDex
             {
                 FSFfbStartEffect(pCmdFFB, FFBId, 0, 1);
             }
+            Marshal.FreeHGlobal(pFFBEffectSpring);
+            Marshal.FreeHGlobal(pConSpring);
         }
 
 
@@ -1262,6 +1275,8 @@ namespace DalviDex
             {
                 FSFfbStartEffect(pCmdFFB, FFBId, 0, 1);
             }
+            Marshal.FreeHGlobal(pFFBEffectDamper);
+            Marshal.FreeHGlobal(pConSpring);
         }
 
 
