@@ -71,8 +71,8 @@ namespace DalviDex
 
         static List<RECORD_WHEEL_FFB> m_ListFFBCmds = new List<RECORD_WHEEL_FFB>();
         /// <summary>
-        /// Set by the player thread when it begins and cleared only after it has sent its final
-        /// report.
+        /// Set by StartRecordedForceFeedback and by the player thread when it begins, and cleared
+        /// only after it has sent its final report.
         /// </summary>
         static bool m_IsForceFeedbackPlaying = false;
         /// <summary>
@@ -186,6 +186,7 @@ namespace DalviDex
                 {
                     m_ListFFBCmds.Clear();
                     m_ListFFBCmds.AddRange(newCmds);
+                    m_IsForceFeedbackPlaying = true;
                 }
 
                 // The thread is created with default settings, so it is a foreground thread.
@@ -327,16 +328,15 @@ namespace DalviDex
                         }
 
                         // The timestamps persist across passes. A wait happens only when the
-                        // previous timestamp is above zero and the gap is positive. For example,
-                        // with times 0, 200 and 500, the second record is sent at once and the
-                        // third about 300 ms later. On the next pass the gap back to 0 is
-                        // negative, so no wait occurs.
+                        // gap is positive. For example, with times 0, 200 and 500, the second
+                        // record is sent about 200 ms after the first and the third about 300 ms
+                        // later. On the next pass the gap back to 0 is negative, so no wait occurs.
                         prevTimeStamp = currentTimeStamp;
                         currentTimeStamp = (int)record.TimeInterval;
                         delayTimeStamp = currentTimeStamp - prevTimeStamp;
 
                         sw.Start();
-                        if (prevTimeStamp > 0 && delayTimeStamp > 0)
+                        if (delayTimeStamp > 0)
                         {
                             // A spin on the stopwatch that does not check the stop flag, so a stop
                             // takes effect only after the current gap has elapsed.
@@ -357,7 +357,6 @@ namespace DalviDex
                 }
                 // Emptied after the stop, so each start must load a list again.
                 m_ListFFBCmds.Clear();
-            }
 
             // Sent once after every run, whatever the list contained, before the flags are reset.
             buffer = new RECORD_WHEEL_FFB();
@@ -375,6 +374,7 @@ namespace DalviDex
 
             m_IsForceFeedbackPlaying = false;
             m_fStopPlayForceFeedback = false;
+            }
         }
 
         //Utils, implementation
