@@ -279,6 +279,7 @@ namespace DalviDex
             if (IntPtr.Zero == this.m_pCmdWheelTuningMenu || IntPtr.Zero == pViewModelTmStruct)
             {
                 LogHelper.Instance.LogAsync("FSWheelTuningMenu::CurrentTuningMenuDataLoad failed! IntPtr.Zero", false);
+                Marshal.FreeHGlobal(pViewModelTmStruct);
                 return false;
             }
 
