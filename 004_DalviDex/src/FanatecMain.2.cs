@@ -76,17 +76,22 @@ namespace DalviDex
                     // The threshold compares the auto value, not SEN. An auto value of 1080 gives
                     // 10, while 1100 gives 90.
                     stdTune.SENTickerFrequency = m_deviceWheelBase.Sdk.WheelTuningMenu.SteeringWheelSenAuto > 1090 ? 90 : 10;
-                    stdTune.IsSENEnabled = m_deviceWheelBase.Sdk.UIElementsProperties.IsSENEnabled;
+                    if (m_deviceWheelBase.Sdk.UIElementsProperties != null)
+                        stdTune.IsSENEnabled = m_deviceWheelBase.Sdk.UIElementsProperties.IsSENEnabled;
                     // Visibility of SEN follows whether the base has a tuning menu at all, not a
                     // UIElementsProperties flag.
                     stdTune.IsSENVisible = m_deviceWheelBase.Sdk.HasWheelBaseTuningMenu;
                     stdTune.FFB = m_deviceWheelBase.Sdk.WheelTuningMenu.FFB;
                     stdTune.FFBMin = m_deviceWheelBase.Sdk.WheelTuningMenu.FFBMin;
-                    stdTune.IsFFBEnabled = m_deviceWheelBase.Sdk.UIElementsProperties.IsFFBEnabled;
+                    if (m_deviceWheelBase.Sdk.UIElementsProperties != null)
+                        stdTune.IsFFBEnabled = m_deviceWheelBase.Sdk.UIElementsProperties.IsFFBEnabled;
                     stdTune.NDP = m_deviceWheelBase.Sdk.WheelTuningMenu.NDP;
                     stdTune.NDPMin = m_deviceWheelBase.Sdk.WheelTuningMenu.NDPMin;
-                    stdTune.IsNDPEnabled = m_deviceWheelBase.Sdk.UIElementsProperties.IsNDPEnabled;
-                    stdTune.IsNDPVisible = m_deviceWheelBase.Sdk.UIElementsProperties.IsNDPVisible;
+                    if (m_deviceWheelBase.Sdk.UIElementsProperties != null)
+                    {
+                        stdTune.IsNDPEnabled = m_deviceWheelBase.Sdk.UIElementsProperties.IsNDPEnabled;
+                        stdTune.IsNDPVisible = m_deviceWheelBase.Sdk.UIElementsProperties.IsNDPVisible;
+                    }
                     stdTune.FUL = m_deviceWheelBase.Sdk.WheelTuningMenu.FUL;
                     stdTune.DRIMax = m_deviceWheelBase.Sdk.WheelTuningMenu.DRIMax;
                     stdTune.DRI = m_deviceWheelBase.Sdk.WheelTuningMenu.DRI;
