@@ -398,10 +398,10 @@ namespace DalviDex
                                     removedDevice.PedalsData.IsUsbPedalsViaAdapter = false;
 
                                     PublishPedalsChangeEvent(removedDevice.PedalsData);
-                                    Boolean isAnyMatch = m_ConnectedDevices.Any(x => x.PedalsData.PedalName == removedDevice.PedalsData.PedalName);
+                                    Boolean isAnyMatch = m_ConnectedDevices.Any(x => x.PedalsData != null && x.PedalsData.PedalName == removedDevice.PedalsData.PedalName);
                                     if (isAnyMatch)
                                     {
-                                        var findList = m_ConnectedDevices.Where(x => x.PedalsData.PedalName == removedDevice.PedalsData.PedalName).ToList();
+                                        var findList = m_ConnectedDevices.Where(x => x.PedalsData != null && x.PedalsData.PedalName == removedDevice.PedalsData.PedalName).ToList();
                                         // The pedals section is cleared after the publish above,
                                         // so subscribers have already received the data.
                                         removedDevice.PedalsData = null;
@@ -507,6 +507,7 @@ namespace DalviDex
             // Stops the calibration timer first, then the notification listener.
             TimerCalibrationStop();
             StopHidNotificationListener();
+            FSDeviceSdk.HotKeyChanged -= FSDeviceSdk_HotKeyChanged;
             GC.SuppressFinalize(this);
         }
 
