@@ -194,4 +194,16 @@ public class ViewModelTests
         vm.UninstallExecute();
         Assert.Contains("Plan Uninstall", engine.Calls);
     }
+
+    [Fact]
+    public void FailedPlanUnlocksExitAndShowsTheFailure()
+    {
+        var (vm, ba, engine) = Start();
+        vm.InstallExecute();
+        ba.OnPlanComplete(InstallerDecisions.ErrorFailNoActionReboot);
+        Assert.True(vm.IsExitEnabled);
+        Assert.True(vm.IsSetupCompleted);
+        Assert.False(vm.IsInstallationRunning);
+        Assert.Contains("Windows has to be restarted first", vm.SetupCompletionMessage);
+    }
 }
