@@ -168,5 +168,20 @@ namespace GameControlService.Tests
             Assert.Equal(3, last.Gear);
             Assert.Equal(7900, last.RPM);
         }
+
+        [Fact]
+        public void WorkersStop_TurnsTheWheelButtonLedsOff()
+        {
+            WaitForWheel();
+            var adapter = new global::GameControlService.Features.Feature_ButtonLed.DeviceAdapterButtonLedCPP(PCThreadDeviceWheelMain.Instance.m_DeviceCollection.ActiveWheelGet().LedButtonInterface);
+            Func<string> buttons = () => NativeStandIns.Record().LastOrDefault(l => l.StartsWith("ButtonLed 0=")) ?? "";
+            adapter.SetLedColorStrip(Enumerable.Range(0, 12).Select(i => new global::GameControlService.Features.Feature_ButtonLed.FPButtonLedColor { Red = 15, Brigthness = 12 }).ToList());
+            Assert.True(NativeStandIns.WaitUntil(() => buttons().Contains("=on:")), buttons());
+            var workers = new FeatureWorkerAggregation();
+            workers.Construct(new DeviceEventDispatcherThread());
+            workers.BCWorkerButtonLed.DeviceSet(adapter);
+            workers.Stop(); // as the service does when it stops
+            Assert.True(NativeStandIns.WaitUntil(() => !buttons().Contains("=on:"), 3000), buttons());
+        }
     }
 }
