@@ -438,5 +438,17 @@ namespace GameControlService.Tests
                 global::GameControlService.GameControlService.LiveTelemetryPublished -= count;
             }
         }
+
+        [Fact]
+        public void LoadProfileSummary_ProfileWithoutLedsShowsNoBrightnessOfTheOneBefore()
+        {
+            string game = F.FirstGameName();
+            F.Send("SaveLoadProfile", new SaveLoadProfileModel { Action = "SAVE", GameName = game, ProfileName = "Lit", DynamicFFB = true, LED = true });
+            F.Send("SaveLoadProfile", new SaveLoadProfileModel { Action = "SAVE", GameName = game, ProfileName = "Unlit", DynamicFFB = true });
+            Func<string, ProfileSummaryModel> summary = name => GcsFixture.Capture<ProfileSummaryModel>(h => F.Main.ProfileSummaryEvent += h, h => F.Main.ProfileSummaryEvent -= h,
+                () => F.Send("LoadProfileSummary", new DeleteProfileModel { GameName = game, ProfileName = name }));
+            Assert.NotEmpty(summary("Lit").RevLedSettings);
+            Assert.Empty(summary("Unlit").RevLedSettings);
+        }
     }
 }
