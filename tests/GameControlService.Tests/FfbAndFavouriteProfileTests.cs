@@ -55,5 +55,33 @@ namespace GameControlService.Tests
             F.Send("FavoriteProfile", new FavoriteProfileModel { GameName = game, ProfileName = "Favourite", IsFav = true });
             Assert.Equal(71, GcsFixture.Props.DynamicFFBCopyGet.SpeedDamping.DamperStrength);
         }
+
+        [Fact]
+        public void GameRunning_WithItsDefaultProfileSelected_KeepsThatDefault()
+        {
+            string exe = NativeStandIns.SupportedGameExe();
+            var cfg = new PCXmlFileGameConfig();
+            cfg.Initialize();
+            int i = cfg.GameIndexGet("exe", exe);
+            int major = cfg.MajorIdList[i], minor = cfg.MinorIdList[i];
+            Process game = NativeStandIns.StartGame(exe);
+            try
+            {
+                Assert.True(NativeStandIns.WaitUntil(() => PCUiUserControlListboxGames.Instance.IsGameDetected), "not detected");
+                // The game's stored default is the profile selected: the ticks must leave it as it is.
+                Assert.True(cfg.GameProfileSaveChanges(major, minor, "Keep.pws"));
+                PCViewModelSaveLoad.SelectedProfileFileName = "Keep.pws";
+                File.WriteAllText(NativeStandIns.FramesFile, string.Concat(Enumerable.Repeat($"{{\"Major\":{major},\"Minor\":{minor},\"IsInGame\":true,\"iSpeed\":80}}\n", 200)));
+                System.Threading.Thread.Sleep(2000);
+                Assert.Equal("Keep.pws", PCUiUserControlTabSaveLoad.Instance.DefaultSettingGet(major.ToString(), minor.ToString()));
+            }
+            finally
+            {
+                NativeStandIns.Stop(game);
+                File.WriteAllText(NativeStandIns.FramesFile, "");
+                PCViewModelSaveLoad.SelectedProfileFileName = string.Empty;
+                cfg.GameProfileSaveChanges(major, minor, "");
+            }
+        }
     }
 }
