@@ -183,5 +183,33 @@ namespace GameControlService.Tests
             workers.Stop(); // as the service does when it stops
             Assert.True(NativeStandIns.WaitUntil(() => !buttons().Contains("=on:"), 3000), buttons());
         }
+
+        [Fact]
+        public void GearChange_InPerGearMode_KeepsTheWheelsRevLedSettings()
+        {
+            WaitForWheel();
+            var before = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().RevLedWheelCopyGet;
+            var rev = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().RevLedWheelCopyGet;
+            rev.IsPerGearMode = true;
+            rev.Brightness = rev.Brightness == 70 ? 71 : 70;
+            GcsFixture.Set(p => p.RevLedWheelCopySet = rev);
+            // The first gear change after start, before any app asked for the rev LEDs.
+            typeof(GameControlMain).GetField("revLedModel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(F.Main, null);
+            bool prio = GameControlMain.PrioLedOutput;
+            GameControlMain.PrioLedOutput = false;
+            try
+            {
+                F.Main.OnTelemetryUpdate(1);
+                F.Main.OnTelemetryUpdate(2);
+                var after = PCThreadDeviceWheelMain._VelvalioProfileHandler.FeaturePropertyGet().RevLedWheelCopyGet;
+                Assert.True(after.IsPerGearMode);
+                Assert.Equal(rev.Brightness, after.Brightness);
+            }
+            finally
+            {
+                GameControlMain.PrioLedOutput = prio;
+                GcsFixture.Set(p => p.RevLedWheelCopySet = before);
+            }
+        }
     }
 }

@@ -83,5 +83,21 @@ namespace GameControlService.Tests
                 cfg.GameProfileSaveChanges(major, minor, "");
             }
         }
+
+        [Fact]
+        public void FavoriteProfile_MarkedTwiceStaysTheDefault()
+        {
+            string launched = NativeStandIns.SupportedGameExe();
+            var item = PCUiUserControlTabSaveLoad.Instance.GameList.First(g => !g.IsSeparator && !string.IsNullOrEmpty(g.GameListItemTitle)
+                && !PCUiUserControlListboxGames.Instance.AvailableGameList.Any(a => a.Name == g.GameListItemTitle && a.ExePathList.Contains(launched)));
+            F.Send("NewProfile", new NewProfileModel { GameName = item.GameListItemTitle, ProfileName = "FavTwice" });
+            var fav = new FavoriteProfileModel { GameName = item.GameListItemTitle, ProfileName = "FavTwice", IsFav = true };
+            F.Send("FavoriteProfile", fav);
+            F.Send("FavoriteProfile", fav);
+
+            var config = new PCXmlFileGameConfig();
+            config.Initialize();
+            Assert.Equal("FavTwice.pws", config.AttributeList[config.GameIndexGet(Convert.ToInt32(item.GameListItemMajorId), Convert.ToInt32(item.GameListItemMinorId))].GameProfile);
+        }
     }
 }

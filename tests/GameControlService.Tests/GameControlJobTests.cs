@@ -450,5 +450,22 @@ namespace GameControlService.Tests
             Assert.NotEmpty(summary("Lit").RevLedSettings);
             Assert.Empty(summary("Unlit").RevLedSettings);
         }
+
+        [Fact]
+        public void RenameProfile_ToATakenNameKeepsBothProfiles()
+        {
+            string game = F.FirstGameName();
+            F.Send("NewProfile", new NewProfileModel { GameName = game, ProfileName = "TakenB" });
+            F.Send("NewProfile", new NewProfileModel { GameName = game, ProfileName = "SourceA" });
+            var item = PCUiUserControlTabSaveLoad.Instance.GameList.First(g => g.GameListItemTitle == game);
+            string dir = LogHelper.DIR.APPDATASETTINGSFOLDER + "\\" + item.GameListItemMajorId + "_" + item.GameListItemMinorId;
+
+            // Both ways round, so the folder's listing order does not decide which file is taken.
+            foreach (var (from, to) in new[] { ("SourceA", "TakenB"), ("TakenB", "SourceA") })
+            {
+                F.Send("RenameProfile", new RenameProfileModel { GameName = game, ProfileName = from, NewProfileName = to });
+                Assert.True(File.Exists(dir + "\\SourceA.pws") && File.Exists(dir + "\\TakenB.pws"), from + " -> " + to);
+            }
+        }
     }
 }
