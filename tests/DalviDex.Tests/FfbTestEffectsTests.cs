@@ -49,4 +49,15 @@ public class FfbTestEffectsTests : IDisposable
         Assert.Contains("WHEEL hid=01 03 08 C0 00", text);
         Assert.Contains("FULL_FORCE samples=800@8000", text);
     }
+
+    [Fact]
+    public void ForceRecording_StopRightAfterStart_EndsThePlayer()
+    {
+        Assert.True(FSUtilCplFFBTests.StartRecordedForceFeedback(JalnerioMain.m_deviceWheelBase.Sdk.InterfaceCmdWheel, "FFBForcesOnly.dat"));
+        FSUtilCplFFBTests.StopPlayForceFeedback();
+        Thread.Sleep(1000);
+        bool playing = FSUtilCplFFBTests.IsForceFeedbackPlaying();
+        FSUtilCplFFBTests.StopPlayForceFeedback();
+        Assert.False(playing);
+    }
 }

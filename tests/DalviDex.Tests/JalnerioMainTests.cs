@@ -184,4 +184,21 @@ public class JalnerioMainTests
 
         Assert.Null(JalnerioMain.m_deviceUsbShifter);
     }
+
+    [Fact]
+    public void L_PedalsSettings_Cspv3BrakeForce_ReadsBackAsSet()
+    {
+        var sdk = JalnerioMain.m_deviceUsbPedals.Sdk;
+        int type = sdk.m_DevicePedalsInfo.u.Pedals.UsbPedalsType;
+        sdk.m_DevicePedalsInfo.u.Pedals.UsbPedalsType = (int)FS_PEDALSTYPE.CSPV3;
+        try
+        {
+            _f.Main.UpdatePedals(new PedalsTunningSettingsModel
+            {
+                PedalsTuningSettings = new List<PedalsTuningsModel> { new() { PropertyName = "BRF", PropertyValue = 30 } },
+            });
+            Assert.Equal(30, sdk.CommandUsbPedalsConfig.CSPv3BrakeGainGet());
+        }
+        finally { sdk.m_DevicePedalsInfo.u.Pedals.UsbPedalsType = type; }
+    }
 }
