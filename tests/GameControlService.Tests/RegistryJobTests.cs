@@ -55,5 +55,53 @@ namespace GameControlService.Tests
                 F.Send("HardwareSupport", new EnableHardwareSupportModel { GameName = game, IsEnabled = false });
             }
         }
+
+        private GameModel SendCustomGame(CustomGameModel model) => GcsFixture.Capture<GameModel>(h => F.Main.AvailableGamesEvent += h, h => F.Main.AvailableGamesEvent -= h,
+            () => F.Send("CustomGames", JSONHelper.SerializeDtoToJSON(model)));
+
+        private string AddCustomGame(string name)
+        {
+            string exe = Path.Combine(GcsFixture.Root, name.Replace(' ', '_') + ".exe");
+            File.WriteAllText(exe, "");
+            SendCustomGame(new CustomGameModel { ActionType = "Add", GameName = name, ExeDetection = exe, ExePathDetectVia = exe });
+            return exe;
+        }
+
+        private string GameId(string name) => PCUiUserControlListboxGames.Instance.AvailableGameList.Single(g => g.Name == name).GameID.ToString();
+
+        [Fact]
+        public void CustomGames_EditWithAMissingExe_KeepsTheGame()
+        {
+            const string name = "Registry Game C";
+            string exe = AddCustomGame(name);
+            GameModel after = SendCustomGame(new CustomGameModel { ActionType = "Edit", GameID = GameId(name), GameName = name, ExeDetection = exe + ".gone", ExePathDetectVia = exe });
+            Assert.Contains(after.GameDashboard, g => g.Name == name);
+            SendCustomGame(new CustomGameModel { ActionType = "Delete", GameID = GameId(name), GameName = name });
+        }
+
+        [Fact]
+        public void CustomGames_EditToASteamGame_StoresTheSteamIdOnce()
+        {
+            const string name = "Registry Game D";
+            string exe = AddCustomGame(name);
+            SendCustomGame(new CustomGameModel { ActionType = "Edit", GameID = GameId(name), GameName = name, SteamID = "4242", ExePathDetectVia = exe });
+            XElement launch = XDocument.Load(LogHelper.DIR.APPDATAXMLFOLDER + "\\CustomGameConfig.xml").Root.Elements("Game").Single(g => (string)g.Element("title") == name).Element("steamlaunch");
+            Assert.Equal("4242", (string)launch.Attribute("id"));
+            Assert.Equal("steam://rungameid/4242", launch.Value);
+            SendCustomGame(new CustomGameModel { ActionType = "Delete", GameID = GameId(name), GameName = name });
+        }
+
+        [Fact]
+        public void CustomGames_EditOfAFavourite_KeepsItFavourite()
+        {
+            const string name = "Registry Game E";
+            string exe = AddCustomGame(name);
+            F.Send("FavouriteChanged", new GameFavouriteModel { GameName = name, IsFavourite = true });
+            SendCustomGame(new CustomGameModel { ActionType = "Edit", GameID = GameId(name), GameName = name, ExeDetection = exe, ExePathDetectVia = exe });
+            // A restart builds the list from what is stored.
+            PCUiUserControlListboxGames.Instance.GameListBuild(true, false);
+            Assert.True(PCUiUserControlListboxGames.Instance.AvailableGameList.Single(g => g.Name == name).IsFavourite);
+            SendCustomGame(new CustomGameModel { ActionType = "Delete", GameID = GameId(name), GameName = name });
+        }
     }
 }
