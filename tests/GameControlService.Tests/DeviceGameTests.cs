@@ -211,5 +211,38 @@ namespace GameControlService.Tests
                 GcsFixture.Set(p => p.RevLedWheelCopySet = before);
             }
         }
+
+        [Fact]
+        public void TelemetryFrames_LeaveTheFlagLedsOff_ForADisabledPushToPassIndication()
+        {
+            WaitForWheel();
+            var flag = GcsFixture.Props.FlagLedCopyGet;
+            flag.IsEnabled = true;
+            flag.IsP2PAvailable.IsActive = false;
+            GcsFixture.Set(p => p.FlagLedCopySet = flag);
+            string exe = NativeStandIns.SupportedGameExe();
+            F.Send("HardwareSupport", new EnableHardwareSupportModel { GameName = PCUiUserControlListboxGames.Instance.AvailableGameList.First(g => g.ExePathList.Contains(exe)).Name, IsEnabled = true });
+            bool seen = false;
+            EventHandler<object> h = (s, e) => { if (e is LiveTelemetryModel m && m.RPM == 4321) seen = true; };
+            PCThreadGameTelemetry.LiveTelemetryChangeEvent += h;
+            int before = NativeStandIns.Record().Length;
+            Process game = NativeStandIns.StartGame(exe);
+            try
+            {
+                File.WriteAllText(NativeStandIns.FramesFile, "{\"IsInGame\":true,\"IsP2PAvailable\":true,\"RPM\":4321,\"MaxRPM\":8000}\n");
+                Assert.True(NativeStandIns.WaitUntil(() => seen), "no frame");
+                Thread.Sleep(500);
+                // no flag LED gets a colour
+                Assert.DoesNotContain(NativeStandIns.Record().Skip(before), l => l.StartsWith("FlagLed") && l.Replace("rgb(0,0,0)", "").Contains("rgb("));
+            }
+            finally
+            {
+                PCThreadGameTelemetry.LiveTelemetryChangeEvent -= h;
+                NativeStandIns.Stop(game);
+                File.WriteAllText(NativeStandIns.FramesFile, "");
+                flag.IsP2PAvailable.IsActive = true;
+                GcsFixture.Set(p => p.FlagLedCopySet = flag);
+            }
+        }
     }
 }
