@@ -37,5 +37,47 @@ namespace GameControlService.Tests
             Assert.Equal(1, ProfileUpdater.PWSProfile.Update(file, "6.0", "5.0"));
             Assert.Equal(before, File.ReadAllText(file));
         }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(1001)]
+        public void ProfileWithoutItmElementIsMigratedTo50(int gameMajorId)
+        {
+            string file = WriteProfile("4.3", gameMajorId);
+            XDocument doc = XDocument.Load(file);
+            doc.Root.Element("ITMPRofile").Remove();
+            doc.Save(file);
+
+            Assert.Equal(0, ProfileUpdater.PWSProfile.Update(file, "4.3", "5.0"));
+            Assert.Equal("5.0", XDocument.Load(file).Root.Attribute("Version").Value);
+        }
+
+        [Fact]
+        public void Version10ProfileGetsFilledRawRevLedBlocks()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "pws-" + Guid.NewGuid().ToString("N") + ".pws");
+            new XDocument(new XElement("Settings", new XAttribute("Version", "1.0"),
+                new XElement("Device", new XAttribute("Base", "10"), new XAttribute("Rim", "1"), new XAttribute("Pedal", "1"), new XAttribute("BME", "False")))).Save(file);
+
+            Assert.Equal(0, ProfileUpdater.PWSProfile.Update(file, "1.0", "1.2"));
+
+            XElement root = XDocument.Load(file).Root;
+            Assert.Equal(14, root.Element("RevLedRaw").Elements().Count());
+            Assert.Equal(14, root.Element("RevLedRawBase").Elements().Count());
+        }
+
+        [Fact]
+        public void ButtonLightsWithoutRevLedElementsAreConvertedTo40()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "pws-" + Guid.NewGuid().ToString("N") + ".pws");
+            new XDocument(new XElement("Settings", new XAttribute("Version", "3.9"), new XElement("Device"),
+                new XElement("LedBacklightButtons", new XElement("Enabled", "True"), new XElement("Button1_RedNormal", "7")))).Save(file);
+
+            Assert.Equal(0, ProfileUpdater.PWSProfile.Update(file, "3.9", "4.0"));
+
+            XElement root = XDocument.Load(file).Root;
+            Assert.Null(root.Element("LedBacklightButtons"));
+            Assert.NotNull(root.Element("ButtonLedProfile"));
+        }
     }
 }
