@@ -58,17 +58,19 @@ namespace LogHelper
             // catch and returns false.
             try
             {
-                RegistryKey l_SubKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Subkey);
+                using RegistryKey l_SubKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Subkey);
                 // An empty name returns false instead of reading the key's default value, which
                 // GetValue("") would return.
-                if (Name == ""){ if (l_SubKey != null) { l_SubKey.Close(); } return false; }
+                if (Name == ""){ return false; }
                 if (l_SubKey == null) { return false; }
                 
                 
                 Object l_Buffer = l_SubKey.GetValue(Name);
                 if (l_Buffer == null) { l_SubKey.Close(); return false; }
                 
-                try { Value = Convert.ToInt32(l_Buffer); } finally { l_SubKey.Close(); }
+                Value = Convert.ToInt32(l_Buffer);
+
+                l_SubKey.Close();
 
                 LOGGER.Trace(LOG_LEVEL.REGISTRY, "PCUtilRegistry::GetRegistryValueCurrentUser | Subkey: " + Subkey + " Name: " + Name + " Value: " + Value);
                 return true;
@@ -86,8 +88,8 @@ namespace LogHelper
             // setter can also be read here.
             try
             {
-                RegistryKey l_SubKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Subkey);
-                if (Name == "") { if (l_SubKey != null) { l_SubKey.Close(); } return false; }
+                using RegistryKey l_SubKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Subkey);
+                if (Name == "") { return false; }
                 if (l_SubKey == null) { return false; }
 
                 Object l_Buffer = l_SubKey.GetValue(Name);
@@ -95,7 +97,9 @@ namespace LogHelper
                 
                 // A REG_SZ holding digits is parsed; text that is not a number throws
                 // FormatException and the method returns false.
-                try { Value = Convert.ToInt64(l_Buffer); } finally { l_SubKey.Close(); }
+                Value = Convert.ToInt64(l_Buffer);
+
+                l_SubKey.Close();
 
                 LOGGER.Trace(LOG_LEVEL.REGISTRY, "PCUtilRegistry::GetRegistryValueCurrentUser | Subkey: " + Subkey + " Name: " + Name + " Value: " + Value);
                 return true;
@@ -115,24 +119,19 @@ namespace LogHelper
                 
                 if (Name == "") { return false; }
 
-                RegistryKey l_SubKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Subkey);
+                using RegistryKey l_SubKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Subkey);
                 
                 if (l_SubKey == null) { return false; }
 
                 // A value stored under another kind, such as a DWORD, fails this cast; the
                 // InvalidCastException is caught and false is returned.
-                try
-                {
-                    Byte[] l_Buffer = (Byte[])l_SubKey.GetValue(Name);
-                    if (l_Buffer == null) { return false; }
-                    // ToBoolean looks only at byte 0: any nonzero byte gives true and zero gives
-                    // false. An empty binary value throws, so the method returns false.
-                    Value = BitConverter.ToBoolean(l_Buffer, 0);
-                }
-                finally
-                {
-                    l_SubKey.Close();
-                }
+                Byte[] l_Buffer = (Byte[])l_SubKey.GetValue(Name);
+                if (l_Buffer == null) { l_SubKey.Close(); return false; }
+                // ToBoolean looks only at byte 0: any nonzero byte gives true and zero gives
+                // false. An empty binary value throws, so the method returns false.
+                Value = BitConverter.ToBoolean(l_Buffer, 0);
+
+                l_SubKey.Close();
 
                 LOGGER.Trace(LOG_LEVEL.REGISTRY, "PCUtilRegistry::GetRegistryValueCurrentUser | Subkey: " + Subkey + " Name: " + Name + " Value: " + Value);
                 return true;
@@ -151,23 +150,18 @@ namespace LogHelper
                 
                 if (Name == "") { return false; }
 
-                RegistryKey l_SubKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Subkey);
+                using RegistryKey l_SubKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Subkey);
                 
 
                 if (l_SubKey == null) { return false; }
 
                 // Expects the eight-byte binary layout written by the Double setter or creator;
                 // any other kind fails the cast and returns false.
-                try
-                {
-                    Byte[] l_Buffer = (Byte[])l_SubKey.GetValue(Name);
-                    if (l_Buffer == null) { return false; }
-                    Value = BitConverter.ToDouble(l_Buffer, 0);
-                }
-                finally
-                {
-                    l_SubKey.Close();
-                }
+                Byte[] l_Buffer = (Byte[])l_SubKey.GetValue(Name);
+                if (l_Buffer == null) { l_SubKey.Close(); return false; }
+                Value = BitConverter.ToDouble(l_Buffer, 0);
+
+                l_SubKey.Close();
 
                 LOGGER.Trace(LOG_LEVEL.REGISTRY, "PCUtilRegistry::GetRegistryValueCurrentUser | Subkey: " + Subkey + " Name: " + Name + " Value: " + Value);
 
