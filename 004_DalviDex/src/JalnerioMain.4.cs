@@ -572,8 +572,8 @@ namespace DalviDex
                 using (ServiceController controller = new ServiceController(serviceName))
                 {
                     // Stop is only called on a running service. Each wait allows 15 seconds, and a
-                    // timeout or any other failure drops into the empty catch, which skips the
-                    // device reload and the publish.
+                    // timeout or any other failure drops into the catch, which logs it and skips
+                    // the device reload and the publish.
                     if (controller.Status == ServiceControllerStatus.Running)
                     {
                         controller.Stop();
@@ -593,7 +593,10 @@ namespace DalviDex
                     Settings.CurrentPage = string.IsNullOrWhiteSpace(LastPageInfo) ? CurrentPage.WheelBase.ToString() : LastPageInfo;
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                Instance.LogAsync("JalnerioMain: RestartService: " + ex.Message + ex.InnerException?.ToString(), true);
+            }
         }
 
         /// <summary>
