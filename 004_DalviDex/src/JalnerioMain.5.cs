@@ -392,7 +392,7 @@ namespace DalviDex
             m_ThreadDeviceSettingsChangedEvent = new FSThreadDeviceSettingsChangedEvent();
             m_ThreadDeviceSettingsChangedEvent.DeviceWheelSet(m_deviceWheelBase);
             m_ThreadDeviceSettingsChangedEvent.DeviceSettingsChanged += PrivateDeviceSettingsChangedEventHandler;
-            if (null != m_deviceWheelBase.Sdk.WheelTuningMenu)
+            if (null != m_deviceWheelBase?.Sdk?.WheelTuningMenu)
             {
                 m_ThreadDeviceSettingsChangedEvent.DeviceSettingsChanged += SteeringDeviceSettingsChangedEventhandler;
             }
