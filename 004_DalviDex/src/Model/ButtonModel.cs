@@ -1,8 +1,8 @@
 /*
  * Holds one button's index, style, direction and name as a bindable model derived from
  * BaseSteeringModel. Only buttonIndex is serialized; the three strings are marked JsonIgnore.
- * Setters store the value and call OnPropertyChanged only on a real change, passing capitalized
- * names such as "ButtonIndex" and "ButtonStyle" rather than the exact property name.
+ * Setters store the value and call OnPropertyChanged only on a real change, passing the exact
+ * property name.
  */
 using static System.Collections.Specialized.BitVector32;
 using System.Text.Json.Serialization;
@@ -28,7 +28,7 @@ namespace DalviDex.Model
                 if (_buttonIndex != value)
                 {
                     _buttonIndex = value;
-                    OnPropertyChanged("ButtonIndex");
+                    OnPropertyChanged(nameof(buttonIndex));
                 }
             }
         }
@@ -48,7 +48,7 @@ namespace DalviDex.Model
                 if (_buttonStyle != value)
                 {
                     _buttonStyle = value;
-                    OnPropertyChanged("ButtonStyle");
+                    OnPropertyChanged(nameof(buttonStyle));
                 }
             }
         }
@@ -83,7 +83,7 @@ namespace DalviDex.Model
                 if (_buttonName != value)
                 {
                     _buttonName = value;
-                    OnPropertyChanged("ButtonName");
+                    OnPropertyChanged(nameof(buttonName));
                 }
             }
         }
