@@ -3,8 +3,8 @@
  * derived from BaseSteeringModel, serialized with short System.Text.Json keys. Every setter
  * compares first, and only stores the value and calls OnPropertyChanged when the value really
  * changes, so assigning the same value twice raises nothing. The name passed with each
- * notification is the backing field's name (for example "_rot1Max"), not the property name, so any
- * listener has to match on that string. Encoders 1 to 4 all have left and right visibility and an
+ * notification is the property name (for example "Rot1Max").
+ * Encoders 1 to 4 all have left and right visibility and an
  * AutoEncSet flag, but only encoders 1 to 3 have min, max and value numbers.
  */
 using System.Text.Json.Serialization;
@@ -28,15 +28,14 @@ namespace DalviDex.Model
                 if (_rot1LeftVisible != value)
                 {
                     _rot1LeftVisible = value;
-                    OnPropertyChanged("_rot1LeftVisible");
+                    OnPropertyChanged(nameof(Rot1LeftVisible));
                 }
             }
         }
 
         /// <summary>
-        /// Backing fields for the properties around them. The setters pass these names as string
-        /// literals, so renaming a field means updating its literal too, or the notifications stop
-        /// matching the field.
+        /// Backing fields for the properties around them. The setters notify with the property
+        /// names through nameof, so renaming a field does not change the notifications.
         /// </summary>
         bool _rot1LeftVisible;
         bool _rot1RightVisible;
@@ -73,7 +72,7 @@ namespace DalviDex.Model
                 if (_rot1RightVisible != value)
                 {
                     _rot1RightVisible = value;
-                    OnPropertyChanged("_rot1RightVisible");
+                    OnPropertyChanged(nameof(Rot1RightVisible));
                 }
             }
         }
@@ -89,7 +88,7 @@ namespace DalviDex.Model
                 if (_autoEncSet1 != value)
                 {
                     _autoEncSet1 = value;
-                    OnPropertyChanged("_autoEncSet1");
+                    OnPropertyChanged(nameof(AutoEncSet1));
                 }
             }
         }
@@ -102,7 +101,7 @@ namespace DalviDex.Model
                 if (_rot2LeftVisible != value)
                 {
                     _rot2LeftVisible = value;
-                    OnPropertyChanged("_rot2LeftVisible");
+                    OnPropertyChanged(nameof(Rot2LeftVisible));
                 }
             }
         }
@@ -116,7 +115,7 @@ namespace DalviDex.Model
                 if (_rot2RightVisible != value)
                 {
                     _rot2RightVisible = value;
-                    OnPropertyChanged("_rot2RightVisible");
+                    OnPropertyChanged(nameof(Rot2RightVisible));
                 }
             }
         }
@@ -128,7 +127,7 @@ namespace DalviDex.Model
                 if (_autoEncSet2 != value)
                 {
                     _autoEncSet2 = value;
-                    OnPropertyChanged("_autoEncSet2");
+                    OnPropertyChanged(nameof(AutoEncSet2));
                 }
             }
         }
@@ -141,7 +140,7 @@ namespace DalviDex.Model
                 if (_rot3LeftVisible != value)
                 {
                     _rot3LeftVisible = value;
-                    OnPropertyChanged("_rot3LeftVisible");
+                    OnPropertyChanged(nameof(Rot3LeftVisible));
                 }
             }
         }
@@ -155,7 +154,7 @@ namespace DalviDex.Model
                 if (_rot3RightVisible != value)
                 {
                     _rot3RightVisible = value;
-                    OnPropertyChanged("_rot3RightVisible");
+                    OnPropertyChanged(nameof(Rot3RightVisible));
                 }
             }
         }
@@ -167,7 +166,7 @@ namespace DalviDex.Model
                 if (_autoEncSet3 != value)
                 {
                     _autoEncSet3 = value;
-                    OnPropertyChanged("_autoEncSet3");
+                    OnPropertyChanged(nameof(AutoEncSet3));
                 }
             }
         }
@@ -184,7 +183,7 @@ namespace DalviDex.Model
                 if (_rot4LeftVisible != value)
                 {
                     _rot4LeftVisible = value;
-                    OnPropertyChanged("_rot4LeftVisible");
+                    OnPropertyChanged(nameof(Rot4LeftVisible));
                 }
             }
         }
@@ -198,7 +197,7 @@ namespace DalviDex.Model
                 if (_rot4RightVisible != value)
                 {
                     _rot4RightVisible = value;
-                    OnPropertyChanged("_rot4RightVisible");
+                    OnPropertyChanged(nameof(Rot4RightVisible));
                 }
             }
         }
@@ -210,7 +209,7 @@ namespace DalviDex.Model
                 if (_autoEncSet4 != value)
                 {
                     _autoEncSet4 = value;
-                    OnPropertyChanged("_autoEncSet4");
+                    OnPropertyChanged(nameof(AutoEncSet4));
                 }
             }
         }
@@ -226,7 +225,7 @@ namespace DalviDex.Model
                 if (_rot1Min != value)
                 {
                     _rot1Min = value;
-                    OnPropertyChanged("_rot1Min");
+                    OnPropertyChanged(nameof(Rot1Min));
                 }
             }
         }
@@ -243,7 +242,7 @@ namespace DalviDex.Model
                 if (_rot1Max != value)
                 {
                     _rot1Max = value;
-                    OnPropertyChanged("_rot1Max");
+                    OnPropertyChanged(nameof(Rot1Max));
                 }
             }
         }
@@ -260,7 +259,7 @@ namespace DalviDex.Model
                 if (_rot1 != value)
                 {
                     _rot1 = value;
-                    OnPropertyChanged("_rot1");
+                    OnPropertyChanged(nameof(Rot1));
                 }
             }
         }
@@ -276,7 +275,7 @@ namespace DalviDex.Model
                 if (_rot2Min != value)
                 {
                     _rot2Min = value;
-                    OnPropertyChanged("_rot2Min");
+                    OnPropertyChanged(nameof(Rot2Min));
                 }
             }
         }
@@ -289,7 +288,7 @@ namespace DalviDex.Model
                 if (_rot2Max != value)
                 {
                     _rot2Max = value;
-                    OnPropertyChanged("_rot2Max");
+                    OnPropertyChanged(nameof(Rot2Max));
                 }
             }
         }
@@ -302,7 +301,7 @@ namespace DalviDex.Model
                 if (_rot2 != value)
                 {
                     _rot2 = value;
-                    OnPropertyChanged("_rot2");
+                    OnPropertyChanged(nameof(Rot2));
                 }
             }
         }
@@ -314,7 +313,7 @@ namespace DalviDex.Model
                 if (_rot3Min != value)
                 {
                     _rot3Min = value;
-                    OnPropertyChanged("_rot3Min");
+                    OnPropertyChanged(nameof(Rot3Min));
                 }
             }
         }
@@ -327,7 +326,7 @@ namespace DalviDex.Model
                 if (_rot3Max != value)
                 {
                     _rot3Max = value;
-                    OnPropertyChanged("_rot3Max");
+                    OnPropertyChanged(nameof(Rot3Max));
                 }
             }
         }
@@ -340,7 +339,7 @@ namespace DalviDex.Model
                 if (_rot3 != value)
                 {
                     _rot3 = value;
-                    OnPropertyChanged("_rot3");
+                    OnPropertyChanged(nameof(Rot3));
                 }
             }
         }
