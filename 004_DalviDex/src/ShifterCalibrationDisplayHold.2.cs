@@ -14,6 +14,7 @@ namespace DalviDex
         private static IDisposable s_Scope;
         private static int s_StepsDone;
         private static Timer s_Timer;
+        private static int s_Generation;
 
         public static void Start()
         {
@@ -50,16 +51,18 @@ namespace DalviDex
 
         private static void PrivateArmTimeout(int DelayMs)
         {
-            if (s_Timer == null)
+            int Gen = ++s_Generation;
+            s_Timer?.Dispose();
+            s_Timer = new Timer(_ =>
             {
-                s_Timer = new Timer(_ =>
+                lock (s_Lock)
                 {
-                    lock (s_Lock)
+                    if (Gen == s_Generation)
                     {
                         PrivateRelease();
                     }
-                });
-            }
+                }
+            });
 
             s_Timer.Change(DelayMs, Timeout.Infinite);
         }

@@ -19,6 +19,7 @@ public static class ShifterCalibrationDisplayHold
 	private static IDisposable? s_Scope;
 	private static int          s_StepsDone;
 	private static Timer?       s_Timer;
+	private static int          s_Generation;
 
 	public static void Start()
 	{
@@ -45,7 +46,9 @@ public static class ShifterCalibrationDisplayHold
 
 	private static void PrivateArmTimeout(int DelayMs)
 	{
-		s_Timer ??= new Timer(_ => { lock (s_Lock) PrivateRelease(); });
+		int Gen = ++s_Generation;
+		s_Timer?.Dispose();
+		s_Timer = new Timer(_ => { lock (s_Lock) { if (Gen == s_Generation) PrivateRelease(); } });
 		s_Timer.Change(DelayMs, Timeout.Infinite);
 	}
 
