@@ -588,8 +588,9 @@ namespace DalviDex
                 if (m_device.Sdk != null)
                 {
                     // On these three types without a button module, a second arrow is added at hat
-                    // value plus 87 (0 gives 87) beside the offset-based one. On return to 8, its
-                    // removal is scheduled using the last direction.
+                    // value plus 87 (0 gives 87) beside the offset-based one. A new direction
+                    // removes the previous one at once; on return to 8, its removal is scheduled
+                    // using the last direction.
                     if (FS_WHEEL_SWTYPE.CSWRUH == m_device.Sdk.SteeringWheelType
                         || FS_WHEEL_SWTYPE.CSWRUHX == m_device.Sdk.SteeringWheelType
                         || FS_WHEEL_SWTYPE.CSUHV2 == m_device.Sdk.SteeringWheelType)
@@ -598,6 +599,11 @@ namespace DalviDex
                         {
                             if (8 != FSHat)
                             {
+                                if (8 != m_device.DeviceStateDataPrev.lHat[0])
+                                {
+                                    model.stateData.Buttons.RemoveAll(item =>
+                                        item.buttonIndex == m_device.DeviceStateDataPrev.lHat[0] + 87);
+                                }
                                 AddButton(GuiDPadIconDirection(FSHat), "Arrow", FSHat + 87, model);
                             }
                             else
@@ -1946,7 +1952,7 @@ namespace DalviDex
                             }
                             else
                             {
-                                DeferButtonOff(index);
+                                DeferButtonOff(index + 94);
                             }
                         }
                     }
