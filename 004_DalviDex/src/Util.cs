@@ -277,9 +277,10 @@ namespace DalviDex
                     {
                         foreach (string subKeyName in regKey.GetSubKeyNames())
                         {
-                            if (regKey.OpenSubKey(subKeyName).GetValue("DisplayName") != null && string.Equals(regKey.OpenSubKey(subKeyName).GetValue("DisplayName").ToString(), "JALNERIO driver package"))
+                            using (RegistryKey subKey = regKey.OpenSubKey(subKeyName))
+                            if (subKey.GetValue("DisplayName") != null && string.Equals(subKey.GetValue("DisplayName").ToString(), "JALNERIO driver package"))
                             {
-                                string[] versions = regKey.OpenSubKey(subKeyName).GetValue("DisplayVersion").ToString().Split('.');
+                                string[] versions = subKey.GetValue("DisplayVersion").ToString().Split('.');
                                 if (0 == versions.Length) break;
 
                                 // Worked example: DisplayVersion "1.021.03" gives "021" + "03" =
@@ -378,7 +379,8 @@ namespace DalviDex
                     {
                         foreach (string subKeyName in regKey.GetSubKeyNames())
                         {
-                            if (regKey.OpenSubKey(subKeyName).GetValue("DisplayName") != null && string.Equals(regKey.OpenSubKey(subKeyName).GetValue("DisplayName").ToString(), "JALNERIO driver package"))
+                            using (RegistryKey subKey = regKey.OpenSubKey(subKeyName))
+                            if (subKey.GetValue("DisplayName") != null && string.Equals(subKey.GetValue("DisplayName").ToString(), "JALNERIO driver package"))
                             {
                                 // For a package installed by Windows Installer the uninstall
                                 // subkey is named by its product code, which is why the key name
@@ -411,7 +413,7 @@ namespace DalviDex
             // write to unmanaged memory; the buffer is freed before returning.
             IntPtr ptr = Marshal.AllocHGlobal(len);
 
-            Marshal.StructureToPtr(obj, ptr, true);
+            Marshal.StructureToPtr(obj, ptr, false);
 
             Marshal.Copy(ptr, arr, 0, len);
 
