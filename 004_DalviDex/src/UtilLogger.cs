@@ -156,11 +156,11 @@ namespace DalviDex
 					FwOperationHoursCounterLog.Write("[END LOG]" + Environment.NewLine + Environment.NewLine + Environment.NewLine);
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-				// A failure here also closes the shared trace log through Exit; the finally block
+				// A failure here is recorded in the shared trace log; the finally block
 				// still releases this method's own writer and stream.
-				Exit();
+				Log("UtilLogger::OperationHoursCounterLog | Write Failed! " + ex.Message.ToString());
 			}
 			finally
 			{
@@ -238,7 +238,7 @@ namespace DalviDex
 
 				GetFileName(file, ref fileName);
 				Copy(file, sourceFolder + "\\" + fileName, true);
-				Delete(sourceFolder + "\\" + fileName);
+				Delete(file);
 			}
 
 			// The staging folder is removed in both branches; only a folder holding files produces
