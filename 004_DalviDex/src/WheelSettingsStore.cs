@@ -100,7 +100,7 @@ namespace DalviDex
             {
                 return JsonNode.Parse(File.ReadAllText(FilePath)) as JsonObject;
             }
-            catch (Exception)
+            catch (JsonException)
             {
                 return null;
             }
