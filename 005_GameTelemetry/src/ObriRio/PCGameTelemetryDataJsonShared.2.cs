@@ -13,6 +13,7 @@ namespace ObriRio
 		/// </summary>
 		public bool DataGet(string Name, ref string Value)
 		{
+			dynamic m_DataDecoded = this.m_DataDecoded;
 			try
 			{
 				if (m_DataDecoded[Name] == null)
@@ -35,6 +36,7 @@ namespace ObriRio
 
 		public bool DataGet(string Name, ref int Value)
 		{
+			dynamic m_DataDecoded = this.m_DataDecoded;
 			try
 			{
 				if (m_DataDecoded[Name] == null)
@@ -52,6 +54,7 @@ namespace ObriRio
 
 		public bool DataGet(string Name, ref float Value)
 		{
+			dynamic m_DataDecoded = this.m_DataDecoded;
 			// Unlike the string and int reads, this has no try, so a failed lookup or conversion
 			// throws to the caller.
 			if (m_DataDecoded[Name] == null)
@@ -63,6 +66,7 @@ namespace ObriRio
 		}
 		public bool DataGet(string Name, ref double Value)
 		{
+			dynamic m_DataDecoded = this.m_DataDecoded;
 			if (m_DataDecoded[Name] == null)
 			{
 				return false;
