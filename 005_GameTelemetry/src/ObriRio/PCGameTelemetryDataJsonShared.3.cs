@@ -16,7 +16,7 @@ namespace ObriRio
         public ObservableCollection<TelemetryItem> DataKeyValuePairListGet()
         {
             ObservableCollection<TelemetryItem> DataKeyValuePairList = new ObservableCollection<TelemetryItem>();
-            foreach(KeyValuePair<string, dynamic> Item in DataDecoded)
+            foreach(KeyValuePair<string, dynamic> Item in (IEnumerable<KeyValuePair<string, dynamic>>)DataDecoded)
             {
                 // Values are converted to text here, so a null value becomes an empty string.
                 DataKeyValuePairList.Add(new TelemetryItem { Name= Item.Key.ToString(), Value= System.Convert.ToString(Item.Value)});
