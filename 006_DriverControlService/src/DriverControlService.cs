@@ -215,18 +215,18 @@ namespace DriverControlService
             try
             {
                 //https://learn.microsoft.com/en-us/dotnet/framework/win32/alternative-methods-for-retrieving-registry-information
-                var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                using var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 using (var key = localMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall"))
                 {
                     if (key != null)
                     {
                         foreach (string keyName in key.GetSubKeyNames())
                         {
-                            // The subkey is opened once to test for DisplayName and again to read
+                            // The subkey is opened once to test for DisplayName and to read
                             // it. Entries without a DisplayName are skipped.
-                            if (key.OpenSubKey(keyName).GetValue("DisplayName") is not null)
+                            using (RegistryKey? subkey = key.OpenSubKey(keyName))
                             {
-                                using (RegistryKey? subkey = key.OpenSubKey(keyName))
+                                if (subkey.GetValue("DisplayName") is not null)
                                 {
                                     string displayName = Convert.ToString(subkey.GetValue("DisplayName")).ToLower();
                                     if (displayName == "jalnerioappinstaller" || displayName == "jalnerioapp")
@@ -388,6 +388,7 @@ namespace DriverControlService
                 jalnerioMain.MobileTuningsSettingsChangedEvent -= JalnerioMain_MobileTuningsSettingsChangedEvent;
                 jalnerioMain.MobileMaxTorqueEvent -= JalnerioMain_MobileMaxTorqueEvent;
                 DalviDex.SoftwareUpdateAdapter.SoftwareUpdateEvent -= SoftwareAdapter_SoftwareUpdateEvent;
+                DalviDex.FirmwareUpdateAdapter.FirmwareUpdateEvent -= FirmwareAdapter_FirmwareUpdateEvent;
                 DalviDex.ChangeLogAdapter.ChangeLogEvent -= ChangeLogAdapter_ChangeLogEvent;
                 DalviDex.HudLayoutsStore.Changed -= HudLayoutsStore_Changed;
                 DalviDex.ItmBroadcast.ItmBroadcastService.Instance.StatusChanged -= ItmBroadcast_StatusChanged;
