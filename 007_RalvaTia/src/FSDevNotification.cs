@@ -72,7 +72,7 @@ namespace RalvaTia
 
                 Marshal.PtrToStructure(pDeviceInterfaceData, devHid);
 
-                if (hDeviceInterface.ToInt32() == IntPtr.Zero.ToInt32())
+                if (hDeviceInterface == IntPtr.Zero)
                 {
                     bResult = false;
                 }
@@ -190,7 +190,7 @@ namespace RalvaTia
 
                 hDevicehandle = Win32.RegisterDeviceNotification(hMainForm, pDeviceInterfaceData, 0);
 
-                if (hDevicehandle.ToInt32() == IntPtr.Zero.ToInt32())
+                if (hDevicehandle == IntPtr.Zero)
                 {
                     bResult = false;
                 }
