@@ -20,10 +20,13 @@ namespace RalvaTia
         /* Creates the device information set for the given setup class */
         public bool Initialize(Guid GuidSetupClass, int flags)
         {
-            // On a zero handle, the stored GUID is left as it was and false is returned.
+            // On a zero or invalid handle, the stored GUID is left as it was and false is returned.
             m_hDeviceInfoSet = Win32.SetupDiGetClassDevs(ref GuidSetupClass, IntPtr.Zero, IntPtr.Zero, flags);
-            if (IntPtr.Zero == m_hDeviceInfoSet)
+            if (IntPtr.Zero == m_hDeviceInfoSet || new IntPtr(-1) == m_hDeviceInfoSet)
+            {
+                m_hDeviceInfoSet = IntPtr.Zero;
                 return false;
+            }
 
             m_DeviceGuid = GuidSetupClass;
             return true;
@@ -90,14 +93,17 @@ namespace RalvaTia
                         // PtrToStringAuto reads up to the terminating null, in the platform's
                         // default character set.
                         devicePathName[nMemberIndex] = Marshal.PtrToStringAuto(pdevicePathName);
-                        if (pDeviceInterfaceDetailData != IntPtr.Zero)
-                        {
-                            Marshal.FreeHGlobal(pDeviceInterfaceDetailData);
-                        }
                         bEnumInterfaces = true;
                     }
                     catch (Exception)
                     {
+                    }
+                    finally
+                    {
+                        if (pDeviceInterfaceDetailData != IntPtr.Zero)
+                        {
+                            Marshal.FreeHGlobal(pDeviceInterfaceDetailData);
+                        }
                     }
                 }
                 else
