@@ -184,6 +184,7 @@ namespace RalvaTia
         public bool Enumerate(ref bool IsDeviceWheelBaseFound, ref bool IsDevicePedalsFound, ref bool IsDeviceShifterFound, ref bool[] IsDeviceUsbAdapterFound)
         {
             UtilLogger.Log("FanatecDevice::Enumerate ", m_bLogging);
+            Release();
             // WheelBaseEnumerate leaves m_hDeviceWheel non-zero only when a wheel was found, and
             // DeviceInterfaceQuery needs that handle.
             m_IsDeviceWheelBaseFound = WheelBaseEnumerate();
@@ -304,7 +305,7 @@ namespace RalvaTia
             bool bDeviceFound = false;
             while (IntPtr.Zero != (m_hDevicePedals = FanatecSdkLibAdapter.FSEnumerateInstance(Instance, ref Device)))
             {
-                // While m_pCmdPedals is still zero, as on a first Enumerate, DeviceInfoGet cannot
+                // While m_pCmdPedals is still zero, as Release has left it, DeviceInfoGet cannot
                 // query a missing pedal version. DevicePedalsInterfaceQuery reads the info again
                 // once the interface exists.
                 DeviceInfoGet(m_hDevicePedals, ref m_DevicePedalsInfo);
