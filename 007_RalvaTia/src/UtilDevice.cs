@@ -96,9 +96,9 @@ namespace RalvaTia
                 PedalType = UsbPedalsType;
             }
 
-            // Only these six type codes count as connected. ANALOG and any other code give false,
-            // and CSLEP also gives false here even though PicPedalsGet has its own picture for it.
+            // Only these seven type codes count as connected. ANALOG and any other code give false.
             if ((JalnerioSdkLibAdapter.FS_PEDALSTYPE.CSPV3 == PedalType) ||
+                (JalnerioSdkLibAdapter.FS_PEDALSTYPE.CSLEP == PedalType) ||
                 (JalnerioSdkLibAdapter.FS_PEDALSTYPE.CSLEPLC == PedalType) ||
                 (JalnerioSdkLibAdapter.FS_PEDALSTYPE.CSLPLCK == PedalType) ||
                 (JalnerioSdkLibAdapter.FS_PEDALSTYPE.CSLEPV2 == PedalType) ||
