@@ -18,7 +18,9 @@ namespace MqttSubscriber
 
             try
             {
+                client.ApplicationMessageReceivedAsync -= client_ApplicationMessageReceivedAsync;
                 client.ApplicationMessageReceivedAsync += client_ApplicationMessageReceivedAsync;
+                mobClient.ApplicationMessageReceivedAsync -= client_ApplicationMessageReceivedAsync;
                 mobClient.ApplicationMessageReceivedAsync += client_ApplicationMessageReceivedAsync;
             }
             catch (Exception ex)
@@ -33,18 +35,28 @@ namespace MqttSubscriber
                  .WithTopic(topic)
                  .Build());
 
+            if (mobileTopic != null && mobClient.IsConnected)
+            {
+                await mobClient.SubscribeAsync(
+                new MQTTnet.MqttTopicFilterBuilder()
+                    .WithTopic(mobileTopic)
+                    .Build());
+            }
+
         }
 
         /// <summary>
-        /// Each call adds the handler to both clients again, so calling it twice delivers each
-        /// message twice.
+        /// Each call keeps a single handler registration on both clients, so calling it twice
+        /// still delivers each message once.
         /// </summary>
         public static async Task SubscribeAsync(List<string> topics, string mobileTopic)
         {
 
             try
             {
+                client.ApplicationMessageReceivedAsync -= client_ApplicationMessageReceivedAsync;
                 client.ApplicationMessageReceivedAsync += client_ApplicationMessageReceivedAsync;
+                mobClient.ApplicationMessageReceivedAsync -= client_ApplicationMessageReceivedAsync;
                 mobClient.ApplicationMessageReceivedAsync += client_ApplicationMessageReceivedAsync;
             }
             catch (Exception ex)
@@ -55,18 +67,17 @@ namespace MqttSubscriber
 
 
             
-            // These subscribe calls are not awaited, so the method can return before the broker
+            // Each subscribe call is awaited, so the method returns only after the broker
             // has confirmed each topic.
-            topics.ForEach(topic =>
+            foreach (var topic in topics)
             {
                 LogHelper.LogHelper.Instance.LogAsync("MQTT Subscriber : MQTT SubscribeAsync :Topic :" + topic);
-                client.SubscribeAsync(
+                await client.SubscribeAsync(
                  new MQTTnet.MqttTopicFilterBuilder()
                      .WithTopic(topic)
                      .Build());
 
             }
-            );
 
             // The mobile topic is only subscribed when given and when the mobile connection is
             // already up; otherwise it is skipped without a retry.
@@ -133,7 +144,7 @@ namespace MqttSubscriber
 
 
         /// <summary>
-        /// Removes only one registration per client, matching a single earlier subscribe call.
+        /// Removes the single handler registration from each client.
         /// </summary>
         public static void Dispose() {
             client.ApplicationMessageReceivedAsync -= client_ApplicationMessageReceivedAsync;
