@@ -201,4 +201,29 @@ public class JalnerioMainTests
         }
         finally { sdk.m_DevicePedalsInfo.u.Pedals.UsbPedalsType = type; }
     }
+
+    [System.Runtime.InteropServices.DllImport("libc")] static extern int setfsuid(int fsuid);
+
+    [Fact]
+    public void M_WheelSettingSet_WhenTheFileCannotBeRead_KeepsTheOtherSavedSettings()
+    {
+        string path = Path.Combine(LogHelper.DIR.APPDATASETTINGSFOLDER, "wheel_settings.json");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        string saved = File.Exists(path) ? File.ReadAllText(path) : null;
+        File.WriteAllText(path, "{\"CombinedPedals\":true,\"ShifterPaddlesAsShifterSQ\":true}");
+        // Writable but not readable: for root too, while its file-system user is another one.
+        File.SetUnixFileMode(path, UnixFileMode.UserWrite | UnixFileMode.GroupWrite | UnixFileMode.OtherWrite);
+        int fsuid = setfsuid(65534);
+        try { WheelSettingsStore.Set(WheelSettingsStore.SteeringWheelRevStripe, true); }
+        finally { setfsuid(fsuid); File.SetUnixFileMode(path, UnixFileMode.UserRead | UnixFileMode.UserWrite); }
+        try
+        {
+            Assert.True(WheelSettingsStore.Get(WheelSettingsStore.CombinedPedals));
+            Assert.True(WheelSettingsStore.Get(WheelSettingsStore.ShifterPaddlesAsShifterSQ));
+        }
+        finally
+        {
+            if (saved == null) File.Delete(path); else File.WriteAllText(path, saved);
+        }
+    }
 }
