@@ -19,8 +19,7 @@ public class SubscriberTests : IClassFixture<SubscriberTests.Connections>
             Subscriber.MessageReceivedHandler += (sender, text) =>
                 Received.Add((((MqttApplicationMessageReceivedEventArgs)sender).ApplicationMessage.Topic, text, LogHelper.LogHelper.IsFromMobileClient));
             Subscriber.SubscribeAsync(new List<string> { Setting("UIPublisherQueueName") }, Setting("MobileUIPublisherQueueName")).GetAwaiter().GetResult();
-            // The desktop subscriptions are not awaited; a ping answered on the same connection
-            // comes after the broker has taken them.
+            // A ping answered on the same connection comes after the broker has taken the subscriptions.
             Publisher.client.PingAsync().GetAwaiter().GetResult();
             App = new MqttClientFactory().CreateMqttClient();
             App.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer(Setting("MqttBrokerHost"), int.Parse(Setting("MqttBrokerPort")))
@@ -60,5 +59,14 @@ public class SubscriberTests : IClassFixture<SubscriberTests.Connections>
         await c.App.PublishStringAsync(Setting("UIPublisherQueueName"), "{\"Action\":\"DeviceList\",\"Message\":\"\"}");
         Assert.False(Next().mobile);
         Assert.True(DalviDex.JalnerioMain.IsUpdateFromMobile);
+    }
+
+    [Fact]
+    public async Task SecondSubscribe_StillHandlesEachMessageOnce()
+    {
+        await Subscriber.SubscribeAsync(new List<string> { Setting("UIPublisherQueueName") }, Setting("MobileUIPublisherQueueName"));
+        await c.App.PublishStringAsync(Setting("UIPublisherQueueName"), "{\"Action\":\"DeviceList\",\"Message\":\"\"}");
+        Next();
+        Assert.False(c.Received.TryTake(out _, TimeSpan.FromSeconds(1)), "the message was handled twice");
     }
 }
