@@ -1,5 +1,5 @@
 /*
- * Called once at start (006 Initialize). No code in this tree maps objects through a mapper, so
+ * Called once at start (DriverControlService Initialize). No code in this tree maps objects through a mapper, so
  * there are no maps to register.
  */
 namespace MqttPublisher

@@ -1,5 +1,5 @@
 // Stand-in for the vendor device SDK wrapper: the constant groups, structs and callback delegates that
-// the callers use (values of the groups that part 003 also holds are taken from its GameControlDll copy).
+// the callers use (values of the groups that GameControlService also holds are taken from its GameControlDll copy).
 // The functions and the simulated device set are in JalnerioSdkLibAdapter.cs.
 using System;
 using System.Runtime.InteropServices;
@@ -511,7 +511,7 @@ namespace JalnerioSdkDll
         public delegate void CallbackOnPPCalibrationMessage();
     }
 
-    /// <summary>Wheel settings group named by a `using static` line in part 004; no member is read.</summary>
+    /// <summary>Wheel settings group named by a `using static` line in DalviDex; no member is read.</summary>
     public static class FSWheelSettings
     {
     }

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the WixSharp bundle-builder library, which is not served on NuGet. It holds only the
- * types and members that 001_WixSharp's Program.cs calls. The real library turns the bundle into WiX
+ * types and members that OneJalnerioAppInstaller's Program.cs calls. The real library turns the bundle into WiX
  * source and runs the WiX v3 compiler and linker, which are Windows programs; here Bundle.Build writes
  * that WiX source (the bundle, its variables, the added fragments and the chain in order with each
  * package's commands and conditions) to the output path, where the bundle .exe would go.

@@ -1,4 +1,4 @@
-// Stand-in for 002's native logging library (dll\WelmeniaJalnerioLogger.dll), only the exports
+// Stand-in for LogHelper's native logging library (dll\WelmeniaJalnerioLogger.dll), only the exports
 // PCUtilLogger calls. EFLInit opens <LogFilePath>/<LogFileName> (Windows '\' separators become '/',
 // missing folders are made, ".log" is added to a name without an extension) and returns an index;
 // EFLTraceB appends "<time> <app> [<level hex>] <text>" when the level shares a bit with the level

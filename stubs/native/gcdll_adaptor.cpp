@@ -1,4 +1,4 @@
-// Stand-in for the wheel SDK adaptor library that 003's GameControlDll loads (the file named by its
+// Stand-in for the wheel SDK adaptor library that GameControlService's GameControlDll loads (the file named by its
 // ENDORDALVIDEXADAPTERD constant). Plain simulation, no hardware: only the exports the game layer calls.
 //
 // Simulated device set (the same set stubs/JalnerioSdkDll simulates): a direct-drive wheel base

@@ -1,5 +1,5 @@
 // Stand-in for dll\GameTelemetryExtractor.dll (game launch/stop detection and telemetry frames),
-// only the exports 003 calls. No game memory is read here.
+// only the exports GameControlService calls. No game memory is read here.
 //
 // Detection: every GteDllGameLaunchDetectStart call arms one watcher on its own thread (a repeat call
 // with the same callback re-arms that watcher with the new list). A watcher looks at the running

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the Windows libraries the HID layer of the device library (004) imports: hid.dll,
+ * Stand-in for the Windows libraries the HID layer of the device library (DalviDex) imports: hid.dll,
  * setupapi.dll, user32.dll and kernel32.dll (this one source is built under each of those names,
  * see win32.props). It answers as if the simulated device set of the SDK stand-in
  * (stubs/JalnerioSdkDll) were plugged in over USB:

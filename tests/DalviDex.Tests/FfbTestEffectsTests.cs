@@ -3,7 +3,7 @@ using DalviDex.Model;
 
 /// <summary>
 /// The force-feedback test (ffbtest page: options on, shift-down paddle held) plays the effect files shipped
-/// in 004_DalviDex/Effects through to the SDK stand-in, whose record (JALNERIO_SDK_RECORD) shows what it got.
+/// in DalviDex/Effects through to the SDK stand-in, whose record (JALNERIO_SDK_RECORD) shows what it got.
 /// </summary>
 [Collection("devices")]
 public class FfbTestEffectsTests : IDisposable

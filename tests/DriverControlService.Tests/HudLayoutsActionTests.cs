@@ -1,5 +1,5 @@
 /*
- * The HUD layouts action (issue 11) as the apps send it: stored by HudLayoutsStore and published back.
+ * The HUD layouts action as the apps send it: stored by HudLayoutsStore and published back.
  */
 namespace DriverControlService.Tests;
 

@@ -1,4 +1,4 @@
-// Device and game jobs of 003 on the native stand-ins (issue 9): the simulated wheel that arrives at
+// Device and game jobs of GameControlService on the native stand-ins : the simulated wheel that arrives at
 // start, a game process started here under a listed exe name, and telemetry frames fed from a file.
 // The adaptor stand-in writes what the program sends to the device into GCDLL_RECORD; the extractor
 // stand-in feeds the lines of GTE_TELEMETRY_FILE. Both read these with getenv, so they are set with

@@ -1,4 +1,4 @@
-// Issue-8 parts of 003 as the service path uses them: a profile saved by PCViewModelSaveLoad and
+// Parts of GameControlService as the service path uses them: a profile saved by PCViewModelSaveLoad and
 // read back by PCXmlFileWheelSettings, the game list from the shipped game configuration, a
 // control-binding container through XML, and the flag-LED profile through its container.
 using System;

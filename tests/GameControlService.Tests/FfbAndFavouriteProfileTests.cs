@@ -1,4 +1,4 @@
-// Issue 18: the damper effect that dynamic FFB computes during a game reaches the wheel adaptor
+// The damper effect that dynamic FFB computes during a game reaches the wheel adaptor
 // (GCDLL_RECORD), and FavoriteProfile applies the profile it marks, on the shared fixture.
 using System.Diagnostics;
 using GameControlService.Features;
@@ -20,7 +20,7 @@ namespace GameControlService.Tests
         public void DynamicFFB_InAGame_SendsTheDamperStrengthToTheWheel()
         {
             Assert.True(NativeStandIns.WaitUntil(() => NativeStandIns.Record().Any(l => l.StartsWith("ItmEnable"))), "no wheel");
-            // The rim at its centre, as 004's wheel-base input hands it on in LandaDex.
+            // The rim at its centre, as DalviDex's wheel-base input hands it on in LandaDex.
             DalviDex.GLOBAL.CalibrationAngle = 32767;
             string exe = NativeStandIns.SupportedGameExe();
             F.Send("HardwareSupport", new EnableHardwareSupportModel { GameName = PCUiUserControlListboxGames.Instance.AvailableGameList.First(g => g.ExePathList.Contains(exe)).Name, IsEnabled = true });

@@ -1,4 +1,4 @@
-// Jobs of the 003 core driven as the apps drive them: a {"Action","Message"} message through
+// Jobs of the GameControlService core driven as the apps drive them: a {"Action","Message"} message through
 // MessageHandlerResolver into a GameControlMain that GameControlService.Initialize built on the
 // stand-ins (simulated device, native stand-ins); the answer is the model its event carries.
 using System.Reflection;
@@ -264,7 +264,7 @@ namespace GameControlService.Tests
             Assert.Contains(list.GameProfileList.Single(g => g.Name == F.FirstGameName()).ProfileList, p => p.Name == "Listed");
         }
 
-        /// <summary>The older app's settings folder below the local application data, as 003's string literal names it.</summary>
+        /// <summary>The older app's settings folder below the local application data, as GameControlService's string literal names it.</summary>
         private static string OlderAppSettingsFolder()
         {
             using var pe = new PEReader(File.OpenRead(typeof(GameControlMain).Assembly.Location));

@@ -37,7 +37,7 @@ public sealed class FirmwareUpdateTests : IDisposable
         Thread.Sleep(500);
         lock (seen) Assert.DoesNotContain(seen, m => m.Progress == -1);
 
-        // 004 starts FirmwareCopy.exe from the main program's folder (LandaDex's); under the test
+        // DalviDex starts FirmwareCopy.exe from the main program's folder (LandaDex's); under the test
         // host that folder is dotnet's, so the test starts the built program itself, with the
         // same PUBLIC, in a working folder holding the fw folder.
         string work = Directory.CreateTempSubdirectory("updates-fwcopy").FullName;

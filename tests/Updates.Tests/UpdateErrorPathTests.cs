@@ -1,5 +1,5 @@
 /*
- * Error paths of the software and firmware updates (issue 17), each against a copy of the update
+ * Error paths of the software and firmware updates, each against a copy of the update
  * server stand-in with one file changed: a bad manifest, a refused firmware checksum, and a check
  * after a finished firmware download.
  */

@@ -9,7 +9,7 @@ namespace FirmwareUnzipHelper
     {
         static int Main(string[] args)
         {
-            string tempDir = Path.Combine(Environment.GetEnvironmentVariable("PUBLIC") + @"\Jalnerio\Firmware", "Temp"); // where 004 downloads the firmware files
+            string tempDir = Path.Combine(Environment.GetEnvironmentVariable("PUBLIC") + @"\Jalnerio\Firmware", "Temp"); // where DalviDex downloads the firmware files
             string fwDir = @"C:\Program Files\Jalnerio\Jalnerio Wheel\fw";
             string prevDir = @"C:\Program Files\Jalnerio\Jalnerio Wheel\fw\PreviousFirmwares\4";
 

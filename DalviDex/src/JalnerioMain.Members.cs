@@ -2,7 +2,7 @@
  * The JalnerioMain fields and methods that no other part file held: the USB shifter/handbrake
  * devices and the connected-device list, the page names, the pedal readings through the wheel
  * base, the steering calibration measurement and the update, change-log and function-test
- * requests that 006 forwards.
+ * requests that DriverControlService forwards.
  */
 using DalviDex.Model;
 

@@ -1,6 +1,6 @@
 /*
- * Names that the 003 sources use without a namespace: the message envelope and the device model
- * are 004's DalviDex.Model types, and the Feature_* prefixes name the Features sub-namespaces.
+ * Names that the GameControlService sources use without a namespace: the message envelope and the device model
+ * are DalviDex's DalviDex.Model types, and the Feature_* prefixes name the Features sub-namespaces.
  */
 global using BaseMessageModel = DalviDex.Model.BaseMessageModel;
 global using DeviceModel = DalviDex.Model.DeviceModel;
