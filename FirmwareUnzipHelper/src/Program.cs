@@ -38,21 +38,21 @@ namespace FirmwareUnzipHelper
                 // Move existing matching files from fw to previous
                 foreach (var rel in tempFiles)
                 {
-                    var existsInFw = Path.Combine(fwDir, rel);
+                    var pathInFw = Path.Combine(fwDir, rel);
                     var destInPrev = Path.Combine(prevDir, rel);
-                    if (File.Exists(existsInFw))
+                    if (File.Exists(pathInFw))
                     {
                         // Ensure parent directories in dest exist
                         Directory.CreateDirectory(Path.GetDirectoryName(destInPrev)!);
 
                         // Remove ReadOnly attribute if set, so we can move
-                        var fileInfo = File.GetAttributes(existsInFw);
-                        if ((fileInfo & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+                        var attributes = File.GetAttributes(pathInFw);
+                        if ((attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                         {
-                            File.SetAttributes(existsInFw, fileInfo & ~FileAttributes.ReadOnly);
+                            File.SetAttributes(pathInFw, attributes & ~FileAttributes.ReadOnly);
                         }
                         // Move file to previous folder (overwrite if exists)
-                        File.Move(existsInFw, destInPrev, true);
+                        File.Move(pathInFw, destInPrev, true);
                     }
                 }
 
