@@ -9,7 +9,7 @@ namespace MqttSubscriber
     {
         private static IMqttClient client = Publisher.client;
         private static IMqttClient mobClient = Publisher.mobClient;
-        public static object IsClientEventReceived = new object(); 
+        public static object MessageLock = new object(); 
 
         public static event EventHandler<string> MessageReceivedHandler;
 
@@ -101,7 +101,7 @@ namespace MqttSubscriber
                
                 // The lock keeps the mobile flags and the listener call together, so one message
                 // is fully handled before the next one sets the flags again.
-                lock (IsClientEventReceived) {
+                lock (MessageLock) {
 
                     string message = Encoding.UTF8.GetString(arg.ApplicationMessage.Payload);                                        
                     
