@@ -179,7 +179,7 @@ namespace DriverControlService
                 jalnerioMain = new JalnerioMain();
                 SubscribeToEvents();
 
-                string MotionSystemSettingJson = ConfigurationFileManager.GetConfigValue("UserContext");
+                string userContextJson = ConfigurationFileManager.GetConfigValue("UserContext");
                 // The vibration handler copies this page value into gameControlMain.
                 Settings.CurrentPage = "home";
                 jalnerioMain.PublishDeviceList();
@@ -600,11 +600,11 @@ namespace DriverControlService
             Publisher.PublishAsync(ConfigurationManager.AppSettings["BackendToGameServicePublisherDeviceQueueName"], message);
         }
 
-        private void Publish(object? deviceModel, bool IsConnected, string queueName)
+        private void Publish(object? payload, bool IsConnected, string queueName)
         {
             // queueName is an appSettings key, not the queue itself. A missing key gives a null
             // queue name from AppSettings.
-            string message = JSONHelper.SerializeDtoToJSON(deviceModel);
+            string message = JSONHelper.SerializeDtoToJSON(payload);
             Publisher.PublishAsync(ConfigurationManager.AppSettings[queueName], message);
         }
 

@@ -6,17 +6,17 @@ namespace DriverControlService.HandlerFactory
 {
     public class HandBrakeHandler : IMessageHandler
     {
-        private HandBrakeSettingsModel? _receviedTuningSettings;
+        private HandBrakeSettingsModel? _receviedHandBrakeSettings;
         private JalnerioMain? _jalnerioMain;
         public void Handle(string messageData, JalnerioMain jalnerioMain)
         {
             try
             {
-                _receviedTuningSettings = JSONHelper.DeSerializeDtoToJSON<HandBrakeSettingsModel>(messageData);
+                _receviedHandBrakeSettings = JSONHelper.DeSerializeDtoToJSON<HandBrakeSettingsModel>(messageData);
                 _jalnerioMain = jalnerioMain;
-                if (_receviedTuningSettings is not null && _receviedTuningSettings is not null)
+                if (_receviedHandBrakeSettings is not null && _receviedHandBrakeSettings is not null)
                 {
-                    _jalnerioMain.UpdateHandBrakeSettings(_receviedTuningSettings);
+                    _jalnerioMain.UpdateHandBrakeSettings(_receviedHandBrakeSettings);
                 }
             }
             catch (Exception e)

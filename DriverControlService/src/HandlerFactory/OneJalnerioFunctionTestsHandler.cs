@@ -6,17 +6,17 @@ namespace DriverControlService.HandlerFactory
 {
     public class OneJalnerioFunctionTestsHandler : IMessageHandler
     {
-        private OneJalnerioFunctionTestsModel? _receviedWheelBaseForceFeedBackTest;
+        private OneJalnerioFunctionTestsModel? _receviedFunctionTests;
         private JalnerioMain? m_jalnerioMain;
         public void Handle(string messageData, JalnerioMain jalnerioMain)
         {
             try
             {
-                _receviedWheelBaseForceFeedBackTest = JSONHelper.DeSerializeDtoToJSON<OneJalnerioFunctionTestsModel>(messageData);
+                _receviedFunctionTests = JSONHelper.DeSerializeDtoToJSON<OneJalnerioFunctionTestsModel>(messageData);
                 m_jalnerioMain = jalnerioMain;
-                if (_receviedWheelBaseForceFeedBackTest is not null && _receviedWheelBaseForceFeedBackTest is not null)
+                if (_receviedFunctionTests is not null && _receviedFunctionTests is not null)
                 {
-                    m_jalnerioMain.OneJalnerioFunctionTests(_receviedWheelBaseForceFeedBackTest);
+                    m_jalnerioMain.OneJalnerioFunctionTests(_receviedFunctionTests);
                 }
             }
             catch (Exception e)

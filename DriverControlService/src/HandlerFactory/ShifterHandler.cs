@@ -6,17 +6,17 @@ namespace DriverControlService.HandlerFactory
 {
     public class ShifterHandler : IMessageHandler
     {
-        private ShifterSettingsModel? _receviedTuningSettings;
+        private ShifterSettingsModel? _receviedShifterSettings;
         private JalnerioMain? _jalnerioMain;
         public void Handle(string messageData, JalnerioMain jalnerioMain)
         {
             try
             {
-                _receviedTuningSettings = JSONHelper.DeSerializeDtoToJSON<ShifterSettingsModel>(messageData);
+                _receviedShifterSettings = JSONHelper.DeSerializeDtoToJSON<ShifterSettingsModel>(messageData);
                 _jalnerioMain = jalnerioMain;
-                if (_receviedTuningSettings is not null && _receviedTuningSettings is not null)
+                if (_receviedShifterSettings is not null && _receviedShifterSettings is not null)
                 {
-                    _jalnerioMain.UpdateShifterSettings(_receviedTuningSettings);
+                    _jalnerioMain.UpdateShifterSettings(_receviedShifterSettings);
                 }
             }
             catch (Exception e)
