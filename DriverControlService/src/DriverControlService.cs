@@ -576,7 +576,6 @@ namespace DriverControlService
             if (gameControlService.gameControlMain == null)
             {
                 gameControlService.Initialize();
-                var gameControlMain = gameControlService.gameControlMain;
             }
         }
 
