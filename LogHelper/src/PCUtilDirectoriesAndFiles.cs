@@ -275,8 +275,8 @@ namespace LogHelper
                 // UTC+2, a file written at 23:30 UTC reads as 01:30 local, so Date becomes the
                 // following day. Despite the method's name, the value is the day of the last
                 // write, not of creation.
-                DateTime epoch = DateTime.Now;
-                TimeSpan diff = epoch - epoch.ToUniversalTime();
+                DateTime now = DateTime.Now;
+                TimeSpan diff = now - now.ToUniversalTime();
                 // A missing file does not throw: File.GetLastWriteTimeUtc returns its fixed
                 // earliest default, so the method returns true with that time. Only bad paths
                 // reach the catch.
@@ -302,8 +302,8 @@ namespace LogHelper
         {
             try
             {
-                DateTime epoch = DateTime.Now;
-                TimeSpan diff = epoch - epoch.ToUniversalTime();
+                DateTime now = DateTime.Now;
+                TimeSpan diff = now - now.ToUniversalTime();
                 var LocalWriteDate = File.GetLastWriteTimeUtc(Path) + diff;
                 // Uses the same conversion as GetCreationTime but keeps the time of day.
                 Date = LocalWriteDate;
@@ -328,8 +328,8 @@ namespace LogHelper
             {
                 // This is already local time; ToString formats it in the current culture, so the
                 // text layout varies with machine settings.
-                DateTime fileCreationDate = File.GetLastWriteTime(Path);
-                Date = fileCreationDate.ToString();
+                DateTime lastWriteTime = File.GetLastWriteTime(Path);
+                Date = lastWriteTime.ToString();
             }
             catch (Exception)
             {
@@ -369,12 +369,12 @@ namespace LogHelper
 
         public static bool ReadLineFromFileContent(string FilePath, string SearchString, ref string FoundString)
         {
-            var sr = "";
+            var fileContent = "";
             // A failed read is logged inside ReadFileContentToString and returns false, and
             // FoundString stays as it was passed in.
-            if (!ReadFileContentToString(FilePath, ref sr))
+            if (!ReadFileContentToString(FilePath, ref fileContent))
                 return false;
-            var sourceAsStringReader = new StringReader(sr);
+            var sourceAsStringReader = new StringReader(fileContent);
             string line;
             while ((line = sourceAsStringReader.ReadLine()) != null)
             {
@@ -392,11 +392,11 @@ namespace LogHelper
 
         public static bool ReplaceLineFromFileContent(string FilePath, string OldString, string NewString)
         {
-            var sr = "";
+            var fileContent = "";
             var newlineVersion = "";
-            if (!ReadFileContentToString(FilePath, ref sr))
+            if (!ReadFileContentToString(FilePath, ref fileContent))
                 return false;
-            var sourceAsStringReader = new StringReader(sr);
+            var sourceAsStringReader = new StringReader(fileContent);
             string line;
             while ((line = sourceAsStringReader.ReadLine()) != null)
             {
@@ -461,11 +461,11 @@ namespace LogHelper
                 doc.Load(FilePath);
 
                 // Selects the root element named Settings, so for <Settings Version="3">
-                // configVersion becomes 3. A missing element or attribute leaves n or at null, and
+                // configVersion becomes 3. A missing element or attribute leaves settingsNode or versionAttribute null, and
                 // the resulting NullReferenceException is caught below.
-                var n = doc.SelectSingleNode("Settings");
-                var at = n.Attributes["Version"];
-                configVersion = at.Value;
+                var settingsNode = doc.SelectSingleNode("Settings");
+                var versionAttribute = settingsNode.Attributes["Version"];
+                configVersion = versionAttribute.Value;
             }
             catch (Exception e)
             {
@@ -484,13 +484,13 @@ namespace LogHelper
         public static bool FileNameValid(string FileName)
         {
             //Check for illegal characters
-            string match = new string(Path.GetInvalidFileNameChars());
+            string invalidChars = new string(Path.GetInvalidFileNameChars());
             // Builds a character class of every invalid file-name character. On Windows these
             // include \ / : * ? " < > | and control characters, so a:b.txt is rejected.
-            Regex r = new Regex("[" + Regex.Escape(match) + "]");
+            Regex invalidCharRegex = new Regex("[" + Regex.Escape(invalidChars) + "]");
 
             //Check for empty Filename
-            if ((string.Empty == FileName) || (r.IsMatch(FileName)))
+            if ((string.Empty == FileName) || (invalidCharRegex.IsMatch(FileName)))
             {
                 // Reached for an empty name or one with any invalid character. A null name never
                 // gets here, because IsMatch throws ArgumentNullException on it, and names made
