@@ -129,8 +129,7 @@ namespace LogHelper
                 DateTime l_DT = DateTime.Now;
                 // Invariant culture with hyphens and an underscore keeps the stamp free of colons
                 // and slashes, which are invalid in folder names, and gives one folder per second.
-                String l_T = l_DT.ToString("dd-MM-yyyy_HH-mm-ss", System.Globalization.CultureInfo.InvariantCulture);
-                l_Date = l_T;
+                l_Date = l_DT.ToString("dd-MM-yyyy_HH-mm-ss", System.Globalization.CultureInfo.InvariantCulture);
             }
             String l_DestinationFolder = DIR.LOGFOLDER + "\\FanalabDiag_" + l_Date;
 
