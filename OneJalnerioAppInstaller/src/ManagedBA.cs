@@ -35,24 +35,24 @@ public class ManagedBA : BootstrapperApplication
         }
         else
         {
-            string saveInstaller = "JalnerioAppInstaller";
-            string saveProcess = "JalnerioApp";
+            string installerProcessName = "JalnerioAppInstaller";
+            string appProcessName = "JalnerioApp";
 
             // Another instance of the installer is running. Get the information and then move the app to the foreground.
             // Search the user's processes for either of these two applications. If found check that there's also a main window handle
             // so that we are sure it's visible, then only set it to foreground if it's there.
-            var information = Process.GetProcessesByName(saveInstaller);
-            foreach (Process info in information)
+            var installerProcesses = Process.GetProcessesByName(installerProcessName);
+            foreach (Process installerProcess in installerProcesses)
             {
                 // A process without a main window handle has nothing to raise, so it is passed
                 // over; break stops after the first window raised.
-                if (info.MainWindowHandle != IntPtr.Zero)
+                if (installerProcess.MainWindowHandle != IntPtr.Zero)
                 {
-                    Win32Tools.WindowToForeground(info.MainWindowHandle);
+                    Win32Tools.WindowToForeground(installerProcess.MainWindowHandle);
                     break;
                 }
             }
-            var processes = Process.GetProcessesByName(saveProcess);
+            var processes = Process.GetProcessesByName(appProcessName);
             foreach (Process process in processes)
             {
                 if (process.MainWindowHandle != IntPtr.Zero)
