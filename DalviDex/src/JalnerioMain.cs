@@ -168,7 +168,7 @@ namespace DalviDex
 		private void FlushPendingHighFrequencyEvents()
 		{
 			var now = Environment.TickCount64;
-			if (_baseDataRepublishPending && (now - _lastBaseDataRepublishMs >= 250) && m_deviceWheelBase != null)
+			if (_baseDataRepublishPending && (now - _lastBaseDataRepublishMs >= BaseDataRepublishIntervalMs) && m_deviceWheelBase != null)
 			{
 				if (jalnerioDeviceModel?.SteeringWheel != null)
 				{
@@ -181,7 +181,7 @@ namespace DalviDex
 			// Example: with the last publish at 1000 and inputs at 1004, 1008 and 1012, each one
 			// overwrites the pending value, and the first pass at or after 1016 raises only the
 			// 1012 input. Its source timestamp travels with it and is cleared with it.
-			if (_pendingSteeringInputs != null && (now - _lastSteeringInputsPublishMs) >= 16)
+			if (_pendingSteeringInputs != null && (now - _lastSteeringInputsPublishMs) >= HighFreqPublishIntervalMs)
 			{
 				var args = _pendingSteeringInputs;
 				var src = _pendingSteeringInputsSrcUs;
@@ -192,7 +192,7 @@ namespace DalviDex
 			}
 			// Pedal pressure has its own timestamp and pending slot, so it is throttled separately
 			// from steering inputs.
-			if (_pendingPedalsPressure != null && (now - _lastPedalsPressurePublishMs) >= 16)
+			if (_pendingPedalsPressure != null && (now - _lastPedalsPressurePublishMs) >= HighFreqPublishIntervalMs)
 			{
 				var args = _pendingPedalsPressure;
 				var src = _pendingPedalsPressureSrcUs;
