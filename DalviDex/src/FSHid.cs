@@ -492,6 +492,6 @@ public class FSHidContainer
             return;
         }
         FSUtil.RegistryValueSet("SOFTWARE\\Jalnerio Endor AG\\JalnerioWheel", "Disabled", 0, RegistryValueKind.DWord);
-        var ret = FSHid.DevMngrEnableDevice((int)regTemp);
+        FSHid.DevMngrEnableDevice((int)regTemp);
     }
 }

@@ -136,7 +136,7 @@ namespace DalviDex
                 return;
             }
 
-            int errorCode = JalnerioSdkLibAdapter.FSTmDataSave(this.m_pCmdWheelTuningMenu);
+            JalnerioSdkLibAdapter.FSTmDataSave(this.m_pCmdWheelTuningMenu);
         }
 
         /// <summary>
