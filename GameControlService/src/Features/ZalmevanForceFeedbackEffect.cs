@@ -1,12 +1,15 @@
 /*
- * Keeps four unmanaged buffers for native force-feedback calls, allocated once in Initialize and
- * reused by every create call. Each create method fills a managed struct, copies it into its own
- * fixed buffer and returns that same pointer. A second call to the same method therefore
- * overwrites what the first returned. Call Initialize before any create method and Uninitialize
- * once when finished.
+ * Owns four unmanaged buffers that hold force-feedback effect data in the layout native calls
+ * expect. Initialize allocates them and Uninitialize frees them, so the pointers are usable only
+ * between those calls and each Initialize needs exactly one matching Uninitialize. Each Create
+ * method copies a managed struct into its buffer and returns that same pointer every time, so a
+ * call overwrites what the previous call wrote. The envelope and conditional pointers can be
+ * passed into EffectInfoCreate, linking the three buffers.
  */
 using System;
 using System.Runtime.InteropServices;
+
+using static GameControlService.GameControlDll;
 
 namespace GameControlService.Features
 {
@@ -19,115 +22,134 @@ namespace GameControlService.Features
 
         public bool Initialize()
         {
-            m_IntPtrConditional = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(GameControlDll.FFB_CONDITIONAL)));
-            m_IntPtrEnvelope    = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(GameControlDll.FFB_ENVELOPE)));
-            m_IntPtrEffectInfo  = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(GameControlDll.FFB_EFFECT)));
-            // A raw 4-byte block that holds an effect handle value; AllocHGlobal does not zero it.
-            m_IntPtrEffectHandle = Marshal.AllocHGlobal((int)4);
-            
-            return true;
-        }//Initialize
+            m_IntPtrConditional = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(FFB_CONDITIONAL)));
+            m_IntPtrEnvelope = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(FFB_ENVELOPE)));
+            m_IntPtrEffectInfo = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(FFB_EFFECT)));
+            // Four bytes, room for one 32-bit value.
+            m_IntPtrEffectHandle = Marshal.AllocHGlobal(4);
 
-        /// <summary>
-        /// The fields are not reset, so the properties still return the freed addresses afterwards.
-        /// </summary>
+            // AllocHGlobal throws OutOfMemoryException instead of returning zero, so a failed
+            // allocation surfaces as an exception and this result is always true.
+            return true;
+        }
+
         public void Uninitialize()
         {
+            // The fields keep the freed addresses, so the getters and Create methods must not be
+            // used again until Initialize runs.
             Marshal.FreeHGlobal(m_IntPtrConditional);
             Marshal.FreeHGlobal(m_IntPtrEnvelope);
             Marshal.FreeHGlobal(m_IntPtrEffectInfo);
             Marshal.FreeHGlobal(m_IntPtrEffectHandle);
-        }//Uninitialize  
+        }
 
-      
-
-        /// <summary>
-        /// The envelope and type-specific pointers are stored as addresses, not copies, so the
-        /// buffers they point to, such as Conditional, must keep valid contents for as long as
-        /// native code uses this effect.
-        /// </summary>
-        public IntPtr EffectInfoCreate(UInt32 dwDuration, UInt32 dwStartDelay, UInt32 dwGain,
-                                       IntPtr IntPtrEnvelope,
-                                       UInt32 dwDirType, Int32 lDirection0, Int32 lDirection1,
-                                       IntPtr pTypeSpecificParams, UInt32 TypeSpecificParamsSize)
+        public IntPtr EffectInfoCreate(
+                                    uint dwDuration,
+                                    uint dwStartDelay,
+                                    uint dwGain,
+                                    IntPtr IntPtrEnvelope,
+                                    uint dwDirType,
+                                    int lDirection0,
+                                    int lDirection1,
+                                    IntPtr pTypeSpecificParams,
+                                    uint TypeSpecificParamsSize)
         {
-            GameControlDll.FFB_EFFECT FfbEffect = new GameControlDll.FFB_EFFECT();
-            FfbEffect.dwDuration = dwDuration;
-            FfbEffect.dwStartDelay = dwStartDelay;
-            FfbEffect.dwGain = dwGain;
-            FfbEffect.pEnvelope = IntPtrEnvelope;
-            FfbEffect.dwDirType = dwDirType;
-            FfbEffect.lDirection0 = lDirection0;
-            FfbEffect.lDirection1 = lDirection1;
-            FfbEffect.pTypeSpecificParams = pTypeSpecificParams;
-            FfbEffect.TypeSpecificParamsSize = TypeSpecificParamsSize;
-            
-            // Writes into the shared effect buffer; the returned pointer is always
-            // m_IntPtrEffectInfo.
-            Marshal.StructureToPtr(FfbEffect, m_IntPtrEffectInfo, true);
+            FFB_EFFECT NewFfbEffect = new FFB_EFFECT();
 
+            NewFfbEffect.dwDuration = dwDuration;
+            NewFfbEffect.dwStartDelay = dwStartDelay;
+            NewFfbEffect.dwGain = dwGain;
+            // Only the pointer is stored, so the envelope buffer must stay allocated and unchanged
+            // until the effect info has been used.
+            NewFfbEffect.pEnvelope = IntPtrEnvelope;
+            NewFfbEffect.dwDirType = dwDirType;
+            NewFfbEffect.lDirection0 = lDirection0;
+            NewFfbEffect.lDirection1 = lDirection1;
+            NewFfbEffect.pTypeSpecificParams = pTypeSpecificParams;
+            NewFfbEffect.TypeSpecificParamsSize = TypeSpecificParamsSize;
+
+            // Before Initialize the target field is IntPtr.Zero, so this write needs Initialize to
+            // have run.
+            Marshal.StructureToPtr(NewFfbEffect, m_IntPtrEffectInfo, true);
             return m_IntPtrEffectInfo;
-        }//EffectInfoCreate
-        
-        /// <summary>
-        /// Example: ConditionalCreate(0, k, k, s, s, 0) fills the single conditional buffer, which
-        /// is usually passed on to EffectInfoCreate as pTypeSpecificParams.
-        /// </summary>
-        public IntPtr ConditionalCreate(Int32 lOffset,
-                                        Int32 lPositiveCoefficient, Int32 lNegativeCoefficient, 
-                                        UInt32 dwPositiveSaturation, UInt32 dwNegativeSaturation, 
-                                        Int32 lDeadBand)
+        }
+
+        public IntPtr ConditionalCreate(
+                                    int lOffset,
+                                    int lPositiveCoefficient,
+                                    int lNegativeCoefficient,
+                                    uint dwPositiveSaturation,
+                                    uint dwNegativeSaturation,
+                                    int lDeadBand)
         {
-            GameControlDll.FFB_CONDITIONAL FfbConditional = new GameControlDll.FFB_CONDITIONAL();
-            FfbConditional.lOffset              = lOffset;
-            FfbConditional.lPositiveCoefficient = lPositiveCoefficient;
-            FfbConditional.lNegativeCoefficient = lNegativeCoefficient;
-            FfbConditional.dwPositiveSaturation = dwPositiveSaturation;
-            FfbConditional.dwNegativeSaturation = dwNegativeSaturation;
-            FfbConditional.lDeadBand            = lDeadBand;
+            FFB_CONDITIONAL NewFfbCondition = new FFB_CONDITIONAL();
 
-            Marshal.StructureToPtr(FfbConditional, m_IntPtrConditional,  true);
+            NewFfbCondition.lOffset = lOffset;
+            NewFfbCondition.lPositiveCoefficient = lPositiveCoefficient;
+            NewFfbCondition.lNegativeCoefficient = lNegativeCoefficient;
+            NewFfbCondition.dwPositiveSaturation = dwPositiveSaturation;
+            NewFfbCondition.dwNegativeSaturation = dwNegativeSaturation;
+            NewFfbCondition.lDeadBand = lDeadBand;
 
+            Marshal.StructureToPtr(NewFfbCondition, m_IntPtrConditional, true);
             return m_IntPtrConditional;
-        }//ConditionalCreate
+        }
 
-        /// <summary>
-        /// Returns m_IntPtrEnvelope each time, so callers pass this pointer to EffectInfoCreate
-        /// after filling it.
-        /// </summary>
-        public IntPtr EnvelopeCreate( UInt32 dwAttackLevel, UInt32 dwAttackTime, UInt32 dwFadeLevel, UInt32 dwFadeTime)
+        public IntPtr EnvelopeCreate(
+                                    uint dwAttackLevel,
+                                    uint dwAttackTime,
+                                    uint dwFadeLevel,
+                                    uint dwFadeTime)
         {
-            GameControlDll.FFB_ENVELOPE FfbEnvelope = new GameControlDll.FFB_ENVELOPE();
-            FfbEnvelope.dwAttackLevel = dwAttackLevel;
-            FfbEnvelope.dwAttackTime = dwAttackTime;
-            FfbEnvelope.dwFadeLevel = dwFadeLevel;
-            FfbEnvelope.dwFadeTime = dwFadeTime;
-           
-            Marshal.StructureToPtr(FfbEnvelope, m_IntPtrEnvelope, true);
+            FFB_ENVELOPE NewFfbEnvelope = new FFB_ENVELOPE();
 
+            NewFfbEnvelope.dwAttackLevel = dwAttackLevel;
+            NewFfbEnvelope.dwAttackTime = dwAttackTime;
+            NewFfbEnvelope.dwFadeLevel = dwFadeLevel;
+            NewFfbEnvelope.dwFadeTime = dwFadeTime;
+
+            Marshal.StructureToPtr(NewFfbEnvelope, m_IntPtrEnvelope, true);
             return m_IntPtrEnvelope;
-        }//EnvelopeCreate
+        }
 
         public IntPtr Envelope
         {
-            get { return m_IntPtrEnvelope; }
+            get
+            {
+                return m_IntPtrEnvelope;
+            }
         }
 
         public IntPtr Conditional
         {
-            get { return m_IntPtrConditional; }
+            get
+            {
+                return m_IntPtrConditional;
+            }
         }
 
         public IntPtr EffectInfo
         {
-            get { return m_IntPtrEffectInfo; }
+            get
+            {
+                return m_IntPtrEffectInfo;
+            }
         }
-
+        /// <summary>
+        /// The only property with a setter; Uninitialize frees whatever pointer it holds at that
+        /// time, so an assigned value has to come from AllocHGlobal.
+        /// </summary>
         public IntPtr EffectHandle
         {
-            get { return m_IntPtrEffectHandle; }
-            // Uninitialize frees whatever pointer this holds at that time.
-            set { m_IntPtrEffectHandle = value; }
+            get
+            {
+                return m_IntPtrEffectHandle;
+            }
+            set
+            {
+                m_IntPtrEffectHandle = value;
+            }
         }
+
     }
 }
