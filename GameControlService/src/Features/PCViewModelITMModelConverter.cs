@@ -43,7 +43,7 @@ namespace GameControlService.Features
             PrivateAdd2Container(BaseSettings, "ITM_ENABLED", new ControlBindingValue(iTMProfile.IsEnabled, typeof(bool), "", "", "Enabled", CBVDisplayType.TOGGLE, ""));
 
             //Handle Analysis page because it can be set globally in app config
-            var analysisPage = (int)iTMProfile.BaseProfile.PageAnalysisIDX;
+            var analysisPage = iTMProfile.BaseProfile.PageAnalysisIDX;
             // A negative stored index is shown as page 0 (for example, -1 becomes 0). The profile
             // itself is not changed here, but saving later reads back the displayed 0. The
             // analysis index of the variant profiles is not written by this method.

@@ -401,7 +401,7 @@ namespace GameControlService.Features
                     if (Name == device.Name)
                     {
                         rtn = true;
-                        m_ActiveDeviceShifter = (ZalmevanDevice)device;
+                        m_ActiveDeviceShifter = device;
                         break;
                     }
                 }
@@ -425,7 +425,7 @@ namespace GameControlService.Features
                     if (Name == device.Name)
                     {
                         rtn = true;
-                        m_ActiveDeviceHandbrake = (ZalmevanDevice)device;
+                        m_ActiveDeviceHandbrake = device;
                         break;
                     }
                 }

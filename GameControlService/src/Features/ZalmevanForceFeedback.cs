@@ -20,7 +20,7 @@ namespace GameControlService.Features
         {
             if (null == m_DeviceWheel) 
             { 
-                return ((int)ERROR.NOT_INITIALIZED); 
+                return ERROR.NOT_INITIALIZED; 
             }
             
             int Error = FfbInterfaceCheck();
@@ -42,7 +42,7 @@ namespace GameControlService.Features
         {
             if (null == m_DeviceWheel) 
             { 
-                return ((int)ERROR.NOT_INITIALIZED); 
+                return ERROR.NOT_INITIALIZED; 
             }
 
             int Error = FfbInterfaceCheck();
@@ -64,7 +64,7 @@ namespace GameControlService.Features
         {
             if (null == m_DeviceWheel) 
             { 
-                return ((int)ERROR.NOT_INITIALIZED); 
+                return ERROR.NOT_INITIALIZED; 
             }
 
             int Error = FfbInterfaceCheck();
@@ -86,7 +86,7 @@ namespace GameControlService.Features
         {
             if (null == m_DeviceWheel) 
             { 
-                return ((int)ERROR.NOT_INITIALIZED); 
+                return ERROR.NOT_INITIALIZED; 
             }
 
             int Error = FfbInterfaceCheck();
@@ -108,7 +108,7 @@ namespace GameControlService.Features
         {
             if (null == m_DeviceWheel) 
             { 
-                return ((int)ERROR.NOT_INITIALIZED); 
+                return ERROR.NOT_INITIALIZED; 
             }
 
             int Error = FfbInterfaceCheck();
@@ -130,20 +130,20 @@ namespace GameControlService.Features
         {
             if (null == m_DeviceWheel) 
             { 
-                return ((int)ERROR.NOT_INITIALIZED); 
+                return ERROR.NOT_INITIALIZED; 
             }
 
             if (null == m_DeviceWheel) 
             { 
-                return ((int)ERROR.DEVICE_NOT_CONNECTED); 
+                return ERROR.DEVICE_NOT_CONNECTED; 
             }
 
             if (IntPtr.Zero == m_DeviceWheel.ForceFeedbackInterface) 
             { 
-                return ((int)ERROR.NOT_INITIALIZED); 
+                return ERROR.NOT_INITIALIZED; 
             }
 
-            return (int)ERROR.SUCCESS;
+            return ERROR.SUCCESS;
         }
     };
 };

@@ -213,7 +213,7 @@ namespace GameControlService.Features.Feature_ButtonLed
             int Green = Color2Percentage(Color.Green);
             int Blue = Color2Percentage(Color.Blue);
             // Brightness uses 8.34, so 12 maps to (int)100.08 = 100 and 6 maps to 50.
-            int Brigthness = (int)Color2Percentage(Color.Brigthness, 8.34f);
+            int Brigthness = Color2Percentage(Color.Brigthness, 8.34f);
 
             // For PBMR or GTSWX rims green uses factor 3.33, so full green 15 becomes 49 instead
             // of 100; both checks assign the same value, so a rim matching both gets the same

@@ -236,7 +236,7 @@ namespace GameControlService.Features.Feature_ButtonLed
 
             Profile.MaxRawRevLed = (uint)Container["RPM_SLIDER_RAW_RPM_MAX"].IntValue;
             Profile.MinRawRevLed = (uint)Container["RPM_SLIDER_RAW_RPM_MIN"].IntValue;
-            Profile.RawModeEnabled = (bool)Container["RPM_RAW_ENABLED"].BoolValue;
+            Profile.RawModeEnabled = Container["RPM_RAW_ENABLED"].BoolValue;
             return Profile;
         }
 

@@ -199,7 +199,7 @@ namespace GameControlService.Features.Feature_RevLed
 
                 // In percentage mode, flashing starts above a share of MaxRPM; for example, a
                 // threshold of 95 with MaxRPM 8000 flashes above 7600 RPM.
-                if ((RevLedProfile.IsInRawMode != true) && (_TelemetryData.RPM > (((double)rpmProfile.RPMFlashPercentageThreshold / 100d) * _TelemetryData.MaxRPM)))
+                if ((RevLedProfile.IsInRawMode != true) && (_TelemetryData.RPM > ((rpmProfile.RPMFlashPercentageThreshold / 100d) * _TelemetryData.MaxRPM)))
                 {
                     if (rpmProfile.PeriodFlashPercentage != 0)
                     {

@@ -120,7 +120,7 @@ namespace GameControlService.Features.Feature_RevLed
 
             // The native count is queried only when the SDK wrapper did not run the lambda.
             int RetValue = ayy ?
-                (int)SdkLedCount :
+                SdkLedCount :
                 GameControlDll.RevLedCount(_hInterface);
 
             if (RetValue == 0)
