@@ -117,7 +117,7 @@ namespace GameControlService.Features.Feature_RevLed
                 // The pit limiter is engaged and both pit features are enabled. In the pit,
                 // limiter colours are shown with its off slots filled from the pit-lane strip.
                 // Outside the pit, only the limiter strip is shown.
-                var brg = new LedColorStrip(9);
+                var pitLimiterStrip = new LedColorStrip(9);
 
                 if (IsPitLaneOn && _TelemetryData.IsInPit)
                 {
@@ -129,11 +129,11 @@ namespace GameControlService.Features.Feature_RevLed
                     // everywhere, gives red at 0–2 and blue at 3–8.
                     for (int i = 0; i < 9; i++)
                     {
-                        brg.Colors[i].ColorIndex = limiter.Colors[i].ColorIndex;
+                        pitLimiterStrip.Colors[i].ColorIndex = limiter.Colors[i].ColorIndex;
 
                         if (limiter.Colors[i].ColorIndex == (int)PcLedColors.OFF)
                         {
-                            brg.Colors[i].ColorIndex = pitlane.Colors[i].ColorIndex;
+                            pitLimiterStrip.Colors[i].ColorIndex = pitlane.Colors[i].ColorIndex;
                         }
 
                     }
@@ -143,7 +143,7 @@ namespace GameControlService.Features.Feature_RevLed
 
                 if (IsPitLimiterOn && !_TelemetryData.IsInPit)
                 {
-                    brg = RevLedProfile.PitLimiterColorStrip;
+                    pitLimiterStrip = RevLedProfile.PitLimiterColorStrip;
 
                 }
 
@@ -153,7 +153,7 @@ namespace GameControlService.Features.Feature_RevLed
                     (DurationOffTime) = (uint)RevLedProfile.PitLimiterInterval / 2;
                 }
 
-                return brg;
+                return pitLimiterStrip;
 
             }
             else if (!IsPitLaneOn && IsPitLimiterOn && _TelemetryData.IsPitLimiterOn)

@@ -106,7 +106,7 @@ namespace GameControlService.Features.Feature_RevLed
 
             // Ask Sdk for Led Count
             int SdkLedCount = 0;
-            var ayy = this._IsBase ?
+            var SdkHandled = this._IsBase ?
                 LogHelper.WheelOutputInterfaces.WithRevLedBase((handle) =>
                 {
                    JalnerioSdkDll.JalnerioSdkLibAdapter.FSItemCountGet(handle, ref SdkLedCount);
@@ -119,7 +119,7 @@ namespace GameControlService.Features.Feature_RevLed
                 });
 
             // The native count is queried only when the SDK wrapper did not run the lambda.
-            int RetValue = ayy ?
+            int RetValue = SdkHandled ?
                 SdkLedCount :
                 GameControlDll.RevLedCount(_hInterface);
 
