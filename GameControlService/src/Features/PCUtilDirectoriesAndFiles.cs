@@ -538,9 +538,7 @@ namespace GameControlService.Features
         {
             var myFileVersionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
 
-            var currentVersion = "V" + myFileVersionInfo.FileVersion;
-
-            return currentVersion;
+            return "V" + myFileVersionInfo.FileVersion;
         }
     }
 }

@@ -650,8 +650,7 @@ namespace GameControlService.Features
         /// </summary>
         public static string GetLoggedInUserSID()
         {
-            var userID = GetUserSid(GetLoggedInUsername()) + @"\Software\Valve\Steam\Apps";
-            return userID;
+            return GetUserSid(GetLoggedInUsername()) + @"\Software\Valve\Steam\Apps";
         }
     }
 }

@@ -297,9 +297,7 @@ namespace GameControlService.Features
                 return false;
             }
 
-            var rtn = GameControlDll.TuningMenuIsSimplified(m_DeviceWheel.TuningMenuInterface);
-
-            return rtn;
+            return GameControlDll.TuningMenuIsSimplified(m_DeviceWheel.TuningMenuInterface);
         }
         
         //!------------------------------------------------------------------------------------
@@ -315,9 +313,7 @@ namespace GameControlService.Features
                 return false;
             }
 
-            var rtn = GameControlDll.TuningMenuModeToggle(m_DeviceWheel.TuningMenuInterface);
-
-            return rtn;
+            return GameControlDll.TuningMenuModeToggle(m_DeviceWheel.TuningMenuInterface);
         }
 
         //!------------------------------------------------------------------------------------

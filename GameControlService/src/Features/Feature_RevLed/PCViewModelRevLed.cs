@@ -1688,8 +1688,7 @@ namespace GameControlService.Features.Feature_RevLed
         /************************* DEFAULTS ***************************/
         public RevLedGearProfile CreateDefaultGearProfile()
         {
-            RevLedGearProfile  RevLedProperty    = null;                                    // NULL for full init
-            return RevLedProperty;
+            return null;                                    // NULL for full init
         }
         /// <summary>
         /// Nine LED positions: the two at each end get the value held in G, and the middle five get
