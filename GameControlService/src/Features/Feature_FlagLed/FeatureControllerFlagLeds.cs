@@ -141,7 +141,7 @@ namespace GameControlService.Features.Feature_FlagLed
             foreach(var Color in ColorStrip.Colors)
             {
                 if(Color == null) continue;
-                if (Color.ColorIndex != 0)
+                if (Color.ColorIndex != (int)PcLedColors.OFF)
                 {
                     Result = Color.ColorIndex;
                     break;
@@ -856,7 +856,7 @@ namespace GameControlService.Features.Feature_FlagLed
                     for (var i = 0; i < 6; i++) //bestimmte Segmente mergen (6 Ledsegmente)
                     {
                         _Merge.Colors[i].ColorIndex = _PitLimiterColor.Colors[i].ColorIndex; //pitlimiter hat vorrang
-                        if (_PitLimiterColor.Colors[i].ColorIndex == 0) //wenn pitlimiter color stip auf 0 ist dann pitcolor übernehmen wenn diese vorgegeben
+                        if (_PitLimiterColor.Colors[i].ColorIndex == (int)PcLedColors.OFF) //wenn pitlimiter color stip auf 0 ist dann pitcolor übernehmen wenn diese vorgegeben
                         {
                             _Merge.Colors[i].ColorIndex = _PitColor.Colors[i].ColorIndex;
                         }
