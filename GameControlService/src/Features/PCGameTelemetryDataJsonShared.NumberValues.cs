@@ -54,10 +54,10 @@ namespace GameControlService.Features
                         switch (elem.ValueKind)
                         {
                             case System.Text.Json.JsonValueKind.Number:
-                                var ValueInt32 = 0.0f;
-                                if (elem.TryGetSingle(out ValueInt32))
+                                var ValueSingle = 0.0f;
+                                if (elem.TryGetSingle(out ValueSingle))
                                 {
-                                    Value = ValueInt32;
+                                    Value = ValueSingle;
                                     return true;
                                 }
                                 break;

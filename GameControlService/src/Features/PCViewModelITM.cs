@@ -975,11 +975,11 @@ namespace GameControlService.Features
         /// </summary>
         private void PrivateBasePageSet(object Index, bool isClicked)
         {
-            int uintDisplayIndex = Convert.ToInt32(Index);
+            int DisplayIndex = Convert.ToInt32(Index);
             // Starts from the controller's profile rather than _ITMProfile.
             ITMProfile itmProfile = this._ITMController.ITMProfile.DeepCopy();
             // Convert.ToInt32 accepts any convertible object; an int passes through unchanged.
-            itmProfile.BaseProfile.PageIDX = uintDisplayIndex;
+            itmProfile.BaseProfile.PageIDX = DisplayIndex;
             // FavouriteRequestedByApp/DisplayedByApp (in ProceedPageSet) already capture this;
             // no separate gesture-time record needed (ItmState is the state).
             // Setter suppressed feedback on the cycle path.
@@ -1002,17 +1002,17 @@ namespace GameControlService.Features
                 // The controller is told which device id the app chose before the write, and the
                 // record follows in the same locked section.
                 _ITMController.PageChosenByApp(1);
-                _ITMDeviceAdapter.ItmPageSet(1, uintDisplayIndex);
+                _ITMDeviceAdapter.ItmPageSet(1, DisplayIndex);
                 // Self-clear filter (#865): the host just wrote this page, the device will report it back.
-                _ItmState.PageWrittenByHost(ItmDisplay.Base, uintDisplayIndex, false);
+                _ItmState.PageWrittenByHost(ItmDisplay.Base, DisplayIndex, false);
             }
         }
         private void PrivateBMEPageSet(object Index, bool isClicked)
         {
             // BME variant: device id 3, recorded as ItmDisplay.Bme.
-            int uintDisplayIndex = Convert.ToInt32(Index);
+            int DisplayIndex = Convert.ToInt32(Index);
             ITMProfile itmProfile = this._ITMController.ITMProfile.DeepCopy();
-            itmProfile.BmeProfile.PageIDX = uintDisplayIndex;
+            itmProfile.BmeProfile.PageIDX = DisplayIndex;
             // FavouriteRequestedByApp/DisplayedByApp (in ProceedPageSet) already capture this;
             // no separate gesture-time record needed (ItmState is the state).
             // Setter suppressed feedback on the cycle path.
@@ -1027,17 +1027,17 @@ namespace GameControlService.Features
             {
                 if (!_ITMDeviceAdapter.IsAvaiable()) return;
                 _ITMController.PageChosenByApp(3);
-                _ITMDeviceAdapter.ItmPageSet(3, uintDisplayIndex);
+                _ITMDeviceAdapter.ItmPageSet(3, DisplayIndex);
                 // Self-clear filter (#865): the host just wrote this page, the device will report it back.
-                _ItmState.PageWrittenByHost(ItmDisplay.Bme, uintDisplayIndex, false);
+                _ItmState.PageWrittenByHost(ItmDisplay.Bme, DisplayIndex, false);
             }
         }
         private void PrivateBentleyPageSet(object Index, bool isClicked)
         {
             // Bentley variant: device id 4, recorded as ItmDisplay.Bentley.
-            int uintDisplayIndex = Convert.ToInt32(Index);
+            int DisplayIndex = Convert.ToInt32(Index);
             ITMProfile itmProfile = this._ITMController.ITMProfile.DeepCopy();
-            itmProfile.BentleyProfile.PageIDX = uintDisplayIndex;
+            itmProfile.BentleyProfile.PageIDX = DisplayIndex;
             // FavouriteRequestedByApp/DisplayedByApp (in ProceedPageSet) already capture this;
             // no separate gesture-time record needed (ItmState is the state).
             // Setter suppressed feedback on the cycle path.
@@ -1052,17 +1052,17 @@ namespace GameControlService.Features
             {
                 if (!_ITMDeviceAdapter.IsAvaiable()) return;
                 _ITMController.PageChosenByApp(4);
-                _ITMDeviceAdapter.ItmPageSet(4, uintDisplayIndex);
+                _ITMDeviceAdapter.ItmPageSet(4, DisplayIndex);
                 // Self-clear filter (#865): the host just wrote this page, the device will report it back.
-                _ItmState.PageWrittenByHost(ItmDisplay.Bentley, uintDisplayIndex, false);
+                _ItmState.PageWrittenByHost(ItmDisplay.Bentley, DisplayIndex, false);
             }
         }
         private void PrivateGtswxPageSet(object Index, bool isClicked)
         {
             // GTSWX variant: device id 3, recorded as ItmDisplay.Gtswx.
-            int uintDisplayIndex = Convert.ToInt32(Index);
+            int DisplayIndex = Convert.ToInt32(Index);
             ITMProfile itmProfile = this._ITMController.ITMProfile.DeepCopy();
-            itmProfile.GtswxProfile.PageIDX = uintDisplayIndex;
+            itmProfile.GtswxProfile.PageIDX = DisplayIndex;
             // FavouriteRequestedByApp/DisplayedByApp (in ProceedPageSet) already capture this;
             // no separate gesture-time record needed (ItmState is the state).
             _ITMController.SetFavouriteParams(); // Passing Current Page as Fav through params in UI
@@ -1077,18 +1077,18 @@ namespace GameControlService.Features
             {
                 if (!_ITMDeviceAdapter.IsAvaiable()) return;
                 _ITMController.PageChosenByApp(3);
-                _ITMDeviceAdapter.ItmPageSet(3, uintDisplayIndex);
+                _ITMDeviceAdapter.ItmPageSet(3, DisplayIndex);
                 // Self-clear filter (#865): the host just wrote this page, the device will report it back.
-                _ItmState.PageWrittenByHost(ItmDisplay.Gtswx, uintDisplayIndex, false);
+                _ItmState.PageWrittenByHost(ItmDisplay.Gtswx, DisplayIndex, false);
             }
         }
 
         private void PrivateFormV3PageSet(object Index, bool isClicked)
         {
             // FormV3 variant: device id 3, recorded as ItmDisplay.FormV3.
-            int uintDisplayIndex = Convert.ToInt32(Index);
+            int DisplayIndex = Convert.ToInt32(Index);
             ITMProfile itmProfile = this._ITMController.ITMProfile.DeepCopy();
-            itmProfile.FormV3Profile.PageIDX = uintDisplayIndex;
+            itmProfile.FormV3Profile.PageIDX = DisplayIndex;
             // FavouriteRequestedByApp/DisplayedByApp (in ProceedPageSet) already capture this;
             // no separate gesture-time record needed (ItmState is the state).
             // Setter suppressed feedback on the cycle path.
@@ -1103,9 +1103,9 @@ namespace GameControlService.Features
             {
                 if (!_ITMDeviceAdapter.IsAvaiable()) return;
                 _ITMController.PageChosenByApp(3);
-                _ITMDeviceAdapter.ItmPageSet(3, uintDisplayIndex);
+                _ITMDeviceAdapter.ItmPageSet(3, DisplayIndex);
                 // Self-clear filter (#865): the host just wrote this page, the device will report it back.
-                _ItmState.PageWrittenByHost(ItmDisplay.FormV3, uintDisplayIndex, false);
+                _ItmState.PageWrittenByHost(ItmDisplay.FormV3, DisplayIndex, false);
             }
         }
 
@@ -1200,8 +1200,8 @@ namespace GameControlService.Features
                 {
                     if (DeviceId == 3)
                     {
-                        int uintDeviceId = 3;
-                        int page = _ITMDeviceAdapter.DeterminePageFromData(uintDeviceId);
+                        int ItmDeviceId = 3;
+                        int page = _ITMDeviceAdapter.DeterminePageFromData(ItmDeviceId);
                         _ItmState.PageReportedByDevice(ItmDisplay.Gtswx, page, false);
                         LOGGER.Trace(LOG_LEVEL.ITM, "   Device: GTSWX");
                         LOGGER.Trace(LOG_LEVEL.ITM, "   Detected Page:   " + page);
@@ -1213,8 +1213,8 @@ namespace GameControlService.Features
                 {
                     if (DeviceId == 3)
                     {
-                        int uintDeviceId = 3;
-                        int page = _ITMDeviceAdapter.DeterminePageFromData(uintDeviceId);
+                        int ItmDeviceId = 3;
+                        int page = _ITMDeviceAdapter.DeterminePageFromData(ItmDeviceId);
                         _ItmState.PageReportedByDevice(ItmDisplay.FormV3, page, false);
                         LOGGER.Trace(LOG_LEVEL.ITM, "   Device: FormV3");
                         LOGGER.Trace(LOG_LEVEL.ITM, "   Detected Page:   " + page);
@@ -1225,8 +1225,8 @@ namespace GameControlService.Features
                 {
                     if (DeviceId == 3) //If BME present, Bentley information will not be beamed because of missing ID2 beaming of PU NOT Planed-> better work arround costs to much power, not planned!
                     {
-                        int uintDeviceId = 3;
-                        int page = _ITMDeviceAdapter.DeterminePageFromData(uintDeviceId);
+                        int ItmDeviceId = 3;
+                        int page = _ITMDeviceAdapter.DeterminePageFromData(ItmDeviceId);
                         _ItmState.PageReportedByDevice(ItmDisplay.Bme, page, false);
                         LOGGER.Trace(LOG_LEVEL.ITM, "   Device: BME");
                         LOGGER.Trace(LOG_LEVEL.ITM, "   Detected Page:   " + page);
@@ -1238,8 +1238,8 @@ namespace GameControlService.Features
                 {
                     // Bentley reports on its own id 4, so it does not compete with the id-3
                     // families.
-                    int uintDeviceId = 4;
-                    int page = _ITMDeviceAdapter.DeterminePageFromData(uintDeviceId);
+                    int ItmDeviceId = 4;
+                    int page = _ITMDeviceAdapter.DeterminePageFromData(ItmDeviceId);
                     _ItmState.PageReportedByDevice(ItmDisplay.Bentley, page, false);
                     LOGGER.Trace(LOG_LEVEL.ITM, "   Device: Bentley");
                     LOGGER.Trace(LOG_LEVEL.ITM, "   Detected Page:   " + page);
