@@ -398,21 +398,21 @@ namespace GameControlService.Features.Feature_TuningMenu
         /// </summary>
         public short PrivateSteeringWheelRotationMaxGet(short BaseType, short WheelType, bool IsBaseDDCompV25Enabled)
         {
-            short om = 910; //Initilaizing it to non base connected
+            short RotationMax = 910; //Initilaizing it to non base connected
             if (PCUtilDevice.IsDDBase(BaseType) || PCUtilDevice.IsCSDDBase(BaseType) || IsBaseDDCompV25Enabled)
             {
-                om = 2530;
+                RotationMax = 2530;
             }
             else if (PCUtilDevice.IsCSLBase(BaseType))
             {
-                om = 1090;
+                RotationMax = 1090;
             }
             else
             {
-                om = 910;
+                RotationMax = 910;
             }
 
-            return om;
+            return RotationMax;
         }
 
         private bool PrivateDataSet()
