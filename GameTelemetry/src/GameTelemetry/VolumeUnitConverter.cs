@@ -50,7 +50,7 @@ namespace GameTelemetry
             // Decimal.Round's default round-half-to-even rule. For example, 20 L gives 5.2834
             // gallons, returned as 5.3. NaN or infinite input makes Convert.ToDecimal throw
             // OverflowException.
-            return (float)(float)Decimal.Round(Convert.ToDecimal(value / Factor2UnitVolume(unit)), 1);
+            return (float)Decimal.Round(Convert.ToDecimal(value / Factor2UnitVolume(unit)), 1);
         }
     }
 }
