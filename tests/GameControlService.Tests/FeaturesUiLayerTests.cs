@@ -23,7 +23,7 @@ namespace GameControlService.Tests
             var ui = PCUiUserControlTabSaveLoad.Instance;
             ui.GameMajorId = "5";
             ui.GameMinorId = "0";
-            ui.TextboxFileName = "IssueEight";
+            ui.TextboxFileName = "EverySection";
             ui.CheckboxIsDynamicFfbSaveChecked = ui.CheckboxIsVibrationSaveChecked = ui.CheckboxIsLedSaveChecked = ui.CheckboxIsItmSaveChecked = true;
             ui.CheckboxIsVibrationSaveEnabled = true;
 
@@ -34,7 +34,7 @@ namespace GameControlService.Tests
             var disp = GcsFixture.Props.DisplayLedCopyGet; disp.IsEnabled = false;
             GcsFixture.Set(p => { p.DynamicFFBCopySet = ffb; p.VibrationCopySet = vib; p.RevLedWheelCopySet = rev; p.FlagLedCopySet = flag; p.DisplayLedCopySet = disp; });
 
-            string file = ui.GameSettingsDir + "\\IssueEight.pws";
+            string file = ui.GameSettingsDir + "\\EverySection.pws";
             PCThreadDeviceWheelMain.Instance.m_DeviceWheelSaveLoad.PrivateTrySave();
             Assert.True(File.Exists(file));
 
