@@ -227,7 +227,7 @@ namespace Microsoft.Win32
                                 RegistryValueKind.DWord => int.Parse(data, CultureInfo.InvariantCulture),
                                 RegistryValueKind.QWord => long.Parse(data, CultureInfo.InvariantCulture),
                                 RegistryValueKind.Binary => Convert.FromHexString(data.Trim()),
-                                _ => (object)Unescape(data)
+                                _ => Unescape(data)
                             });
                         }
                     }

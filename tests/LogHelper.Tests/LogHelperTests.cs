@@ -60,7 +60,7 @@ namespace LogHelperTests
 
             WheelOutputInterfaces.Publish(1, 2, 3, 4, 5);
             Assert.True(WheelOutputInterfaces.WithFlagLed(call));
-            Assert.Equal((IntPtr)4, seen);
+            Assert.Equal(4, seen);
 
             seen = IntPtr.Zero;
             using (WheelOutputInterfaces.SuspendForDeviceTest())
@@ -69,7 +69,7 @@ namespace LogHelperTests
                 Assert.Equal(IntPtr.Zero, seen);
             }
             Assert.True(WheelOutputInterfaces.WithRevLedBase(call));
-            Assert.Equal((IntPtr)3, seen);
+            Assert.Equal(3, seen);
             WheelOutputInterfaces.Clear();
         }
     }
