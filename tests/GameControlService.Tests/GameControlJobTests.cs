@@ -71,8 +71,7 @@ namespace GameControlService.Tests
             {
                 act();
                 seen.Wait(5000);
-                T result = got;
-                return result;
+                return got;
             }
             finally
             {
