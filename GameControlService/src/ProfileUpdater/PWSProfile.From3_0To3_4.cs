@@ -35,7 +35,7 @@ namespace ProfileUpdater
             try
             {
                 LegacyPropertyXMLHelper.Childrens2Dict(XmlFile.Root);
-                var prop = (XElement) XmlFile.Root;
+                var prop = XmlFile.Root;
 
                 // Only the exact text "True" is kept; "true" or "TRUE" is dropped because this
                 // comparison is case-sensitive.
@@ -258,7 +258,7 @@ namespace ProfileUpdater
             try
             {
                 LegacyPropertyXMLHelper.Childrens2Dict(XmlFile.Root);
-                var prop = (XElement)XmlFile.Root;
+                var prop = XmlFile.Root;
 
                 var tmp = prop.Attribute("IsRecommended");
                 bool isRecommended = false;
@@ -386,8 +386,8 @@ namespace ProfileUpdater
             revLedProfile.IsEnabled = Prop.IsRevLedEnabled;
             revLedProfile.IsInRawMode = Prop.m_IsInRawMode;
             revLedProfile.IsPerGearMode = Prop.m_IsRevLedPerGearEnabled;
-            revLedProfile.MinRPMUI = (UInt32)Prop.RPMRawMin;
-            revLedProfile.MaxRPMUI = (UInt32)Prop.RPMRawMax;
+            revLedProfile.MinRPMUI = Prop.RPMRawMin;
+            revLedProfile.MaxRPMUI = Prop.RPMRawMax;
             return revLedProfile;
         }
 
@@ -650,7 +650,7 @@ namespace ProfileUpdater
                 if (Node != null)
                 {
                     int value = Convert.ToInt32(Node.Value, CultureInfo.InvariantCulture);
-                    Value = (int)value;
+                    Value = value;
                 }
             }
             catch (Exception)
@@ -667,7 +667,7 @@ namespace ProfileUpdater
                 if (Node != null)
                 {
                     bool value = Node.Value.ToLower() == "true";
-                    Value = (bool)value;
+                    Value = value;
                 }
             }
             catch (Exception)
