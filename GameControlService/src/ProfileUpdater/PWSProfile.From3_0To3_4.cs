@@ -649,8 +649,7 @@ namespace ProfileUpdater
             {
                 if (Node != null)
                 {
-                    int value = Convert.ToInt32(Node.Value, CultureInfo.InvariantCulture);
-                    Value = value;
+                    Value = Convert.ToInt32(Node.Value, CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception)
@@ -666,8 +665,7 @@ namespace ProfileUpdater
             {
                 if (Node != null)
                 {
-                    bool value = Node.Value.ToLower() == "true";
-                    Value = value;
+                    Value = Node.Value.ToLower() == "true";
                 }
             }
             catch (Exception)

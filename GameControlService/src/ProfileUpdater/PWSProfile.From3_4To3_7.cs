@@ -265,8 +265,7 @@ namespace ProfileUpdater
 			}
 			try
 			{
-				byte b = Convert.ToByte(Node.Value);
-				Value = b;
+				Value = Convert.ToByte(Node.Value);
 			}
 			catch (Exception)
 			{
@@ -284,8 +283,7 @@ namespace ProfileUpdater
 			}
 			try
 			{
-				int num = Convert.ToInt32(Node.Value);
-				Value = num;
+				Value = Convert.ToInt32(Node.Value);
 			}
 			catch (Exception)
 			{
@@ -303,8 +301,7 @@ namespace ProfileUpdater
 			}
 			try
 			{
-				uint num = Convert.ToUInt32(Node.Value);
-				Value = num;
+				Value = Convert.ToUInt32(Node.Value);
 			}
 			catch (Exception)
 			{
@@ -322,8 +319,7 @@ namespace ProfileUpdater
 			}
 			try
 			{
-				double num = Convert.ToDouble(Node.Value, System.Globalization.CultureInfo.InvariantCulture);
-				Value = num;
+				Value = Convert.ToDouble(Node.Value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch (Exception)
 			{
@@ -363,8 +359,7 @@ namespace ProfileUpdater
 			}
 			try
 			{
-				sbyte b = Convert.ToSByte(Node.Value);
-				Value = b;
+				Value = Convert.ToSByte(Node.Value);
 			}
 			catch (Exception)
 			{

@@ -463,8 +463,7 @@ namespace ProfileUpdater
                     {
                         if (a.Value != "0")
                         {
-                            var adb = Convert.ToUInt32(a.Value, CultureInfo.InvariantCulture);
-                            outRevLed.RawThreshhold = adb;
+                            outRevLed.RawThreshhold = Convert.ToUInt32(a.Value, CultureInfo.InvariantCulture);
                         }
                     }
                     catch (Exception)
@@ -485,8 +484,7 @@ namespace ProfileUpdater
                     {
                         if (a.Value != "0")
                         {
-                            var adb = Convert.ToUInt32(a.Value, CultureInfo.InvariantCulture);
-                            outRevLed.PrecentageThreshhold = adb;
+                            outRevLed.PrecentageThreshhold = Convert.ToUInt32(a.Value, CultureInfo.InvariantCulture);
                         }
                     }
                     catch (Exception)
