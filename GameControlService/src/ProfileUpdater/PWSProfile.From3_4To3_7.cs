@@ -24,82 +24,82 @@ namespace ProfileUpdater
 		public static ITMBaseProfile GetITMBaseProfileFromDict(Dictionary<string, XElement> Dict)
 		{
 			ITMBaseProfile iTMBaseProfile = new ITMBaseProfile();
-			XElement node = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_TYRE_FR_C_TEMP");
-			XElement node2 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_DRS_ZONE");
-			XElement node3 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_BRAKE_BIAS");
-			XElement node4 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_FUEL");
-			XElement node5 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_TYRE_RL_C_TEMP");
-			XElement node6 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_TYRE_FR_C_TEMP");
-			XElement node7 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_TYRE_RR_C_TEMP");
-			XElement node8 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_VALUE_TYRE_RR_C_TEMP");
-			XElement node9 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_ENGINE_MAPPING");
-			XElement node10 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_TYRE_RL_C_TEMP");
-			XElement node11 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_VALUE_TYRE_FL_C_TEMP");
-			XElement node12 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_LAP");
-			XElement node13 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_DRS_ACTIVE");
-			XElement node14 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_VALUE_OIL_TEMP");
-			XElement node15 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_ERS_LEVEL");
-			XElement node16 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_TYRE_RR_C_TEMP");
-			XElement node17 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_VALUE_TYRE_FR_C_TEMP");
-			XElement node18 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_TC_SETTING");
-			XElement node19 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_TYRE_RL_C_TEMP");
-			XElement node20 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_OIL_TEMP");
-			XElement node21 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_ERS_LEVEL");
-			XElement node22 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_BEST_LAP_TIME");
-			XElement node23 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_DISPLAY_DURATION");
-			XElement node24 = LegacyPropertyXMLHelper.GetNode(Dict, "PAGEIDX");
-			XElement node25 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_TYRE_FL_C_TEMP");
-			XElement node26 = LegacyPropertyXMLHelper.GetNode(Dict, "PAGE_ANALYSIS_IDX");
-			XElement node27 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_TYRE_RR_C_TEMP");
-			XElement node28 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_FUEL");
-			XElement node29 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_POSITION");
-			XElement node30 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_ABS_SETTING");
-			XElement node31 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_TYRE_FR_C_TEMP");
-			XElement node32 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_TYRE_FL_C_TEMP");
-			XElement node33 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_VALUE_TYRE_RL_C_TEMP");
-			XElement node34 = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_TYRE_FL_C_TEMP");
-			XElement node35 = LegacyPropertyXMLHelper.GetNode(Dict, "PAGEIDX_FAV");
-			SetValueFromNode(node, ref iTMBaseProfile.ShowLimitLowerFRTireTemp);
-			SetValueFromNode(node2, ref iTMBaseProfile.ShowDRSZoneChange);
-			SetValueFromNode(node3, ref iTMBaseProfile.ShowBrakeBiasChange);
-			SetValueFromNode(node4, ref iTMBaseProfile.ShowLimitFuel);
-			SetValueFromNode(node5, ref iTMBaseProfile.ShowLimitLowerRLTireTemp);
-			SetValueFromNode(node6, ref iTMBaseProfile.ShowLimitLowerFRTireTempThreshold);
-			SetValueFromNode(node7, ref iTMBaseProfile.ShowLimitUpperRRTireTemp);
-			SetValueFromNode(node8, ref iTMBaseProfile.ShowLimitUpperRRTireTempThreshold);
-			SetValueFromNode(node9, ref iTMBaseProfile.ShowEngineMappingChange);
-			SetValueFromNode(node10, ref iTMBaseProfile.ShowLimitUpperRLTireTemp);
-			SetValueFromNode(node11, ref iTMBaseProfile.ShowLimitUpperFLTireTempThreshold);
-			SetValueFromNode(node12, ref iTMBaseProfile.ShowLapChange);
-			SetValueFromNode(node13, ref iTMBaseProfile.ShowDRSActive);
-			SetValueFromNode(node14, ref iTMBaseProfile.ShowLimitUpperOilThreshold);
-			SetValueFromNode(node15, ref iTMBaseProfile.ShowLimitERS);
-			SetValueFromNode(node16, ref iTMBaseProfile.ShowLimitLowerRRTireTemp);
-			SetValueFromNode(node17, ref iTMBaseProfile.ShowLimitUpperFRTireTempThreshold);
-			SetValueFromNode(node18, ref iTMBaseProfile.ShowTCSettingChange);
-			SetValueFromNode(node19, ref iTMBaseProfile.ShowLimitLowerRLTireTempThreshold);
-			SetValueFromNode(node20, ref iTMBaseProfile.ShowLimitUpperOilTemp);
-			SetValueFromNode(node21, ref iTMBaseProfile.ShowLimitERSPercentage);
-			SetValueFromNode(node22, ref iTMBaseProfile.ShowBestLapTimeChange);
+			XElement showLimitLowerFRTireTempNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_TYRE_FR_C_TEMP");
+			XElement showDRSZoneChangeNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_DRS_ZONE");
+			XElement showBrakeBiasChangeNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_BRAKE_BIAS");
+			XElement showLimitFuelNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_FUEL");
+			XElement showLimitLowerRLTireTempNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_TYRE_RL_C_TEMP");
+			XElement showLimitLowerFRTireTempThresholdNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_TYRE_FR_C_TEMP");
+			XElement showLimitUpperRRTireTempNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_TYRE_RR_C_TEMP");
+			XElement showLimitUpperRRTireTempThresholdNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_VALUE_TYRE_RR_C_TEMP");
+			XElement showEngineMappingChangeNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_ENGINE_MAPPING");
+			XElement showLimitUpperRLTireTempNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_TYRE_RL_C_TEMP");
+			XElement showLimitUpperFLTireTempThresholdNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_VALUE_TYRE_FL_C_TEMP");
+			XElement showLapChangeNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_LAP");
+			XElement showDRSActiveNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_DRS_ACTIVE");
+			XElement showLimitUpperOilThresholdNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_VALUE_OIL_TEMP");
+			XElement showLimitERSNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_ERS_LEVEL");
+			XElement showLimitLowerRRTireTempNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_TYRE_RR_C_TEMP");
+			XElement showLimitUpperFRTireTempThresholdNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_VALUE_TYRE_FR_C_TEMP");
+			XElement showTCSettingChangeNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_TC_SETTING");
+			XElement showLimitLowerRLTireTempThresholdNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_TYRE_RL_C_TEMP");
+			XElement showLimitUpperOilTempNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_OIL_TEMP");
+			XElement showLimitERSPercentageNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_ERS_LEVEL");
+			XElement showBestLapTimeChangeNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_BEST_LAP_TIME");
+			XElement displayDurationNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_DISPLAY_DURATION");
+			XElement pageIDXNode = LegacyPropertyXMLHelper.GetNode(Dict, "PAGEIDX");
+			XElement showLimitLowerFLTireTempNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_TYRE_FL_C_TEMP");
+			XElement pageAnalysisIDXNode = LegacyPropertyXMLHelper.GetNode(Dict, "PAGE_ANALYSIS_IDX");
+			XElement showLimitLowerRRTireTempThresholdNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_TYRE_RR_C_TEMP");
+			XElement showFuelThresholdInLNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_FUEL");
+			XElement showPositionChangeNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_POSITION");
+			XElement showABSSettingChangeNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_VAL_CHANGED_ABS_SETTING");
+			XElement showLimitUpperFRTireTempNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_TYRE_FR_C_TEMP");
+			XElement showLimitLowerFLTireTempThresholdNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_DOWN_VALUE_TYRE_FL_C_TEMP");
+			XElement showLimitUpperRLTireTempThresholdNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_VALUE_TYRE_RL_C_TEMP");
+			XElement showLimitUpperFLTireTempNode = LegacyPropertyXMLHelper.GetNode(Dict, "ITM_PARAM_THRESHOLD_CHANGED_UP_TYRE_FL_C_TEMP");
+			XElement pageFavIDXNode = LegacyPropertyXMLHelper.GetNode(Dict, "PAGEIDX_FAV");
+			SetValueFromNode(showLimitLowerFRTireTempNode, ref iTMBaseProfile.ShowLimitLowerFRTireTemp);
+			SetValueFromNode(showDRSZoneChangeNode, ref iTMBaseProfile.ShowDRSZoneChange);
+			SetValueFromNode(showBrakeBiasChangeNode, ref iTMBaseProfile.ShowBrakeBiasChange);
+			SetValueFromNode(showLimitFuelNode, ref iTMBaseProfile.ShowLimitFuel);
+			SetValueFromNode(showLimitLowerRLTireTempNode, ref iTMBaseProfile.ShowLimitLowerRLTireTemp);
+			SetValueFromNode(showLimitLowerFRTireTempThresholdNode, ref iTMBaseProfile.ShowLimitLowerFRTireTempThreshold);
+			SetValueFromNode(showLimitUpperRRTireTempNode, ref iTMBaseProfile.ShowLimitUpperRRTireTemp);
+			SetValueFromNode(showLimitUpperRRTireTempThresholdNode, ref iTMBaseProfile.ShowLimitUpperRRTireTempThreshold);
+			SetValueFromNode(showEngineMappingChangeNode, ref iTMBaseProfile.ShowEngineMappingChange);
+			SetValueFromNode(showLimitUpperRLTireTempNode, ref iTMBaseProfile.ShowLimitUpperRLTireTemp);
+			SetValueFromNode(showLimitUpperFLTireTempThresholdNode, ref iTMBaseProfile.ShowLimitUpperFLTireTempThreshold);
+			SetValueFromNode(showLapChangeNode, ref iTMBaseProfile.ShowLapChange);
+			SetValueFromNode(showDRSActiveNode, ref iTMBaseProfile.ShowDRSActive);
+			SetValueFromNode(showLimitUpperOilThresholdNode, ref iTMBaseProfile.ShowLimitUpperOilThreshold);
+			SetValueFromNode(showLimitERSNode, ref iTMBaseProfile.ShowLimitERS);
+			SetValueFromNode(showLimitLowerRRTireTempNode, ref iTMBaseProfile.ShowLimitLowerRRTireTemp);
+			SetValueFromNode(showLimitUpperFRTireTempThresholdNode, ref iTMBaseProfile.ShowLimitUpperFRTireTempThreshold);
+			SetValueFromNode(showTCSettingChangeNode, ref iTMBaseProfile.ShowTCSettingChange);
+			SetValueFromNode(showLimitLowerRLTireTempThresholdNode, ref iTMBaseProfile.ShowLimitLowerRLTireTempThreshold);
+			SetValueFromNode(showLimitUpperOilTempNode, ref iTMBaseProfile.ShowLimitUpperOilTemp);
+			SetValueFromNode(showLimitERSPercentageNode, ref iTMBaseProfile.ShowLimitERSPercentage);
+			SetValueFromNode(showBestLapTimeChangeNode, ref iTMBaseProfile.ShowBestLapTimeChange);
 			// The file stores the display duration in whole seconds while the profile keeps
 			// milliseconds. The default is converted down, possibly overwritten from the node, and
 			// then scaled back. A node of "3" gives 3000 ms; with no node, a default of 2500 would
 			// come back as 2000 because of integer division.
 			int value = iTMBaseProfile.DisplayDurationInMs / 1000;
-			SetValueFromNode(node23, ref value);
+			SetValueFromNode(displayDurationNode, ref value);
 			iTMBaseProfile.DisplayDurationInMs = value * 1000;
-			SetValueFromNode(node24, ref iTMBaseProfile.PageIDX);
-			SetValueFromNode(node25, ref iTMBaseProfile.ShowLimitLowerFLTireTemp);
-			SetValueFromNode(node26, ref iTMBaseProfile.PageAnalysisIDX);
-			SetValueFromNode(node27, ref iTMBaseProfile.ShowLimitLowerRRTireTempThreshold);
-			SetValueFromNode(node28, ref iTMBaseProfile.ShowFuelThresholdInL);
-			SetValueFromNode(node29, ref iTMBaseProfile.ShowPositionChange);
-			SetValueFromNode(node30, ref iTMBaseProfile.ShowABSSettingChange);
-			SetValueFromNode(node31, ref iTMBaseProfile.ShowLimitUpperFRTireTemp);
-			SetValueFromNode(node32, ref iTMBaseProfile.ShowLimitLowerFLTireTempThreshold);
-			SetValueFromNode(node33, ref iTMBaseProfile.ShowLimitUpperRLTireTempThreshold);
-			SetValueFromNode(node34, ref iTMBaseProfile.ShowLimitUpperFLTireTemp);
-			SetValueFromNode(node35, ref iTMBaseProfile.PageFavIDX);
+			SetValueFromNode(pageIDXNode, ref iTMBaseProfile.PageIDX);
+			SetValueFromNode(showLimitLowerFLTireTempNode, ref iTMBaseProfile.ShowLimitLowerFLTireTemp);
+			SetValueFromNode(pageAnalysisIDXNode, ref iTMBaseProfile.PageAnalysisIDX);
+			SetValueFromNode(showLimitLowerRRTireTempThresholdNode, ref iTMBaseProfile.ShowLimitLowerRRTireTempThreshold);
+			SetValueFromNode(showFuelThresholdInLNode, ref iTMBaseProfile.ShowFuelThresholdInL);
+			SetValueFromNode(showPositionChangeNode, ref iTMBaseProfile.ShowPositionChange);
+			SetValueFromNode(showABSSettingChangeNode, ref iTMBaseProfile.ShowABSSettingChange);
+			SetValueFromNode(showLimitUpperFRTireTempNode, ref iTMBaseProfile.ShowLimitUpperFRTireTemp);
+			SetValueFromNode(showLimitLowerFLTireTempThresholdNode, ref iTMBaseProfile.ShowLimitLowerFLTireTempThreshold);
+			SetValueFromNode(showLimitUpperRLTireTempThresholdNode, ref iTMBaseProfile.ShowLimitUpperRLTireTempThreshold);
+			SetValueFromNode(showLimitUpperFLTireTempNode, ref iTMBaseProfile.ShowLimitUpperFLTireTemp);
+			SetValueFromNode(pageFavIDXNode, ref iTMBaseProfile.PageFavIDX);
 			return iTMBaseProfile;
 		}
 
@@ -115,46 +115,46 @@ namespace ProfileUpdater
 				LegacyPropertyXMLHelper.Childrens2Dict(XmlFile.Root);
 				XElement root = XmlFile.Root;
 				XAttribute xAttribute = root.Attribute("IsRecommended");
-				bool flag = false;
+				bool isRecommended = false;
 				if (xAttribute != null && xAttribute.Value == "True")
 				{
-					flag = true;
+					isRecommended = true;
 				}
 				// RemoveAttributes drops every root attribute, so anything other than Version and
 				// IsRecommended is lost. IsRecommended is restored only when it was exactly
 				// "True"; a value such as "true" is dropped.
 				root.RemoveAttributes();
 				root.SetAttributeValue("Version", "3.5");
-				if (flag)
+				if (isRecommended)
 				{
 					root.SetAttributeValue("IsRecommended", "True");
 				}
 				Dictionary<string, XElement> dict = LegacyPropertyXMLHelper.Childrens2Dict(root);
-				XElement node = LegacyPropertyXMLHelper.GetNode(dict, "ITM");
-				Dictionary<string, XElement> dict2 = LegacyPropertyXMLHelper.Childrens2Dict(node);
-				XElement node2 = LegacyPropertyXMLHelper.GetNode(dict, "ITM_BME");
-				Dictionary<string, XElement> dict3 = LegacyPropertyXMLHelper.Childrens2Dict(node2);
-				bool flag2 = false;
+				XElement itmNode = LegacyPropertyXMLHelper.GetNode(dict, "ITM");
+				Dictionary<string, XElement> itmChildren = LegacyPropertyXMLHelper.Childrens2Dict(itmNode);
+				XElement itmBmeNode = LegacyPropertyXMLHelper.GetNode(dict, "ITM_BME");
+				Dictionary<string, XElement> itmBmeChildren = LegacyPropertyXMLHelper.Childrens2Dict(itmBmeNode);
+				bool sectionFound = false;
 				ITMProfile iTMProfile = new ITMProfile();
 				// Only the ITM section supplies IsEnabled; the BME profile has no enabled flag
 				// read here. Removing the section keeps the legacy element out of the saved file.
-				if (node != null)
+				if (itmNode != null)
 				{
-					SetValueFromNode(LegacyPropertyXMLHelper.GetNode(dict2, "Enabled"), ref iTMProfile.IsEnabled);
-					iTMProfile.BaseProfile = GetITMBaseProfileFromDict(dict2);
-					node.Remove();
-					flag2 = true;
+					SetValueFromNode(LegacyPropertyXMLHelper.GetNode(itmChildren, "Enabled"), ref iTMProfile.IsEnabled);
+					iTMProfile.BaseProfile = GetITMBaseProfileFromDict(itmChildren);
+					itmNode.Remove();
+					sectionFound = true;
 				}
-				if (node2 != null)
+				if (itmBmeNode != null)
 				{
-					iTMProfile.BmeProfile = GetITMBaseProfileFromDict(dict3);
-					node2.Remove();
-					flag2 = true;
+					iTMProfile.BmeProfile = GetITMBaseProfileFromDict(itmBmeChildren);
+					itmBmeNode.Remove();
+					sectionFound = true;
 				}
 				// A non-null result is returned if at least one of the two sections was found, so
 				// a profile with only ITM_BME still yields an ITMProfile whose BaseProfile was
 				// never assigned here.
-				if (flag2)
+				if (sectionFound)
 				{
 					return iTMProfile;
 				}
@@ -221,14 +221,14 @@ namespace ProfileUpdater
 				XDocument xDocument = XDocument.Load(File);
 				XElement root = xDocument.Root;
 				XAttribute xAttribute = root.Attribute("IsRecommended");
-				bool flag = false;
+				bool isRecommended = false;
 				if (xAttribute != null && xAttribute.Value == "True")
 				{
-					flag = true;
+					isRecommended = true;
 				}
 				root.RemoveAttributes();
 				root.SetAttributeValue("Version", "3.6");
-				if (flag)
+				if (isRecommended)
 				{
 					root.SetAttributeValue("IsRecommended", "True");
 				}
@@ -398,76 +398,76 @@ namespace ProfileUpdater
 				LegacyPropertyXMLHelper.Childrens2Dict(XmlFile.Root);
 				XElement root = XmlFile.Root;
 				XAttribute xAttribute = root.Attribute("IsRecommended");
-				bool flag = false;
+				bool isRecommended = false;
 				if (xAttribute != null && xAttribute.Value == "True")
 				{
-					flag = true;
+					isRecommended = true;
 				}
 				root.RemoveAttributes();
 				root.SetAttributeValue("Version", ProfileVersion);
-				if (flag)
+				if (isRecommended)
 				{
 					root.SetAttributeValue("IsRecommended", "True");
 				}
-				XElement node = LegacyPropertyXMLHelper.GetNode(LegacyPropertyXMLHelper.Childrens2Dict(root), "TuningMenu");
-				Dictionary<string, XElement> dictionary = LegacyPropertyXMLHelper.Childrens2Dict(node);
+				XElement tuningMenuNode = LegacyPropertyXMLHelper.GetNode(LegacyPropertyXMLHelper.Childrens2Dict(root), "TuningMenu");
+				Dictionary<string, XElement> dictionary = LegacyPropertyXMLHelper.Childrens2Dict(tuningMenuNode);
 				FeaturePropertyTuningMenu featurePropertyTuningMenu = new FeaturePropertyTuningMenu();
 				if (dictionary != null)
 				{
-					XElement node2 = LegacyPropertyXMLHelper.GetNode(dictionary, "MPS");
-					XElement node3 = LegacyPropertyXMLHelper.GetNode(dictionary, "SEN");
-					XElement node4 = LegacyPropertyXMLHelper.GetNode(dictionary, "SETUPIDX");
-					XElement node5 = LegacyPropertyXMLHelper.GetNode(dictionary, "NDP");
-					XElement node6 = LegacyPropertyXMLHelper.GetNode(dictionary, "DPR");
-					XElement node7 = LegacyPropertyXMLHelper.GetNode(dictionary, "APM");
-					XElement node8 = LegacyPropertyXMLHelper.GetNode(dictionary, "DRI");
-					XElement node9 = LegacyPropertyXMLHelper.GetNode(dictionary, "SPR");
-					XElement node10 = LegacyPropertyXMLHelper.GetNode(dictionary, "FF");
-					XElement node11 = LegacyPropertyXMLHelper.GetNode(dictionary, "FEI");
-					XElement node12 = LegacyPropertyXMLHelper.GetNode(dictionary, "SHO");
-					XElement node13 = LegacyPropertyXMLHelper.GetNode(dictionary, "INT");
-					XElement node14 = LegacyPropertyXMLHelper.GetNode(dictionary, "NIN");
-					XElement node15 = LegacyPropertyXMLHelper.GetNode(dictionary, "BRF");
-					XElement node16 = LegacyPropertyXMLHelper.GetNode(dictionary, "ABS");
-					XElement node17 = LegacyPropertyXMLHelper.GetNode(dictionary, "FOR");
-					XElement node18 = LegacyPropertyXMLHelper.GetNode(dictionary, "NFR");
-					XElement node19 = LegacyPropertyXMLHelper.GetNode(dictionary, "FFS");
-					XElement node20 = LegacyPropertyXMLHelper.GetNode(dictionary, "InStandardMode");
-					XElement node21 = LegacyPropertyXMLHelper.GetNode(dictionary, "CBP");
-					XElement node22 = LegacyPropertyXMLHelper.GetNode(dictionary, "FUL");
-					GetByteFromNode(node2, ref featurePropertyTuningMenu.MPS);
+					XElement mpsNode = LegacyPropertyXMLHelper.GetNode(dictionary, "MPS");
+					XElement senNode = LegacyPropertyXMLHelper.GetNode(dictionary, "SEN");
+					XElement setupIdxNode = LegacyPropertyXMLHelper.GetNode(dictionary, "SETUPIDX");
+					XElement ndpNode = LegacyPropertyXMLHelper.GetNode(dictionary, "NDP");
+					XElement dprNode = LegacyPropertyXMLHelper.GetNode(dictionary, "DPR");
+					XElement apmNode = LegacyPropertyXMLHelper.GetNode(dictionary, "APM");
+					XElement driNode = LegacyPropertyXMLHelper.GetNode(dictionary, "DRI");
+					XElement sprNode = LegacyPropertyXMLHelper.GetNode(dictionary, "SPR");
+					XElement ffNode = LegacyPropertyXMLHelper.GetNode(dictionary, "FF");
+					XElement feiNode = LegacyPropertyXMLHelper.GetNode(dictionary, "FEI");
+					XElement shoNode = LegacyPropertyXMLHelper.GetNode(dictionary, "SHO");
+					XElement intNode = LegacyPropertyXMLHelper.GetNode(dictionary, "INT");
+					XElement ninNode = LegacyPropertyXMLHelper.GetNode(dictionary, "NIN");
+					XElement brfNode = LegacyPropertyXMLHelper.GetNode(dictionary, "BRF");
+					XElement absNode = LegacyPropertyXMLHelper.GetNode(dictionary, "ABS");
+					XElement forNode = LegacyPropertyXMLHelper.GetNode(dictionary, "FOR");
+					XElement nfrNode = LegacyPropertyXMLHelper.GetNode(dictionary, "NFR");
+					XElement ffsNode = LegacyPropertyXMLHelper.GetNode(dictionary, "FFS");
+					XElement inStandardModeNode = LegacyPropertyXMLHelper.GetNode(dictionary, "InStandardMode");
+					XElement cbpNode = LegacyPropertyXMLHelper.GetNode(dictionary, "CBP");
+					XElement fulNode = LegacyPropertyXMLHelper.GetNode(dictionary, "FUL");
+					GetByteFromNode(mpsNode, ref featurePropertyTuningMenu.MPS);
 					// SEN is the only value rescaled on the way in; a stored 900 becomes 90.
-					GetByteDividedBy10FromNode(node3, ref featurePropertyTuningMenu.SEN);
-					GetByteFromNode(node4, ref featurePropertyTuningMenu.SetupIDX);
-					GetByteFromNode(node5, ref featurePropertyTuningMenu.NDP);
-					GetByteFromNode(node6, ref featurePropertyTuningMenu.DPR);
-					GetByteFromNode(node7, ref featurePropertyTuningMenu.APM);
+					GetByteDividedBy10FromNode(senNode, ref featurePropertyTuningMenu.SEN);
+					GetByteFromNode(setupIdxNode, ref featurePropertyTuningMenu.SetupIDX);
+					GetByteFromNode(ndpNode, ref featurePropertyTuningMenu.NDP);
+					GetByteFromNode(dprNode, ref featurePropertyTuningMenu.DPR);
+					GetByteFromNode(apmNode, ref featurePropertyTuningMenu.APM);
 					// DRI is read as signed, so negative stored values carry over.
-					GetSByteFromNode(node8, ref featurePropertyTuningMenu.DRI);
-					GetByteFromNode(node9, ref featurePropertyTuningMenu.SPR);
-					GetByteFromNode(node10, ref featurePropertyTuningMenu.FF);
-					GetByteFromNode(node11, ref featurePropertyTuningMenu.FEI);
-					GetByteFromNode(node12, ref featurePropertyTuningMenu.SHO);
-					GetByteFromNode(node13, ref featurePropertyTuningMenu.INT);
-					GetByteFromNode(node14, ref featurePropertyTuningMenu.NIN);
-					GetByteFromNode(node15, ref featurePropertyTuningMenu.BRF);
-					GetByteFromNode(node16, ref featurePropertyTuningMenu.BLI);
-					GetByteFromNode(node17, ref featurePropertyTuningMenu.FOR);
-					GetByteFromNode(node18, ref featurePropertyTuningMenu.NFR);
-					GetByteFromNode(node19, ref featurePropertyTuningMenu.FFS);
+					GetSByteFromNode(driNode, ref featurePropertyTuningMenu.DRI);
+					GetByteFromNode(sprNode, ref featurePropertyTuningMenu.SPR);
+					GetByteFromNode(ffNode, ref featurePropertyTuningMenu.FF);
+					GetByteFromNode(feiNode, ref featurePropertyTuningMenu.FEI);
+					GetByteFromNode(shoNode, ref featurePropertyTuningMenu.SHO);
+					GetByteFromNode(intNode, ref featurePropertyTuningMenu.INT);
+					GetByteFromNode(ninNode, ref featurePropertyTuningMenu.NIN);
+					GetByteFromNode(brfNode, ref featurePropertyTuningMenu.BRF);
+					GetByteFromNode(absNode, ref featurePropertyTuningMenu.BLI);
+					GetByteFromNode(forNode, ref featurePropertyTuningMenu.FOR);
+					GetByteFromNode(nfrNode, ref featurePropertyTuningMenu.NFR);
+					GetByteFromNode(ffsNode, ref featurePropertyTuningMenu.FFS);
 					// For recommended profiles the standard-mode default is cleared first. An
 					// InStandardMode node, when present, still decides the final value through
 					// GetBoolFromNode.
-					if (flag)
+					if (isRecommended)
 					{
 						featurePropertyTuningMenu.IsInStandardMode = false;
 					}
-					GetBoolFromNode(node20, ref featurePropertyTuningMenu.IsInStandardMode);
-					GetByteFromNode(node21, ref featurePropertyTuningMenu.CBP);
-					GetByteFromNode(node22, ref featurePropertyTuningMenu.FUL);
+					GetBoolFromNode(inStandardModeNode, ref featurePropertyTuningMenu.IsInStandardMode);
+					GetByteFromNode(cbpNode, ref featurePropertyTuningMenu.CBP);
+					GetByteFromNode(fulNode, ref featurePropertyTuningMenu.FUL);
 					// Detaching the legacy TuningMenu before TuningMenuSave runs keeps the old
 					// element out of the saved file.
-					node.Remove();
+					tuningMenuNode.Remove();
 					return featurePropertyTuningMenu;
 				}
 				return null;
