@@ -39,9 +39,9 @@ namespace ProfileUpdater
 
                 // Only the exact text "True" is kept; "true" or "TRUE" is dropped because this
                 // comparison is case-sensitive.
-                var tmp = prop.Attribute("IsRecommended");
+                var isRecAttribute = prop.Attribute("IsRecommended");
                 bool isRecommended = false;
-                if (tmp != null && tmp.Value == "True")
+                if (isRecAttribute != null && isRecAttribute.Value == "True")
                 {
                     isRecommended = true;
                 }
@@ -160,15 +160,15 @@ namespace ProfileUpdater
 
                     // BehaviorRevLedWheel sits directly under the root beside ThreeDigitLed, so it
                     // is looked up in the root dictionary, not in the display children.
-                    var abr = LegacyPropertyXMLHelper.Childrens2Dict(
+                    var behaviorRevLedWheelChildren = LegacyPropertyXMLHelper.Childrens2Dict(
                         LegacyPropertyXMLHelper.GetNode(childs, "BehaviorRevLedWheel")
                     );
 
-                    if (abr != null)
+                    if (behaviorRevLedWheelChildren != null)
                     {
                         // A missing IsInRawMode child leaves the RpmMode-derived value, or the
                         // default, as it was.
-                        var nodeIsInRaw = LegacyPropertyXMLHelper.GetNode(abr, "IsInRawMode");
+                        var nodeIsInRaw = LegacyPropertyXMLHelper.GetNode(behaviorRevLedWheelChildren, "IsInRawMode");
                         if (nodeIsInRaw != null)
                         {
                             displayLedProp.ShiftBracketsProperty.RawEnabled = nodeIsInRaw.Value.ToLower() == "true";
@@ -260,9 +260,9 @@ namespace ProfileUpdater
                 LegacyPropertyXMLHelper.Childrens2Dict(XmlFile.Root);
                 var prop = XmlFile.Root;
 
-                var tmp = prop.Attribute("IsRecommended");
+                var isRecAttribute = prop.Attribute("IsRecommended");
                 bool isRecommended = false;
-                if (tmp != null && tmp.Value == "True")
+                if (isRecAttribute != null && isRecAttribute.Value == "True")
                 {
                     isRecommended = true;
                 }
@@ -461,9 +461,9 @@ namespace ProfileUpdater
                 //
                 XDocument xml = XDocument.Load(File);
                 XElement prop = xml.Root;
-                var tmp = prop.Attribute("IsRecommended");
+                var isRecAttribute = prop.Attribute("IsRecommended");
                 bool isRecommended = false;
-                if (tmp != null && tmp.Value == "True")
+                if (isRecAttribute != null && isRecAttribute.Value == "True")
                 {
                     isRecommended = true;
                 }
@@ -613,9 +613,9 @@ namespace ProfileUpdater
                 //
                 XDocument xml = XDocument.Load(File);
                 XElement prop = xml.Root;
-                var tmp = prop.Attribute("IsRecommended");
+                var isRecAttribute = prop.Attribute("IsRecommended");
                 bool isRecommended = false;
-                if (tmp != null && tmp.Value == "True")
+                if (isRecAttribute != null && isRecAttribute.Value == "True")
                 {
                     isRecommended = true;
                 }

@@ -451,8 +451,8 @@ namespace ProfileUpdater
             GetUIntFromNode(revLedBright, ref revLedColor.Brigthness);
             outRevLed.Color = revLedColor;
 
-            var att = revLedRed?.Attributes() ?? Array.Empty<XAttribute>();
-            foreach (var a in att)
+            var redAttributes = revLedRed?.Attributes() ?? Array.Empty<XAttribute>();
+            foreach (var a in redAttributes)
             {
                 // Matched by substring, so any attribute whose name contains RPMRaw counts, and
                 // the last match wins. A value of "0", or one that fails to parse as UInt32 such
@@ -473,8 +473,8 @@ namespace ProfileUpdater
                 }
             }
 
-            var attTmp = revLedGreen?.Attributes() ?? Array.Empty<XAttribute>();
-            foreach (var a in attTmp)
+            var greenAttributes = revLedGreen?.Attributes() ?? Array.Empty<XAttribute>();
+            foreach (var a in greenAttributes)
             {
                 // Follows the same rules as the raw threshold: "0" and unparsable values keep
                 // PrecentageThreshhold as constructed, while a value such as "75" is stored as 75.
@@ -494,8 +494,8 @@ namespace ProfileUpdater
                 }
             }
 
-            var attTmp2 = revLedBlue?.Attributes() ?? Array.Empty<XAttribute>();
-            foreach (var a in attTmp2)
+            var blueAttributes = revLedBlue?.Attributes() ?? Array.Empty<XAttribute>();
+            foreach (var a in blueAttributes)
             {
                 // Any value other than exactly "0" turns the mode on, so "1" and "True" both
                 // enable it, and "0" turns it off. With no matching attribute the field is
