@@ -365,7 +365,7 @@ namespace GameControlService
             {
                 // Every child checked must carry both attributes; a child missing either makes the
                 // access throw, which reaches the caller's catch before the file is saved.
-                if ((string)element.Attribute("majorId").Value.ToString() == MajorId.ToString() && (string)element.Attribute("minorId").Value.ToString() == MinorId.ToString())
+                if (element.Attribute("majorId").Value.ToString() == MajorId.ToString() && element.Attribute("minorId").Value.ToString() == MinorId.ToString())
                 {
                     XElement xeCustomExePath = new XElement("exe", installedGameModel.ExeDetection);
 

@@ -100,7 +100,7 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
   /// Copies settings property by property, so every change notification fires on the new object as
   /// the values arrive.
   /// </summary>
-  public PCLedRevAndFlagControlBindingValue(PCLedRevAndFlagControlBindingValue Copy) : base((global::GameControlService.Features.ControlBindingValue) Copy) {
+  public PCLedRevAndFlagControlBindingValue(PCLedRevAndFlagControlBindingValue Copy) : base(Copy) {
     // Marks the new object as a clone in the inherited flag before any property is assigned.
     this.m_IsClone = true;
     this.RequiredTelemetry = Copy.RequiredTelemetry;
@@ -154,7 +154,7 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
   /// Sets up a binding whose colour command toggles LEDs by their 1-based number, then loads the
   /// disabled flag from the registry.
   /// </summary>
-  public PCLedRevAndFlagControlBindingValue (string key, string label, string xmlParentNode, string hint, bool isTelemetryAvailable, string registrySubkey, int order, bool isDisabledDefault, string[] requiredTelemetry, int iSingleColor = 0, bool isOnTelemetryList = true) : base(-1, typeof(long), key, xmlParentNode, label, global::GameControlService.Features.CBVDisplayType.LED_REVANDFLAG, registrySubkey, key, (PCUiCommandRelay) null, 0) {
+  public PCLedRevAndFlagControlBindingValue (string key, string label, string xmlParentNode, string hint, bool isTelemetryAvailable, string registrySubkey, int order, bool isDisabledDefault, string[] requiredTelemetry, int iSingleColor = 0, bool isOnTelemetryList = true) : base(-1, typeof(long), key, xmlParentNode, label, global::GameControlService.Features.CBVDisplayType.LED_REVANDFLAG, registrySubkey, key, null, 0) {
     this.Key = key;
     this.Order = order;
     this.Label = label;
@@ -180,7 +180,7 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
   /// <summary>
   /// Same as the constructor above, but it also records hasRevLedInterval before the registry read.
   /// </summary>
-  public PCLedRevAndFlagControlBindingValue (string key, string label, string xmlParentNode, string hint, bool isTelemetryAvailable, bool hasRevLedInterval, string registrySubkey, int order, bool isDisabledDefault, string[] requiredTelemetry, int iSingleColor = 0, bool isOnTelemetryList = true) : base(-1, typeof(long), key, xmlParentNode, label, global::GameControlService.Features.CBVDisplayType.LED_REVANDFLAG, registrySubkey, key, (PCUiCommandRelay) null, 0) {
+  public PCLedRevAndFlagControlBindingValue (string key, string label, string xmlParentNode, string hint, bool isTelemetryAvailable, bool hasRevLedInterval, string registrySubkey, int order, bool isDisabledDefault, string[] requiredTelemetry, int iSingleColor = 0, bool isOnTelemetryList = true) : base(-1, typeof(long), key, xmlParentNode, label, global::GameControlService.Features.CBVDisplayType.LED_REVANDFLAG, registrySubkey, key, null, 0) {
     this.Key = key;
     this.Order = order;
     this.Label = label;
@@ -200,7 +200,7 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
   /// A rev-LED strip binding (RPM, flash, pit lane, pit limiter) without registry or telemetry
   /// requirements: the colour command is installed and the interval stored as given.
   /// </summary>
-  public PCLedRevAndFlagControlBindingValue (string key, string label, string xmlParentNode, string hint, bool isTelemetryAvailable = true, bool hasRevLedInterval = false, int interval = 0) : base(-1, typeof(long), key, xmlParentNode, label, global::GameControlService.Features.CBVDisplayType.LED_REVANDFLAG, "", key, (PCUiCommandRelay) null, 0) {
+  public PCLedRevAndFlagControlBindingValue (string key, string label, string xmlParentNode, string hint, bool isTelemetryAvailable = true, bool hasRevLedInterval = false, int interval = 0) : base(-1, typeof(long), key, xmlParentNode, label, global::GameControlService.Features.CBVDisplayType.LED_REVANDFLAG, "", key, null, 0) {
     this.Key = key;
     this.Label = label;
     this.Hint = hint;
@@ -1012,7 +1012,7 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
 
       if (null == this.m_LedPressedDown)
         this.m_LedPressedDown = new PCUiCommandRelay(param=> {
-        	this.PrivateLedPressedDown((Object) param);
+        	this.PrivateLedPressedDown(param);
         }
           );
       return this.m_LedPressedDown;
@@ -1021,7 +1021,7 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
 
       if (null == this.m_LedPressedUp)
         this.m_LedPressedUp = new PCUiCommandRelay(param=> {
-        	this.PrivateLedPressedUp((Object) param);
+        	this.PrivateLedPressedUp(param);
         }
           );
       return this.m_LedPressedUp;
@@ -1030,7 +1030,7 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
 
       if (null == this.m_LedFlashPressedDown)
         this.m_LedFlashPressedDown = new PCUiCommandRelay(param=> {
-        	this.PrivateLedFlashPressedDown((Object) param);
+        	this.PrivateLedFlashPressedDown(param);
         }
           );
       return this.m_LedFlashPressedDown;
@@ -1039,7 +1039,7 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
 
       if (null == this.m_LedFlashPressedUp)
         this.m_LedFlashPressedUp = new PCUiCommandRelay(param=> {
-        	this.PrivateLedFlashPressedUp((Object) param);
+        	this.PrivateLedFlashPressedUp(param);
         }
           );
       return this.m_LedFlashPressedUp;
@@ -1107,7 +1107,7 @@ public class PCLedRevAndFlagControlBindingValue : global::GameControlService.Fea
   /// command.
   /// </summary>
   public void PublicLedPressedUp (Object Param) {
-    this.PrivateLedPressedUp((Object) Param);
+    this.PrivateLedPressedUp(Param);
   }
   /// <summary>
   /// Completes a press: in palette mode it closes the flag opened on press-down, and in
