@@ -337,10 +337,10 @@ namespace GameControlService
             IsDisplayOutputEnabled = isDisplayOutputEnabled;
             PrioLedOutput = prioLedOutput;
 
-            LEDStateModel isLedOutputEnabled = new LEDStateModel() { IsDisplayOutputEnabled = isDisplayOutputEnabled, PrioLedOutput = prioLedOutput };
+            LEDStateModel ledState = new LEDStateModel() { IsDisplayOutputEnabled = isDisplayOutputEnabled, PrioLedOutput = prioLedOutput };
 
 
-            LEDStateEvent?.Invoke(this, isLedOutputEnabled);
+            LEDStateEvent?.Invoke(this, ledState);
         }
 
         public void SaveCurrentSettingsOnAppClose()

@@ -504,18 +504,18 @@ namespace GameControlService
         /// </summary>
         public void PublishLEDStateEvent()
         {
-            bool temp = IsDisplayOutputEnabled;
-            PCUtilRegistry.GetLocalSystemKey("SOFTWARE\\Welmenia\\JalnerioService\\Led", "IsDisplayOutputEnabled", ref temp);
+            bool isDisplayOutputEnabled = IsDisplayOutputEnabled;
+            PCUtilRegistry.GetLocalSystemKey("SOFTWARE\\Welmenia\\JalnerioService\\Led", "IsDisplayOutputEnabled", ref isDisplayOutputEnabled);
 
-            bool temp2 = PrioLedOutput;
-            PCUtilRegistry.GetLocalSystemKey("SOFTWARE\\Welmenia\\JalnerioService\\Led", "PrioLedOutput", ref temp2);
-            IsDisplayOutputEnabled = temp;
-            PrioLedOutput = temp2;
+            bool prioLedOutput = PrioLedOutput;
+            PCUtilRegistry.GetLocalSystemKey("SOFTWARE\\Welmenia\\JalnerioService\\Led", "PrioLedOutput", ref prioLedOutput);
+            IsDisplayOutputEnabled = isDisplayOutputEnabled;
+            PrioLedOutput = prioLedOutput;
 
             var ledState = new LEDStateModel
             {
-                IsDisplayOutputEnabled = temp,
-                PrioLedOutput = temp2,
+                IsDisplayOutputEnabled = isDisplayOutputEnabled,
+                PrioLedOutput = prioLedOutput,
             };
             LEDStateEvent?.Invoke(this, ledState);
         }
