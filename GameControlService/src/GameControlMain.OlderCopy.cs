@@ -234,7 +234,7 @@ namespace GameControlService
             FanatecMain.TuningSettingUpdatedEvent += FanatecMain_TuningSettingUpdatedEvent;
 
             PCViewModelITM.SetITMEnabledFlagEvent += PCViewModelITM_SetITMEnabledFlagEvent;
-            PCUiUserControlTabSaveLoad.ActiveProfileUpdateEvent += PCUiUserControlTabSaveLoadPreview_ActiveProfileUpdateEvent;
+            PCUiUserControlTabSaveLoad.ActiveProfileUpdateEvent += PCUiUserControlTabSaveLoad_ActiveProfileUpdateEvent;
 
             PCViewModelSaveLoad.LEDStatusPublishEvent += PCViewModelSaveLoad_LEDStatusPublishEvent;
 
@@ -291,7 +291,7 @@ namespace GameControlService
             DeviceListChanged(e as DeviceModel);
         }
 
-        private void PCUiUserControlTabSaveLoadPreview_ActiveProfileUpdateEvent(object sender, object e)
+        private void PCUiUserControlTabSaveLoad_ActiveProfileUpdateEvent(object sender, object e)
         {
             PublishActiveProfileEvent(PCUiUserControlTabSaveLoad.Instance.GetActiveProfileModel());
         }

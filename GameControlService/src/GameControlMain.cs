@@ -351,7 +351,7 @@ namespace GameControlService
             PCViewModelITM.ITMHardwareChangeEvent += PCViewModelITM_ITMHardwareChangeEvent;
             JalnerioMain.TuningSettingUpdatedEvent += JalnerioMain_TuningSettingUpdatedEvent;
             PCViewModelITM.SetITMEnabledFlagEvent += PCViewModelITM_SetITMEnabledFlagEvent;
-            PCUiUserControlTabSaveLoad.ActiveProfileUpdateEvent += PCUiUserControlTabSaveLoadPreview_ActiveProfileUpdateEvent;
+            PCUiUserControlTabSaveLoad.ActiveProfileUpdateEvent += PCUiUserControlTabSaveLoad_ActiveProfileUpdateEvent;
             PCUiUserControlTabSaveLoad.ProfileListUpdateEvent += PCUiUserControlTabSaveLoad_ProfileListUpdateEvent;
 
             PCViewModelSaveLoad.LEDStatusPublishEvent += PCViewModelSaveLoad_LEDStatusPublishEvent;
@@ -445,7 +445,7 @@ namespace GameControlService
         /// <summary>
         /// Ignores the payload and rereads the active profile from the save/load singleton.
         /// </summary>
-        private void PCUiUserControlTabSaveLoadPreview_ActiveProfileUpdateEvent(object sender, object e)
+        private void PCUiUserControlTabSaveLoad_ActiveProfileUpdateEvent(object sender, object e)
         {
             PublishActiveProfileEvent(PCUiUserControlTabSaveLoad.Instance.GetActiveProfileModel());
         }
