@@ -612,13 +612,12 @@ namespace GameControlService
         /// </summary>
         private FlagLed PopulateConvertFlagLed(Feature_FlagLed.FlagLed source)
         {
-            FlagLed target = new FlagLed(0)
+            return new FlagLed(0)
             {
                 IsActive = source.IsActive,
                 Interval = source.Interval,
                 ColorStrip = PopulateLedColorStrip(source.ColorStrip)
             };
-            return target;
         }
         /// <summary>
         /// Copies only ColorIndex into a fresh LedColor for each slot. Elements are assigned by

@@ -895,7 +895,7 @@ namespace GameControlService
                 return ProfileValueGroups.All;
             }
 
-            var profileValueGroups = sender switch
+            return sender switch
             {
                 FeatureControllerITM => ProfileValueGroups.ITM,
                 FeatureControllerITMMobile => ProfileValueGroups.ITM,
@@ -907,7 +907,6 @@ namespace GameControlService
                 FeatureControllerDisplayLED => ProfileValueGroups.LED,
                 _ => ProfileValueGroups.None,
             };
-            return profileValueGroups;
         }
 
         /// <summary>
