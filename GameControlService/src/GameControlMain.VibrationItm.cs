@@ -146,8 +146,7 @@ namespace GameControlService
             {
                 // Any failure while reading the profile lands here, and the method returns without
                 // raising the vibration event.
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "ERROR, PopulateVibrationValues Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "ERROR, PopulateVibrationValues Failed! " + ex.Message.ToString());
             }
         }
 
@@ -253,8 +252,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "SetVibrationValues Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "SetVibrationValues Failed! " + ex.Message.ToString());
             }
         }
 
@@ -277,8 +275,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "CurrentConfigSaveVibrationProfile Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "CurrentConfigSaveVibrationProfile Failed! " + ex.Message.ToString());
             }
         }
 
@@ -292,8 +289,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "CurrentConfigSaveFlagLeds Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "CurrentConfigSaveFlagLeds Failed! " + ex.Message.ToString());
             }
         }
 
@@ -312,8 +308,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "CurrentConfigSaveRevLedsBase Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "CurrentConfigSaveRevLedsBase Failed! " + ex.Message.ToString());
             }
         }
 
@@ -332,8 +327,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "CurrentConfigSaveRevLedsWheel Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "CurrentConfigSaveRevLedsWheel Failed! " + ex.Message.ToString());
             }
         }
 
@@ -359,8 +353,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "CurrentConfigSaveDsiplayLedProfile Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "CurrentConfigSaveDsiplayLedProfile Failed! " + ex.Message.ToString());
             }
         }
 
@@ -389,8 +382,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "CurrentConfigLoadVibrationProfile Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "CurrentConfigLoadVibrationProfile Failed! " + ex.Message.ToString());
             }
         }
 
@@ -412,8 +404,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "CurrentConfigLoadTuningProfile Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "CurrentConfigLoadTuningProfile Failed! " + ex.Message.ToString());
             }
         }
 
@@ -438,8 +429,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "ERROR ITMProfileToJson Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "ERROR ITMProfileToJson Failed! " + ex.Message.ToString());
             }
         }
         private void CurrentConfigLoadFlagLeds(XElement xElement, ref FeaturePropertyAggregation Property)
@@ -541,8 +531,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "ERROR ITMProfileFromJSON Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "ERROR ITMProfileFromJSON Failed! " + ex.Message.ToString());
             }
         }
 
@@ -595,8 +584,7 @@ namespace GameControlService
             }
             catch (Exception ex)
             {
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "ERROR PopulateITMValues Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "ERROR PopulateITMValues Failed! " + ex.Message.ToString());
             }
         }
         /// <summary>
@@ -625,8 +613,7 @@ namespace GameControlService
                 }
                 catch (Exception ex)
                 {
-                    uint Error = LOG_LEVEL.ERROR;
-                    LOGGER.Trace(Error, "ERROR SetITMValues Failed! " + ex.Message.ToString());
+                    LOGGER.Trace(LOG_LEVEL.ERROR, "ERROR SetITMValues Failed! " + ex.Message.ToString());
                 }
             }
         }
@@ -646,8 +633,7 @@ namespace GameControlService
             {
                 // An exception thrown by a subscriber is caught and logged here, not returned to
                 // the caller.
-                uint Error = LOG_LEVEL.ERROR;
-                LOGGER.Trace(Error, "ERROR PublishITMEvent Failed! " + ex.Message.ToString());
+                LOGGER.Trace(LOG_LEVEL.ERROR, "ERROR PublishITMEvent Failed! " + ex.Message.ToString());
             }
         }
 
