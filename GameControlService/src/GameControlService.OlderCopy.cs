@@ -274,11 +274,11 @@ namespace GameControlService
         /// queue itself. For example, "BackendPublisherLEDStateQueueName" is looked up to get the
         /// real queue name.
         /// </summary>
-        private void Publish(object deviceModel, bool IsConnected, string queueName)
+        private void Publish(object payload, bool IsConnected, string queueName)
         {
             try
             {
-                string message = JSONHelper.SerializeDtoToJSON(deviceModel);
+                string message = JSONHelper.SerializeDtoToJSON(payload);
                 // If the key is absent, AppSettings yields null, and that is what PublishAsync
                 // receives. The returned task is not awaited, so only exceptions thrown before it
                 // is returned reach the catch below.

@@ -438,12 +438,12 @@ namespace GameControlService
         /// Serialization or publish exceptions thrown here are logged and swallowed, so the event
         /// source never sees them.
         /// </summary>
-        private void Publish(object deviceModel, bool IsConnected, string queueName)
+        private void Publish(object payload, bool IsConnected, string queueName)
         {
             try
             {
                 // Default serializer behaviour, same as every other DTO publish.
-                string json = JSONHelper.SerializeDtoToJSON(deviceModel);
+                string json = JSONHelper.SerializeDtoToJSON(payload);
                 Publisher.PublishAsync(ConfigurationManager.AppSettings[queueName], json);
             }
             catch (Exception ex)
