@@ -694,7 +694,7 @@ namespace GameControlService.Features
                     // stays 0, while the unit slot is TOTAL_LAP either way.
                     if (Data.HasLapTotal && 0 <= Data.LapTotal)
                     {
-                        parMax01 = (Int32)Data.LapTotal;
+                        parMax01 = Data.LapTotal;
                     }
                     return new ITMParameterItem(ID, Data.LapNumber,
                                                 Unit, parMax01, FS_ITM_PARAM_UNIT.TOTAL_LAP);
@@ -709,7 +709,7 @@ namespace GameControlService.Features
                     if (Data.HasCountCar && 0 <= Data.CountCar)
                     {
                         Unit = FS_ITM_PARAM_UNIT.TOTAL_POSITION;
-                        parMax01 = (Int32)Data.CountCar;
+                        parMax01 = Data.CountCar;
                     }
                     return new ITMParameterItem(ID, Data.Position,
                                                 Unit, parMax01, FS_ITM_PARAM_UNIT.DEFAULT);

@@ -475,8 +475,8 @@ namespace GameControlService.Features
 
             // The RPM values are truncated to integers, but the threshold is a double, so the
             // percentage product itself is not truncated.
-            int actualRPM = (int)gTData.RPM;
-            int maxRPM = (int)gTData.MaxRPM;
+            int actualRPM = gTData.RPM;
+            int maxRPM = gTData.MaxRPM;
 
             if (actualRPM >= (maxRPM * Profile.RevThreshhold / 100)) //98% rpm
             {
@@ -593,8 +593,8 @@ namespace GameControlService.Features
             if (gTData.MaxRPM == 0)
                 return 0;
 
-            int actualRPM = (int)gTData.RPM;
-            int maxRPM = (int)gTData.MaxRPM;
+            int actualRPM = gTData.RPM;
+            int maxRPM = gTData.MaxRPM;
 
             if (actualRPM >= (maxRPM * Profile.RevLimiterThreshhold / 100)) //98% rpm
             {
@@ -623,7 +623,7 @@ namespace GameControlService.Features
             float FR = (float)(gTData.SuspensionTravelDeltaFrontRight);
 
             float Threshhold = (float)(Profile.SuspensionTravelThreshhold);
-            int strength = (int)(Profile.SuspensionTravelStrength);
+            int strength = Profile.SuspensionTravelStrength;
 
             if (tempL >= Threshhold || tempR >= Threshhold || FL >= Threshhold || FR >= Threshhold)
             {

@@ -1304,10 +1304,10 @@ namespace GameControlService.Features.GameTelemetry
                 {
                     // A non-Steam game's launch path is saved through the game config, and
                     // IsExeLaunch and IsFavorite are saved for both launch types.
-                    m_XMLConfig.ExeLaunchSaveChanges((int)MajorId, (int)MinorId, AddedGameLaunchSteamIdOrExePath);
+                    m_XMLConfig.ExeLaunchSaveChanges(MajorId, MinorId, AddedGameLaunchSteamIdOrExePath);
                 }
-                m_XMLConfig.IsExeLaunchSaveChanges((int)MajorId, (int)MinorId, !IsSteamGame);
-                m_XMLConfig.IsFavoriteSaveChanges((int)MajorId, (int)MinorId, IsFavourite);
+                m_XMLConfig.IsExeLaunchSaveChanges(MajorId, MinorId, !IsSteamGame);
+                m_XMLConfig.IsFavoriteSaveChanges(MajorId, MinorId, IsFavourite);
 
                 // The new element is appended at the end of Config, so an edited game moves to the
                 // end of the file.

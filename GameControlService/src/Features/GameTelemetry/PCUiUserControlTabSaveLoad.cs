@@ -1250,7 +1250,7 @@ namespace GameControlService.Features.GameTelemetry
                 ButtonLoadEnabled = false;
             }
             else if ((!IsDeviceWheelPresent && !IsDevicePedalPresent) ||
-                (SettingsListSelectedItem.SettingListItemVersionState != (int)PROFILE_VERSION_STATE.OK)) // If there is not a device present or state wrong
+                (SettingsListSelectedItem.SettingListItemVersionState != PROFILE_VERSION_STATE.OK)) // If there is not a device present or state wrong
             {
                 ButtonLoadEnabled = false;
             }
@@ -2130,12 +2130,12 @@ namespace GameControlService.Features.GameTelemetry
                     SettingsListSelectedItem.SettingListItemVersion = "5.0";
                 }
 
-                SettingsListSelectedItem.SettingListItemVersionState = (int)PwsVersionUpdate;
+                SettingsListSelectedItem.SettingListItemVersionState = PwsVersionUpdate;
 
-                ProfileStatus = (int)PwsVersionUpdate;
+                ProfileStatus = PwsVersionUpdate;
 
                 // Fill the new preview data with the profile preview data.
-                PCUiUserControlTabSaveLoadPreview.Instance.PreviewSet(PathForProfiles, (int)PwsVersionUpdate);
+                PCUiUserControlTabSaveLoadPreview.Instance.PreviewSet(PathForProfiles, PwsVersionUpdate);
 
                 // Runs after the row's data and the file name box are final, so the bound car
                 // icons reflect this profile.

@@ -774,7 +774,7 @@ namespace GameControlService.Features.GameTelemetry
             XmlNode declaration = doc.CreateXmlDeclaration("1.0", "UTF-8", null);
             doc.AppendChild(declaration);
 
-            XmlElement root = doc.CreateElement("CarName") as XmlElement;
+            XmlElement root = doc.CreateElement("CarName");
 
             XmlNode rootNode = doc.AppendChild(root);
 
@@ -791,7 +791,7 @@ namespace GameControlService.Features.GameTelemetry
                 // stored unfiltered in the CarName attribute, where XML escaping applies instead.
                 string filteredString = filterContent(CarListItemId);
 
-                XmlElement element = doc.CreateElement(filteredString) as XmlElement;
+                XmlElement element = doc.CreateElement(filteredString);
                 XmlAttribute CarNameAttrib = null;
 
                 CarNameAttrib = doc.CreateAttribute("CarName");
@@ -911,7 +911,7 @@ namespace GameControlService.Features.GameTelemetry
             XmlNode declaration = doc.CreateXmlDeclaration("1.0", "UTF-8", null);
             doc.AppendChild(declaration);
 
-            XmlElement root = doc.CreateElement("ProfileName") as XmlElement;
+            XmlElement root = doc.CreateElement("ProfileName");
 
             XmlNode treeRoot = doc.AppendChild(root);
 
@@ -925,7 +925,7 @@ namespace GameControlService.Features.GameTelemetry
 
                 // Ids are used unfiltered here, unlike in the custom cars list, so they must
                 // already be valid XML names for CreateElement.
-                XmlElement element = doc.CreateElement(ProfileCarListItemId) as XmlElement;
+                XmlElement element = doc.CreateElement(ProfileCarListItemId);
                 XmlAttribute ProfileAttrib = null;
                 XmlAttribute CarNameAttrib = null;
 
@@ -986,7 +986,7 @@ namespace GameControlService.Features.GameTelemetry
 
             // Expects the ProfileName root written by the rebuild methods.
             var root = doc.SelectSingleNode("ProfileName");           
-            XmlElement element = doc.CreateElement(CarId) as XmlElement;
+            XmlElement element = doc.CreateElement(CarId);
 
             XmlAttribute ProfileAttrib = null;
             XmlAttribute CarNameAttrib = null;
@@ -1159,7 +1159,7 @@ namespace GameControlService.Features.GameTelemetry
             XmlNode declaration = doc.CreateXmlDeclaration("1.0", "UTF-8", null);
             doc.AppendChild(declaration);
 
-            XmlElement root = doc.CreateElement("ProfileName") as XmlElement;
+            XmlElement root = doc.CreateElement("ProfileName");
 
             XmlNode treeRoot = doc.AppendChild(root);
 
@@ -1171,7 +1171,7 @@ namespace GameControlService.Features.GameTelemetry
                 string ProfileCarListItemProfileName = item.ProfileCarListItemProfileName;
                 string ProfileCarListItemCarName = item.ProfileCarListItemCarName;
 
-                XmlElement element = doc.CreateElement(ProfileCarListItemId) as XmlElement;
+                XmlElement element = doc.CreateElement(ProfileCarListItemId);
                 XmlAttribute ProfileAttrib = null;
                 XmlAttribute CarNameAttrib = null;
 

@@ -78,7 +78,7 @@ namespace GameControlService.Features.GameTelemetry
                 }
             }
 
-            return (PCSteamFileNode)null;
+            return null;
         }
     }
 
