@@ -395,8 +395,7 @@ namespace GameControlService.Features
         {
             lock (_DeviceLocker)
             {
-                ITM_SUBSCRIBED_DATA data = _Adapter.SubscribedDataGet();
-                return data;
+                return _Adapter.SubscribedDataGet();
             }
         }
 

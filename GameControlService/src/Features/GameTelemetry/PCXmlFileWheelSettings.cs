@@ -836,8 +836,7 @@ namespace GameControlService.Features.GameTelemetry
             string RemovedSpecialCharFromContent = checkForIncorrectContentRegex.Replace(content, replacementString);
             // Removes both the spaces just inserted and any original whitespace, so the result has
             // no separators at all; an id made only of these characters becomes empty.
-            string RemovedSpaceFromContent = System.Text.RegularExpressions.Regex.Replace(RemovedSpecialCharFromContent, @"\s+", "");
-            return RemovedSpaceFromContent;
+            return System.Text.RegularExpressions.Regex.Replace(RemovedSpecialCharFromContent, @"\s+", "");
         }
 
         /// <summary>
