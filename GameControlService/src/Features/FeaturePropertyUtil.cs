@@ -567,9 +567,9 @@ namespace GameControlService.Features
 
         public FeaturePropertyDynamicFFB FFBProfileLoad()
         {
-            FeaturePropertyDynamicFFB FfgfProfile = FeaturePropertyUtilJsonParser.FFBProfileFromJson(PCBehaviorXMLUtility.GetJsonElement(_XRoot, "FFBProfile"));
-            GetGameIdFromXml(FfgfProfile);
-            return FfgfProfile;
+            FeaturePropertyDynamicFFB FfbProfile = FeaturePropertyUtilJsonParser.FFBProfileFromJson(PCBehaviorXMLUtility.GetJsonElement(_XRoot, "FFBProfile"));
+            GetGameIdFromXml(FfbProfile);
+            return FfbProfile;
         }
 
         public bool DisplayLedProfileSave(DisplayLedProfile Profile)
