@@ -37,6 +37,10 @@ public class BundleBuildTests
         Assert.Equal("[CustomInstallPath]", chain[3].Elements(wix + "MsiProperty").First(p => (string)p.Attribute("Name") == "INSTALLFOLDER").Attribute("Value").Value);
         Assert.Equal("CustomInstallPath", (string)bundle.Element(wix + "Variable").Attribute("Name"));
         Assert.Equal(4, bundle.Elements().Count(e => e.Name.LocalName == "RegistrySearch"));
+        // Burn evaluates a detect condition over its own variables: those the searches fill and its built-in ones.
+        var known = bundle.Elements().Where(e => e.Name.LocalName == "RegistrySearch").Select(e => (string)e.Attribute("Variable")).Append("WixBundleInstalled");
+        foreach (var condition in chain.Select(p => (string)p.Attribute("DetectCondition")).Where(c => c != null))
+            Assert.All(System.Text.RegularExpressions.Regex.Matches(condition, @"\b(?!AND\b|OR\b|NOT\b|v\d)[A-Za-z_]\w*").Select(m => m.Value), w => Assert.Contains(w, known));
     }
 }
 

@@ -49,12 +49,13 @@ namespace OneJalnerioAppInstaller
                     Permanent = true
                 },
 
+                // Counts as present once the bundle is installed, so it is removed with the bundle.
                 new ExePackage(mosquittoPkg)
                 {
                     InstallCommand = "/S",
                     RepairCommand = "/S",
                     UninstallCommand = "/S",
-                    DetectCondition = "Installed OR UPGRADINGPRODUCTCODE",
+                    DetectCondition = "WixBundleInstalled",
                     Compressed = true
                 },
 
