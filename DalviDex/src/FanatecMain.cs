@@ -409,14 +409,13 @@ namespace DalviDex
                                 }
                                 if (removedDevice.HandBrakeData != null)
                                 {
-                                    m_deviceUsbHandbrake = null;
                                     if (removedDevice.HandBrakeData.IsConnectedViaUSB == true)
                                     {
-                                        // Still counts as connected when a wheel base exists or
-                                        // the side panel mode allows it. "PC" must match exactly,
-                                        // while any mode starting with "comp" in any letter case
-                                        // also counts, because the mode is lowercased before the
-                                        // StartsWith check.
+                                        // Still counts as connected when a wheel base or USB
+                                        // handbrake exists or the side panel mode allows it. "PC"
+                                        // must match exactly, while any mode starting with "comp"
+                                        // in any letter case also counts, because the mode is
+                                        // lowercased before the StartsWith check.
                                         removedDevice.HandBrakeData.IsConnected = (m_deviceWheelBase != null || m_deviceUsbHandbrake != null || (((m_sidepanel != null && m_sidepanel.WheelBaseMode != null && (m_sidepanel.WheelBaseMode == "PC" || m_sidepanel.WheelBaseMode.ToLower().StartsWith("comp"))))));
                                         removedDevice.HandBrakeData.IsConnectedViaUSB = (m_deviceUsbHandbrake == null ? false : true);
                                         PublishHandbrakeChangeEvent(removedDevice.HandBrakeData);

@@ -79,4 +79,17 @@ public class UsbDeviceStateTests : IDisposable
         Assert.NotNull(_f.WaitFor<DeviceModel>("DeviceUnPluggedEvent", d => d.DeviceID == shifterPath));
         Assert.NotNull(JalnerioMain.m_deviceUsbHandbrake);
     }
+
+    [Fact]
+    public void WheelUnplug_KeepsTheUsbHandbrake()
+    {
+        var handbrake = JalnerioMain.m_deviceUsbHandbrake;
+
+        Sim("wheelbase.plugged = 0\n");
+        Assert.NotNull(_f.WaitFor<DeviceModel>("DeviceUnPluggedEvent"));
+        Thread.Sleep(500);
+
+        Assert.Same(handbrake, JalnerioMain.m_deviceUsbHandbrake);
+        Assert.DoesNotContain(_f.Events, e => e.Payload is HandBrakeModel h && h.IsConnected && !h.IsConnectedViaUSB);
+    }
 }
