@@ -160,11 +160,11 @@ namespace DalviDex
         {
             if (m_pCmdUsbPedals != null)
             {
-                // Retries immediately with no delay or limit until the trigger succeeds, so the
-                // call blocks while the device keeps failing. It uses the hinterface argument, not
-                // the stored command handle.
-                while (JalnerioSdkLibAdapter.FS_ERROR.SUCCESS != JalnerioSdkLibAdapter.FSWheelPeripheralUsbReportTrigger(hinterface))
+                // Tries once, like the other calls here, and logs a failure. It uses the hinterface
+                // argument, not the stored command handle.
+                if (JalnerioSdkLibAdapter.FS_ERROR.SUCCESS != JalnerioSdkLibAdapter.FSWheelPeripheralUsbReportTrigger(hinterface))
                 {
+                    LogHelper.LogHelper.Instance.LogAsync("FSCplCommandUsbPedalsConfig::PedalsUsbReportTrigger FSWheelPeripheralUsbReportTrigger failed!", false);
                 }
             }
         }

@@ -92,4 +92,12 @@ public class UsbDeviceStateTests : IDisposable
         Assert.Same(handbrake, JalnerioMain.m_deviceUsbHandbrake);
         Assert.DoesNotContain(_f.Events, e => e.Payload is HandBrakeModel h && h.IsConnected && !h.IsConnectedViaUSB);
     }
+
+    [Fact]
+    public void UsbPedalsReportTrigger_ReturnsWhenTheDeviceFails()
+    {
+        var pedals = new FSCplCommandUsbPedalsConfig(IntPtr.Zero, default);
+
+        Assert.True(Task.Run(() => pedals.PedalsUsbReportTrigger(IntPtr.Zero)).Wait(5000));
+    }
 }
