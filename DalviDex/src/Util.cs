@@ -36,11 +36,11 @@ namespace DalviDex
 
             // Comparisons are exact and case-sensitive; for example the COMP V2.5 names such as
             // "Podium Wheel Base DD1 (COMP V2.5)" equal none of these and yield an empty series.
-            if (name.Equals("ClubSport Wheel Base V2") || name.Equals("ClubSport Wheel Base V2.5") || name.Equals("ClubSport DD Wheel Base") || name.Equals("ClubSport DD+ Wheel Base"))
+            if (name.Equals("ClubSport Wheel Base V1") || name.Equals("ClubSport Wheel Base V2") || name.Equals("ClubSport Wheel Base V2.5") || name.Equals("ClubSport DD Wheel Base") || name.Equals("ClubSport DD+ Wheel Base"))
             {
                 return "ClubSport";
             }
-            else if (name.Equals("CSL Elite Wheel Base") || name.Equals("ClubSport Wheel Base V1") || name.Equals("CSL Elite Wheel Base + (PS4™)"))
+            else if (name.Equals("CSL Elite Wheel Base") || name.Equals("CSL Elite Wheel Base + (PS4™)"))
             {
                 return "CSL Elite";
             }

@@ -80,4 +80,13 @@ public class HidDiscoveryTests : IDisposable
         Assert.Equal(xbox, FSUtil.IsModeXbox(path));
         Assert.Equal(!playStation && !xbox, FSUtil.IsModePC(FSUtil.ProductIdGet(path)));
     }
+
+    [Fact]
+    public void FirstClubSportBase_IsNamedInTheClubSportSeries()
+    {
+        short csw = (short)JalnerioSdkDll.JalnerioSdkLibAdapter.FS_WHEEL_TYPE.CSW;
+
+        Assert.Equal("ClubSport", Util.WheelBaseSeriesGet(0, csw));
+        Assert.Equal("Wheel Base V1", Util.GetActualWheelBaseName(0, csw));
+    }
 }
