@@ -1,12 +1,14 @@
 // Parts of GameControlService as the service path uses them: a profile saved by PCViewModelSaveLoad and
 // read back by PCXmlFileWheelSettings, the game list from the shipped game configuration, a
-// control-binding container through XML, and the flag-LED profile through its container.
+// control-binding container through XML, the flag-LED profile through its container and the tuning
+// menu's switch flags.
 using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using GameControlService.Features;
 using GameControlService.Features.Feature_FlagLed;
+using GameControlService.Features.Feature_TuningMenu;
 using GameControlService.Features.GameTelemetry;
 
 namespace GameControlService.Tests
@@ -131,6 +133,21 @@ namespace GameControlService.Tests
             Assert.Equal(400, back.IsFlagBlue.Interval);
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, back.IsInPit.ColorStrip.Colors.Select(c => c.ColorIndex));
             Assert.True(back.IsFlagRed.ColorStrip.Equals(profile.IsFlagRed.ColorStrip));
+        }
+
+        [Fact]
+        public void TuningMenu_RimWithTheOldMultiPositionSwitch_ShowsIt()
+        {
+            var vm = PCThreadDeviceWheelMain.Instance._ViewModelTuningMenu;
+            var props = PCThreadDeviceWheelMain.Instance.m_DeviceCollection.ActiveWheelGet().Properties;
+            short rim = props.SteeringWheelType;
+            try
+            {
+                vm.PrivateExpanderRimAndPedalVisibilitySet(new ZalmevanDeviceWheelProperties { SteeringWheelType = GameControlDll.STEERINGWHEEL_TYPE.CSLSWGT3, WheelPedalType = props.WheelPedalType });
+                Assert.True(PCUiUserControlTabTuningMenu.Instance.hasOldMultiPositionSwitch);
+            }
+            finally { props.SteeringWheelType = rim; vm.PrivateExpanderRimAndPedalVisibilitySet(props); }
+            Assert.False(PCUiUserControlTabTuningMenu.Instance.hasOldMultiPositionSwitch);
         }
     }
 }

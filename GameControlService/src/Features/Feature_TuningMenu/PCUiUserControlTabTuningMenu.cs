@@ -113,7 +113,7 @@ namespace GameControlService.Features.Feature_TuningMenu
         private bool m_hasMultiPositionSwitch;
 
         /// <summary>
-        /// Stored exactly as written, but the hasOldMultiPositionSwitch getter returns its inverse.
+        /// True for a rim with the old multi-position switch.
         /// </summary>
         private bool m_hasOldMultiPositionSwitch;
 
@@ -513,9 +513,7 @@ namespace GameControlService.Features.Feature_TuningMenu
 
         public bool hasOldMultiPositionSwitch
         {
-            // Returns the inverse of the stored flag: setting true reads back false, and the
-            // default field value false reads as true.
-            get { return !m_hasOldMultiPositionSwitch; }
+            get { return m_hasOldMultiPositionSwitch; }
             set
             {
                 m_hasOldMultiPositionSwitch = value;
