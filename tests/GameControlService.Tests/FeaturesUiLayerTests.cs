@@ -1,7 +1,7 @@
 // Parts of GameControlService as the service path uses them: a profile saved by PCViewModelSaveLoad and
 // read back by PCXmlFileWheelSettings, the game list from the shipped game configuration, a
-// control-binding container through XML, the flag-LED profile through its container and the tuning
-// menu's switch flags.
+// control-binding container through XML, the flag-LED profile through its container, the tuning
+// menu's switch flags and the settings flyout's autostart toggle.
 using System;
 using System.IO;
 using System.Linq;
@@ -148,6 +148,21 @@ namespace GameControlService.Tests
             }
             finally { props.SteeringWheelType = rim; vm.PrivateExpanderRimAndPedalVisibilitySet(props); }
             Assert.False(PCUiUserControlTabTuningMenu.Instance.hasOldMultiPositionSwitch);
+        }
+
+        [Fact]
+        public void SettingsAutostartToggle_AddsThenRemovesTheRunEntry()
+        {
+            var settings = PCUiUserControlFlyoutSettings.Instance;
+            string run = "";
+            try
+            {
+                settings.AutoLaunchAtWindowsStartupIsChecked = true;
+                settings.ToggleButtonLaunchAtWindowsStartUp.Execute(null);
+                Assert.True(PCUtilRegistry.GetRegistryValueCurrentUser(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", "OneFanatec", ref run));
+            }
+            finally { settings.AutoLaunchAtWindowsStartupIsChecked = false; settings.ToggleButtonLaunchAtWindowsStartUp?.Execute(null); }
+            Assert.False(PCUtilRegistry.GetRegistryValueCurrentUser(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", "OneFanatec", ref run));
         }
     }
 }

@@ -63,6 +63,10 @@ namespace GameControlService.Features
 
             // Shows the directory the application was loaded from.
             TextBlockFanalabDir = System.AppDomain.CurrentDomain.BaseDirectory;
+
+            m_ButtonShowLiveLog = new PCUiCommandRelay(param => PrivateShowLiveLog());
+            m_ButtonLogFileFolderOpen = new PCUiCommandRelay(param => PrivateLogFileFolderOpen());
+            m_ToggleButtonLaunchAtWindowsStartUp = new PCUiCommandRelay(param => PrivateLaunchAtWindowsStartUp());
         }
 
         #region Property_Unit
@@ -249,7 +253,7 @@ namespace GameControlService.Features
         public bool AutoLaunchAtWindowsStartupIsChecked
         {
             // Only stores the flag; the Run entry itself changes only through
-            // PrivateLaunchAtWindowsStartUp, which only the constructor calls.
+            // PrivateLaunchAtWindowsStartUp, which the constructor and the toggle command call.
             set
             {
                 m_AutoLaunchAtWindowsStartupIsChecked = value;
