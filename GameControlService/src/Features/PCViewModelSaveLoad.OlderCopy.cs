@@ -1719,9 +1719,9 @@ namespace GameControlService.Features
 
 
             bool updated = false;
-            // Major ids below 999 take the first form. The other form passes vibration as checked
-            // and not enabled, takes ITM from its checkboxes without the forced rules, and passes
-            // a final true instead of false.
+            // Major ids below 999 take the first form. The other form takes vibration and ITM
+            // from their checkboxes without the forced rules, and passes a final true instead of
+            // false.
             if (majorid < 999) {
             updated = PCXmlFileWheelSettings.Save(m_UiSaveLoad.GameSettingsDir, m_UiSaveLoad.TextboxFileNameWithExtension,
                                                     BaseType, WheelType, SteeringWheelType, PedalType,
@@ -1740,7 +1740,7 @@ namespace GameControlService.Features
                                                     WheelModuleType, ButtonLedType, IsWheelRimAdvancedPaddleConnected,
                                                     m_UiSaveLoad.CheckboxIsTuningMenuSaveChecked && m_UiSaveLoad.CheckboxIsTuningMenuSaveEnabled,
                                                     m_UiSaveLoad.CheckboxIsDynamicFfbSaveChecked && m_UiSaveLoad.CheckboxIsDynamicFfbSaveEnabled,
-                                                    (m_UiSaveLoad.CheckboxIsVibrationSaveChecked && !m_UiSaveLoad.CheckboxIsVibrationSaveEnabled),
+                                                    (m_UiSaveLoad.CheckboxIsVibrationSaveChecked && m_UiSaveLoad.CheckboxIsVibrationSaveEnabled),
                                                     m_UiSaveLoad.CheckboxIsLedSaveChecked && m_UiSaveLoad.CheckboxIsLedSaveEnabled,
                                                     m_UiSaveLoad.CheckboxIsItmSaveChecked && m_UiSaveLoad.CheckboxIsItmSaveEnabled,
                                                     gameMajorId, gameMinorId, m_IsAutoSetupAvailable, true, ref message);
