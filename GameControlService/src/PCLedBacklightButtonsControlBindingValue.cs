@@ -327,7 +327,7 @@ namespace GameControlService
             string hint, 
             string registrySubkey,
             int order) :
-            base(-1, typeof(long), key, "", label, CBVDisplayType.LED_BACKLIGHTBUTTONS, "", key, null, 0)
+            base(-1, typeof(long), key, "", label, CBVDisplayType.LED_BACKLIGHTBUTTONS, registrySubkey, key, null, 0)
         {
             // Mandatory from basic control class
             Key = "";
