@@ -185,6 +185,15 @@ namespace GameControlService.Tests
         }
 
         [Fact]
+        public void WheelRefresh_DestroysTheFullForceInterfaceBeforeTakingItAgain()
+        {
+            WaitForWheel();
+            int before = NativeStandIns.Record().Length;
+            PCThreadDeviceWheelMain.Instance.PrivateDeviceWheelRefresh();
+            Assert.Contains("Interface destroy FullForce", NativeStandIns.Record().Skip(before));
+        }
+
+        [Fact]
         public void GearChange_InPerGearMode_KeepsTheWheelsRevLedSettings()
         {
             WaitForWheel();

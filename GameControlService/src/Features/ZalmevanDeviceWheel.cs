@@ -352,6 +352,12 @@ namespace GameControlService.Features
                     ForceFeedbackInterface = IntPtr.Zero;
                 }
 
+                if (IntPtr.Zero != FullForceInterface)
+                {
+                    GameControlDll.InterfaceDestroy(GameControlDll.INTERFACE_TYPE.INTERFACETYPE_FULL_FORCE, FullForceInterface);
+                    FullForceInterface = IntPtr.Zero;
+                }
+
                 if (IntPtr.Zero != RumbleWheelInterface)
                 {
                     GameControlDll.InterfaceDestroy(GameControlDll.INTERFACE_TYPE.INTERFACETYPE_RUMBLE_WHEEL, RumbleWheelInterface);
@@ -383,6 +389,12 @@ namespace GameControlService.Features
                 {
                     GameControlDll.InterfaceDestroy(GameControlDll.INTERFACE_TYPE.INTERFACETYPE_LED_REVS_STEERING_WHEEL, LedRevsInterface);
                     LedRevsInterface = IntPtr.Zero;
+                }
+
+                if (IntPtr.Zero != LedRevsBaseInterface)
+                {
+                    GameControlDll.InterfaceDestroy(GameControlDll.INTERFACE_TYPE.INTERFACETYPE_LED_REVS_WHEEL_BASE, LedRevsBaseInterface);
+                    LedRevsBaseInterface = IntPtr.Zero;
                 }
 
                 if (IntPtr.Zero != LedFlagInterface)
