@@ -94,7 +94,7 @@ namespace GameControlService
                         {
                             string fileContents = File.ReadAllText(extendedProfilePathFile);
 
-                            fileContents = fileContents.Replace(renameProfileModel.ProfileName + ".pws", renameProfileModel.NewProfileName + ".pws");
+                            fileContents = fileContents.Replace("\"" + renameProfileModel.ProfileName + ".pws\"", "\"" + renameProfileModel.NewProfileName + ".pws\"");
 
                             File.WriteAllText(extendedProfilePathFile, fileContents);
                         }
