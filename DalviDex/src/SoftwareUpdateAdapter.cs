@@ -678,7 +678,8 @@ namespace DalviDex
                                     // Every exception counts, a cancellation included. Waits grow
                                     // as 2^retryCount seconds: 2 s after the first failure, 4 s
                                     // after the second, and none after the third, which ends the
-                                    // loop.
+                                    // loop. A Cancel ends the wait and the pass at once, before a
+                                    // later Check or Download can swap in a source not cancelled.
                                     retryCount++;
                                     LogHelper.LogHelper.Instance.LogAsync($"Error downloading chunk {chunkIndex + 1}: {ex.Message}", true);
 
@@ -691,7 +692,7 @@ namespace DalviDex
                                     else
                                     {
                                         // Wait before retrying
-                                        await Task.Delay(TimeSpan.FromSeconds(Math.Pow(2, retryCount))); // Exponential backoff
+                                        try { await Task.Delay(TimeSpan.FromSeconds(Math.Pow(2, retryCount)), cts.Token); } catch (OperationCanceledException) { return; } // Exponential backoff
                                     }
                                 }
                             }

@@ -1,3 +1,4 @@
+using System.Net;
 using DalviDex;
 using DalviDex.Model;
 
@@ -67,6 +68,46 @@ public sealed class SoftwareUpdateTests : IDisposable
         }
         finally
         {
+            UpdateServer.SetConfig("SoftwareReleaseUrl", server.Url("release.json"));
+        }
+    }
+
+    [Fact]
+    public void Cancel_WhileAChunkWaitsToBeRetried_StopsTheDownload_EvenWhenACheckFollows()
+    {
+        // The package server tells the size but fails every read, so the download waits to retry it.
+        int port = UpdateServer.FreePort(), reads = 0;
+        var package = new HttpListener();
+        package.Prefixes.Add($"http://127.0.0.1:{port}/");
+        package.Start();
+        Task.Run(() =>
+        {
+            while (package.IsListening)
+            {
+                var c = package.GetContext();
+                if (c.Request.HttpMethod == "GET") { Interlocked.Increment(ref reads); c.Response.StatusCode = 500; }
+                else c.Response.ContentLength64 = 100;
+                c.Response.Close();
+            }
+        });
+        string manifest = File.ReadAllText(Path.Combine(server.Root, "release.json"));
+        File.WriteAllText(Path.Combine(server.Root, "release-failing.json"), manifest.Replace(server.Url(""), $"http://127.0.0.1:{port}/"));
+        UpdateServer.SetConfig("SoftwareReleaseUrl", server.Url("release-failing.json"));
+        try
+        {
+            var adapter = Checked();
+            adapter.convertAction(new SoftwareUpdateActionModel { UpdateAction = UpdateAction.Download });
+            for (int i = 0; i < 100 && Volatile.Read(ref reads) == 0; i++) Thread.Sleep(50);
+            lock (seen) seen.Clear();
+            adapter.convertAction(new SoftwareUpdateActionModel { UpdateAction = UpdateAction.Cancel });
+            Assert.NotNull(UpdateServer.WaitFor(seen, m => m.LatestVersion == "2.1.0.0"));
+            adapter.convertAction(new SoftwareUpdateActionModel { UpdateAction = UpdateAction.Check });
+            Thread.Sleep(3000);
+            Assert.Equal(1, Volatile.Read(ref reads));
+        }
+        finally
+        {
+            package.Stop();
             UpdateServer.SetConfig("SoftwareReleaseUrl", server.Url("release.json"));
         }
     }
