@@ -183,16 +183,13 @@ namespace DalviDex
                 Tracker tracker = new Tracker();
                 tracker = LoadTracker();
                 // ExpiryDate is set one day after the manifest fetch, and default means no fetch
-                // has been saved. Expired but extracted state still offers the install, while any
-                // other expired state is wiped so the code below sees an empty tracker and fetches
-                // again.
+                // has been saved. Expired but extracted state is kept, and the branches below offer
+                // the install after their version check, while any other expired state is wiped so
+                // the code below sees an empty tracker and fetches again.
                 if (tracker.ExpiryDate != default && tracker.ExpiryDate < DateTime.Now)
                 {
-                    if (tracker.IsZipping == Status.Success)
-                    {
-                        ReportInstallAvailable(); // in this scenario zip file will be already unzipped past 24hrs and installation setup could be done.
-                    }
-                    else
+                    // in this scenario zip file will be already unzipped past 24hrs and installation setup could be done.
+                    if (tracker.IsZipping != Status.Success)
                     {
                         DeleteTrackerFile();
                         await CleanUpAsync();
@@ -233,7 +230,8 @@ namespace DalviDex
                     {
                         // A local that hides the field of the same name. The install is offered
                         // only while IsUpdate still reports the stored release version as newer
-                        // than what is installed; otherwise the tracker is dropped.
+                        // than what is installed; otherwise the tracker is dropped and the
+                        // manifest fetched again for the answer.
                         var installedVersion = GetInstalledVersion();
                         if (IsUpdate(tracker.ReleaseInfo.Version, installedVersion))
                         {
@@ -243,6 +241,7 @@ namespace DalviDex
                         {
                             DeleteTrackerFile();
                             tracker = new Tracker();
+                            await CheckUpdateAvaialable();
                         }
                     }
                     else if (tracker.isUpdateAvailable)

@@ -1,6 +1,8 @@
 using System.Net;
+using System.Text.Json.Nodes;
 using DalviDex;
 using DalviDex.Model;
+using Microsoft.Win32;
 
 namespace Updates.Tests;
 
@@ -69,6 +71,40 @@ public sealed class SoftwareUpdateTests : IDisposable
         finally
         {
             UpdateServer.SetConfig("SoftwareReleaseUrl", server.Url("release.json"));
+        }
+    }
+
+    [Fact]
+    public void Check_AfterTheTrackerExpired_OffersTheExtractedInstallerOnce_AndOnlyWhileItIsNewer()
+    {
+        var adapter = Checked();
+        adapter.convertAction(new SoftwareUpdateActionModel { UpdateAction = UpdateAction.Download });
+        Assert.NotNull(UpdateServer.WaitFor(seen, m => m.ExePath != null));
+        string path = server.Public + @"\Jalnerio\Installer\download_tracker.json";
+        var tracker = JsonNode.Parse(File.ReadAllText(path));
+        tracker["ExpiryDate"] = DateTime.Now.AddDays(-1);
+        File.WriteAllText(path, tracker.ToJsonString());
+        RegistryKey entry = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\JalnerioAppInstaller");
+        try
+        {
+            entry.SetValue("DisplayName", "JalnerioAppInstaller");
+            foreach (var (installed, offered) in new[] { ("1.0.0.0", true), ("2.1.0.0", false) })
+            {
+                entry.SetValue("DisplayVersion", installed);
+                lock (seen) seen.Clear();
+                adapter.convertAction(new SoftwareUpdateActionModel { UpdateAction = UpdateAction.Check });
+                Assert.NotNull(UpdateServer.WaitFor(seen, m => m.LatestVersion == "2.1.0.0"));
+                Thread.Sleep(1000);
+                lock (seen)
+                {
+                    Assert.Single(seen);
+                    Assert.Equal(offered, seen[0].ExePath != null);
+                }
+            }
+        }
+        finally
+        {
+            entry.DeleteValue("DisplayName", false);
         }
     }
 
