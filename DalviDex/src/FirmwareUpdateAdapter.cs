@@ -310,6 +310,7 @@ namespace DalviDex
                         else if (FirwareTracker.isRetry)
                         {
                             ReportAndSaveDownloadProgress(FirwareTracker.ProgressPercentage);
+                            FirwareTracker.RetryCount++; // saved with the tracker; CheckUpdateStatus stops at MaxRetryAttempts
                             await DownloadFileAsync(FirwareTracker);
                         }
                         else

@@ -1,7 +1,7 @@
 /*
  * Error paths of the software and firmware updates, each against a copy of the update
- * server stand-in with one file changed: a bad manifest, a refused firmware checksum, and a check
- * after a finished firmware download.
+ * server stand-in with one file changed: a bad manifest, a refused firmware checksum (also on each
+ * retry), and a check after a finished firmware download.
  */
 using DalviDex;
 using DalviDex.Model;
@@ -79,7 +79,7 @@ public sealed class UpdateErrorPathTests : IDisposable
     }
 
     [Fact]
-    public void FirmwareDownload_WithAWrongChecksum_LeavesNothingToCopy()
+    public void FirmwareDownload_WithAWrongChecksum_LeavesNothingToCopy_AndItsRetriesStopAfterTheThird()
     {
         foreach (var file in Directory.GetFiles(Path.Combine(server.Root, "fw")))
             File.Copy(file, Path.Combine(Directory.CreateDirectory(Path.Combine(server.Root, "fw-badsum")).FullName, Path.GetFileName(file)), true);
@@ -96,6 +96,15 @@ public sealed class UpdateErrorPathTests : IDisposable
             // RunFirmwareCopy (at the next check) copies what the Temp folder holds.
             string temp = Path.Combine(server.Public + @"\Jalnerio\Firmware", "Temp");
             Assert.Empty(Directory.Exists(temp) ? Directory.GetFiles(temp) : Array.Empty<string>());
+
+            for (int retry = 1; retry <= 4; retry++)
+            {
+                Thread.Sleep(300); // the failed download lets go of its lock file after the report
+                lock (firmware) firmware.Clear();
+                Firmware(adapter, FirmwareUpdateActionEnum.CheckUpdateStatus);
+                // Three checks retry the download; the fourth starts over with a fresh check.
+                Assert.NotNull(UpdateServer.WaitFor(firmware, m => retry <= 3 ? m.ErrorCode == "ERR-DOWNLOAD" : m.StartFirmWareManagerExe));
+            }
         }
         finally
         {
