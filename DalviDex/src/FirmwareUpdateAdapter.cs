@@ -508,7 +508,7 @@ namespace DalviDex
                     _ = LogHelper.LogHelper.Instance.LogAsync("User denied UAC elevation for firmware update.", false);
                     shouldRetry = attempt < maxRetries;
                     if (!shouldRetry)
-                        return true; // Exit without throwing
+                        return false; // Exit without throwing
                 }
             } while (shouldRetry);
 
