@@ -157,8 +157,9 @@ namespace DalviDex
             }
             catch (Exception ex)
             {
-                // A reset would fetch the manifest again, so a bad manifest gets the error report instead.
-                if (ex.Message == "Invalid release.json")
+                // A reset would fetch the manifest again, so a bad manifest, or versions.xml or changelog.xml
+                // that cannot be fetched, gets the error report instead.
+                if (ex.Message == "Invalid release.json" || ex is HttpRequestException)
                 {
                     ReportDownloadError();
                 }

@@ -1,7 +1,7 @@
 /*
  * Error paths of the software and firmware updates, each against a copy of the update
- * server stand-in with one file changed: a bad manifest, a refused firmware checksum (also on each
- * retry), and a check after a finished firmware download.
+ * server stand-in with one file changed: a bad manifest, a missing firmware change log, a refused
+ * firmware checksum (also on each retry), and a check after a finished firmware download.
  */
 using DalviDex;
 using DalviDex.Model;
@@ -61,10 +61,14 @@ public sealed class UpdateErrorPathTests : IDisposable
         }
     }
 
-    [Fact]
-    public void FirmwareCheck_WithAManifestThatIsNotJson_AnswersOnce()
+    [Theory]
+    [InlineData("fw-notjson/", "<html>not json</html>")]
+    [InlineData("fw-nolog/", null)] // a good manifest and versions.xml, but no changelog.xml
+    public void FirmwareCheck_WithAManifestThatIsNotJson_OrNoChangeLog_AnswersOnce(string folder, string manifest)
     {
-        Serve("FirmwareReleaseUrl", "fw-notjson/release-fw.json", "<html>not json</html>", "fw-notjson/");
+        Directory.CreateDirectory(Path.Combine(server.Root, folder));
+        File.Copy(Path.Combine(server.Root, "fw", "versions.xml"), Path.Combine(server.Root, folder, "versions.xml"), true);
+        Serve("FirmwareReleaseUrl", folder + "release-fw.json", manifest ?? File.ReadAllText(Path.Combine(server.Root, "fw", "release-fw.json")), folder);
         try
         {
             Firmware(new FirmwareUpdateAdapter(), FirmwareUpdateActionEnum.CheckUpdateStatus);
